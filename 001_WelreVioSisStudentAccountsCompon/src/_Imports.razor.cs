@@ -1,0 +1,12 @@
+namespace WelreVio.Sis.StudentAccounts.Components
+{
+    using Microsoft.AspNetCore.Components;
+
+    /// <summary>
+    /// Empty component class; it carries no members.
+    /// </summary>
+    public class _Imports : ComponentBase
+    {
+
+    }
+}
