@@ -1,0 +1,69 @@
+// Stand-in for the SIS back-end web APIs: which paths the app reads as one object, or as a list despite a trailing number.
+using System.Text.RegularExpressions;
+
+namespace SisApi;
+
+/// <summary>
+/// Path shapes the store cannot tell from the path alone. Patterns are matched against the path
+/// after "/api/", case-insensitively: "*" is any one segment, "#" a number, a leading "**/" any
+/// number of segments.
+/// By default a path ending in a number names one document of the collection before it, and any
+/// other path is a collection (a list).
+/// </summary>
+public static class ApiShapes
+{
+    /// <summary>Paths the app reads as a single object (settings, profiles, summaries).</summary>
+    static readonly Regex[] Singletons = Compile(
+        "SystemConfiguration/UserProfile",
+        "*/Organization",
+        "*/Organization/AccountProvisioning",
+        "*/Organization/TenantInfo",
+        "SystemConfiguration/Institutions/DefaultInstitution",
+        "DocumentManagement/Institutions",
+        "FinancialAid/Institutions",
+        "Communications/Institutions",
+        "*/Institutions/StudentPortalOptions",
+        "*/IntegrationSections/Code/*",
+        "Reports/Maintenance/Reports",
+        "*/Applicants/#/ApplicationStatus",
+        "*/Students/#/summary",
+        "*/Students/#/Details",
+        "**/Students/#/GetOrCreateStudent",
+        "*/Students/#/AccountLedger/PaymentTransactions/#/Receipt",
+        "**/Students/#/Isirs/*/MostRecent",
+        "*/RegistrationBillingProcess/Summaries/#/Details",
+        "*/StatementGenerationProcess/Summaries/#/Details",
+        "StudentPortal/Profile");
+
+    /// <summary>Paths that end in a number but that the app reads as a list.</summary>
+    static readonly Regex[] Lists = Compile(
+        "*/*/Top/#",
+        "*/*/Status/#",
+        "*/Workflows/#/Actions/#",
+        "*/Users/#/Roles/#",
+        "*/DataManagement/PropertyMap/#",
+        "*/Form1098TProcess/SummaryReport/#",
+        "*/DocumentationRequests/Students/#",
+        "*/Certifications/Student/#",
+        "*/HighSchools/Institution/#",
+        "*/TransactionDescriptions/TransactionType/#",
+        "*/TaxStudentProcesses/Type/#",
+        "*/Students/#/FundSources/ScheduledDisbursements/#",
+        "*/Documents/Signed/Search/#");
+
+    public static bool IsSingleton(string path) => Singletons.Any(r => r.IsMatch(path));
+
+    public static bool IsList(string path) => Lists.Any(r => r.IsMatch(path));
+
+    static Regex[] Compile(params string[] patterns) => patterns
+        .Select(p => new Regex(
+            "^" + (p.StartsWith("**/") ? "(?:[^/]+/)*" : "")
+            + string.Join("/", (p.StartsWith("**/") ? p[3..] : p).Split('/').Select(s => s switch
+            {
+                "*" => "[^/]+",
+                "#" => "-?[0-9]+",
+                _ => Regex.Escape(s)
+            })) + "$",
+            RegexOptions.IgnoreCase | RegexOptions.CultureInvariant))
+        .ToArray();
+}

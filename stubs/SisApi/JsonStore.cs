@@ -1,0 +1,250 @@
+// Stand-in for the SIS back-end web APIs' data: keeps what the app sends, in memory, as JSON documents per resource path.
+using System.Text.Encodings.Web;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
+namespace SisApi;
+
+/// <summary>
+/// One JSON node per resource path (the path after "/api/", without the query): a JSON array for
+/// a collection, a JSON object for a resource the app reads as one object. Nothing is computed:
+/// reports, batch runs, evaluations and exports answer from what is stored under their path.
+/// Field names are kept as sent (web defaults: camelCase) and matched without case.
+/// </summary>
+public class JsonStore
+{
+    readonly Dictionary<string, JsonNode> _nodes = new(StringComparer.OrdinalIgnoreCase);
+    readonly Lock _lock = new();
+
+    /// <summary>Loads the starting documents: { "documents": { "/api/Module/Path": object or array } }.</summary>
+    public JsonStore(string seedFile)
+    {
+        if (!File.Exists(seedFile)) return;
+        var seed = JsonNode.Parse(File.ReadAllText(seedFile))?["documents"]?.AsObject();
+        foreach (var (path, node) in seed ?? [])
+        {
+            if (node != null) _nodes[Normalize(path)] = node.DeepClone();
+        }
+    }
+
+    public IResult Get(string rawPath)
+    {
+        var path = Normalize(rawPath);
+        lock (_lock)
+        {
+            if (_nodes.TryGetValue(path, out var stored))
+                return stored is JsonArray list ? ListResult(path, list) : Json(stored);
+            if (ApiShapes.IsSingleton(path))
+                return Json(new JsonObject());
+            if (TrySplitId(path, out var collection, out var id))
+            {
+                // A missing document reads as an empty object: callers use GetFromJsonAsync, which
+                // throws on 404, and test the fields (Terms/0 for an unset default term).
+                return Json(Find(collection, id) ?? new JsonObject());
+            }
+            if (path.EndsWith("/content", StringComparison.OrdinalIgnoreCase)
+                && TrySplitId(path[..^"/content".Length], out _, out _))
+            {
+                // Documents/5/Content: the last file uploaded under Documents/5/, as a base64 string.
+                var file = LastUploadUnder(path[..^"content".Length]);
+                return file == null ? Results.NotFound() : Json(file["content"]!.DeepClone());
+            }
+            return ListResult(path, []);
+        }
+    }
+
+    /// <summary>POST and PUT: store the body. A grid query (".../Query") is answered, not stored.</summary>
+    public IResult Write(string rawPath, JsonNode? body, bool isPost)
+    {
+        var path = Normalize(rawPath);
+        lock (_lock)
+        {
+            if (isPost && path.EndsWith("/query", StringComparison.OrdinalIgnoreCase))
+            {
+                // Grid reads (Telerik DataSourceRequest) get the documents stored at the parent path.
+                var items = _nodes.GetValueOrDefault(path[..^"/query".Length]) as JsonArray ?? [];
+                return Json(new JsonObject
+                {
+                    ["currentPageData"] = items.DeepClone(),
+                    ["totalItemCount"] = items.Count
+                });
+            }
+            if (ApiShapes.IsSingleton(path) || _nodes.GetValueOrDefault(path) is JsonObject)
+            {
+                _nodes[path] = body ?? new JsonObject();
+                return Json(_nodes[path]);
+            }
+            if (TrySplitId(path, out var collection, out var id))
+            {
+                var doc = AsDocument(body);
+                return Json(AddOrReplace(Collection(collection), doc, id));
+            }
+            var list = Collection(path);
+            if (body is JsonArray many)
+            {
+                var saved = new JsonArray();
+                foreach (var item in many.ToList())
+                {
+                    many.Remove(item);
+                    var doc = AddOrReplace(list, AsDocument(item), null);
+                    saved.Add(doc.DeepClone());
+                }
+                return Json(saved);
+            }
+            var single = AsDocument(body);
+            return Json(AddOrReplace(list, single, null));
+        }
+    }
+
+    /// <summary>A multipart POST: every file (as base64 "content") with the form fields, one document each.</summary>
+    public async Task<IResult> Upload(string rawPath, IFormCollection form)
+    {
+        var docs = new List<JsonObject>();
+        foreach (var file in form.Files)
+        {
+            using var stream = new MemoryStream();
+            await file.CopyToAsync(stream);
+            var doc = FormFields(form);
+            doc["name"] = file.Name;
+            doc["fileName"] = file.FileName;
+            doc["contentType"] = file.ContentType;
+            doc["length"] = file.Length;
+            doc["content"] = Convert.ToBase64String(stream.ToArray());
+            docs.Add(doc);
+        }
+        if (docs.Count == 0) docs.Add(FormFields(form));
+
+        var path = Normalize(rawPath);
+        lock (_lock)
+        {
+            var list = Collection(path);
+            JsonObject last = null!;
+            foreach (var doc in docs) last = AddOrReplace(list, doc, null);
+            return Json(last);
+        }
+    }
+
+    public IResult Delete(string rawPath)
+    {
+        var path = Normalize(rawPath);
+        lock (_lock)
+        {
+            if (TrySplitId(path, out var collection, out var id))
+            {
+                var list = _nodes.GetValueOrDefault(collection) as JsonArray;
+                var doc = list?.OfType<JsonObject>().FirstOrDefault(d => GetId(d) == id);
+                if (doc == null) return Results.NotFound();
+                list!.Remove(doc);
+                return Json(doc);
+            }
+            if (_nodes.Remove(path, out var removed))
+                return Json(removed);
+
+            // ".../{Field}/{value}", e.g. UserProfile/AppPreferences/Name/x: remove by a field's value.
+            var segments = path.Split('/');
+            if (segments.Length >= 3
+                && _nodes.GetValueOrDefault(string.Join('/', segments[..^2])) is JsonArray byField)
+            {
+                var value = Uri.UnescapeDataString(segments[^1]);
+                var matches = byField.OfType<JsonObject>()
+                    .Where(d => string.Equals(Field(d, segments[^2])?.ToString(), value, StringComparison.OrdinalIgnoreCase))
+                    .ToList();
+                foreach (var match in matches) byField.Remove(match);
+                if (matches.Count > 0) return Json(new JsonArray(matches.ToArray<JsonNode?>()));
+            }
+            return Results.NotFound();
+        }
+    }
+
+    static string Normalize(string path)
+    {
+        path = path.Trim('/');
+        return path.StartsWith("api/", StringComparison.OrdinalIgnoreCase) ? path[4..].Trim('/') : path;
+    }
+
+    /// <summary>"Terms/5" names document 5 of "Terms", unless the app reads that path as a list.</summary>
+    static bool TrySplitId(string path, out string collection, out long id)
+    {
+        var slash = path.LastIndexOf('/');
+        collection = slash > 0 ? path[..slash] : "";
+        id = 0;
+        return slash > 0 && long.TryParse(path[(slash + 1)..], out id) && !ApiShapes.IsList(path);
+    }
+
+    /// <summary>The Query API answers in the OData form { "value": [...] }.</summary>
+    static IResult ListResult(string path, JsonArray list) =>
+        path.StartsWith("Query/", StringComparison.OrdinalIgnoreCase)
+            ? Json(new JsonObject { ["value"] = list.DeepClone() })
+            : Json(list);
+
+    JsonArray Collection(string path)
+    {
+        if (_nodes.GetValueOrDefault(path) is not JsonArray list)
+        {
+            list = [];
+            _nodes[path] = list;
+        }
+        return list;
+    }
+
+    JsonObject? Find(string collection, long id) =>
+        (_nodes.GetValueOrDefault(collection) as JsonArray)?.OfType<JsonObject>().FirstOrDefault(d => GetId(d) == id);
+
+    /// <summary>Replaces the document with the same id, or adds it (the next id when it has none).</summary>
+    static JsonObject AddOrReplace(JsonArray list, JsonObject doc, long? id)
+    {
+        id ??= GetId(doc);
+        if (id is null or 0)
+            id = list.OfType<JsonObject>().Select(d => GetId(d) ?? 0).DefaultIfEmpty(0).Max() + 1;
+        SetId(doc, id.Value);
+
+        var existing = list.OfType<JsonObject>().FirstOrDefault(d => GetId(d) == id);
+        if (existing != null)
+            list[list.IndexOf(existing)] = doc;
+        else
+            list.Add(doc);
+        return doc;
+    }
+
+    JsonObject? LastUploadUnder(string prefix) => _nodes
+        .Where(n => n.Key.StartsWith(prefix, StringComparison.OrdinalIgnoreCase))
+        .SelectMany(n => n.Value as JsonArray ?? [])
+        .OfType<JsonObject>()
+        .LastOrDefault(d => d["content"] is JsonValue);
+
+    /// <summary>A bare value (or no body) is kept as { "value": ... }, so it can carry an id.</summary>
+    static JsonObject AsDocument(JsonNode? body) => body switch
+    {
+        JsonObject doc => doc,
+        null => new JsonObject(),
+        _ => new JsonObject { ["value"] = body.DeepClone() }
+    };
+
+    static JsonObject FormFields(IFormCollection form)
+    {
+        var doc = new JsonObject();
+        foreach (var (key, value) in form) doc[key] = value.ToString();
+        return doc;
+    }
+
+    static JsonNode? Field(JsonObject doc, string name) =>
+        doc.FirstOrDefault(p => string.Equals(p.Key, name, StringComparison.OrdinalIgnoreCase)).Value;
+
+    static long? GetId(JsonObject doc) => Field(doc, "id") switch
+    {
+        JsonValue v when v.TryGetValue(out long n) => n,
+        JsonValue v when v.TryGetValue(out string? s) && long.TryParse(s, out var n) => n,
+        _ => null
+    };
+
+    static void SetId(JsonObject doc, long id)
+    {
+        var name = doc.FirstOrDefault(p => string.Equals(p.Key, "id", StringComparison.OrdinalIgnoreCase)).Key ?? "id";
+        doc[name] = id;
+    }
+
+    static readonly JsonSerializerOptions Output = new() { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+
+    static IResult Json(JsonNode node) =>
+        Results.Content(node.ToJsonString(Output), "application/json; charset=utf-8");
+}
