@@ -13,6 +13,12 @@ namespace WelreVio.Sis.WebApp.SPA.Services
         protected readonly HttpClient HttpClient;
         protected readonly string ControllerName;
 
+        /// <summary>
+        /// Set in the constructor of a service whose controller also accepts collections of items;
+        /// services read it before they use such routes.
+        /// </summary>
+        protected bool ControllerSupportsCollections { get; set; }
+
         protected CrudServiceBase(IHttpClientFactory httpClientFactory)
         {
             HttpClient = httpClientFactory.CreateClient(GetClientName(GetType()));

@@ -1,4 +1,3 @@
-using WelreVio.Sis.Academics.Components.Models;
 using WelreVio.Sis.WebApp.Shared.Models.Academics;
 using WelreVio.Sis.WebApp.Shared.Services.Academics;
 using System.Net.Http.Json;

@@ -8,7 +8,7 @@ namespace WelreVio.Sis.WebApp.SPA.Services.Admissions;
 /// CRUD over transfer institutions, plus calls that reach the courses nested under one institution
 /// by its id.
 /// </summary>
-public class TransferInstitutionsService : Shared.Services.CrudServiceBase<TransferInstitutionListModel, TransferInstitutionEditModel>, ITransferInstitutionsService
+public class TransferInstitutionsService : CrudServiceBase<TransferInstitutionListModel, TransferInstitutionEditModel>, ITransferInstitutionsService
 {
     public TransferInstitutionsService(IHttpClientFactory httpClientFactory) : base(httpClientFactory)
     {

@@ -1,4 +1,5 @@
 using WelreVio.Sis.WebApp.Shared.Models.DocumentManagement;
+using WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
 using WelreVio.Sis.WebApp.Shared.Services.DocumentManagement;
 using System.Net.Http.Json;
 

@@ -1,7 +1,8 @@
 using System.Net.Http.Json;
 using WelreVio.Sis.WebApp.Shared.Models.StudentAccounts;
+using WelreVio.Sis.WebApp.Shared.Services.StudentAccounts;
 
-namespace Sis.WebApp.SPA.Services.StudentAccounts
+namespace WelreVio.Sis.WebApp.SPA.Services.StudentAccounts
 {
     /// <summary>
     /// Reads and writes student-account settings that the API stores as a flat list of name/value

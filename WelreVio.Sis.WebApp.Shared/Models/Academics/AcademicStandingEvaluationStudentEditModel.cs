@@ -1,0 +1,14 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
+
+public class AcademicStandingEvaluationStudentEditModel
+{
+    public int Id { get; set; }
+
+    public int IntermediateAcademicStandingStatusId { get; set; }
+
+    public bool IsOkToPost { get; set; }
+
+    public int StudentId { get; set; }
+
+    public string? StudentName { get; set; }
+}

@@ -1,0 +1,10 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
+
+public class ActivityDefinitionEditModel
+{
+    public int Id { get; set; }
+
+    public bool IsGraded { get; set; }
+
+    public string? Name { get; set; }
+}

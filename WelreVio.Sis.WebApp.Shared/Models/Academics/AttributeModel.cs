@@ -1,0 +1,12 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
+
+public class AttributeModel
+{
+    public DateTime? DateObsolete { get; set; }
+
+    public int Id { get; set; }
+
+    public bool IsActive { get; set; }
+
+    public string? Name { get; set; }
+}

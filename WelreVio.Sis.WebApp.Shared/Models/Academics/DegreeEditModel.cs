@@ -1,0 +1,14 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
+
+public class DegreeEditModel
+{
+    public DateTime? DateObsolete { get; set; }
+
+    public int? DegreeLevelId { get; set; }
+
+    public int Id { get; set; }
+
+    public bool IsActive { get; set; }
+
+    public bool IsDegree { get; set; }
+}

@@ -1,0 +1,26 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
+
+public class FacultyEditModel
+{
+    public string? AdjunctOrFullTime { get; set; }
+
+    public bool AllowSms { get; set; }
+
+    public int CampusId { get; set; }
+
+    public int? FacultyTypeId { get; set; }
+
+    public int Id { get; set; }
+
+    public List<FacultyScheduleModel> ScheduleTimes { get; set; } = new();
+
+    public string? SmsPhoneNumber { get; set; }
+
+    public int SubjectAreaId { get; set; }
+
+    public int DepartmentId { get; set; }
+
+    public bool IsActive { get; set; }
+
+    public int JobTitleId { get; set; }
+}

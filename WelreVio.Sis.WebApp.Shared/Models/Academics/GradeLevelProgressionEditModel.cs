@@ -1,0 +1,8 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
+
+public class GradeLevelProgressionEditModel
+{
+    public int Id { get; set; }
+
+    public List<GradeLevelProgressionRangeModel> GradeLevelProgressionRanges { get; set; } = new();
+}

@@ -1,0 +1,10 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
+
+public class GradeScaleEditModel
+{
+    public int Id { get; set; }
+
+    public List<LetterGradeEditModel> LetterGrades { get; set; } = new();
+
+    public string? Name { get; set; }
+}

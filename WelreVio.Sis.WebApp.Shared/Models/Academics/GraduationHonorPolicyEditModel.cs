@@ -1,0 +1,20 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
+
+public class GraduationHonorPolicyEditModel
+{
+    public string Basis { get; set; } = string.Empty;
+
+    public int Id { get; set; }
+
+    public int InstitutionGpaTypeId { get; set; }
+
+    public bool IsActive { get; set; }
+
+    public decimal? MaximumHoursCompleted { get; set; }
+
+    public decimal? MinimumHoursCompleted { get; set; }
+
+    public string? PolicyType { get; set; }
+
+    public List<GraduationHonorPolicyRuleEditModel> Rules { get; set; } = new();
+}

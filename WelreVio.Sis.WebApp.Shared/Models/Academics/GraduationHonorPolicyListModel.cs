@@ -1,0 +1,6 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
+
+public class GraduationHonorPolicyListModel
+{
+    public string? PolicyType { get; set; }
+}

@@ -1,0 +1,18 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.Academics.International;
+
+public class StudentDependentModel
+{
+    public int CountryOfBirthId { get; set; }
+
+    public int CountryOfCitizenshipId { get; set; }
+
+    public string? FirstName { get; set; }
+
+    public bool IsMailingAdressSameAsPhysicalAddress { get; set; }
+
+    public string? LastName { get; set; }
+
+    public int PermanentResidenceCountryId { get; set; }
+
+    public string? RelationshipToStudent { get; set; }
+}

@@ -1,0 +1,18 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
+
+public class ProgramAdvisorModel
+{
+    public string? AdvisementArea { get; set; }
+
+    public int AdvisorId { get; set; }
+
+    public string? AdvisorListByAdvisementArea { get; set; }
+
+    public int Id { get; set; }
+
+    public string? Name { get; set; }
+
+    public int PersonId { get; set; }
+
+    public int ProgramId { get; set; }
+}

@@ -1,0 +1,18 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
+
+public class ProgramListModel
+{
+    public string? Name { get; set; }
+
+    public string? Code { get; set; }
+
+    public string? DisplayName { get; set; }
+
+    public string? Cip { get; set; }
+
+    public int Id { get; set; }
+
+    public Guid? NewLeafId { get; set; }
+
+    public string? ProgramName { get; set; }
+}

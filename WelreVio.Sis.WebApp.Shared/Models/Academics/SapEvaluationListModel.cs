@@ -1,0 +1,10 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
+
+public class SapEvaluationListModel
+{
+    public DateTime? EvaluationDate { get; set; }
+
+    public int Id { get; set; }
+
+    public string? Name { get; set; }
+}

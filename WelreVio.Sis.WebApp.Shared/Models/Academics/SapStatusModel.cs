@@ -1,0 +1,12 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
+
+public class SapStatusModel
+{
+    public DateTime? DateObsolete { get; set; }
+
+    public int Id { get; set; }
+
+    public bool IsActive { get; set; }
+
+    public int? SapStatusTypeId { get; set; }
+}

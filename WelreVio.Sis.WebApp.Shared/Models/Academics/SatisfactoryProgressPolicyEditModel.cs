@@ -1,0 +1,18 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
+
+public class SatisfactoryProgressPolicyEditModel
+{
+    public string Basis { get; set; } = string.Empty;
+
+    public decimal? CompletionRate { get; set; }
+
+    public int Id { get; set; }
+
+    public decimal? MaximumTimeFrame { get; set; }
+
+    public int PassedNotificationTemplateId { get; set; }
+
+    public int PassedSapStatusId { get; set; }
+
+    public List<SatisfactoryProgressPolicyRuleEditModel> Rules { get; set; } = new();
+}

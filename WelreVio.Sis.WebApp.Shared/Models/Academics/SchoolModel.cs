@@ -1,0 +1,6 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
+
+public class SchoolModel
+{
+    public int Id { get; set; }
+}

@@ -1,0 +1,10 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
+
+public class ShiftModel
+{
+    public DateTime? DateObsolete { get; set; }
+
+    public int Id { get; set; }
+
+    public bool IsActive { get; set; }
+}

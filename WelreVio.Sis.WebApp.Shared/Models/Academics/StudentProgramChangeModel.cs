@@ -1,0 +1,30 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
+
+public class StudentProgramChangeModel
+{
+    public int StudentId { get; set; }
+
+    public int? AdvisorId { get; set; }
+
+    public string? CurrentEnrollmentLevel { get; set; }
+
+    public DateTimeOffset DateEffective { get; set; }
+
+    public DateTime? DateEnrolled { get; set; }
+
+    public DateTime? ExpectedCompletionDate { get; set; }
+
+    public DateTime? ExpectedStartDate { get; set; }
+
+    public int? FeeScheduleId { get; set; }
+
+    public int GradeLevelId { get; set; }
+
+    public int PersonId { get; set; }
+
+    public int ShiftId { get; set; }
+
+    public int StartTermId { get; set; }
+
+    public int StatusId { get; set; }
+}

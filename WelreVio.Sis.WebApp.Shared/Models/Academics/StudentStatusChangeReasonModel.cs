@@ -1,0 +1,10 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
+
+public class StudentStatusChangeReasonModel
+{
+    public int Id { get; set; }
+
+    public bool IsActive { get; set; }
+
+    public string? Name { get; set; }
+}

@@ -1,0 +1,8 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
+
+public class TermCourseSectionGradeScaleModel
+{
+    public int GradeScaleId { get; set; }
+
+    public int TermCourseSectionId { get; set; }
+}

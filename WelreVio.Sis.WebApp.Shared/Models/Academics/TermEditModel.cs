@@ -1,0 +1,40 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
+
+public class TermEditModel
+{
+    public List<TermEditModel> ChildTerms { get; set; } = new();
+
+    public string? Code { get; set; }
+
+    public DateTime? EndDate { get; set; }
+
+    public string? FirstMonthLabel { get; set; }
+
+    public int Id { get; set; }
+
+    public bool IsActive { get; set; }
+
+    public string? Name { get; set; }
+
+    public decimal? RevenueUnits { get; set; }
+
+    public decimal? RevenueUnitsFirstMonth { get; set; }
+
+    public bool Selected { get; set; }
+
+    public DateTime? StartDate { get; set; }
+
+    public string? ExamCodesGeneratedByPersonName { get; set; }
+
+    public DateTime? ExamCodesGeneratedDate { get; set; }
+
+    public string? TermType { get; set; }
+
+    public bool AddDropEndDate { get; set; }
+
+    public bool AddDropStartDate { get; set; }
+
+    public DateTime? RegistrationEndDate { get; set; }
+
+    public DateTime? RegistrationStartDate { get; set; }
+}

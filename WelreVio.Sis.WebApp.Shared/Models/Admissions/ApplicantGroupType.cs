@@ -1,0 +1,8 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.Admissions;
+
+public enum ApplicantGroupType
+{
+    Private,
+    Public,
+    Shared,
+}

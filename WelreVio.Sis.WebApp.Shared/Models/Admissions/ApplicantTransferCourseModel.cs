@@ -1,0 +1,19 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.Admissions;
+
+/// <summary>
+/// A course an applicant transfers in.
+/// </summary>
+public class ApplicantTransferCourseModel
+{
+    public int Id { get; set; }
+
+    public int TransferCourseId { get; set; }
+
+    public int TransferInstitutionId { get; set; }
+
+    public string? TransferInstitutionName { get; set; }
+
+    public string? Name { get; set; }
+
+    public bool Accepted { get; set; }
+}

@@ -1,0 +1,13 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.Admissions;
+
+/// <summary>
+/// One module of an entrance exam; ViewModelId tells unsaved rows apart on screen.
+/// </summary>
+public class ExamModuleEditModel
+{
+    public int Id { get; set; }
+
+    public int ExamId { get; set; }
+
+    public int ViewModelId { get; set; }
+}

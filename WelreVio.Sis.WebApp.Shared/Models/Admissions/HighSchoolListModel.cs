@@ -1,0 +1,15 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.Admissions;
+
+/// <summary>
+/// One high school.
+/// </summary>
+public class HighSchoolListModel
+{
+    public int Id { get; set; }
+
+    public string? Name { get; set; }
+
+    public string? Code { get; set; }
+
+    public bool IsActive { get; set; }
+}

@@ -1,0 +1,21 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.Admissions;
+
+/// <summary>
+/// One field of a lead application page.
+/// </summary>
+public class LeadApplicationFieldModel
+{
+    public int Id { get; set; }
+
+    public int LeadApplicationPageId { get; set; }
+
+    public string? PropertyName { get; set; }
+
+    public string? PropertyLabel { get; set; }
+
+    public int PropertySequence { get; set; }
+
+    public int? CustomFieldId { get; set; }
+
+    public bool EnabledForAdmissions { get; set; }
+}

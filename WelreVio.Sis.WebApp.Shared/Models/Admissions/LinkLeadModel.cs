@@ -1,0 +1,21 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.Admissions;
+
+/// <summary>
+/// How a lead is linked or merged into a student.
+/// </summary>
+public class LinkLeadModel
+{
+    public int LeadId { get; set; }
+
+    public int StudentId { get; set; }
+
+    public int PersonId { get; set; }
+
+    public int LinkMethod { get; set; }
+
+    public int MergeMethod { get; set; }
+
+    public int? ApplicantStatutsId { get; set; }
+
+    public bool NotifyApplicant { get; set; }
+}

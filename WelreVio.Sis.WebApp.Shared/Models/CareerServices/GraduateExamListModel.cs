@@ -1,0 +1,21 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.CareerServices;
+
+/// <summary>
+/// An exam a graduate is scheduled for or has taken.
+/// </summary>
+public class GraduateExamListModel
+{
+    public int Id { get; set; }
+
+    public int ExamId { get; set; }
+
+    public string? ExamName { get; set; }
+
+    public DateTimeOffset? DateScheduled { get; set; }
+
+    public DateTimeOffset? DateTaken { get; set; }
+
+    public decimal? TotalScore { get; set; }
+
+    public bool Passed { get; set; }
+}

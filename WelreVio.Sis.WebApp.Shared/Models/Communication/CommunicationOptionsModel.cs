@@ -1,0 +1,9 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.Communication
+{
+    /// <summary>
+    /// Communication options of the institution.
+    /// </summary>
+    public class CommunicationOptionsModel
+    {
+    }
+}

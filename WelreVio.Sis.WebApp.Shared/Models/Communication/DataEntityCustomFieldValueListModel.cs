@@ -1,0 +1,7 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.Communication
+{
+    public class DataEntityCustomFieldValueListModel
+    {
+        public int Id { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.Communication
+{
+    public class EmailTypeModel : BaseCrudModel
+    {
+    }
+}

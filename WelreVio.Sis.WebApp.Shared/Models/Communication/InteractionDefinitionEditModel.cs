@@ -1,0 +1,15 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.Communication
+{
+    /// <summary>
+    /// An interaction definition; an email definition applies only to the email type (3).
+    /// Instructions are stored HTML-encoded.
+    /// </summary>
+    public class InteractionDefinitionEditModel : BaseCrudModel
+    {
+        public int InteractionTypeId { get; set; }
+
+        public int? EmailDefinitionId { get; set; }
+
+        public string? Instructions { get; set; }
+    }
+}

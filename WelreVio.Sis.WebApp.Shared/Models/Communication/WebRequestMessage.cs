@@ -1,0 +1,20 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.Communication
+{
+    /// <summary>
+    /// An incoming web message as read from the same route as <see cref="MessageModel"/>.
+    /// </summary>
+    public class WebRequestMessage
+    {
+        public int Id { get; set; }
+
+        public int SenderId { get; set; }
+
+        public int SenderEntityId { get; set; }
+
+        public string? SenderName { get; set; }
+
+        public string? Text { get; set; }
+
+        public DateTime DateAdded { get; set; }
+    }
+}

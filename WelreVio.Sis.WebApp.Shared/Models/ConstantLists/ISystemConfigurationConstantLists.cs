@@ -1,0 +1,24 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.ConstantLists
+{
+    /// <summary>
+    /// Fixed option lists of the system configuration module, with localized names.
+    /// </summary>
+    public interface ISystemConfigurationConstantLists
+    {
+        /// <summary>
+        /// Dashboard kinds; the ids are the values of
+        /// <see cref="SystemConfigurationConstantListsValues.DashboardTypesEnum"/>.
+        /// </summary>
+        List<SelectOptionModel> GetDashBoardTypes();
+
+        /// <summary>
+        /// Days of the week; the ids run 0 for Sunday to 6 for Saturday, as <see cref="DayOfWeek"/>.
+        /// </summary>
+        List<SelectOptionModel> GetDaysOfWeek(bool shortNames);
+
+        /// <summary>
+        /// Months of the year; the ids run 1 for January to 12 for December.
+        /// </summary>
+        List<SelectOptionModel> GetMonthsOfTheYear();
+    }
+}

@@ -1,0 +1,6 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.DocumentManagement
+{
+    public class DocumentStatusListModel : BaseCrudModel
+    {
+    }
+}

@@ -1,0 +1,18 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.FinancialAid;
+
+public class AwardingMethodEditModel
+{
+    public int Id { get; set; }
+
+    public string? Name { get; set; }
+
+    public string? Code { get; set; }
+
+    public string? CampusList { get; set; }
+
+    public List<int> SelectedCampuses { get; set; } = new();
+
+    public List<AwardingMethodFundEditModel> AwardingMethodFunds { get; set; } = new();
+
+    public string? SourceSystemRecordId { get; set; }
+}

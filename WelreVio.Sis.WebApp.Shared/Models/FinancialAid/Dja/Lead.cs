@@ -1,0 +1,6 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.FinancialAid.Dja;
+
+public class Lead
+{
+    public string? Url { get; set; }
+}

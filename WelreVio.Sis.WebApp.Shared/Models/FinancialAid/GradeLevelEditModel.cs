@@ -1,0 +1,14 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.FinancialAid;
+
+public class GradeLevelEditModel
+{
+    public int Id { get; set; }
+
+    public string? Name { get; set; }
+
+    public string? Code { get; set; }
+
+    public int YearInSchool { get; set; }
+
+    public string? SourceSystemRecordId { get; set; }
+}

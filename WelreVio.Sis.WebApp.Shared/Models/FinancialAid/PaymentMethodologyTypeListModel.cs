@@ -1,0 +1,8 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.FinancialAid;
+
+public class PaymentMethodologyTypeListModel
+{
+    public int Id { get; set; }
+
+    public string? Name { get; set; }
+}

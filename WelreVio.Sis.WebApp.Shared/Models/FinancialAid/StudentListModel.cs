@@ -1,0 +1,6 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.FinancialAid;
+
+public class StudentListModel
+{
+    public int Id { get; set; }
+}

@@ -1,0 +1,24 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.ReportingTools.Academics.ClearingHouse;
+
+public class ClearingHouseReportModel
+{
+    public string? AcademicTermDH { get; set; }
+
+    public int? CampusId { get; set; }
+
+    public int ClearingHouseConfigurationId { get; set; }
+
+    public DateTime? DateAdded { get; set; }
+
+    public int Id { get; set; }
+
+    public string? Name { get; set; }
+
+    public string? OriginalFileName { get; set; }
+
+    public string StandardReportFlagEH { get; set; } = string.Empty;
+
+    public string? StorageIdentifier { get; set; }
+
+    public int TermId { get; set; }
+}

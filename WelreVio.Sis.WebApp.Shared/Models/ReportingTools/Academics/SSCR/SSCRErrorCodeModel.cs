@@ -1,0 +1,6 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.ReportingTools.Academics.SSCR;
+
+public class SSCRErrorCodeModel
+{
+    public string? Code { get; set; }
+}

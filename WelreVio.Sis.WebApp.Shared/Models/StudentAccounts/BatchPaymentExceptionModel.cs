@@ -1,0 +1,24 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.StudentAccounts
+{
+    /// <summary>
+    /// A row of a payment batch that could not be added.
+    /// </summary>
+    public class BatchPaymentExceptionModel
+    {
+        public int Id { get; set; }
+
+        public int? StudentId { get; set; }
+
+        public string? StudentName { get; set; }
+
+        public string? StudentIdentifier { get; set; }
+
+        public decimal Amount { get; set; }
+
+        public string? Description { get; set; }
+
+        public string? Notes { get; set; }
+
+        public string? Message { get; set; }
+    }
+}

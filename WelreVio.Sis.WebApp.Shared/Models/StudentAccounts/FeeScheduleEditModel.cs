@@ -1,0 +1,20 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.StudentAccounts
+{
+    /// <summary>
+    /// A fee schedule with its versions.
+    /// </summary>
+    public class FeeScheduleEditModel
+    {
+        public int Id { get; set; }
+
+        public string Name { get; set; } = string.Empty;
+
+        public string? Code { get; set; }
+
+        public bool IsActive { get; set; }
+
+        public int BillingMethodId { get; set; }
+
+        public List<FeeScheduleVersionModel> FeeScheduleVersions { get; set; } = new();
+    }
+}

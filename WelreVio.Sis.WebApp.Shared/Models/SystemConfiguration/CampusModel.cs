@@ -1,0 +1,57 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
+
+/// <summary>
+/// One campus as edited.
+/// </summary>
+public class CampusModel
+{
+    public int Id { get; set; }
+
+    public string? Name { get; set; }
+
+    public string? Code { get; set; }
+
+    public bool IsActive { get; set; }
+
+    public string? Address { get; set; }
+
+    public string? Address2 { get; set; }
+
+    public string? City { get; set; }
+
+    public string? State { get; set; }
+
+    public string? Zip { get; set; }
+
+    public int? CountryId { get; set; }
+
+    public string? TimeZone { get; set; }
+
+    public string? TaxpayerId { get; set; }
+
+    public string? TccNumber { get; set; }
+
+    public string? OPEID { get; set; }
+
+    public string? GlMapCode { get; set; }
+
+    public string? SourceSystemRecordId { get; set; }
+
+    public bool EnableInternationalFields { get; set; }
+
+    public bool SendToSevis { get; set; }
+
+    public string? SevisSchoolCode { get; set; }
+
+    public string? SevisSiteName { get; set; }
+
+    public string? SevisEvProgramName { get; set; }
+
+    public string? SevisPDSOIdentifier { get; set; }
+
+    public int? SevisPDSOResponsibleOfficerId { get; set; }
+
+    public bool RequirePdsoReview { get; set; }
+
+    public bool SevisNotificationFlag { get; set; }
+}

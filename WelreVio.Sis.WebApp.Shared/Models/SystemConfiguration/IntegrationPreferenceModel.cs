@@ -1,0 +1,12 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration
+{
+    /// <summary>
+    /// One integration preference (a provider or system that can be configured).
+    /// </summary>
+    public class IntegrationPreferenceModel
+    {
+        public int Id { get; set; }
+
+        public string? Code { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration.WorkflowModels;
+
+/// <summary>
+/// An action that adds a document to the student.
+/// </summary>
+public class ActionAddDocumentModel : ActionModel
+{
+    public int DocumentDefinitionId { get; set; }
+
+    public int DocumentStatusId { get; set; }
+
+    public string? Notes { get; set; }
+
+    public int? DateDueCount { get; set; }
+}

@@ -1,0 +1,9 @@
+using WelreVio.Sis.WebApp.Shared.Models.Academics;
+using WelreVio.Sis.WebApp.Shared.Services;
+
+namespace WelreVio.Sis.WebApp.Shared.Services.Academics;
+
+public interface IActivityDefinitionsService : ICrudService<ActivityDefinitionListModel, ActivityDefinitionEditModel>
+{
+    Task<List<StudentActivityModel>?> GetStudentsByActivityAsync(int activityId);
+}

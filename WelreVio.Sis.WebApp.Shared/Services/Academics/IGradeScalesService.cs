@@ -1,0 +1,9 @@
+using WelreVio.Sis.WebApp.Shared.Models.Academics;
+using WelreVio.Sis.WebApp.Shared.Services;
+
+namespace WelreVio.Sis.WebApp.Shared.Services.Academics;
+
+public interface IGradeScalesService : ICrudService<GradeScaleListModel, GradeScaleEditModel>
+{
+    Task<IEnumerable<LetterGradeEditModel>?> GetAllLetterGradesAsync();
+}

@@ -1,0 +1,8 @@
+using WelreVio.Sis.WebApp.Shared.Models.Academics;
+using WelreVio.Sis.WebApp.Shared.Services;
+
+namespace WelreVio.Sis.WebApp.Shared.Services.Academics;
+
+public interface ISubjectAreasService : ICrudService<SubjectAreaListModel, SubjectAreaEditModel>
+{
+}

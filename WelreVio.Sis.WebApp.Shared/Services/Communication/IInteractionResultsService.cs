@@ -1,0 +1,11 @@
+using WelreVio.Sis.WebApp.Shared.Models.Communication;
+
+namespace WelreVio.Sis.WebApp.Shared.Services.Communication
+{
+    /// <summary>
+    /// Interaction results.
+    /// </summary>
+    public interface IInteractionResultsService : ICrudService<InteractionResultListModel, InteractionResultEditModel>
+    {
+    }
+}

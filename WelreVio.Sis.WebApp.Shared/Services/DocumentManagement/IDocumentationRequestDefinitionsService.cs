@@ -1,0 +1,11 @@
+using WelreVio.Sis.WebApp.Shared.Models.DocumentManagement;
+
+namespace WelreVio.Sis.WebApp.Shared.Services.DocumentManagement
+{
+    /// <summary>
+    /// Documentation request definitions.
+    /// </summary>
+    public interface IDocumentationRequestDefinitionsService : ICrudService<DocumentationRequestDefinitionListModel, DocumentationRequestDefinitionEditModel>
+    {
+    }
+}

@@ -1,0 +1,7 @@
+using WelreVio.Sis.WebApp.Shared.Models.FinancialAid;
+
+namespace WelreVio.Sis.WebApp.Shared.Services.FinancialAid;
+
+public interface ICostTypesService : ICrudService<CostTypeListModel, CostTypeListModel>
+{
+}

@@ -1,0 +1,10 @@
+namespace WelreVio.Web.Shared.Framework
+{
+    /// <summary>One saved grid view in the view list of GridSettingsComponent.</summary>
+    public sealed class GridViewOption
+    {
+        public string Text { get; set; } = string.Empty;
+
+        public string Value { get; set; } = string.Empty;
+    }
+}

@@ -1,0 +1,567 @@
+// Stands in for the Telerik UI for Blazor product: tooltip, splitter, stack and tile layouts, media query, animation container, popup, wizard, tool bar, avatar and calendar in plain markup.
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.AspNetCore.Components.Web;
+using Microsoft.JSInterop;
+
+namespace Telerik.Blazor.Components
+{
+    public class TooltipTemplateContext
+    {
+        public Dictionary<string, string> DataAttributes { get; set; } = new Dictionary<string, string>();
+    }
+
+    /// <summary>Shows its template beside the page as a help note (no pointer tracking in this stand-in).</summary>
+    public class TelerikTooltip : ComponentBase
+    {
+        [Parameter] public string TargetSelector { get; set; }
+        [Parameter] public string Id { get; set; }
+        [Parameter] public TooltipPosition Position { get; set; }
+        [Parameter] public TooltipShowEvent ShowOn { get; set; }
+        [Parameter] public RenderFragment<TooltipTemplateContext> Template { get; set; }
+        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> AdditionalAttributes { get; set; }
+
+        protected override void BuildRenderTree(RenderTreeBuilder b)
+        {
+            if (Template == null)
+            {
+                return;
+            }
+
+            b.OpenElement(0, "div");
+            b.AddMultipleAttributes(1, AdditionalAttributes);
+            b.AddAttribute(2, "id", Id);
+            b.AddAttribute(3, "class", "k-tooltip-content small text-muted");
+            b.AddAttribute(4, "role", "tooltip");
+            b.AddContent(5, Template(new TooltipTemplateContext()));
+            b.CloseElement();
+        }
+    }
+
+    public class TelerikSplitter : ComponentBase
+    {
+        /// <summary>Attributes the page sets that this stand-in does not act on.</summary>
+        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> AdditionalAttributes { get; set; }
+
+        [Parameter] public SplitterOrientation Orientation { get; set; }
+        [Parameter] public string Width { get; set; }
+        [Parameter] public string Height { get; set; }
+        [Parameter] public RenderFragment SplitterPanes { get; set; }
+
+        protected override void BuildRenderTree(RenderTreeBuilder b)
+        {
+            b.OpenElement(0, "div");
+            b.AddAttribute(1, "class", "k-splitter");
+            b.AddAttribute(2, "style", $"display:flex;flex-direction:row;width:{Width ?? "100%"};height:{Height ?? "auto"}");
+            b.AddContent(3, SplitterPanes);
+            b.CloseElement();
+        }
+    }
+
+    public class SplitterPane : ComponentBase
+    {
+        /// <summary>Attributes the page sets that this stand-in does not act on.</summary>
+        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> AdditionalAttributes { get; set; }
+
+        private bool _collapsed;
+
+        [Parameter] public string Size { get; set; }
+        [Parameter] public string Max { get; set; }
+        [Parameter] public bool Collapsible { get; set; }
+        [Parameter] public bool Resizable { get; set; } = true;
+        [Parameter] public string Class { get; set; }
+        [Parameter] public RenderFragment ChildContent { get; set; }
+
+        protected override void BuildRenderTree(RenderTreeBuilder b)
+        {
+            b.OpenElement(0, "div");
+            b.AddAttribute(1, "class", $"k-pane {Class}".Trim());
+            b.AddAttribute(2, "style", _collapsed ? "flex:0 0 1.5rem;overflow:hidden" : Size != null ? $"flex:0 0 {Size};max-width:{Max ?? "none"};overflow:auto" : "flex:1 1 auto;overflow:auto");
+            if (Collapsible)
+            {
+                b.OpenElement(3, "button");
+                b.AddAttribute(4, "type", "button");
+                b.AddAttribute(5, "class", "btn btn-sm btn-link");
+                b.AddAttribute(6, "onclick", EventCallback.Factory.Create(this, () => _collapsed = !_collapsed));
+                b.AddContent(7, _collapsed ? "›" : "‹");
+                b.CloseElement();
+            }
+
+            if (!_collapsed)
+            {
+                b.AddContent(8, ChildContent);
+            }
+
+            b.CloseElement();
+        }
+    }
+
+    public class TelerikStackLayout : ComponentBase
+    {
+        /// <summary>Attributes the page sets that this stand-in does not act on.</summary>
+        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> AdditionalAttributes { get; set; }
+
+        [Parameter] public StackLayoutOrientation Orientation { get; set; }
+        [Parameter] public StackLayoutHorizontalAlign HorizontalAlign { get; set; }
+        [Parameter] public string Spacing { get; set; }
+        [Parameter] public string Width { get; set; }
+        [Parameter] public string Height { get; set; }
+        [Parameter] public RenderFragment ChildContent { get; set; }
+
+        protected override void BuildRenderTree(RenderTreeBuilder b)
+        {
+            b.OpenElement(0, "div");
+            b.AddAttribute(1, "class", "k-stack-layout");
+            b.AddAttribute(2, "style", $"display:flex;flex-direction:column;align-items:flex-start;gap:{Spacing ?? "0"};width:{Width ?? "auto"};height:{Height ?? "auto"}");
+            b.AddContent(3, ChildContent);
+            b.CloseElement();
+        }
+    }
+
+    public class TileLayoutResizeEventArgs
+    {
+        public string Id { get; set; }
+        public int ColSpan { get; set; }
+        public int RowSpan { get; set; }
+    }
+
+    public class TileLayoutReorderEventArgs
+    {
+        public string Id { get; set; }
+        public int OldIndex { get; set; }
+        public int NewIndex { get; set; }
+    }
+
+    public class TelerikTileLayout : ComponentBase
+    {
+        /// <summary>Attributes the page sets that this stand-in does not act on.</summary>
+        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> AdditionalAttributes { get; set; }
+
+        [Parameter] public int Columns { get; set; } = 1;
+        [Parameter] public string ColumnWidth { get; set; }
+        [Parameter] public string RowHeight { get; set; }
+        [Parameter] public string ColumnSpacing { get; set; }
+        [Parameter] public string RowSpacing { get; set; }
+        [Parameter] public string Width { get; set; }
+        [Parameter] public bool Resizable { get; set; }
+        [Parameter] public bool Reorderable { get; set; }
+        [Parameter] public EventCallback<TileLayoutResizeEventArgs> OnResize { get; set; }
+        [Parameter] public EventCallback<TileLayoutReorderEventArgs> OnReorder { get; set; }
+        [Parameter] public RenderFragment TileLayoutItems { get; set; }
+
+        protected override void BuildRenderTree(RenderTreeBuilder b)
+        {
+            b.OpenElement(0, "div");
+            b.AddAttribute(1, "class", "k-tilelayout");
+            b.AddAttribute(2, "style", $"display:grid;grid-template-columns:repeat({Math.Max(Columns, 1)},minmax(0,1fr));grid-auto-rows:minmax({RowHeight ?? "auto"},auto);column-gap:{ColumnSpacing ?? "1rem"};row-gap:{RowSpacing ?? "1rem"};width:{Width ?? "100%"}");
+            b.AddContent(3, TileLayoutItems);
+            b.CloseElement();
+        }
+    }
+
+    public class TileLayoutItem : ComponentBase
+    {
+        /// <summary>Attributes the page sets that this stand-in does not act on.</summary>
+        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> AdditionalAttributes { get; set; }
+
+        [Parameter] public string Id { get; set; }
+        [Parameter] public int ColSpan { get; set; } = 1;
+        [Parameter] public int RowSpan { get; set; } = 1;
+        [Parameter] public bool Visible { get; set; } = true;
+        [Parameter] public RenderFragment HeaderTemplate { get; set; }
+        [Parameter] public RenderFragment Content { get; set; }
+
+        protected override void BuildRenderTree(RenderTreeBuilder b)
+        {
+            if (!Visible)
+            {
+                return;
+            }
+
+            b.OpenElement(0, "div");
+            b.AddAttribute(1, "id", Id);
+            b.AddAttribute(2, "class", "k-tilelayout-item k-card card");
+            b.AddAttribute(3, "style", $"grid-column:span {ColSpan};grid-row:span {RowSpan};overflow:auto");
+            if (HeaderTemplate != null)
+            {
+                b.OpenElement(4, "div");
+                b.AddAttribute(5, "class", "k-tilelayout-item-header k-card-header card-header");
+                b.AddContent(6, HeaderTemplate);
+                b.CloseElement();
+            }
+
+            b.OpenElement(7, "div");
+            b.AddAttribute(8, "class", "k-tilelayout-item-body k-card-body card-body");
+            b.AddContent(9, Content);
+            b.CloseElement();
+            b.CloseElement();
+        }
+    }
+
+    /// <summary>Tells whether a CSS media query matches the browser window.</summary>
+    public class TelerikMediaQuery : ComponentBase
+    {
+        /// <summary>Attributes the page sets that this stand-in does not act on.</summary>
+        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> AdditionalAttributes { get; set; }
+
+        private string _asked;
+
+        [Inject] private IJSRuntime JS { get; set; }
+
+        [Parameter] public string Media { get; set; }
+        [Parameter] public EventCallback<bool> OnChange { get; set; }
+
+        protected override async Task OnAfterRenderAsync(bool firstRender)
+        {
+            if (Media == null || Media == _asked)
+            {
+                return;
+            }
+
+            _asked = Media;
+            try
+            {
+                bool matches = await JS.InvokeAsync<bool>("eval", $"window.matchMedia({System.Text.Json.JsonSerializer.Serialize(Media)}).matches");
+                await OnChange.InvokeAsync(matches);
+            }
+            catch (JSException)
+            {
+            }
+            catch (InvalidOperationException)
+            {
+            }
+        }
+    }
+
+    public class TelerikAnimationContainer : ComponentBase
+    {
+        /// <summary>Attributes the page sets that this stand-in does not act on.</summary>
+        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> AdditionalAttributes { get; set; }
+
+        private bool _shown;
+
+        [Parameter] public AnimationType AnimationType { get; set; }
+        [Parameter] public int AnimationDuration { get; set; }
+        [Parameter] public string ParentInlineStyle { get; set; }
+        [Parameter] public string Class { get; set; }
+        [Parameter] public RenderFragment ChildContent { get; set; }
+
+        public Task ShowAsync()
+        {
+            _shown = true;
+            StateHasChanged();
+            return Task.CompletedTask;
+        }
+
+        public Task HideAsync()
+        {
+            _shown = false;
+            StateHasChanged();
+            return Task.CompletedTask;
+        }
+
+        public Task ToggleAsync() => _shown ? HideAsync() : ShowAsync();
+
+        protected override void BuildRenderTree(RenderTreeBuilder b)
+        {
+            if (!_shown)
+            {
+                return;
+            }
+
+            b.OpenElement(0, "div");
+            b.AddAttribute(1, "class", $"k-animation-container {Class}".Trim());
+            b.AddAttribute(2, "style", ParentInlineStyle);
+            b.AddContent(3, ChildContent);
+            b.CloseElement();
+        }
+    }
+
+    public class TelerikPopup : ComponentBase
+    {
+        /// <summary>Attributes the page sets that this stand-in does not act on.</summary>
+        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> AdditionalAttributes { get; set; }
+
+        private bool _shown;
+
+        [Parameter] public string AnchorSelector { get; set; }
+        [Parameter] public PopupAnchorHorizontalAlign AnchorHorizontalAlign { get; set; }
+        [Parameter] public PopupAnchorVerticalAlign AnchorVerticalAlign { get; set; }
+        [Parameter] public PopupHorizontalAlign HorizontalAlign { get; set; }
+        [Parameter] public PopupVerticalAlign VerticalAlign { get; set; }
+        [Parameter] public string Width { get; set; }
+        [Parameter] public string Height { get; set; }
+        [Parameter] public RenderFragment ChildContent { get; set; }
+
+        public void Show()
+        {
+            _shown = true;
+            StateHasChanged();
+        }
+
+        public void Hide()
+        {
+            _shown = false;
+            StateHasChanged();
+        }
+
+        protected override void BuildRenderTree(RenderTreeBuilder b)
+        {
+            if (!_shown)
+            {
+                return;
+            }
+
+            Modal.Open(b, 0, null, $"width:{Width ?? "auto"};min-height:{Height ?? "auto"}", false, "k-popup");
+            b.AddContent(1, ChildContent);
+            Modal.Close(b);
+        }
+    }
+
+    public class WizardStepChangeEventArgs
+    {
+        public int TargetIndex { get; set; }
+        public bool IsCancelled { get; set; }
+    }
+
+    public class TelerikWizard : ComponentBase
+    {
+        /// <summary>Attributes the page sets that this stand-in does not act on.</summary>
+        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> AdditionalAttributes { get; set; }
+
+        private readonly List<WizardStep> _steps = new List<WizardStep>();
+
+        [Parameter] public int Value { get; set; }
+        [Parameter] public EventCallback<int> ValueChanged { get; set; }
+        [Parameter] public EventCallback OnFinish { get; set; }
+        [Parameter] public string Class { get; set; }
+        [Parameter] public RenderFragment WizardSteps { get; set; }
+        [Parameter] public RenderFragment WizardSettings { get; set; }
+        [Parameter] public RenderFragment<int> WizardButtons { get; set; }
+
+        internal void Add(WizardStep step)
+        {
+            if (!_steps.Contains(step))
+            {
+                _steps.Add(step);
+                StateHasChanged();
+            }
+        }
+
+        internal bool IsCurrent(WizardStep step) => _steps.IndexOf(step) == Value;
+
+        private async Task GoAsync(int index)
+        {
+            if (index < 0 || index >= _steps.Count || _steps[index].Disabled)
+            {
+                return;
+            }
+
+            WizardStep current = _steps.ElementAtOrDefault(Value);
+            if (current != null)
+            {
+                var args = new WizardStepChangeEventArgs { TargetIndex = index };
+                await current.OnChange.InvokeAsync(args);
+                if (args.IsCancelled || (index > Value && current.Valid == false))
+                {
+                    return;
+                }
+            }
+
+            Value = index;
+            await ValueChanged.InvokeAsync(index);
+        }
+
+        protected override void BuildRenderTree(RenderTreeBuilder b)
+        {
+            b.OpenElement(0, "div");
+            b.AddAttribute(1, "class", $"k-wizard {Class}".Trim());
+            b.OpenElement(2, "ol");
+            b.AddAttribute(3, "class", "k-stepper");
+            b.AddAttribute(4, "style", "display:flex;gap:1rem;list-style:none;padding:0");
+            for (int i = 0; i < _steps.Count; i++)
+            {
+                int index = i;
+                b.OpenElement(5, "li");
+                b.OpenElement(6, "button");
+                b.AddAttribute(7, "type", "button");
+                b.AddAttribute(8, "class", $"btn btn-sm {(index == Value ? "btn-primary" : "btn-outline-secondary")}");
+                b.AddAttribute(9, "disabled", _steps[index].Disabled);
+                b.AddAttribute(10, "onclick", EventCallback.Factory.Create(this, () => GoAsync(index)));
+                b.AddContent(11, $"{(_steps[index].Text ?? (index + 1).ToString(System.Globalization.CultureInfo.CurrentCulture))}. {_steps[index].Label}");
+                b.CloseElement();
+                b.CloseElement();
+            }
+
+            b.CloseElement();
+            b.OpenComponent<CascadingValue<TelerikWizard>>(12);
+            b.AddAttribute(13, "Value", this);
+            b.AddAttribute(14, "IsFixed", true);
+            b.AddAttribute(15, "ChildContent", WizardSteps);
+            b.CloseComponent();
+            b.OpenElement(16, "div");
+            b.AddAttribute(17, "class", "k-wizard-buttons");
+            b.AddAttribute(18, "style", "display:flex;gap:.5rem;margin-top:1rem");
+            if (WizardButtons != null)
+            {
+                b.AddContent(19, WizardButtons(Value));
+            }
+            else
+            {
+                if (Value > 0)
+                {
+                    b.OpenElement(20, "button");
+                    b.AddAttribute(21, "type", "button");
+                    b.AddAttribute(22, "class", "k-button btn btn-secondary");
+                    b.AddAttribute(23, "onclick", EventCallback.Factory.Create(this, () => GoAsync(Value - 1)));
+                    b.AddContent(24, "Previous");
+                    b.CloseElement();
+                }
+
+                b.OpenElement(25, "button");
+                b.AddAttribute(26, "type", "button");
+                b.AddAttribute(27, "class", "k-button btn btn-primary");
+                b.AddAttribute(28, "onclick", EventCallback.Factory.Create(this, () => Value < _steps.Count - 1 ? GoAsync(Value + 1) : OnFinish.InvokeAsync()));
+                b.AddContent(29, Value < _steps.Count - 1 ? "Next" : "Done");
+                b.CloseElement();
+            }
+
+            b.CloseElement();
+            b.CloseElement();
+        }
+    }
+
+    public class WizardStep : ComponentBase
+    {
+        /// <summary>Attributes the page sets that this stand-in does not act on.</summary>
+        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> AdditionalAttributes { get; set; }
+
+        [CascadingParameter] private TelerikWizard Wizard { get; set; }
+
+        [Parameter] public string Label { get; set; }
+        [Parameter] public string Text { get; set; }
+        [Parameter] public bool Disabled { get; set; }
+        [Parameter] public bool? Valid { get; set; }
+        [Parameter] public EventCallback<WizardStepChangeEventArgs> OnChange { get; set; }
+        [Parameter] public RenderFragment Content { get; set; }
+
+        protected override void OnInitialized() => Wizard?.Add(this);
+
+        protected override void BuildRenderTree(RenderTreeBuilder b)
+        {
+            if (Wizard != null && !Wizard.IsCurrent(this))
+            {
+                return;
+            }
+
+            b.OpenElement(0, "div");
+            b.AddAttribute(1, "class", "k-wizard-step");
+            b.AddContent(2, Content);
+            b.CloseElement();
+        }
+    }
+
+    public class WizardStepperSettings : ComponentBase
+    {
+        /// <summary>Attributes the page sets that this stand-in does not act on.</summary>
+        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> AdditionalAttributes { get; set; }
+
+        [Parameter] public bool Linear { get; set; }
+    }
+
+    public class TelerikToolBar : TelerikContainerBase
+    {
+        protected override string Tag => "div";
+        protected override string CssClass => "k-toolbar";
+        protected override string Style => "display:flex;gap:.5rem;align-items:center;";
+    }
+
+    public class ToolBarButton : ComponentBase
+    {
+        /// <summary>Attributes the page sets that this stand-in does not act on.</summary>
+        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> AdditionalAttributes { get; set; }
+
+        [Parameter] public EventCallback<MouseEventArgs> OnClick { get; set; }
+        [Parameter] public bool Enabled { get; set; } = true;
+        [Parameter] public bool Visible { get; set; } = true;
+        [Parameter] public string Title { get; set; }
+        [Parameter] public string ThemeColor { get; set; }
+        [Parameter] public RenderFragment ChildContent { get; set; }
+
+        protected override void BuildRenderTree(RenderTreeBuilder b)
+        {
+            if (!Visible)
+            {
+                return;
+            }
+
+            b.OpenElement(0, "button");
+            b.AddAttribute(1, "type", "button");
+            b.AddAttribute(2, "class", $"k-button k-button-{ThemeColor ?? "base"}");
+            b.AddAttribute(3, "title", Title);
+            b.AddAttribute(4, "disabled", !Enabled);
+            b.AddAttribute(5, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, e => OnClick.InvokeAsync(e)));
+            b.AddContent(6, ChildContent);
+            b.CloseElement();
+        }
+    }
+
+    public class ToolBarTemplateItem : ComponentBase
+    {
+        /// <summary>Attributes the page sets that this stand-in does not act on.</summary>
+        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> AdditionalAttributes { get; set; }
+
+        [Parameter] public bool Visible { get; set; } = true;
+        [Parameter] public RenderFragment ChildContent { get; set; }
+
+        protected override void BuildRenderTree(RenderTreeBuilder b)
+        {
+            if (Visible)
+            {
+                b.AddContent(0, ChildContent);
+            }
+        }
+    }
+
+    public class TelerikAvatar : TelerikContainerBase
+    {
+        [Parameter] public AvatarType Type { get; set; }
+        protected override string Tag => "span";
+        protected override string CssClass => "k-avatar";
+    }
+
+    public class TelerikCalendar : ComponentBase
+    {
+        /// <summary>Attributes the page sets that this stand-in does not act on.</summary>
+        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> AdditionalAttributes { get; set; }
+
+        [Parameter] public DateTime Date { get; set; }
+        [Parameter] public EventCallback<DateTime> DateChanged { get; set; }
+        [Parameter] public DateTime Value { get; set; }
+        [Parameter] public EventCallback<DateTime> ValueChanged { get; set; }
+        [Parameter] public DateTime Min { get; set; }
+        [Parameter] public DateTime Max { get; set; }
+
+        protected override void BuildRenderTree(RenderTreeBuilder b)
+        {
+            DateTime shown = Value != default ? Value : Date;
+            b.OpenElement(0, "input");
+            b.AddAttribute(1, "type", "date");
+            b.AddAttribute(2, "class", "k-calendar form-control");
+            b.AddAttribute(3, "min", Min != default ? Min.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture) : null);
+            b.AddAttribute(4, "max", Max != default ? Max.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture) : null);
+            b.AddAttribute(5, "value", shown != default ? shown.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture) : null);
+            b.AddAttribute(6, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, async e =>
+            {
+                if (DateTime.TryParse(e.Value?.ToString(), System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime picked))
+                {
+                    Value = picked;
+                    Date = picked;
+                    await DateChanged.InvokeAsync(picked);
+                    await ValueChanged.InvokeAsync(picked);
+                }
+            }));
+            b.CloseElement();
+        }
+    }
+}
