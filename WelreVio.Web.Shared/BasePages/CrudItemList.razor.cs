@@ -45,8 +45,12 @@ namespace WelreVio.Sis.WebApp.Shared.BasePages
         /// </summary>
         [Parameter] public EventCallback<int> OnEditItem { get; set; }
 
-        /// <summary>Called with the loaded entries before the grid shows them.</summary>
-        [Parameter] public EventCallback<List<TList>> OnRefreshList { get; set; }
+        /// <summary>
+        /// Called with the loaded entries before the grid shows them, so the page can change them
+        /// (a delegate rather than an EventCallback: the page is not drawn again, and its handler
+        /// is found by type inference from the entity service).
+        /// </summary>
+        [Parameter] public Action<List<TList>>? OnRefreshList { get; set; }
 
         /// <summary>Height, in rem, of the page parts above and below the grid.</summary>
         [Parameter] public int HeightOffset { get; set; } = 15;
@@ -77,8 +81,18 @@ namespace WelreVio.Sis.WebApp.Shared.BasePages
                 return;
             }
 
-            var items = await EntityService.GetListAsync() ?? new List<TList>();
-            await OnRefreshList.InvokeAsync(items);
+            List<TList> items;
+            try
+            {
+                items = await EntityService.GetListAsync() ?? new List<TList>();
+            }
+            catch (HttpRequestException ex)
+            {
+                notifier?.ShowError(_loc["LOADING_FAILED"], ex.Message);
+                return;
+            }
+
+            OnRefreshList?.Invoke(items);
             _items = items;
         }
 

@@ -1,7 +1,7 @@
 namespace WelreVio.Web.Shared.Framework
 {
     /// <summary>One saved grid view in the view list of GridSettingsComponent.</summary>
-    public sealed class GridViewOption
+    internal sealed class GridViewOption
     {
         public string Text { get; set; } = string.Empty;
 

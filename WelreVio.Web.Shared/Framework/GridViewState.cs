@@ -8,7 +8,7 @@ namespace WelreVio.Web.Shared.Framework
     /// The part of a grid's state a saved view keeps: sorting, grouping, filters and page size,
     /// in a form that is stored as JSON.
     /// </summary>
-    public sealed class GridViewState
+    internal sealed class GridViewState
     {
         public List<SortEntry> Sorts { get; set; } = new();
 

@@ -85,6 +85,13 @@ namespace Telerik.Blazor.Components.Grid.State
     }
 }
 
+namespace Telerik.Blazor.Components.Grid.GridExcelExport
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
 namespace Telerik.Blazor.Components.Grid.Models.TableState
 {
     internal static class NamespaceAnchor

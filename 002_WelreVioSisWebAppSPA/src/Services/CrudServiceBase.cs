@@ -11,7 +11,7 @@ namespace WelreVio.Sis.WebApp.SPA.Services
     public abstract class CrudServiceBase<TList, TEdit> : ICrudService<TList, TEdit>
     {
         protected readonly HttpClient HttpClient;
-        protected readonly string ControllerName;
+        protected string ControllerName;
 
         /// <summary>
         /// Set in the constructor of a service whose controller also accepts collections of items;

@@ -16,4 +16,14 @@ public class ApplicantActivityLogModel
     public int? NewStatusId { get; set; }
 
     public int StatusTypeId { get; set; }
+
+    public string? Comment { get; set; }
+
+    public string? PreviousStatusName { get; set; }
+
+    public string? NewStatusName { get; set; }
+
+    public string? ByUserName { get; set; }
+
+    public string? Reason { get; set; }
 }

@@ -6,4 +6,10 @@ namespace WelreVio.Sis.WebApp.Shared.Models.Admissions;
 public class ApplicantChangeLogModel
 {
     public int Id { get; set; }
+
+    public string? PropertyName { get; set; }
+
+    public string? PreviousValue { get; set; }
+
+    public string? NewValue { get; set; }
 }

@@ -90,4 +90,8 @@ public class ApplicantEditModel
     public List<ApplicantTransferInstitutionModel> ApplicantInstitutions { get; set; } = [];
 
     public List<ApplicantTransferCourseModel> ApplicantCourses { get; set; } = [];
+
+    public string? HighSchoolName { get; set; }
+
+    public int? HighSchoolGradYear { get; set; }
 }

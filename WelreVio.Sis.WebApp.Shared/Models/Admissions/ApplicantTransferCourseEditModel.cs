@@ -26,4 +26,12 @@ public class ApplicantTransferCourseEditModel
     public decimal TransferCreditHours { get; set; }
 
     public decimal TransferClockHours { get; set; }
+
+    public string? EquivalentCourseName { get; set; }
+
+    public decimal? NumericGrade { get; set; }
+
+    public string? Comments { get; set; }
+
+    public bool Accepted { get; set; }
 }

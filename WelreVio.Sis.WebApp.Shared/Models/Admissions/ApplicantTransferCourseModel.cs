@@ -16,4 +16,16 @@ public class ApplicantTransferCourseModel
     public string? Name { get; set; }
 
     public bool Accepted { get; set; }
+
+    public string? TransferCourseCode { get; set; }
+
+    public string? TransferCourseName { get; set; }
+
+    public string? EquivalentCourseCode { get; set; }
+
+    public string? TermName { get; set; }
+
+    public decimal TransferCreditHours { get; set; }
+
+    public decimal TransferClockHours { get; set; }
 }

@@ -18,4 +18,8 @@ public class ApplicantTransferInstitutionEditModel
     public DateTime? DateEnrolled { get; set; }
 
     public DateTime? LastDateAttended { get; set; }
+
+    public decimal? Gpa { get; set; }
+
+    public string? Major { get; set; }
 }

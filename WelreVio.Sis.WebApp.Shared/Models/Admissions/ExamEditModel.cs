@@ -20,4 +20,6 @@ public class ExamEditModel
     public decimal? MinimumPercentage { get; set; }
 
     public List<ExamModuleEditModel> ExamModules { get; set; } = [];
+
+    public int? AttemptsAllowed { get; set; }
 }

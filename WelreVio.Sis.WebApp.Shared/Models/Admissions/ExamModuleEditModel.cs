@@ -10,4 +10,12 @@ public class ExamModuleEditModel
     public int ExamId { get; set; }
 
     public int ViewModelId { get; set; }
+
+    public string? Name { get; set; }
+
+    public int TotalQuestions { get; set; }
+
+    public decimal? MinimumPercentage { get; set; }
+
+    public decimal? Weight { get; set; }
 }

@@ -16,4 +16,8 @@ public class LeadApplicationEditModel
     public int? ReminderEmailDefinitionId { get; set; }
 
     public List<LeadApplicationPageListModel> LeadApplicationPages { get; set; } = [];
+
+    public string? Name { get; set; }
+
+    public string? Code { get; set; }
 }

@@ -18,4 +18,8 @@ public class LeadApplicationFieldModel
     public int? CustomFieldId { get; set; }
 
     public bool EnabledForAdmissions { get; set; }
+
+    public bool RequiredBeforeContinue { get; set; }
+
+    public bool RequiredBeforeSubmit { get; set; }
 }

@@ -14,4 +14,6 @@ public class LeadApplicationPageEditModel
     public int NumberOfColumns { get; set; }
 
     public List<LeadApplicationFieldModel> LeadApplicationFields { get; set; } = [];
+
+    public string? MenuText { get; set; }
 }

@@ -10,4 +10,8 @@ public class LeadApplicationPageListModel
     public string? PageTitle { get; set; }
 
     public int PageSequence { get; set; }
+
+    public string? MenuText { get; set; }
+
+    public int NumberOfColumns { get; set; }
 }

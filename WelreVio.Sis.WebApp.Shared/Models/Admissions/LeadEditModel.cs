@@ -44,4 +44,34 @@ public class LeadEditModel
     public int? MaritalStatusId { get; set; }
 
     public bool SkipDuplicateCheck { get; set; }
+
+    public string? Title { get; set; }
+
+    public string? FirstName { get; set; }
+
+    public string? MiddleName { get; set; }
+
+    public string? LastName { get; set; }
+
+    public string? AdditionalLastName { get; set; }
+
+    public string? PreferredName { get; set; }
+
+    public string? Suffix { get; set; }
+
+    public DateTime? BirthDate { get; set; }
+
+    public string? Address { get; set; }
+
+    public string? Address2 { get; set; }
+
+    public string? City { get; set; }
+
+    public string? State { get; set; }
+
+    public string? PhoneNumber { get; set; }
+
+    public string? EmailAddress { get; set; }
+
+    public string? PersonalEmailAddress { get; set; }
 }

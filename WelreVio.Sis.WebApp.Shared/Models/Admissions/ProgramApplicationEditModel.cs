@@ -28,4 +28,6 @@ public class ProgramApplicationEditModel
     public List<ReferenceItemModel> Programs { get; set; } = [];
 
     public List<ProgramApplicationPageListModel> ProgramApplicationPages { get; set; } = [];
+
+    public decimal? ApplicationFeeAmount { get; set; }
 }

@@ -14,4 +14,10 @@ public class ProgramApplicationFieldModel
     public int? CustomFieldId { get; set; }
 
     public bool EnabledForAdmissions { get; set; }
+
+    public string? PropertyLabel { get; set; }
+
+    public bool RequiredBeforeContinue { get; set; }
+
+    public bool RequiredBeforeSubmit { get; set; }
 }

@@ -12,4 +12,8 @@ public class ProgramApplicationPageEditModel
     public int PageSequence { get; set; }
 
     public List<ProgramApplicationFieldModel> ProgramApplicationFields { get; set; } = [];
+
+    public string? MenuText { get; set; }
+
+    public int NumberOfColumns { get; set; }
 }

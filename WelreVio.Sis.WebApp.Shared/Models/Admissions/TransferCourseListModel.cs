@@ -16,4 +16,8 @@ public class TransferCourseListModel
     public decimal? CreditHours { get; set; }
 
     public decimal? ClockHours { get; set; }
+
+    public string? EquivalentCourseCode { get; set; }
+
+    public string? EquivalentCourseName { get; set; }
 }

@@ -13,7 +13,7 @@ namespace WelreVio.Sis.WebApp.Shared.Models.StudentAccounts
 
         public decimal Balance { get; set; }
 
-        public int FundId { get; set; }
+        public int? FundId { get; set; }
 
         public double InterestRate { get; set; }
 

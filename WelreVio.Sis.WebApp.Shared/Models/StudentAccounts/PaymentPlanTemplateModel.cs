@@ -13,7 +13,7 @@ namespace WelreVio.Sis.WebApp.Shared.Models.StudentAccounts
 
         public bool IsActive { get; set; }
 
-        public int? FundId { get; set; }
+        public int FundId { get; set; }
 
         public double InterestRate { get; set; }
 
@@ -23,7 +23,7 @@ namespace WelreVio.Sis.WebApp.Shared.Models.StudentAccounts
 
         public int? Days { get; set; }
 
-        public int? NumberOfPayments { get; set; }
+        public int NumberOfPayments { get; set; }
 
         public List<PaymentPlanTemplateDetailModel>? PaymentPlanTemplateDetails { get; set; }
     }

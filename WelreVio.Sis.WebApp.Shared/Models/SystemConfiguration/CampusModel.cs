@@ -53,5 +53,5 @@ public class CampusModel
 
     public bool RequirePdsoReview { get; set; }
 
-    public bool SevisNotificationFlag { get; set; }
+    public string? SevisNotificationFlag { get; set; }
 }

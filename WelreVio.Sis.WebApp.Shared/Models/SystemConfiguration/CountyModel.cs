@@ -19,5 +19,5 @@ public class CountyModel
 
     public bool IsDelete { get; set; }
 
-    public List<MunicipalityModel> Municipalities { get; set; } = new();
+    public List<CountyMunicipalityModel> Municipalities { get; set; } = new();
 }

@@ -8,5 +8,13 @@ namespace WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration
         public int Id { get; set; }
 
         public string? Code { get; set; }
+
+        public string? Name { get; set; }
+
+        public bool IsDefault { get; set; }
+
+        public bool IsEnabled { get; set; }
+
+        public List<IntegrationPreferenceCustomFieldModel> CustomFields { get; set; } = new();
     }
 }

@@ -19,5 +19,5 @@ public class MunicipalityModel
 
     public bool IsDelete { get; set; }
 
-    public List<CountyModel> Counties { get; set; } = new();
+    public List<CountyMunicipalityModel> Counties { get; set; } = new();
 }

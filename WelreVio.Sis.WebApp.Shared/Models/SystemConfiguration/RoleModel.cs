@@ -9,7 +9,7 @@ public class RoleModel
 
     public string? Name { get; set; }
 
-    public int? RoleTypeId { get; set; }
+    public int RoleTypeId { get; set; }
 
     public string? AdvisementArea { get; set; }
 

@@ -18,5 +18,5 @@ public class StatusModel
 
     public int? DateValidationDaysLimit { get; set; }
 
-    public DateTime? DateObsolete { get; set; }
+    public DateTimeOffset? DateObsolete { get; set; }
 }

@@ -15,6 +15,8 @@ public class StudentPortalOptionsModel
 
     public string? StudentPortalLmsSystemType { get; set; }
 
+    public LmsSystemType StudentPortalLmsSystemTypeValue { get; set; }
+
     public bool StudentPortalAllowStudentRegistration { get; set; }
 
     public bool StudentPortalRegistrationMustBeReviewed { get; set; }

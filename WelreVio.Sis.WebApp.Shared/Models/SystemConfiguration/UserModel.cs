@@ -43,5 +43,5 @@ public class UserModel
 
     public bool UniqueRolesPerInstitution { get; set; }
 
-    public List<InstitutionModel> InstitutionList { get; set; } = new();
+    public List<int> InstitutionList { get; set; } = new();
 }

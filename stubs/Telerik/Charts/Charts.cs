@@ -39,6 +39,8 @@ namespace Telerik.Blazor.Components
 
         internal void Changed() => InvokeAsync(StateHasChanged);
 
+        public void Refresh() => StateHasChanged();
+
         protected override void BuildRenderTree(RenderTreeBuilder b)
         {
             b.OpenElement(0, "div");

@@ -5,6 +5,24 @@ namespace Telerik.DataSource.Extensions
 {
     public static class QueryableExtensions
     {
+        private static Type ElementType(IEnumerable source) =>
+            source?.GetType().GetInterfaces().Concat(new[] { source.GetType() })
+                .Where(t => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(IEnumerable<>))
+                .Select(t => t.GetGenericArguments()[0])
+                .FirstOrDefault() ?? typeof(object);
+
+        /// <summary>A List of the source's element type, so callers can cast Data back to IEnumerable of their model.</summary>
+        private static IList ToTypedList(IEnumerable<object> items, Type elementType)
+        {
+            var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(elementType));
+            foreach (object item in items)
+            {
+                list.Add(item);
+            }
+
+            return list;
+        }
+
         /// <summary>Filters, sorts, groups and pages <paramref name="source"/> as <paramref name="request"/> says.</summary>
         public static DataSourceResult ToDataSourceResult(this IEnumerable source, DataSourceRequest request)
         {
@@ -27,7 +45,7 @@ namespace Telerik.DataSource.Extensions
 
             IEnumerable data = request.Groups != null && request.Groups.Count > 0
                 ? DataSourceEngine.Group(page, request.Groups)
-                : page.ToList();
+                : ToTypedList(page, ElementType(source));
             return new DataSourceResult { Data = data, Total = total };
         }
     }

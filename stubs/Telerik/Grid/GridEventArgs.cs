@@ -54,6 +54,13 @@ namespace Telerik.Blazor.Components
         public TItem InsertedItem { get; set; }
     }
 
+    public class GridStateContainer
+    {
+        public List<SortDescriptor> SortDescriptors { get; set; }
+        public List<IFilterDescriptor> FilterDescriptors { get; set; }
+        public IFilterDescriptor SearchFilter { get; set; }
+    }
+
     public class GridStateEventArgs<TItem>
     {
         public GridState<TItem> GridState { get; set; }

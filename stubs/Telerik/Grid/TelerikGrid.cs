@@ -182,7 +182,23 @@ namespace Telerik.Blazor.Components
             StateHasChanged();
         }
 
-        public IEnumerable<TItem> SelectedItemsInGrid => _selected;
+        /// <summary>The sorts, filters and search the grid applies now.</summary>
+        public GridStateContainer StateContainer => new GridStateContainer
+        {
+            SortDescriptors = _state.SortDescriptors.ToList(),
+            FilterDescriptors = _state.FilterDescriptors.ToList(),
+            SearchFilter = _state.SearchFilter
+        };
+
+        public async Task SortBy(string field, ListSortDirection direction)
+        {
+            _state.SortDescriptors.Clear();
+            _state.SortDescriptors.Add(new SortDescriptor(field, direction));
+            await InvokeAsync(() => StateChangedAsync("SortDescriptors"));
+        }
+
+        /// <summary>The HTML table already sizes its columns to their content.</summary>
+        public Task AutoFitAllColumnsAsync() => Task.CompletedTask;
 
         // ---------------------------------------------------------------- data
 
@@ -354,6 +370,7 @@ namespace Telerik.Blazor.Components
         private async Task SelectionChangedAsync()
         {
             _lastSelectedParameter = _selected.ToList();
+            SelectedItems = _lastSelectedParameter;
             await SelectedItemsChanged.InvokeAsync(_lastSelectedParameter);
             StateHasChanged();
         }

@@ -43,8 +43,13 @@ namespace Telerik.Blazor.Components
         [Parameter] public string GroupField { get; set; }
         [Parameter] public RenderFragment<TItem> ItemTemplate { get; set; }
 
+        private ElementReference _select;
+
         /// <summary>Whether an empty choice heads the list.</summary>
         protected virtual bool AllowEmpty => true;
+
+        /// <summary>Puts the focus on the list so the user can choose (a native list opens from there).</summary>
+        public void Open() => _ = _select.FocusAsync().AsTask();
 
         protected override void BuildRenderTree(RenderTreeBuilder b)
         {
@@ -57,6 +62,7 @@ namespace Telerik.Blazor.Components
                 int index = int.TryParse(e.Value?.ToString(), out int i) ? i : -1;
                 return SetValueAsync(index >= 0 && index < items.Count ? ValueOf(items[index]) : default);
             }));
+            b.AddElementReferenceCapture(21, r => _select = r);
             if (AllowEmpty || selectedIndex < 0)
             {
                 b.OpenElement(10, "option");
@@ -285,6 +291,12 @@ namespace Telerik.Blazor.Components
         [Parameter] public string ListWidth { get; set; }
         [Parameter] public string ListHeight { get; set; }
         [Parameter] public bool ShowClearButton { get; set; } = true;
+
+        public void Open()
+        {
+            _open = true;
+            StateHasChanged();
+        }
 
         private List<TItem> Source => OnRead.HasDelegate ? _readItems ?? new List<TItem>() : Items;
 

@@ -132,8 +132,24 @@ namespace Telerik.Blazor.Components
         public int NewIndex { get; set; }
     }
 
+    public class TileLayoutItemState
+    {
+        public string Id { get; set; }
+        public int Order { get; set; }
+        public int ColSpan { get; set; }
+        public int RowSpan { get; set; }
+        public bool Visible { get; set; } = true;
+    }
+
+    public class TileLayoutState
+    {
+        public TileLayoutItemState[] ItemStates { get; set; } = Array.Empty<TileLayoutItemState>();
+    }
+
     public class TelerikTileLayout : ComponentBase
     {
+        private readonly List<TileLayoutItem> _items = new List<TileLayoutItem>();
+
         /// <summary>Attributes the page sets that this stand-in does not act on.</summary>
         [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> AdditionalAttributes { get; set; }
 
@@ -149,18 +165,103 @@ namespace Telerik.Blazor.Components
         [Parameter] public EventCallback<TileLayoutReorderEventArgs> OnReorder { get; set; }
         [Parameter] public RenderFragment TileLayoutItems { get; set; }
 
+        internal void Add(TileLayoutItem item)
+        {
+            if (!_items.Contains(item))
+            {
+                item.Order = _items.Count == 0 ? 0 : _items.Max(i => i.Order) + 1;
+                _items.Add(item);
+            }
+        }
+
+        internal void Remove(TileLayoutItem item) => _items.Remove(item);
+
+        private List<TileLayoutItem> Ordered => _items.OrderBy(i => i.Order).ToList();
+
+        /// <summary>Order, spans and visibility of each tile, in the order the tiles were declared.</summary>
+        public TileLayoutState GetState() => new TileLayoutState
+        {
+            ItemStates = _items.Select(i => new TileLayoutItemState
+            {
+                Id = i.Id,
+                Order = Ordered.IndexOf(i),
+                ColSpan = i.CurrentColSpan,
+                RowSpan = i.CurrentRowSpan,
+                Visible = i.Visible
+            }).ToArray()
+        };
+
+        /// <summary>Applies a saved state to the tiles, matched by position.</summary>
+        public void SetState(TileLayoutState state)
+        {
+            TileLayoutItemState[] states = state?.ItemStates ?? Array.Empty<TileLayoutItemState>();
+            for (int i = 0; i < _items.Count && i < states.Length; i++)
+            {
+                _items[i].Order = states[i].Order;
+                _items[i].CurrentColSpan = Math.Max(1, states[i].ColSpan);
+                _items[i].CurrentRowSpan = Math.Max(1, states[i].RowSpan);
+            }
+
+            StateHasChanged();
+            foreach (TileLayoutItem item in _items)
+            {
+                item.Changed();
+            }
+        }
+
+        internal async Task MoveAsync(TileLayoutItem item, int step)
+        {
+            List<TileLayoutItem> ordered = Ordered;
+            int oldIndex = ordered.IndexOf(item);
+            int newIndex = Math.Clamp(oldIndex + step, 0, ordered.Count - 1);
+            if (newIndex == oldIndex)
+            {
+                return;
+            }
+
+            ordered.RemoveAt(oldIndex);
+            ordered.Insert(newIndex, item);
+            for (int i = 0; i < ordered.Count; i++)
+            {
+                ordered[i].Order = i;
+            }
+
+            StateHasChanged();
+            foreach (TileLayoutItem tile in _items)
+            {
+                tile.Changed();
+            }
+
+            await OnReorder.InvokeAsync(new TileLayoutReorderEventArgs { Id = item.Id, OldIndex = oldIndex, NewIndex = newIndex });
+        }
+
+        internal async Task ResizeAsync(TileLayoutItem item)
+        {
+            item.CurrentColSpan = item.CurrentColSpan >= Math.Max(Columns, 1) ? 1 : item.CurrentColSpan + 1;
+            item.Changed();
+            await OnResize.InvokeAsync(new TileLayoutResizeEventArgs { Id = item.Id, ColSpan = item.CurrentColSpan, RowSpan = item.CurrentRowSpan });
+        }
+
         protected override void BuildRenderTree(RenderTreeBuilder b)
         {
             b.OpenElement(0, "div");
             b.AddAttribute(1, "class", "k-tilelayout");
             b.AddAttribute(2, "style", $"display:grid;grid-template-columns:repeat({Math.Max(Columns, 1)},minmax(0,1fr));grid-auto-rows:minmax({RowHeight ?? "auto"},auto);column-gap:{ColumnSpacing ?? "1rem"};row-gap:{RowSpacing ?? "1rem"};width:{Width ?? "100%"}");
-            b.AddContent(3, TileLayoutItems);
+            b.OpenComponent<CascadingValue<TelerikTileLayout>>(3);
+            b.AddAttribute(4, "Value", this);
+            b.AddAttribute(5, "IsFixed", true);
+            b.AddAttribute(6, "ChildContent", TileLayoutItems);
+            b.CloseComponent();
             b.CloseElement();
         }
     }
 
-    public class TileLayoutItem : ComponentBase
+    public class TileLayoutItem : ComponentBase, IDisposable
     {
+        private bool _spansSet;
+
+        [CascadingParameter] private TelerikTileLayout Layout { get; set; }
+
         /// <summary>Attributes the page sets that this stand-in does not act on.</summary>
         [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> AdditionalAttributes { get; set; }
 
@@ -170,6 +271,38 @@ namespace Telerik.Blazor.Components
         [Parameter] public bool Visible { get; set; } = true;
         [Parameter] public RenderFragment HeaderTemplate { get; set; }
         [Parameter] public RenderFragment Content { get; set; }
+
+        internal int Order { get; set; }
+        internal int CurrentColSpan { get; set; } = 1;
+        internal int CurrentRowSpan { get; set; } = 1;
+
+        internal void Changed() => InvokeAsync(StateHasChanged);
+
+        protected override void OnInitialized() => Layout?.Add(this);
+
+        protected override void OnParametersSet()
+        {
+            if (!_spansSet)
+            {
+                _spansSet = true;
+                CurrentColSpan = Math.Max(ColSpan, 1);
+                CurrentRowSpan = Math.Max(RowSpan, 1);
+            }
+        }
+
+        public void Dispose() => Layout?.Remove(this);
+
+        private void RenderToolButton(RenderTreeBuilder b, int sequence, string text, Func<Task> action)
+        {
+            b.OpenRegion(sequence);
+            b.OpenElement(0, "button");
+            b.AddAttribute(1, "type", "button");
+            b.AddAttribute(2, "class", "btn btn-sm btn-link");
+            b.AddAttribute(3, "onclick", EventCallback.Factory.Create(this, action));
+            b.AddContent(4, text);
+            b.CloseElement();
+            b.CloseRegion();
+        }
 
         protected override void BuildRenderTree(RenderTreeBuilder b)
         {
@@ -181,18 +314,29 @@ namespace Telerik.Blazor.Components
             b.OpenElement(0, "div");
             b.AddAttribute(1, "id", Id);
             b.AddAttribute(2, "class", "k-tilelayout-item k-card card");
-            b.AddAttribute(3, "style", $"grid-column:span {ColSpan};grid-row:span {RowSpan};overflow:auto");
-            if (HeaderTemplate != null)
+            b.AddAttribute(3, "style", $"order:{Order};grid-column:span {CurrentColSpan};grid-row:span {CurrentRowSpan};overflow:auto");
+            b.OpenElement(4, "div");
+            b.AddAttribute(5, "class", "k-tilelayout-item-header k-card-header card-header");
+            b.AddAttribute(6, "style", "display:flex;align-items:center;gap:.25rem");
+            b.OpenElement(7, "div");
+            b.AddAttribute(8, "style", "flex:1");
+            b.AddContent(9, HeaderTemplate);
+            b.CloseElement();
+            if (Layout?.Reorderable == true)
             {
-                b.OpenElement(4, "div");
-                b.AddAttribute(5, "class", "k-tilelayout-item-header k-card-header card-header");
-                b.AddContent(6, HeaderTemplate);
-                b.CloseElement();
+                RenderToolButton(b, 10, "◀", () => Layout.MoveAsync(this, -1));
+                RenderToolButton(b, 11, "▶", () => Layout.MoveAsync(this, 1));
             }
 
-            b.OpenElement(7, "div");
-            b.AddAttribute(8, "class", "k-tilelayout-item-body k-card-body card-body");
-            b.AddContent(9, Content);
+            if (Layout?.Resizable == true)
+            {
+                RenderToolButton(b, 12, "⇔", () => Layout.ResizeAsync(this));
+            }
+
+            b.CloseElement();
+            b.OpenElement(13, "div");
+            b.AddAttribute(14, "class", "k-tilelayout-item-body k-card-body card-body");
+            b.AddContent(15, Content);
             b.CloseElement();
             b.CloseElement();
         }

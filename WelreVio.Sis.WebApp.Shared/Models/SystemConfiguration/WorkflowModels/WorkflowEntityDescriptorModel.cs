@@ -11,6 +11,8 @@ public class WorkflowEntityDescriptorModel
 
     public string? NameDisplay { get; set; }
 
+    public string? ModuleNameDisplay { get; set; }
+
     public string? Code { get; set; }
 
     public string? TableName { get; set; }

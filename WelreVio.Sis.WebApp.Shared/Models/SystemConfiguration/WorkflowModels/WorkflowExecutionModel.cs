@@ -7,7 +7,7 @@ public class WorkflowExecutionModel
 {
     public int Id { get; set; }
 
-    public int StudentId { get; set; }
+    public int? StudentId { get; set; }
 
     public string? StudentIdentifier { get; set; }
 
