@@ -1,7 +1,6 @@
 using System.Net;
 using System.Text.Json;
 using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Localization;
 using Telerik.Blazor.Components;
 using WelreVio.Sis.WebApp.Shared;
@@ -153,7 +152,7 @@ namespace WelreVio.Web.Shared.Framework
             {
                 HttpStatusCode.Unauthorized or HttpStatusCode.Forbidden => _loc["YOU_ARE_NOT_AUTHORIZED_TO_PERFORM_THIS_ACTION"].Value,
                 HttpStatusCode.NotFound => _loc["NOT_FOUND"].Value,
-                _ => _loc["SAVE_FAILED"].Value
+                _ => _loc["REQUEST_FAILED"].Value
             };
             ShowError($"{title} ({(int)response.StatusCode})", body);
             return false;

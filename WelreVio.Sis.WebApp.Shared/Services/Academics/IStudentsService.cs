@@ -96,6 +96,8 @@ public interface IStudentsService
 
     Task<List<StudentQueryResponseModel>> GetTopAsync(int amount);
 
+    Task<List<StudentQueryResponseModel>> SearchAsync(string searchText, int amount);
+
     Task<HttpResponseMessage> PostStudentGrade(int studentId, int? studentTermCourseSectionId, int courseId, int termId, string sectionCode, decimal? numericGrade, string letterGrade, string comment, string status, DateOnly? statusDate = null, bool canRetake = false);
 
     Task<HttpResponseMessage> RemoveStudentGrade(int studentId, int studentTermCourseSectionId, int courseId, int termId, string sectionCode, string comment);

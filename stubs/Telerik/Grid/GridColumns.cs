@@ -44,7 +44,7 @@ namespace Telerik.Blazor.Components
     {
         [Parameter] public string Field { get; set; }
         [Parameter] public string Id { get; set; }
-        [Parameter] public object DisplayFormat { get; set; }
+        [Parameter] public string DisplayFormat { get; set; }
         [Parameter] public bool Editable { get; set; } = true;
         [Parameter] public bool Filterable { get; set; } = true;
         [Parameter] public bool Sortable { get; set; } = true;

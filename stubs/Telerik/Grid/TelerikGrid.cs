@@ -585,14 +585,14 @@ namespace Telerik.Blazor.Components
             _ => null
         };
 
-        private static string Format(object value, object format)
+        private static string Format(object value, string format)
         {
             if (value == null)
             {
                 return string.Empty;
             }
 
-            string pattern = format?.ToString();
+            string pattern = format;
             return string.IsNullOrEmpty(pattern)
                 ? DataSourceEngine.ToText(value)
                 : string.Format(CultureInfo.CurrentCulture, pattern, value);

@@ -375,6 +375,17 @@ namespace WelreVio.Sis.WebApp.SPA.Services.Academics
         }
 
         /// <summary>
+        /// The students whose name or number holds searchText, at most amount of them (the same
+        /// Top route, narrowed by the text).
+        /// </summary>
+        public async Task<List<StudentQueryResponseModel>> SearchAsync(string searchText, int amount)
+        {
+            var response = await _httpClient.GetFromJsonAsync<List<StudentQueryResponseModel>>($"{StudentsControllerName}/Top/{amount}?searchText={Uri.EscapeDataString(searchText ?? string.Empty)}");
+
+            return response ?? new List<StudentQueryResponseModel>();
+        }
+
+        /// <summary>
         /// studentTermCourseSectionId may be null when posting a grade. Removal requires a non-null
         /// value.
         /// </summary>
