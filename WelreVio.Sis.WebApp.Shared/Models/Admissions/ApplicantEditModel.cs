@@ -29,7 +29,7 @@ public class ApplicantEditModel
 
     public int StatusTypeId { get; set; }
 
-    public int? StudentStatusId { get; set; }
+    public int StudentStatusId { get; set; }
 
     public int? CampusId { get; set; }
 

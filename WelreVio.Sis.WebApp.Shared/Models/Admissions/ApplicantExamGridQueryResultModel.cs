@@ -5,6 +5,8 @@ namespace WelreVio.Sis.WebApp.Shared.Models.Admissions;
 /// </summary>
 public class ApplicantExamGridQueryResultModel
 {
+    public int Id { get; set; }
+
     public int StudentId { get; set; }
 
     public string? ApplicantFullName { get; set; }

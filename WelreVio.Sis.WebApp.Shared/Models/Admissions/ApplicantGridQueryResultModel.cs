@@ -7,6 +7,8 @@ public class ApplicantGridQueryResultModel
 {
     public int Id { get; set; }
 
+    public int? StudentId { get; set; }
+
     public string? StudentIdentifier { get; set; }
 
     public string? FullName { get; set; }

@@ -11,7 +11,7 @@ public class LeadApplicationEditModel
 
     public int? NewApplicantStatusId { get; set; }
 
-    public int? AppSubmittedEmailDefinitionId { get; set; }
+    public int AppSubmittedEmailDefinitionId { get; set; }
 
     public int? ReminderEmailDefinitionId { get; set; }
 

@@ -15,7 +15,7 @@ public class LinkLeadModel
 
     public int MergeMethod { get; set; }
 
-    public int? ApplicantStatutsId { get; set; }
+    public int ApplicantStatutsId { get; set; }
 
     public bool NotifyApplicant { get; set; }
 }

@@ -21,7 +21,7 @@ public class ProgramApplicationEditModel
 
     public int AppSubmittedEmailDefinitionId { get; set; }
 
-    public int? AccountCreatedEmailDefinitionId { get; set; }
+    public int AccountCreatedEmailDefinitionId { get; set; }
 
     public int? ReminderEmailDefinitionId { get; set; }
 

@@ -8,6 +8,10 @@ namespace WelreVio.Sis.WebApp.Shared.Models.Communication
     {
         public bool IsReadonly { get; set; }
 
+        public string? EntityName { get; set; }
+
+        public string? HelpText { get; set; }
+
         public string? FieldType { get; set; }
 
         public int FieldLength { get; set; }

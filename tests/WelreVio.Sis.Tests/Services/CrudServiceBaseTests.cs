@@ -1,4 +1,4 @@
-using WelreVio.Sis.Tests.Fakes;
+using WelreVio.Sis.Tests.TestHelpers;
 using WelreVio.Sis.WebApp.Shared.Models.Academics;
 using WelreVio.Sis.WebApp.SPA.Services;
 using WelreVio.Sis.WebApp.SPA.Services.Academics;

@@ -3,7 +3,7 @@ using System.Text;
 using System.Text.Json;
 using NSubstitute;
 
-namespace WelreVio.Sis.Tests.Fakes;
+namespace WelreVio.Sis.Tests.TestHelpers;
 
 /// <summary>
 /// Answers every request with the JSON set for its path (or [] when none is set) and keeps the

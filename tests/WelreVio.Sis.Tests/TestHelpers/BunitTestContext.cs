@@ -1,0 +1,22 @@
+using Bunit;
+using Microsoft.Extensions.DependencyInjection;
+using WelreVio.Sis.Tests.TestHelpers;
+
+namespace WelreVio.Sis
+{
+    /// <summary>
+    /// A bUnit context whose JavaScript calls answer with defaults, and whose API calls go to
+    /// <see cref="Api"/> once the services are added with AddBlazorServices.
+    /// </summary>
+    public abstract class BunitTestContext : BunitContext
+    {
+        protected BunitTestContext()
+        {
+            JSInterop.Mode = JSRuntimeMode.Loose;
+            Services.AddSingleton(Api);
+        }
+
+        /// <summary>The back-end APIs of the app's named clients, as requests and set responses.</summary>
+        protected FakeHttpMessageHandler Api { get; } = new();
+    }
+}
