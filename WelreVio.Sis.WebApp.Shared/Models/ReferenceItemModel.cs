@@ -21,5 +21,7 @@ namespace WelreVio.Sis.WebApp.Shared.Models
         public int? FinancialAidValue { get; set; }
 
         public bool IncludeIn1098T { get; set; }
+
+        public int? CampusId { get; set; }
     }
 }

@@ -4,7 +4,7 @@ public class ScheduleTemplatePatternEditModel
 {
     public int? FrequencyInWeeks { get; set; }
 
-    public string? FrequencyType { get; set; }
+    public int? FrequencyType { get; set; }
 
     public int Id { get; set; }
 
@@ -24,7 +24,7 @@ public class ScheduleTemplatePatternEditModel
 
     public bool OnWednesday { get; set; }
 
-    public string? PatternType { get; set; }
+    public int PatternType { get; set; }
 
     public DateTime? EndTime { get; set; }
 

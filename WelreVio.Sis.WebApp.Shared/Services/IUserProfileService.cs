@@ -22,7 +22,7 @@ namespace WelreVio.Sis.WebApp.Shared.Services
 
         Task<bool> GetPreferenceSwitchAsync(string name);
 
-        Task<UserPreferenceItem> GetPreferenceAsync(string name, string? defaultValue);
+        Task<UserPreferenceItem> GetPreferenceAsync(string name, string? defaultValue = null);
 
         Task<List<UserPreferenceItem>> GetFilteredPreferenceListAsync(string startsWith);
 

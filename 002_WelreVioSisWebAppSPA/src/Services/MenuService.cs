@@ -168,7 +168,7 @@ public class MenuService : IMenuService
         var prefs = await _userProfileService.GetPreferencesAsync();
         var institution = await _institutionsService.GetAsync(prefs.DefaultInstitutionId.GetValueOrDefault());
 
-        List<NavMenuItem> configMenuItems = new List<Shared.Models.NavMenuItem>();
+        List<NavMenuItem> configMenuItems = new List<WelreVio.Sis.WebApp.Shared.Models.NavMenuItem>();
 
         NavMenuItem instConfig = new NavMenuItem()
         {
@@ -282,7 +282,7 @@ public class MenuService : IMenuService
         {
             Text = "DOCUMENT_MANAGEMENT",
             NavigatePath = "/settings/config/{instid}/documentmanagement/settings",
-            Children = new List<Shared.Models.NavMenuItem>
+            Children = new List<WelreVio.Sis.WebApp.Shared.Models.NavMenuItem>
              {
                  new ()
                  {
@@ -1314,7 +1314,7 @@ public class MenuService : IMenuService
     /// </summary>
     private async Task<List<NavMenuItem>> GetReportMenuItems()
     {
-        List<NavMenuItem> reportsMenuItems = new List<Shared.Models.NavMenuItem>();
+        List<NavMenuItem> reportsMenuItems = new List<WelreVio.Sis.WebApp.Shared.Models.NavMenuItem>();
 
         var studentMenu = new NavMenuItem("STUDENT", "")
         {
@@ -1603,7 +1603,7 @@ public class MenuService : IMenuService
     private List<NavMenuItem> GetStudentMenuItems()
     {
 
-        List<NavMenuItem> studentMenu = new List<Shared.Models.NavMenuItem>();
+        List<NavMenuItem> studentMenu = new List<WelreVio.Sis.WebApp.Shared.Models.NavMenuItem>();
 
         var overviewMenu = new NavMenuItem("STUDENT", "")
         {
@@ -1926,7 +1926,7 @@ public class MenuService : IMenuService
     /// Wraps one menu's items in the request model for a single post. The arguments are passed
     /// through unchanged.
     /// </summary>
-    private object BuildAppActionsRequest(List<Shared.Models.NavMenuItem> items, string menuType)
+    private object BuildAppActionsRequest(List<WelreVio.Sis.WebApp.Shared.Models.NavMenuItem> items, string menuType)
     {
         return WelreVio.Sis.WebApp.Shared.Models.ApplicationActionsModel.FromMenuItems("admin", menuType, items);
     }

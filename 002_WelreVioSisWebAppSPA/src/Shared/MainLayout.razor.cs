@@ -33,7 +33,7 @@ public class MainLayout : LayoutComponentBase, IAsyncDisposable
 {
     string _sidebarClass = "sidebar";
 
-    [Inject] private IPeopleService _personService { get; set; }
+    [Inject] private WelreVio.Sis.WebApp.Shared.Services.Communication.IPeopleService _personService { get; set; }
     [Inject] private IUserProfileService _userProfileService { get; set; } 
     [Inject] private INotificationService notificationService { get; set; } 
     [Inject] private IUsersService _userService { get; set; }

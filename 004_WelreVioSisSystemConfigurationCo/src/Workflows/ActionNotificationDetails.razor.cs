@@ -18,7 +18,7 @@ using WelreVio.Sis.WebApp.Shared.Services.SystemConfigurations;
 
 namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
 {
-    public partial class ActionNotificationDetails
+    public partial class ActionNotificationDetails : ComponentBase
     {
 
         [Parameter]

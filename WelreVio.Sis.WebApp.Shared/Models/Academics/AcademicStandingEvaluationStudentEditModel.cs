@@ -4,11 +4,13 @@ public class AcademicStandingEvaluationStudentEditModel
 {
     public int Id { get; set; }
 
-    public int IntermediateAcademicStandingStatusId { get; set; }
+    public int? IntermediateAcademicStandingStatusId { get; set; }
 
     public bool IsOkToPost { get; set; }
 
     public int StudentId { get; set; }
 
     public string? StudentName { get; set; }
+
+    public int? NotificationId { get; set; }
 }

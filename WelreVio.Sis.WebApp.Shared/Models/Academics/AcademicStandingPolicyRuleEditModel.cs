@@ -29,4 +29,8 @@ public class AcademicStandingPolicyRuleEditModel
     public int Sequence { get; set; }
 
     public int ViewModelId { get; set; }
+
+    public int? SetStudentStatusWhenRuleMet { get; set; }
+
+    public int SetAcademicStandingStatusWhenRuleMet { get; set; }
 }

@@ -2,7 +2,7 @@ namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
 
 public class AttributeModel
 {
-    public DateTime? DateObsolete { get; set; }
+    public DateTimeOffset? DateObsolete { get; set; }
 
     public int Id { get; set; }
 

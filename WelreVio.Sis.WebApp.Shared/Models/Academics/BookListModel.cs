@@ -17,4 +17,6 @@ public class BookListModel
     public string? Name { get; set; }
 
     public int? PercentOfGrade { get; set; }
+
+    public string? Description { get; set; }
 }

@@ -13,4 +13,6 @@ public class CourseLinkListModel
     public int LinkedCourseId { get; set; }
 
     public string? Name { get; set; }
+
+    public int? PercentOfGrade { get; set; }
 }

@@ -4,7 +4,7 @@ public class DesignationModel
 {
     public string? Code { get; set; }
 
-    public DateTime? DateObsolete { get; set; }
+    public DateTimeOffset? DateObsolete { get; set; }
 
     public int Id { get; set; }
 

@@ -4,7 +4,7 @@ public class FacultyEditModel
 {
     public string? AdjunctOrFullTime { get; set; }
 
-    public bool AllowSms { get; set; }
+    public bool? AllowSms { get; set; }
 
     public int CampusId { get; set; }
 
@@ -16,7 +16,7 @@ public class FacultyEditModel
 
     public string? SmsPhoneNumber { get; set; }
 
-    public int SubjectAreaId { get; set; }
+    public int? SubjectAreaId { get; set; }
 
     public int DepartmentId { get; set; }
 

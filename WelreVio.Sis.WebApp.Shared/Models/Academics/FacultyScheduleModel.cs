@@ -2,7 +2,7 @@ namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
 
 public class FacultyScheduleModel
 {
-    public DateTime? EndTime { get; set; }
+    public DateTime EndTime { get; set; }
 
     public int FacultyId { get; set; }
 
@@ -22,7 +22,7 @@ public class FacultyScheduleModel
 
     public bool OnWednesday { get; set; }
 
-    public DateTime? ScheduleTime { get; set; }
+    public string? ScheduleTime { get; set; }
 
-    public DateTime? StartTime { get; set; }
+    public DateTime StartTime { get; set; }
 }

@@ -4,9 +4,9 @@ public class GraduationHonorPolicyRuleEditModel
 {
     public string? Comment { get; set; }
 
-    public int DegreeId { get; set; }
+    public int? DegreeId { get; set; }
 
-    public int DesignationId { get; set; }
+    public int? DesignationId { get; set; }
 
     public int GraduationHonorPolicyId { get; set; }
 
@@ -18,7 +18,7 @@ public class GraduationHonorPolicyRuleEditModel
 
     public decimal? MinimumGpa { get; set; }
 
-    public int RuleMetNotificationTemplateId { get; set; }
+    public int? RuleMetNotificationTemplateId { get; set; }
 
     public int Sequence { get; set; }
 

@@ -6,9 +6,13 @@ public class HoldReasonEditModel
 
     public List<string> HoldProcessesList { get; set; } = new();
 
-    public DateTime? DateObsolete { get; set; }
+    public DateTimeOffset? DateObsolete { get; set; }
 
     public int Id { get; set; }
 
+    public string? Name { get; set; }
+
     public bool IsActive { get; set; }
+
+    public bool ShowOnStudentPortal { get; set; }
 }

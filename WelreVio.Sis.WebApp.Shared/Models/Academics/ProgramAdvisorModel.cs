@@ -6,7 +6,7 @@ public class ProgramAdvisorModel
 
     public int AdvisorId { get; set; }
 
-    public string? AdvisorListByAdvisementArea { get; set; }
+    public List<WelreVio.Sis.WebApp.Shared.Models.FinancialAid.AdvisorListModel> AdvisorListByAdvisementArea { get; set; } = new();
 
     public int Id { get; set; }
 

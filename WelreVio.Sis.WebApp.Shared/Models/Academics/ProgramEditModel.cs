@@ -15,4 +15,18 @@ public class ProgramEditModel
     public List<ProgramCampusModel> ProgramCampuses { get; set; } = new();
 
     public string? Name { get; set; }
+
+    public int? DegreeId { get; set; }
+
+    public int? SchoolId { get; set; }
+
+    public int? NcesProgramCodeId { get; set; }
+
+    public string? SpecialProgramIndicator { get; set; }
+
+    public string? Description { get; set; }
+
+    public string? ClockOrCredit { get; set; }
+
+    public bool ExternshipRequired { get; set; }
 }

@@ -15,4 +15,8 @@ public class ProgramListModel
     public Guid? NewLeafId { get; set; }
 
     public string? ProgramName { get; set; }
+
+    public string? GlMapCode { get; set; }
+
+    public bool IsActive { get; set; }
 }

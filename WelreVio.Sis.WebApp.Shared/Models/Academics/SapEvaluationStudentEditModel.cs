@@ -7,4 +7,6 @@ public class SapEvaluationStudentEditModel
     public int StudentId { get; set; }
 
     public string? StudentName { get; set; }
+
+    public int? NotificationId { get; set; }
 }

@@ -7,4 +7,6 @@ public class StudentStatusChangeReasonModel
     public bool IsActive { get; set; }
 
     public string? Name { get; set; }
+
+    public List<WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration.StatusModel> Statuses { get; set; } = new();
 }

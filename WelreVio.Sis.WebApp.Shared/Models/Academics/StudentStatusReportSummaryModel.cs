@@ -11,4 +11,6 @@ public class StudentStatusReportSummaryModel
     public string? StatusName { get; set; }
 
     public int StudentId { get; set; }
+
+    public bool Explode { get; set; }
 }

@@ -15,4 +15,6 @@ public class TermListModel
     public DateTime StartDate { get; set; }
 
     public int StudentCount { get; set; }
+
+    public string? TermType { get; set; }
 }

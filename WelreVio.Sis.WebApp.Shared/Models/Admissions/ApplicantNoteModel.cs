@@ -11,5 +11,5 @@ public class ApplicantNoteModel
 
     public string? Description { get; set; }
 
-    public int? ApplicantNoteStatusId { get; set; }
+    public int ApplicantNoteStatusId { get; set; }
 }

@@ -9,6 +9,10 @@ public class ExamListModel
 
     public string? Name { get; set; }
 
+    public string? Code { get; set; }
+
+    public bool IsActive { get; set; }
+
     public string? ExamArea { get; set; }
 
     public int? ExamAreaId { get; set; }

@@ -21,7 +21,7 @@ public class TransferInstitutionEditModel
 
     public string? Zip { get; set; }
 
-    public int? CountryId { get; set; }
+    public int CountryId { get; set; }
 
     public string? PhoneNumber { get; set; }
 

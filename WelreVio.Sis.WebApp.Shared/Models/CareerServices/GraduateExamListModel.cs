@@ -7,6 +7,8 @@ public class GraduateExamListModel
 {
     public int Id { get; set; }
 
+    public int GraduateId { get; set; }
+
     public int ExamId { get; set; }
 
     public string? ExamName { get; set; }

@@ -15,4 +15,6 @@ public class AdvisorListModel
     public List<int> StudentList { get; set; } = new();
 
     public string? AddOrReplace { get; set; }
+
+    public string? Code { get; set; }
 }

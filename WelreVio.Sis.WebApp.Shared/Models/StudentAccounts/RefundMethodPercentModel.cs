@@ -12,7 +12,7 @@ namespace WelreVio.Sis.WebApp.Shared.Models.StudentAccounts
 
         public decimal MaxEnrollPercent { get; set; }
 
-        public int? MaxDaysComplete { get; set; }
+        public int MaxDaysComplete { get; set; }
 
         public decimal PercentToRefund { get; set; }
 

@@ -24,5 +24,7 @@ namespace WelreVio.Sis.WebApp.Shared.Models.StudentAccounts
         public bool IncludeInT4A { get; set; }
 
         public bool IsSelected { get; set; }
+
+        public string? GlMapCode { get; set; }
     }
 }

@@ -19,6 +19,10 @@ public class InstitutionModel
 
     public string? LogoFileUrl { get; set; }
 
+    public string? LogoBackgroundColor { get; set; }
+
+    public string? MenuBackgroundColor { get; set; }
+
     public string? ApplicantPortalUrl { get; set; }
 
     public string? ApplicantPortalLogoFileUrl { get; set; }

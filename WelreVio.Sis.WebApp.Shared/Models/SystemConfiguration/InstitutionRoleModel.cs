@@ -12,4 +12,6 @@ public class InstitutionRoleModel
     public int? RoleTypeId { get; set; }
 
     public string? Name { get; set; }
+
+    public string? RoleCode { get; set; }
 }

@@ -9,6 +9,8 @@ public class RoleModel
 
     public string? Name { get; set; }
 
+    public string? Code { get; set; }
+
     public int RoleTypeId { get; set; }
 
     public string? AdvisementArea { get; set; }

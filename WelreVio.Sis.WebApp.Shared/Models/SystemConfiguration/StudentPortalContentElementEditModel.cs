@@ -13,6 +13,10 @@ public class StudentPortalContentElementEditModel
 
     public string? BodyFormat { get; set; }
 
+    public string? RenderLocation { get; set; }
+
+    public bool OpenInNewWindow { get; set; }
+
     public DateTime? DateEffective { get; set; }
 
     public DateTime? DateObsolete { get; set; }

@@ -10,7 +10,6 @@ namespace Telerik.Blazor.Components
     {
         public object DataItem { get; set; }
         public string SeriesName { get; set; }
-        public int SeriesIndex { get; set; }
         public object Category { get; set; }
         public int CategoryIndex { get; set; }
         public object Value { get; set; }
@@ -28,16 +27,28 @@ namespace Telerik.Blazor.Components
         /// <summary>Attributes the page sets that this stand-in does not act on.</summary>
         [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> AdditionalAttributes { get; set; }
 
-        internal List<ChartSeries> Series { get; } = new List<ChartSeries>();
-        internal object[] Categories { get; set; }
-        internal string Title { get; set; }
+        private object[] _categories;
+
+        /// <summary>Categories from the category axis, for series that name no CategoryField.</summary>
+        internal object[] Categories
+        {
+            get => _categories;
+            set
+            {
+                if (!ReferenceEquals(_categories, value))
+                {
+                    _categories = value;
+                    CategoriesChanged?.Invoke();
+                }
+            }
+        }
+
+        internal event Action CategoriesChanged;
 
         [Parameter] public string Width { get; set; }
         [Parameter] public string Height { get; set; }
         [Parameter] public EventCallback<ChartSeriesClickEventArgs> OnSeriesClick { get; set; }
         [Parameter] public RenderFragment ChildContent { get; set; }
-
-        internal void Changed() => InvokeAsync(StateHasChanged);
 
         public void Refresh() => StateHasChanged();
 
@@ -51,58 +62,6 @@ namespace Telerik.Blazor.Components
             b.AddAttribute(5, "IsFixed", true);
             b.AddAttribute(6, "ChildContent", ChildContent);
             b.CloseComponent();
-            if (!string.IsNullOrEmpty(Title))
-            {
-                b.OpenElement(7, "h6");
-                b.AddContent(8, Title);
-                b.CloseElement();
-            }
-
-            for (int s = 0; s < Series.Count; s++)
-            {
-                ChartSeries series = Series[s];
-                int seriesIndex = s;
-                List<object> items = series.Data?.Cast<object>().ToList() ?? new List<object>();
-                b.OpenElement(10, "table");
-                b.AddAttribute(11, "class", "table table-sm k-chart-series");
-                b.OpenElement(12, "caption");
-                b.AddContent(13, $"{series.Name} ({series.Type})");
-                b.CloseElement();
-                b.OpenElement(14, "tbody");
-                for (int i = 0; i < items.Count; i++)
-                {
-                    object item = items[i];
-                    int index = i;
-                    object category = series.CategoryField != null ? DataSourceEngine.GetValue(item, series.CategoryField)
-                        : series.XField != null ? DataSourceEngine.GetValue(item, series.XField)
-                        : Categories?.ElementAtOrDefault(i);
-                    object value = series.Field != null ? DataSourceEngine.GetValue(item, series.Field)
-                        : series.YField != null ? DataSourceEngine.GetValue(item, series.YField)
-                        : item;
-                    b.OpenElement(15, "tr");
-                    b.AddAttribute(16, "style", OnSeriesClick.HasDelegate ? "cursor:pointer" : null);
-                    b.AddAttribute(17, "onclick", EventCallback.Factory.Create(this, () => OnSeriesClick.InvokeAsync(new ChartSeriesClickEventArgs
-                    {
-                        DataItem = item,
-                        SeriesName = series.Name,
-                        SeriesIndex = seriesIndex,
-                        Category = category,
-                        CategoryIndex = index,
-                        Value = value
-                    })));
-                    b.OpenElement(18, "th");
-                    b.AddContent(19, DataSourceEngine.ToText(category));
-                    b.CloseElement();
-                    b.OpenElement(20, "td");
-                    b.AddContent(21, DataSourceEngine.ToText(value));
-                    b.CloseElement();
-                    b.CloseElement();
-                }
-
-                b.CloseElement();
-                b.CloseElement();
-            }
-
             b.CloseElement();
         }
     }
@@ -128,8 +87,11 @@ namespace Telerik.Blazor.Components
     public class ChartValueAxis : ChartPart { }
     public class ChartXAxis : ChartPart { }
 
+    /// <summary>One series, shown as a table of its categories and values; a row click raises the chart's OnSeriesClick.</summary>
     public class ChartSeries : ChartPart, IDisposable
     {
+        private TelerikChart _subscribed;
+
         [Parameter] public ChartSeriesType? Type { get; set; }
         [Parameter] public string Name { get; set; }
         [Parameter] public IEnumerable Data { get; set; }
@@ -142,15 +104,68 @@ namespace Telerik.Blazor.Components
 
         protected override void OnParametersSet()
         {
-            if (Chart != null && !Chart.Series.Contains(this))
+            if (Chart != null && _subscribed == null)
             {
-                Chart.Series.Add(this);
+                _subscribed = Chart;
+                _subscribed.CategoriesChanged += Redraw;
             }
-
-            Chart?.Changed();
         }
 
-        public void Dispose() => Chart?.Series.Remove(this);
+        private void Redraw() => InvokeAsync(StateHasChanged);
+
+        public void Dispose()
+        {
+            if (_subscribed != null)
+            {
+                _subscribed.CategoriesChanged -= Redraw;
+            }
+        }
+
+        protected override void BuildRenderTree(RenderTreeBuilder b)
+        {
+            List<object> items = Data?.Cast<object>().ToList() ?? new List<object>();
+            b.OpenElement(0, "table");
+            b.AddAttribute(1, "class", "table table-sm k-chart-series");
+            b.OpenElement(2, "caption");
+            b.AddContent(3, $"{Name} ({Type})");
+            b.CloseElement();
+            b.OpenElement(4, "tbody");
+            for (int i = 0; i < items.Count; i++)
+            {
+                object item = items[i];
+                int index = i;
+                object category = CategoryField != null ? DataSourceEngine.GetValue(item, CategoryField)
+                    : XField != null ? DataSourceEngine.GetValue(item, XField)
+                    : Chart?.Categories?.ElementAtOrDefault(i);
+                object value = Field != null ? DataSourceEngine.GetValue(item, Field)
+                    : YField != null ? DataSourceEngine.GetValue(item, YField)
+                    : item;
+                b.OpenElement(5, "tr");
+                if (Chart?.OnSeriesClick.HasDelegate == true)
+                {
+                    b.AddAttribute(6, "style", "cursor:pointer");
+                    b.AddAttribute(7, "onclick", EventCallback.Factory.Create(this, () => Chart.OnSeriesClick.InvokeAsync(new ChartSeriesClickEventArgs
+                    {
+                        DataItem = item,
+                        SeriesName = Name,
+                        Category = category,
+                        CategoryIndex = index,
+                        Value = value
+                    })));
+                }
+
+                b.OpenElement(8, "th");
+                b.AddContent(9, DataSourceEngine.ToText(category));
+                b.CloseElement();
+                b.OpenElement(10, "td");
+                b.AddContent(11, DataSourceEngine.ToText(value));
+                b.CloseElement();
+                b.CloseElement();
+            }
+
+            b.CloseElement();
+            b.CloseElement();
+        }
     }
 
     public class ChartCategoryAxis : ChartPart
@@ -163,7 +178,6 @@ namespace Telerik.Blazor.Components
             if (Chart != null)
             {
                 Chart.Categories = Categories;
-                Chart.Changed();
             }
         }
     }
@@ -177,12 +191,14 @@ namespace Telerik.Blazor.Components
     {
         [Parameter] public string Text { get; set; }
 
-        protected override void OnParametersSet()
+        protected override void BuildRenderTree(RenderTreeBuilder b)
         {
-            if (Chart != null && Chart.Title != Text)
+            if (!string.IsNullOrEmpty(Text))
             {
-                Chart.Title = Text;
-                Chart.Changed();
+                b.OpenElement(0, "h6");
+                b.AddAttribute(1, "class", "k-chart-title");
+                b.AddContent(2, Text);
+                b.CloseElement();
             }
         }
     }

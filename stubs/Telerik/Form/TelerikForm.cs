@@ -20,13 +20,15 @@ namespace Telerik.Blazor.Components
         [Parameter] public object Model { get; set; }
         private EditContext _givenContext;
 
-        /// <summary>The edit context in use: the one given, or the one made for Model.</summary>
+        /// <summary>The edit context in use: the one given, or the one made for Model (pages read it back through @ref).</summary>
+#pragma warning disable BL0007 // The getter falls back to the context made for Model.
         [Parameter]
         public EditContext EditContext
         {
             get => _givenContext ?? _ownContext;
             set => _givenContext = value;
         }
+#pragma warning restore BL0007
         [Parameter] public EventCallback<EditContext> OnValidSubmit { get; set; }
         [Parameter] public EventCallback<EditContext> OnSubmit { get; set; }
         [Parameter] public EventCallback<FormUpdateEventArgs> OnUpdate { get; set; }
@@ -162,7 +164,6 @@ namespace Telerik.Blazor.Components
             b.OpenElement(0, "fieldset");
             b.AddMultipleAttributes(1, AdditionalAttributes);
             b.AddAttribute(2, "class", $"k-form-fieldset {Class}".Trim());
-            b.AddAttribute(3, "style", $"grid-column:1/-1;{(Form?.Columns > 1 ? null : null)}");
             if (!string.IsNullOrEmpty(LabelText))
             {
                 b.OpenElement(4, "legend");

@@ -72,6 +72,9 @@ namespace Telerik.Blazor.Components
     public class FilterMenuTemplateContext
     {
         public CompositeFilterDescriptor FilterDescriptor { get; set; }
+
+        /// <summary>The column whose filter menu is open.</summary>
+        public GridColumn Column { get; set; }
         internal Func<Task> Apply { get; set; }
         internal Func<Task> Clear { get; set; }
 

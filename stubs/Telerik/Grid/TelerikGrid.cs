@@ -710,11 +710,11 @@ namespace Telerik.Blazor.Components
         private FilterMenuTemplateContext FilterContext(GridColumn column)
         {
             CompositeFilterDescriptor descriptor = ColumnFilter(column.Field);
-            bool isNew = descriptor == null;
             descriptor ??= new CompositeFilterDescriptor();
             return new FilterMenuTemplateContext
             {
                 FilterDescriptor = descriptor,
+                Column = column,
                 Apply = async () =>
                 {
                     _state.FilterDescriptors.Remove(descriptor);

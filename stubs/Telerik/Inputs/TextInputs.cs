@@ -165,6 +165,18 @@ namespace Telerik.Blazor.Components
         [Parameter] public string Format { get; set; }
         [Parameter] public int? Decimals { get; set; }
 
+        private bool _hasMin;
+        private bool _hasMax;
+        private bool _hasStep;
+
+        public override Task SetParametersAsync(ParameterView parameters)
+        {
+            _hasMin |= parameters.TryGetValue<object>(nameof(Min), out _);
+            _hasMax |= parameters.TryGetValue<object>(nameof(Max), out _);
+            _hasStep |= parameters.TryGetValue<object>(nameof(Step), out _);
+            return base.SetParametersAsync(parameters);
+        }
+
         private static string Text(object value) => value is IFormattable f ? f.ToString(null, CultureInfo.InvariantCulture) : value?.ToString();
 
         protected override void BuildRenderTree(RenderTreeBuilder b)
@@ -172,9 +184,9 @@ namespace Telerik.Blazor.Components
             b.OpenElement(0, "input");
             AddCommonAttributes(b, 1, "k-numerictextbox form-control");
             b.AddAttribute(9, "type", "number");
-            b.AddAttribute(10, "min", Text(Min));
-            b.AddAttribute(11, "max", Text(Max));
-            b.AddAttribute(12, "step", Text(Step) ?? "any");
+            b.AddAttribute(10, "min", _hasMin ? Text(Min) : null);
+            b.AddAttribute(11, "max", _hasMax ? Text(Max) : null);
+            b.AddAttribute(12, "step", _hasStep ? Text(Step) : "any");
             b.AddAttribute(13, "placeholder", Placeholder);
             b.AddAttribute(14, "value", Text(Value));
             b.AddAttribute(15, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, e => SetValueAsync(Convert(e.Value?.ToString(), Value))));
@@ -194,6 +206,7 @@ namespace Telerik.Blazor.Components
 
         private string Text(object value) => value switch
         {
+            DateTime d when d == default => null,
             DateTime d => d.ToString(Pattern, CultureInfo.InvariantCulture),
             DateTimeOffset o => o.DateTime.ToString(Pattern, CultureInfo.InvariantCulture),
             DateOnly d => d.ToDateTime(TimeOnly.MinValue).ToString(Pattern, CultureInfo.InvariantCulture),

@@ -124,27 +124,24 @@ namespace Telerik.Blazor.Components
     {
         public static void Open(RenderTreeBuilder b, int sequence, string title, string style, bool overlay = true, string cssClass = null)
         {
-            b.OpenRegion(sequence);
-            b.OpenElement(0, "div");
-            b.AddAttribute(1, "class", overlay ? "k-overlay" : "k-window-wrapper");
-            b.AddAttribute(2, "style", overlay
+            b.OpenElement(sequence, "div");
+            b.AddAttribute(sequence + 1, "class", overlay ? "k-overlay" : "k-window-wrapper");
+            b.AddAttribute(sequence + 2, "style", overlay
                 ? "position:fixed;inset:0;background:rgba(0,0,0,.4);z-index:1000;display:flex;align-items:center;justify-content:center"
                 : "position:fixed;inset:0;z-index:1000;display:flex;align-items:center;justify-content:center;pointer-events:none");
-            b.OpenElement(3, "div");
-            b.AddAttribute(4, "class", $"k-window k-dialog {cssClass}".Trim());
-            b.AddAttribute(5, "role", "dialog");
-            b.AddAttribute(6, "style", $"background:#fff;padding:1rem;border-radius:4px;max-width:95vw;max-height:95vh;overflow:auto;pointer-events:auto;{style}");
+            b.OpenElement(sequence + 3, "div");
+            b.AddAttribute(sequence + 4, "class", $"k-window k-dialog {cssClass}".Trim());
+            b.AddAttribute(sequence + 5, "role", "dialog");
+            b.AddAttribute(sequence + 6, "style", $"background:#fff;padding:1rem;border-radius:4px;max-width:95vw;max-height:95vh;overflow:auto;pointer-events:auto;{style}");
             if (!string.IsNullOrEmpty(title))
             {
-                b.OpenElement(7, "div");
-                b.AddAttribute(8, "class", "k-window-titlebar");
-                b.OpenElement(9, "h5");
-                b.AddContent(10, title);
+                b.OpenElement(sequence + 7, "div");
+                b.AddAttribute(sequence + 8, "class", "k-window-titlebar");
+                b.OpenElement(sequence + 9, "h5");
+                b.AddContent(sequence + 10, title);
                 b.CloseElement();
                 b.CloseElement();
             }
-
-            b.CloseRegion();
         }
 
         public static void Close(RenderTreeBuilder b)
@@ -186,7 +183,7 @@ namespace Telerik.Blazor.Components
                 return;
             }
 
-            Components.Modal.Open(b, 0, null, $"width:{Width ?? "auto"};height:{Height ?? "auto"};min-width:{MinWidth ?? "0"}", Modal, Class);
+            Components.Modal.Open(b, 100, null, $"width:{Width ?? "auto"};height:{Height ?? "auto"};min-width:{MinWidth ?? "0"}", Modal, Class);
             b.OpenElement(1, "div");
             b.AddAttribute(2, "class", "k-window-titlebar");
             b.AddAttribute(3, "style", "display:flex;justify-content:space-between;align-items:center;gap:1rem");
@@ -277,7 +274,7 @@ namespace Telerik.Blazor.Components
                 return;
             }
 
-            Modal.Open(b, 0, Title, $"width:{Width ?? "auto"};height:{Height ?? "auto"};min-width:{(Resizable?.MinWidth > 0 ? Resizable.MinWidth + "px" : "0")};min-height:{(Resizable?.MinHeight > 0 ? Resizable.MinHeight + "px" : "0")}");
+            Modal.Open(b, 100, Title, $"width:{Width ?? "auto"};height:{Height ?? "auto"};min-width:{(Resizable?.MinWidth > 0 ? Resizable.MinWidth + "px" : "0")};min-height:{(Resizable?.MinHeight > 0 ? Resizable.MinHeight + "px" : "0")}");
             if (DialogTitle != null)
             {
                 b.OpenElement(1, "div");

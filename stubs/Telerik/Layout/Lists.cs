@@ -514,14 +514,21 @@ namespace Telerik.Blazor.Components
         [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> AdditionalAttributes { get; set; }
 
         private bool _shown;
+        private double _x;
+        private double _y;
 
         [Parameter] public IEnumerable<TItem> Data { get; set; }
         [Parameter] public string TextField { get; set; } = "Text";
         [Parameter] public EventCallback<TItem> OnClick { get; set; }
+        /// <summary>Draws the whole menu from its items instead of one button per item.</summary>
+        [Parameter] public RenderFragment<IEnumerable<TItem>> Template { get; set; }
 
+        /// <summary>Shows the menu at the page point (x, y); a second call at the same place hides it.</summary>
         public Task ShowAsync(double x, double y)
         {
-            _shown = true;
+            _shown = !(_shown && _x == x && _y == y);
+            _x = x;
+            _y = y;
             StateHasChanged();
             return Task.CompletedTask;
         }
@@ -535,7 +542,14 @@ namespace Telerik.Blazor.Components
 
             b.OpenElement(0, "div");
             b.AddAttribute(1, "class", "k-context-menu k-menu-group");
-            b.AddAttribute(2, "style", "position:fixed;z-index:1000;background:#fff;border:1px solid #ccc;display:flex;flex-direction:column");
+            b.AddAttribute(2, "style", FormattableString.Invariant($"position:fixed;left:{Math.Max(0, _x)}px;top:{Math.Max(0, _y)}px;z-index:1000;background:#fff;border:1px solid #ccc;display:flex;flex-direction:column"));
+            if (Template != null)
+            {
+                b.AddContent(8, Template(Data ?? Enumerable.Empty<TItem>()));
+                b.CloseElement();
+                return;
+            }
+
             foreach (TItem item in Data ?? Enumerable.Empty<TItem>())
             {
                 b.OpenElement(3, "button");
@@ -593,6 +607,8 @@ namespace Telerik.Blazor.Components
         [Parameter] public string TextField { get; set; } = "Text";
         [Parameter] public string UrlField { get; set; } = "Url";
         [Parameter] public RenderFragment DrawerContent { get; set; }
+        /// <summary>Draws the whole drawer from its items instead of one link per item.</summary>
+        [Parameter] public RenderFragment<IEnumerable<TItem>> Template { get; set; }
 
         protected override void BuildRenderTree(RenderTreeBuilder b)
         {
@@ -601,18 +617,26 @@ namespace Telerik.Blazor.Components
             b.AddAttribute(2, "style", "display:flex");
             b.OpenElement(3, "nav");
             b.AddAttribute(4, "class", "k-drawer");
-            b.OpenElement(5, "ul");
-            foreach (TItem item in Data ?? Enumerable.Empty<TItem>())
+            if (Template != null)
             {
-                b.OpenElement(6, "li");
-                b.OpenElement(7, "a");
-                b.AddAttribute(8, "href", DataSourceEngine.ToText(DataSourceEngine.GetValue(item, UrlField)));
-                b.AddContent(9, DataSourceEngine.ToText(DataSourceEngine.GetValue(item, TextField)));
-                b.CloseElement();
+                b.AddContent(13, Template(Data ?? Enumerable.Empty<TItem>()));
+            }
+            else
+            {
+                b.OpenElement(5, "ul");
+                foreach (TItem item in Data ?? Enumerable.Empty<TItem>())
+                {
+                    b.OpenElement(6, "li");
+                    b.OpenElement(7, "a");
+                    b.AddAttribute(8, "href", DataSourceEngine.ToText(DataSourceEngine.GetValue(item, UrlField)));
+                    b.AddContent(9, DataSourceEngine.ToText(DataSourceEngine.GetValue(item, TextField)));
+                    b.CloseElement();
+                    b.CloseElement();
+                }
+
                 b.CloseElement();
             }
 
-            b.CloseElement();
             b.CloseElement();
             b.OpenElement(10, "div");
             b.AddAttribute(11, "class", "k-drawer-content");

@@ -456,7 +456,7 @@ namespace Telerik.Blazor.Components
                 return;
             }
 
-            Modal.Open(b, 0, null, $"width:{Width ?? "auto"};min-height:{Height ?? "auto"}", false, "k-popup");
+            Modal.Open(b, 100, null, $"width:{Width ?? "auto"};min-height:{Height ?? "auto"}", false, "k-popup");
             b.AddContent(1, ChildContent);
             Modal.Close(b);
         }

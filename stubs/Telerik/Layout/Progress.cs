@@ -71,7 +71,7 @@ namespace Telerik.Blazor.Components
 
         protected override void OnParametersSet()
         {
-            if (Bar != null)
+            if (Bar != null && Bar.Label != this)
             {
                 Bar.Label = this;
                 Bar.Changed();

@@ -278,7 +278,7 @@ namespace Telerik.Blazor.Components
 
         private void RenderPopup(RenderTreeBuilder b)
         {
-            Modal.Open(b, 0, null, "min-width:24rem");
+            Modal.Open(b, 100, null, "min-width:24rem");
             foreach (TreeListColumn column in _columns.OfType<TreeListColumn>().Where(c => c.EditorTemplate != null || !string.IsNullOrEmpty(c.Field)))
             {
                 b.OpenElement(1, "div");

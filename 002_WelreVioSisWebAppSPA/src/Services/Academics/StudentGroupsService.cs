@@ -15,9 +15,9 @@ public class StudentGroupsService : CrudServiceBase<StudentGroupListModel, Stude
     /// <summary>
     /// Used to turn enum names and the "AS_OF" key into display text for list rows.
     /// </summary>
-    private readonly IStringLocalizer<Shared.SharedResourceStrings> _loc;
+    private readonly IStringLocalizer<WelreVio.Sis.WebApp.Shared.SharedResourceStrings> _loc;
 
-    public StudentGroupsService(IHttpClientFactory httpClientFactory, IStringLocalizer<Shared.SharedResourceStrings> loc) : base(httpClientFactory)
+    public StudentGroupsService(IHttpClientFactory httpClientFactory, IStringLocalizer<WelreVio.Sis.WebApp.Shared.SharedResourceStrings> loc) : base(httpClientFactory)
     {
         _loc = loc;
     }

@@ -37,7 +37,7 @@ namespace WelreVio.Sis.WebApp.SPA.Services.SystemConfiguration
             // decides that it names a user.
             return await HttpClient.GetFromJsonAsync<List<RoleModel>>($"Roles/{id}");
         }
-        public async Task<List<Shared.Models.SystemConfiguration.WorkflowModels.GenericTypeModel>> GetRoleTypes() =>
-            await HttpClient.GetFromJsonAsync<List<Shared.Models.SystemConfiguration.WorkflowModels.GenericTypeModel>>("Roles/Types");
+        public async Task<List<WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration.WorkflowModels.GenericTypeModel>> GetRoleTypes() =>
+            await HttpClient.GetFromJsonAsync<List<WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration.WorkflowModels.GenericTypeModel>>("Roles/Types");
     }
 }

@@ -1,0 +1,157 @@
+// Namespaces that first-commit files import but of which they call nothing.
+// A using directive needs its namespace to exist; each anchor below only makes one namespace known to the compiler.
+// Another namespace goes in as one more block; remove a block once a real type of that namespace exists.
+
+namespace WelreVio.Sis.WebApp.Shared.Exceptions
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Helper
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Common
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.VirtualCampus
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Services.VirtualCampus
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Enums
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Helpers
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Resources
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Classes
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Services.SystemConfigurations
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Settings
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration.BusinessProcesses
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Configuration
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Components
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Components.Grid
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Security.Permissions
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Security.Claims
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Students.FieldsOptions
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.Shared
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.People.Students
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Utilities
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Services.Finance
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}

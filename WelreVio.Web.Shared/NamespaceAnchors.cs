@@ -1,0 +1,45 @@
+// Namespaces that first-commit files import but of which they call nothing.
+// A using directive needs its namespace to exist; each anchor below only makes one namespace known to the compiler.
+// Another namespace goes in as one more block; remove a block once a real type of that namespace exists.
+
+namespace WelreVio.Web.Shared.Components
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Web.Shared.Utilities
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Web.Shared.Dtos.SystemConfiguration
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Web.Shared.SystemConfigurationComponents
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Web.Shared.Exceptions
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Web.Shared.Models
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
