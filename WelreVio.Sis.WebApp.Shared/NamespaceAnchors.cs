@@ -155,3 +155,45 @@ namespace WelreVio.Sis.WebApp.Shared.Services.Finance
     {
     }
 }
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Core
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Framework.Academics
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Services.Framework
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Framework
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Utilities
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.AuthorizationConstants
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}

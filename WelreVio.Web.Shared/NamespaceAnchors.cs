@@ -43,3 +43,31 @@ namespace WelreVio.Web.Shared.Models
     {
     }
 }
+
+namespace WelreVio.Web.Shared.Framework.HttpClientFactory
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Web.Shared.Extensions
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Web.Shared.Enums
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Web.Shared.Services
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}

@@ -18,6 +18,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.Extensions.Localization;
 using Telerik.Blazor;
 using Telerik.Blazor.Components;
+using IStudentsService = WelreVio.Sis.WebApp.Shared.Services.StudentAccounts.IStudentsService;
 
 namespace WelreVio.Sis.StudentAccounts.Components;
 
@@ -304,7 +305,7 @@ public class PaymentPlanTemplateComponent : ComponentBase
             new SelectOptionModel()
             {
                 Name = _loc["SEMI_MONTHLY"],
-                Id = (int)PaymentFrequencyType.SemiMonthly
+                Id = (int)PaymentFrequencyType.Semimonthly
             },
             new SelectOptionModel()
             {

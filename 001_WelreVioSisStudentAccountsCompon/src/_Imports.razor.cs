@@ -5,7 +5,7 @@ namespace WelreVio.Sis.StudentAccounts.Components
     /// <summary>
     /// Empty component class; it carries no members.
     /// </summary>
-    public class _Imports : ComponentBase
+    public partial class _Imports : ComponentBase
     {
 
     }

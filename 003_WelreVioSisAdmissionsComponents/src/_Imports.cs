@@ -6,7 +6,7 @@ namespace WelreVio.Sis.Admissions.Components
     /// <summary>
     /// Empty component that only carries the folder's shared usings; it renders nothing.
     /// </summary>
-    public class _Imports : ComponentBase
+    public partial class _Imports : ComponentBase
     {
         protected override void BuildRenderTree(RenderTreeBuilder __builder)
         {

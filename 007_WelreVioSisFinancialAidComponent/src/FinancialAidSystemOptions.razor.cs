@@ -2,6 +2,7 @@ using WelreVio.Sis.WebApp.Shared.Models.FinancialAid;
 using WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
 using WelreVio.Sis.WebApp.Shared.Services.FinancialAid;
 using WelreVio.Sis.WebApp.Shared.Services.SystemConfiguration;
+using IInstitutionsService = WelreVio.Sis.WebApp.Shared.Services.FinancialAid.IInstitutionsService;
 using WelreVio.Web.Shared.Framework;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;

@@ -23,6 +23,9 @@ namespace WelreVio.Web.Shared.Framework
         /// <summary>The name the grid's views are kept under, such as "SapEvaluationSettings".</summary>
         [Parameter] public string SettingsName { get; set; } = string.Empty;
 
+        /// <summary>Called with this component once it is drawn, for pages that keep no @ref to it.</summary>
+        [Parameter] public EventCallback<GridSettingsComponent<TItem>> OnReady { get; set; }
+
         private List<GridViewOption> _views = new();
         private string? _currentView;
         private string? _defaultView;
@@ -33,6 +36,14 @@ namespace WelreVio.Web.Shared.Framework
         private bool _newViewIsDefault;
 
         private string ViewPrefix => $"{SettingsName}.";
+
+        protected override async Task OnAfterRenderAsync(bool firstRender)
+        {
+            if (firstRender)
+            {
+                await OnReady.InvokeAsync(this);
+            }
+        }
 
         protected override async Task OnParametersSetAsync()
         {

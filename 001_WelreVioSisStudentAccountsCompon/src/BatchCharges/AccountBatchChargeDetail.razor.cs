@@ -21,6 +21,7 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Localization;
 using Telerik.Blazor;
 using Telerik.Blazor.Components;
+using IStudentsService = WelreVio.Sis.WebApp.Shared.Services.Academics.IStudentsService;
 using Telerik.FontIcons;
 using static Microsoft.AspNetCore.Components.Web.RenderMode;
 using WelreVio.Sis.WebApp.Shared;

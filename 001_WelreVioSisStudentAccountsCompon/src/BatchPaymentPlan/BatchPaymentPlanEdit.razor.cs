@@ -9,6 +9,7 @@ namespace WelreVio.Sis.StudentAccounts.Components.BatchPaymentPlan
     using global::Microsoft.AspNetCore.Components.Forms;
     using Microsoft.Extensions.Localization;
     using Telerik.Blazor.Components;
+    using IStudentsService = WelreVio.Sis.WebApp.Shared.Services.StudentAccounts.IStudentsService;
     using Telerik.FontIcons;
     using Microsoft.Extensions.Primitives;
     using System.Linq;

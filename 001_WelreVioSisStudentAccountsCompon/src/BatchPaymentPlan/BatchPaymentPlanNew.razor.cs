@@ -24,6 +24,7 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using Telerik.Blazor;
 using Telerik.Blazor.Components;
+using IStudentsService = WelreVio.Sis.WebApp.Shared.Services.StudentAccounts.IStudentsService;
 
 namespace WelreVio.Sis.StudentAccounts.Components.BatchPaymentPlan;
 

@@ -11,6 +11,7 @@ using WelreVio.Sis.WebApp.Shared.Services.Admissions;
 using WelreVio.Sis.WebApp.Shared.Services.SystemConfiguration;
 using WelreVio.Web.Shared.Framework;
 using WelreVio.Sis.WebApp.Shared.Extensions;
+using ICountriesService = WelreVio.Sis.WebApp.Shared.Services.Admissions.ICountriesService;
 namespace WelreVio.Sis.Admissions.Components.HighSchools
 {
     public partial class HighSchoolDetails

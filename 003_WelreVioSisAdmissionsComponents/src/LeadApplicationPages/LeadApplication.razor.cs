@@ -3,6 +3,7 @@ using WelreVio.Web.Shared.Framework;
 using WelreVio.Sis.WebApp.Shared;
 using Microsoft.Extensions.Localization;
 using WelreVio.Sis.WebApp.Shared.Services.SystemConfiguration;
+using IInstitutionsService = WelreVio.Sis.WebApp.Shared.Services.SystemConfiguration.IInstitutionsService;
 using WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
 using WelreVio.Web.Shared.Admissions;
 using WelreVio.Sis.WebApp.Shared.Services.Admissions;

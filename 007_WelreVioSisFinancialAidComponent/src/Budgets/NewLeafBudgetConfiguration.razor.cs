@@ -8,6 +8,7 @@ using System.Text.Json;
 using WelreVio.Web.Shared.Framework;
 using WelreVio.Sis.WebApp.Shared;
 using WelreVio.Sis.WebApp.Shared.Models.FinancialAid;
+using InstitutionModel = WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration.InstitutionModel;
 using WelreVio.Sis.WebApp.Shared.Models.FinancialAid.Dja;
 using WelreVio.Sis.WebApp.Shared.Services.FinancialAid;
 using WelreVio.Sis.WebApp.Shared.Services.FinancialAid.Dja;

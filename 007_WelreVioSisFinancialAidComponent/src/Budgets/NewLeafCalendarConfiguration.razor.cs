@@ -4,6 +4,7 @@ using WelreVio.Web.Shared;
 using WelreVio.Web.Shared.Framework;
 using Microsoft.Extensions.Localization;
 using WelreVio.Sis.WebApp.Shared.Models.FinancialAid;
+using InstitutionModel = WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration.InstitutionModel;
 using WelreVio.Sis.WebApp.Shared.Services;
 using WelreVio.Sis.WebApp.Shared.Services.FinancialAid;
 using Microsoft.AspNetCore.Components;

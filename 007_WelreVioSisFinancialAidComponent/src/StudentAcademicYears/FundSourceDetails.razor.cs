@@ -5,6 +5,8 @@ using WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
 using WelreVio.Sis.WebApp.Shared.Services.Academics;
 using WelreVio.Sis.WebApp.Shared.Services.FinancialAid;
 using WelreVio.Sis.WebApp.Shared.Services.SystemConfiguration;
+using IInstitutionsService = WelreVio.Sis.WebApp.Shared.Services.FinancialAid.IInstitutionsService;
+using IStudentsService = WelreVio.Sis.WebApp.Shared.Services.FinancialAid.IStudentsService;
 using WelreVio.Web.Shared.Common;
 using WelreVio.Web.Shared.Framework;
 using Microsoft.AspNetCore.Components;

@@ -1,6 +1,6 @@
 using WelreVio.Sis.WebApp.Shared.Models.Academics;
 using WelreVio.Sis.WebApp.Shared.Services.Academics;
-using WelreVio.Sis.WebApp.Shared.SharedResourceStrings;
+using WelreVio.Sis.WebApp.Shared;
 using WelreVio.Sis.WebApp.Shared.Extensions;
 using WelreVio.Web.Shared.Framework;
 using WelreVio.Web.Shared.Framework.HttpClientFactory;

@@ -3,7 +3,7 @@ using WelreVio.Sis.WebApp.Shared.Extensions;
 using WelreVio.Sis.WebApp.Shared.Models.Academics;
 using WelreVio.Sis.WebApp.Shared.Services;
 using WelreVio.Sis.WebApp.Shared.Services.Academics;
-using WelreVio.Sis.WebApp.Shared.SharedResourceStrings;
+using WelreVio.Sis.WebApp.Shared;
 
 using WelreVio.Web.Shared.Framework.HttpClientFactory;
 

@@ -105,7 +105,7 @@ namespace WelreVio.Sis.Academics.Components.GradeLevels
                     group.AddComponentParameter(25, "Field", "IsActive");
                     group.AddComponentParameter(26, "LabelText", (string)_loc["ENABLED"]);
                     // A custom template replaces the default editor, so the active flag is edited
-                    // through the switch and written back through EntityChanged instead of
+                    // through the switch and written back through ItemChanged instead of
                     // Telerik's own binding.
                     group.AddAttribute(27, "Template", (RenderFragment)(template =>
                     {
@@ -113,9 +113,9 @@ namespace WelreVio.Sis.Academics.Components.GradeLevels
                         template.AddContent(29, (string)_loc["IS_THIS_ITEM_ACTIVE"]);
                         template.CloseElement();
 
-                        template.OpenComponent<CreateActiveItemSwitch<GradeLevelEditModel>>(30);
-                        template.AddComponentParameter(31, "Entity", _entity);
-                        template.AddComponentParameter(32, "EntityChanged",
+                        template.OpenComponent<ActiveItemSwitch<GradeLevelEditModel>>(30);
+                        template.AddComponentParameter(31, "Item", _entity);
+                        template.AddComponentParameter(32, "ItemChanged",
                             EventCallback.Factory.Create<GradeLevelEditModel>(this, e => _entity = e));
                         template.CloseComponent();
                     }));

@@ -1,3 +1,5 @@
+using WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration.WorkflowModels;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.ConstantLists
 {
     /// <summary>
@@ -20,5 +22,11 @@ namespace WelreVio.Sis.WebApp.Shared.Models.ConstantLists
         /// Months of the year; the ids run 1 for January to 12 for December.
         /// </summary>
         List<SelectOptionModel> GetMonthsOfTheYear();
+
+        /// <summary>
+        /// The choices of a workflow property of the LIST kind, looked up by the property's name:
+        /// the members of the constant list (enum) of that name; none for an unknown name.
+        /// </summary>
+        List<ListValue> GetWorkflowListValues(string attributeName);
     }
 }

@@ -1,5 +1,6 @@
 using System.Globalization;
 using Microsoft.Extensions.Localization;
+using WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration.WorkflowModels;
 
 namespace WelreVio.Sis.WebApp.Shared.Models.ConstantLists
 {
@@ -59,6 +60,24 @@ namespace WelreVio.Sis.WebApp.Shared.Models.ConstantLists
                     Code = month.ToString(CultureInfo.InvariantCulture),
                     Name = monthNames[month - 1]
                 })
+                .ToList();
+        }
+
+        public List<ListValue> GetWorkflowListValues(string attributeName)
+        {
+            // The constant lists are the enums nested in the ...ConstantListsValues classes; the
+            // list of a property is the enum named after it, with or without the "Enum" suffix.
+            // Each member is stored by its name and shown by its upper-case text key.
+            var list = typeof(SystemConfigurationConstantListsValues).Assembly.GetTypes()
+                .Where(t => t.IsEnum && t.DeclaringType?.Name.EndsWith("ConstantListsValues") == true)
+                .FirstOrDefault(t => string.Equals(t.Name, attributeName, StringComparison.OrdinalIgnoreCase)
+                                     || string.Equals(t.Name, attributeName + "Enum", StringComparison.OrdinalIgnoreCase));
+            if (list == null)
+            {
+                return new List<ListValue>();
+            }
+            return Enum.GetNames(list)
+                .Select(name => new ListValue { Key = name, Value = _loc[name.ToUpperInvariant()] })
                 .ToList();
         }
     }

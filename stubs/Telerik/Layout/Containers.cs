@@ -549,6 +549,12 @@ namespace Telerik.Blazor.Components
             }
         }
 
+        /// <summary>Shows a text in a theme color, closing after the default time.</summary>
+        public void Show(string text, string themeColor)
+        {
+            Show(new NotificationModel { Text = text, ThemeColor = themeColor });
+        }
+
         public void Hide(NotificationModel model)
         {
             _messages.Remove(model);
