@@ -197,3 +197,145 @@ namespace WelreVio.Sis.WebApp.Shared.AuthorizationConstants
     {
     }
 }
+
+namespace WelreVio.Sis.WebApp.Shared.Extensions.Telerik
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Services.Framework.Common
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Operations
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+// `using static WelreVio.Sis.WebApp.Shared.Kernel.Constants;` needs a class of that name that the
+// importing assembly can see; nothing of it is called.
+namespace WelreVio.Sis.WebApp.Shared.Kernel
+{
+    public static class Constants
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Extensions.StudentAccounts
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Services.Transcripts
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.Application.Dtos.StudentAccounts
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.Application.Dtos.Records
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.ViewModels
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Setup
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Utils
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.DocumentManagement.Services
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.Interfaces
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration.Facilities
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.StaffDirectory
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.BaseClasses
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Common.FilterModels
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Interfaces
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Services.Shared
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.SisHub.Admin
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}

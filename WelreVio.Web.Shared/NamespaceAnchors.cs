@@ -71,3 +71,66 @@ namespace WelreVio.Web.Shared.Services
     {
     }
 }
+
+namespace WelreVio.Web.Shared.ClientModels
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Web.Shared.ViewModels
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Web.Shared.Communication
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Web.Shared.Dialogs
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Web.Shared.DocumentManagement.Dialogs
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Web.Shared.InputComponents
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Web.Shared.Contracts.Framework
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Web.Shared.Layout
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Web.Shared.FiltersModel
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}

@@ -11,7 +11,7 @@ public static class GroupDataHelpers
 {
     private static readonly JsonSerializerOptions Options = new(JsonSerializerDefaults.Web);
 
-    public static List<AggregateFunctionsGroup> DeserializeGroups<T>(List<AggregateFunctionsGroup>? groups) where T : class
+    public static List<AggregateFunctionsGroup> DeserializeGroups<T>(this List<AggregateFunctionsGroup>? groups) where T : class
     {
         var result = new List<AggregateFunctionsGroup>();
         if (groups == null)

@@ -83,6 +83,13 @@ namespace WelreVio.Web.Shared.Framework
             _currentView = defaultView.Value;
         }
 
+        /// <summary>Reads the saved views again, for pages that change what the grid shows.</summary>
+        public async Task Refresh()
+        {
+            await LoadViewListAsync();
+            StateHasChanged();
+        }
+
         private async Task LoadViewListAsync()
         {
             var preferences = await _userProfileService.GetFilteredPreferenceListAsync(ViewPrefix) ?? new();

@@ -349,7 +349,7 @@ public class MenuService : IMenuService
                     Text="WORKFLOWS",
                     NavigatePath="/settings/config/{instid}/communication/workflows",
                     ListType="WelreVio.Sis.SystemConfiguration.Components.Workflows.WorkflowList, WelreVio.Sis.SystemConfiguration.Components",
-                    DetailType="WelreVio.Sis.SystemConfiguration.Components.Workflows.WorkflowDetails, WelreVio.Sis.SystemConfiguration.Components.",
+                    DetailType="WelreVio.Sis.SystemConfiguration.Components.Workflows.WorkflowDetails, WelreVio.Sis.SystemConfiguration.Components",
                  },
 
              }

@@ -50,7 +50,7 @@ namespace WelreVio.Sis.Admissions.Components.Applicants
         
 
         [Inject]
-        private IProgramsService _programService { get; set; }
+        private WelreVio.Sis.WebApp.Shared.Services.Academics.IProgramsService _programService { get; set; }
 
         [Inject]
         private ITermsService _termService { get; set; }

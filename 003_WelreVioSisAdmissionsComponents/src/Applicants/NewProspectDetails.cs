@@ -17,6 +17,8 @@ using WelreVio.Sis.WebApp.Shared.Services;
 using WelreVio.Sis.WebApp.Shared.Services.Academics;
 using WelreVio.Sis.WebApp.Shared.Services.Admissions;
 using WelreVio.Sis.WebApp.Shared.Services.SystemConfiguration;
+using IProgramsService = WelreVio.Sis.WebApp.Shared.Services.Academics.IProgramsService;
+using CampusListModel = WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration.CampusListModel;
 using WelreVio.Web.Shared.Common;
 using WelreVio.Web.Shared.Framework;
 using Microsoft.AspNetCore.Components;

@@ -2,6 +2,7 @@ using WelreVio.Sis.WebApp.Shared.Models;
 using WelreVio.Sis.WebApp.Shared.Models.Academics;
 using WelreVio.Sis.WebApp.Shared.Models.Admissions;
 using WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
+using WelreVio.Sis.WebApp.Shared.Models.StudentAccounts;
 using WelreVio.Sis.WebApp.Shared.Services;
 using WelreVio.Sis.WebApp.Shared.Services.Academics;
 using WelreVio.Sis.WebApp.Shared.Services.Admissions;

@@ -5,6 +5,7 @@ using WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
 using WelreVio.Sis.WebApp.Shared.Services.Academics;
 using WelreVio.Sis.WebApp.Shared.Services.Admissions;
 using WelreVio.Sis.WebApp.Shared.Services.SystemConfiguration;
+using IProgramsService = WelreVio.Sis.WebApp.Shared.Services.Academics.IProgramsService;
 using WelreVio.Sis.WebApp.Shared;
 using WelreVio.Sis.WebApp.Shared.Services;
 using WelreVio.Web.Shared.Common;

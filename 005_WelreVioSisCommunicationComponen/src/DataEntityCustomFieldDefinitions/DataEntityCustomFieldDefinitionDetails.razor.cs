@@ -21,6 +21,7 @@ using System.Threading.Tasks;
 using Telerik.Blazor;
 using Telerik.Blazor.Components;
 using Telerik.FontIcons;
+using IInstitutionsService = WelreVio.Sis.WebApp.Shared.Services.SystemConfiguration.IInstitutionsService;
 
 namespace WelreVio.Sis.Communication.Components.DataEntityCustomFieldDefinitions
 {

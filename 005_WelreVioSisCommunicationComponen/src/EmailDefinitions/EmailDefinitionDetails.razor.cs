@@ -18,6 +18,7 @@ using WelreVio.Sis.WebApp.Shared.Services.Communication;
 using WelreVio.Sis.WebApp.Shared.Services.DocumentManagement;
 using WelreVio.Sis.WebApp.Shared.Services.SystemConfiguration;
 using WelreVio.Sis.WebApp.Shared.Services.SystemConfiguration.WorkflowService;
+using IInstitutionsService = WelreVio.Sis.WebApp.Shared.Services.DocumentManagement.IInstitutionsService;
 
 namespace WelreVio.Sis.Communication.Components.EmailDefinitions;
 

@@ -7,6 +7,7 @@ namespace WelreVio.Sis.FinancialAid.Components.Budgets
     using WelreVio.Sis.WebApp.Shared.Models.FinancialAid;
     using WelreVio.Sis.WebApp.Shared.Services;
     using WelreVio.Sis.WebApp.Shared.Extensions;
+    using NavigationManagerExtensions = WelreVio.Sis.WebApp.Shared.Extensions.NavigationManagerExtensions;
     using Telerik.Blazor.Components;
     using WelreVio.Sis.WebApp.Shared;
     using Microsoft.Extensions.Localization;

@@ -298,10 +298,10 @@ namespace WelreVio.Sis.FinancialAid.Components.Funds
                 active.AddContent(1, L("IS_THIS_ITEM_ACTIVE"));
                 active.CloseElement();
                 active.OpenComponent<ActiveItemSwitch<FundEditModel>>(2);
-                active.AddComponentParameter(3, "Model", _entity);
+                active.AddComponentParameter(3, "Item", _entity);
                 // ActiveItemSwitch may return a different model instance. Assigning it to _entity
                 // makes the next render bind the form and every template to that instance.
-                active.AddComponentParameter(4, "ModelChanged", EventCallback.Factory.Create<FundEditModel>(this, value => { _entity = value; }));
+                active.AddComponentParameter(4, "ItemChanged", EventCallback.Factory.Create<FundEditModel>(this, value => { _entity = value; }));
                 active.CloseComponent();
             });
         }

@@ -1,6 +1,7 @@
 using WelreVio.Sis.WebApp.Shared;
 using WelreVio.Sis.WebApp.Shared.Extensions;
 using WelreVio.Sis.WebApp.Shared.Models.FinancialAid;
+using UserProfileModel = WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration.UserProfileModel;
 using WelreVio.Sis.WebApp.Shared.Services;
 using WelreVio.Sis.WebApp.Shared.Services.FinancialAid;
 using WelreVio.Web.Shared.Framework;

@@ -8,6 +8,7 @@ using WelreVio.Sis.WebApp.Shared.Models.Academics;
 using WelreVio.Sis.WebApp.Shared.Models.StudentAccounts;
 using WelreVio.Sis.WebApp.Shared.Services;
 using WelreVio.Sis.WebApp.Shared.Services.Academics;
+using WelreVio.Sis.WebApp.Shared.Services.StudentAccounts;
 using WelreVio.Web.Shared.Framework;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;

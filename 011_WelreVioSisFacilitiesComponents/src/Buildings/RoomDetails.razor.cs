@@ -502,11 +502,11 @@ namespace WelreVio.Sis.Facilities.Components.Buildings
                 _entity = await _buildingService.GetRoomAsync(BuildingId, RoomId);
                 _roomFeatures = await _buildingService.GetRoomFeaturesAsync(BuildingId, RoomId);
             }
-            // The current type ids are passed as includeIds so the combo boxes can show the room's
+            // The current type ids are passed as id so the combo boxes can show the room's
             // existing capacity type and room type. For a new room these are the model's default
             // values.
-            _capacityTypesData = await _capacityTypeService.GetListAsync(includeIds: _entity.CapacityTypeId);
-		    _roomTypesData = await _roomTypeService.GetListAsync(includeIds: _entity.RoomTypeId);
+            _capacityTypesData = await _capacityTypeService.GetListAsync(true, id: _entity.CapacityTypeId);
+		    _roomTypesData = await _roomTypeService.GetListAsync(true, id: _entity.RoomTypeId);
             
         }
 

@@ -2,7 +2,7 @@ using Microsoft.Extensions.Localization;
 using WelreVio.Sis.WebApp.Shared;
 using WelreVio.Sis.WebApp.Shared.Models.Academics;
 using WelreVio.Sis.WebApp.Shared.Models.Facilities;
-
+using ITermsService = WelreVio.Sis.WebApp.Shared.Services.Facilities.ITermsService;
 using WelreVio.Sis.WebApp.Shared.Services.SystemConfiguration;
 using WelreVio.Sis.WebApp.Shared.Services.Academics;
 using WelreVio.Sis.WebApp.Shared.Services.Facilities;

@@ -15,6 +15,7 @@ using Microsoft.Extensions.Localization;
 using Microsoft.JSInterop;
 using Telerik.Blazor;
 using Telerik.Blazor.Components;
+using ITermsService = WelreVio.Sis.WebApp.Shared.Services.Facilities.ITermsService;
 
 namespace WelreVio.Sis.Facilities.Components.Housing;
 

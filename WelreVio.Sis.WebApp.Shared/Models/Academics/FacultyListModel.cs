@@ -25,4 +25,8 @@ public class FacultyListModel
     public string? Name { get; set; }
 
     public string? SubjectAreaName { get; set; }
+
+    public bool IsActive { get; set; }
+
+    public int PersonId { get; set; }
 }

@@ -4,11 +4,11 @@ public class SatisfactoryProgressPolicyEditModel
 {
     public string Basis { get; set; } = string.Empty;
 
-    public decimal? CompletionRate { get; set; }
+    public decimal CompletionRate { get; set; }
 
     public int Id { get; set; }
 
-    public decimal? MaximumTimeFrame { get; set; }
+    public decimal MaximumTimeFrame { get; set; }
 
     public int PassedNotificationTemplateId { get; set; }
 

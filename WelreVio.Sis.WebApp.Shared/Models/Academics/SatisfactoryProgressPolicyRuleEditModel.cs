@@ -21,4 +21,8 @@ public class SatisfactoryProgressPolicyRuleEditModel
     public int Sequence { get; set; }
 
     public int ViewModelId { get; set; }
+
+    public int SetSapStatusWhenFailed { get; set; }
+
+    public int SetStudentStatusWhenFailed { get; set; }
 }

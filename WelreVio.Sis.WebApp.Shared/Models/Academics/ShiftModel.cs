@@ -6,5 +6,7 @@ public class ShiftModel
 
     public int Id { get; set; }
 
+    public string? Name { get; set; }
+
     public bool IsActive { get; set; }
 }

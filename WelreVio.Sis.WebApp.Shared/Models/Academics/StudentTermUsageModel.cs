@@ -4,11 +4,13 @@ public class StudentTermUsageModel
 {
     public string? Code { get; set; }
 
-    public DateTime? EndDate { get; set; }
+    public DateOnly? EndDate { get; set; }
 
     public string? Name { get; set; }
 
-    public DateTime? StartDate { get; set; }
+    public DateOnly? StartDate { get; set; }
 
     public int TermId { get; set; }
+
+    public string? WhereUsed { get; set; }
 }

@@ -18,7 +18,7 @@ public class TermEditModel
 
     public decimal? RevenueUnits { get; set; }
 
-    public decimal? RevenueUnitsFirstMonth { get; set; }
+    public string? RevenueUnitsFirstMonth { get; set; }
 
     public bool Selected { get; set; }
 

@@ -9,6 +9,8 @@ public class ApplicantEditModel
 
     public int? PersonId { get; set; }
 
+    public string? StudentIdentifier { get; set; }
+
     public int InstitutionId { get; set; }
 
     public string? FirstName { get; set; }

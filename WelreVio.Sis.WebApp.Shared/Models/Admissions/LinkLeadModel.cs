@@ -1,3 +1,5 @@
+using WelreVio.Sis.WebApp.Shared.Models.Communication;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.Admissions;
 
 /// <summary>
@@ -18,4 +20,6 @@ public class LinkLeadModel
     public int ApplicantStatutsId { get; set; }
 
     public bool NotifyApplicant { get; set; }
+
+    public List<DataEntityCustomFieldValueEditModel>? CustomFields { get; set; }
 }

@@ -19,5 +19,7 @@ namespace WelreVio.Sis.WebApp.Shared.Models.DocumentManagement
         public int? Score { get; set; }
 
         public string? ScoringRubric { get; set; }
+
+        public string? ReviewNotes { get; set; }
     }
 }

@@ -29,6 +29,16 @@ public class InstitutionModel
 
     public string? ApplicantPortalSignupInstructions { get; set; }
 
+    public string? ApplicantPortalBackgroundColor { get; set; }
+
+    public int? AppStartedEmailDefinitionId { get; set; }
+
+    public int? PasswordRecoveryEmailDefinitionId { get; set; }
+
+    public int? ApplicantPortalFixedAdvisorId { get; set; }
+
+    public int? ApplicantPortalDefaultStatusId { get; set; }
+
     public string? StudentIdFormat { get; set; }
 
     public int? StudentIdNextValue { get; set; }

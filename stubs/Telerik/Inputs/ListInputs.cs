@@ -43,6 +43,9 @@ namespace Telerik.Blazor.Components
         [Parameter] public string GroupField { get; set; }
         [Parameter] public RenderFragment<TItem> ItemTemplate { get; set; }
 
+        /// <summary>Shown under the list while Data holds no items.</summary>
+        [Parameter] public RenderFragment NoDataTemplate { get; set; }
+
         private ElementReference _select;
 
         /// <summary>Whether an empty choice heads the list.</summary>
@@ -96,6 +99,13 @@ namespace Telerik.Blazor.Components
             }
 
             b.CloseElement();
+            if (items.Count == 0 && NoDataTemplate != null)
+            {
+                b.OpenElement(22, "div");
+                b.AddAttribute(23, "class", "k-no-data");
+                b.AddContent(24, NoDataTemplate);
+                b.CloseElement();
+            }
         }
     }
 

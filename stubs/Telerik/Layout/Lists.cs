@@ -56,15 +56,22 @@ namespace Telerik.Blazor.Components
     public class PdfViewerToolBarPrintTool : ComponentBase { }
     public class PdfViewerToolBarSpacer : ComponentBase { }
     public class PdfViewerToolBarPagerTool : ComponentBase { }
+    public class PdfViewerToolBarZoomTool : ComponentBase { }
 
     public class PanelBarExpandEventArgs
     {
         public object Item { get; set; }
+
+        /// <summary>Set by the handler to keep the item closed.</summary>
+        public bool IsCancelled { get; set; }
     }
 
     public class PanelBarCollapseEventArgs
     {
         public object Item { get; set; }
+
+        /// <summary>Set by the handler to keep the item open.</summary>
+        public bool IsCancelled { get; set; }
     }
 
     public class TelerikPanelBar : ComponentBase
@@ -86,14 +93,27 @@ namespace Telerik.Blazor.Components
         private async Task ToggleAsync(object item)
         {
             var expanded = ExpandedItems?.ToList() ?? new List<object>();
-            if (expanded.Remove(item))
+            if (expanded.Contains(item))
             {
-                await OnCollapse.InvokeAsync(new PanelBarCollapseEventArgs { Item = item });
+                var args = new PanelBarCollapseEventArgs { Item = item };
+                await OnCollapse.InvokeAsync(args);
+                if (args.IsCancelled)
+                {
+                    return;
+                }
+
+                expanded.Remove(item);
             }
             else
             {
+                var args = new PanelBarExpandEventArgs { Item = item };
+                await OnExpand.InvokeAsync(args);
+                if (args.IsCancelled)
+                {
+                    return;
+                }
+
                 expanded.Add(item);
-                await OnExpand.InvokeAsync(new PanelBarExpandEventArgs { Item = item });
             }
 
             ExpandedItems = expanded;

@@ -650,6 +650,18 @@ namespace Telerik.Blazor.Components
         }
     }
 
+    /// <summary>Pushes the tool bar items after it to the far end (the tool bar is a flex row).</summary>
+    public class ToolBarSpacer : ComponentBase
+    {
+        protected override void BuildRenderTree(RenderTreeBuilder b)
+        {
+            b.OpenElement(0, "span");
+            b.AddAttribute(1, "class", "k-spacer");
+            b.AddAttribute(2, "style", "flex:1 1 auto;");
+            b.CloseElement();
+        }
+    }
+
     public class ToolBarTemplateItem : ComponentBase
     {
         /// <summary>Attributes the page sets that this stand-in does not act on.</summary>

@@ -25,7 +25,7 @@ public class CalendarItemsTests : SystemConfigurationTestContext
         nav.NavigateTo("/settings/config/0/calendaritems/0");
         var cut = RenderPage<CalendarItemDetails>(p => p.Add(x => x.id, 0));
 
-        cut.Find("input[name='Name']").Change("Graduation");
+        cut.Find("#Name").Change("Graduation");
         cut.Find("form").Submit();
 
         var post = Assert.Single(Sent(HttpMethod.Post));

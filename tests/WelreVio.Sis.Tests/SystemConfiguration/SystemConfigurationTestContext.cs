@@ -18,6 +18,8 @@ public abstract class SystemConfigurationTestContext : BunitTestContext
         Services.AddNotificationService();
         Services.AddIdentityAuthorization();
         Services.AddBlazorServices();
+        // Pages inside AuthorizeView see a signed-in user.
+        AddAuthorization().SetAuthorized("admin");
     }
 
     /// <summary>Renders a page as the layout does: with the notifier cascaded to it.</summary>

@@ -18,6 +18,8 @@ using Microsoft.Extensions.Localization;
 using Microsoft.JSInterop;
 using Telerik.Blazor;
 using Telerik.Blazor.Components;
+using IPeopleService = WelreVio.Sis.WebApp.Shared.Services.Facilities.IPeopleService;
+using ITermsService = WelreVio.Sis.WebApp.Shared.Services.Facilities.ITermsService;
 
 namespace WelreVio.Sis.Facilities.Components.Housing.TermRoomAssignments;
 
