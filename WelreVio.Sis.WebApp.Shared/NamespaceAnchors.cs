@@ -198,13 +198,6 @@ namespace WelreVio.Sis.WebApp.Shared.AuthorizationConstants
     }
 }
 
-namespace WelreVio.Sis.WebApp.Shared.Extensions.Telerik
-{
-    internal static class NamespaceAnchor
-    {
-    }
-}
-
 namespace WelreVio.Sis.WebApp.Shared.Services.Framework.Common
 {
     internal static class NamespaceAnchor
@@ -334,6 +327,13 @@ namespace WelreVio.Sis.WebApp.Shared.Services.Shared
 }
 
 namespace WelreVio.Sis.WebApp.Shared.SisHub.Admin
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Services.Setup
 {
     internal static class NamespaceAnchor
     {

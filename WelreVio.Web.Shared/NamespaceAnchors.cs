@@ -134,3 +134,10 @@ namespace WelreVio.Web.Shared.FiltersModel
     {
     }
 }
+
+namespace WelreVio.Web.Shared.TelerikFilter
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}

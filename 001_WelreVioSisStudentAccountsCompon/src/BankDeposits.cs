@@ -1165,9 +1165,9 @@ using WelreVio.Web.Shared.Common;
         // first tab has no effect here.
         _previousDepositsData = (await _bankAccountService.GetBankDepositsAsync(_secondTabBankAccountId)).ToList();
 
-        // Rebind makes the grid re-read _previousDepositsData after the list is replaced. This
-        // relies on previousDepositsGrid having been captured by a render.
-        previousDepositsGrid.Rebind();
+        // Rebind makes the grid re-read _previousDepositsData after the list is replaced; before
+        // its tab is first shown the grid is not rendered yet and reads the list when it is.
+        previousDepositsGrid?.Rebind();
     }
 
     private void HandleDetailItemClick(int id)

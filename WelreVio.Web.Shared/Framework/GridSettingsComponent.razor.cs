@@ -37,12 +37,13 @@ namespace WelreVio.Web.Shared.Framework
 
         private string ViewPrefix => $"{SettingsName}.";
 
-        protected override async Task OnAfterRenderAsync(bool firstRender)
+        /// <summary>
+        /// OnReady is raised as the component starts, before the grid placed after it raises
+        /// OnStateInit, so a page can call OpenDefaultView from its grid's OnStateInit.
+        /// </summary>
+        protected override async Task OnInitializedAsync()
         {
-            if (firstRender)
-            {
-                await OnReady.InvokeAsync(this);
-            }
+            await OnReady.InvokeAsync(this);
         }
 
         protected override async Task OnParametersSetAsync()

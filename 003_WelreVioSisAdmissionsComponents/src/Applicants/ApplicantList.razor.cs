@@ -22,6 +22,7 @@ using System.Text.Json;
 using WelreVio.Sis.WebApp.Shared.Extensions.Telerik;
 using WelreVio.Sis.WebApp.Shared;
 using WelreVio.Sis.WebApp.Shared.Extensions;
+using CampusListModel = WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration.CampusListModel;
 
 namespace WelreVio.Sis.Admissions.Components.Applicants
 {

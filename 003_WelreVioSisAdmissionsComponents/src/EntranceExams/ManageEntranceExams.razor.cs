@@ -53,7 +53,7 @@ public class ManageEntranceExams : ComponentBase
             card.AddAttribute(5, "ChildContent", (RenderFragment)(header =>
             {
                 header.OpenComponent<GridSettingsComponent<ApplicantExamGridQueryResultModel>>(6);
-                header.AddComponentParameter(7, "SettingsKey", "ExamsListSettings");
+                header.AddComponentParameter(7, "SettingsName", "ExamsListSettings");
                 header.AddComponentParameter(8, "Title", _loc["ENTRANCE_EXAMS"].Value);
                 // The grid reference is read when this fragment renders. On the first render it is
                 // the instance from the field initializer, and on later renders it is the one

@@ -454,7 +454,7 @@ namespace WelreVio.Sis.Admissions.Components.Leads
             if (ShowViewSelector)
             {
                 builder.OpenComponent<GridSettingsComponent<ApplicantGridQueryResultModel>>(0);
-                builder.AddAttribute(1, "SettingsKey", "AdmissionsLeadsListSettings");
+                builder.AddAttribute(1, "SettingsName", "AdmissionsLeadsListSettings");
                 builder.AddAttribute(2, "Title", (string)_loc["LEADS"]);
                 // applicantsGrid is null on the first render, because the grid is rendered after
                 // the header and captured later.

@@ -1,3 +1,4 @@
+using WelreVio.Sis.WebApp.Shared;
 using WelreVio.Sis.WebApp.Shared.Extensions;
 using WelreVio.Sis.WebApp.Shared.Models.Academics;
 using WelreVio.Sis.WebApp.Shared.Models.Communication;

@@ -99,11 +99,11 @@ namespace WelreVio.Sis.CareerServices.Components.InteractionEmployer
         private void BuildCardHeader(RenderTreeBuilder builder)
         {
             builder.OpenComponent<GridSettingsComponent<InteractionEmployerGridQueryResultModel>>(0);
-            builder.AddAttribute(1, "AsyncConfigurator", "AdmissionsInteractionsListSettings");
+            builder.AddAttribute(1, "SettingsName", "AdmissionsInteractionsListSettings");
             builder.AddAttribute(2, "Title", _loc["INTERACTIONS"].Value);
             // Passes whatever grid reference has been captured so far. The grid reference is
             // assigned by the capture in BuildCardBody when the grid renders.
-            builder.AddAttribute(3, "Component", interactionsGrid);
+            builder.AddAttribute(3, "Grid", interactionsGrid);
             builder.AddComponentReferenceCapture(4, component => interactionsGridSettings = (GridSettingsComponent<InteractionEmployerGridQueryResultModel>)component);
             builder.CloseComponent();
         }

@@ -55,7 +55,7 @@ public partial class BuildingDetails
     }
     private bool _showRoomDetails { get; set; }
     private int _selectedRoomId { get; set; }
-    protected override void OnParametersSet()
+    protected override void OnInitialized()
     {
         if (id != -1 && _buildingId == -1)
         {

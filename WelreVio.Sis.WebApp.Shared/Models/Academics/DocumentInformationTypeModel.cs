@@ -3,4 +3,10 @@ namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
 public class DocumentInformationTypeModel
 {
     public int Id { get; set; }
+
+    public string? Name { get; set; }
+
+    public string? Code { get; set; }
+
+    public bool IsActive { get; set; }
 }

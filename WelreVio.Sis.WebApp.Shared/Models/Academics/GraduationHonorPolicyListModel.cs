@@ -3,4 +3,12 @@ namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
 public class GraduationHonorPolicyListModel
 {
     public string? PolicyType { get; set; }
+
+    public int Id { get; set; }
+
+    public string? Name { get; set; }
+
+    public string? Code { get; set; }
+
+    public bool IsActive { get; set; }
 }

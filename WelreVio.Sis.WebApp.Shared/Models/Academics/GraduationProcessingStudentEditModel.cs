@@ -31,4 +31,6 @@ public class GraduationProcessingStudentEditModel
     public string? StudentName { get; set; }
 
     public bool AddComponentParameter { get; set; }
+
+    public int? NotificationId { get; set; }
 }

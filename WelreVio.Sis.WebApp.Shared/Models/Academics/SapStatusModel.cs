@@ -9,4 +9,8 @@ public class SapStatusModel
     public bool IsActive { get; set; }
 
     public int? SapStatusTypeId { get; set; }
+
+    public string? Name { get; set; }
+
+    public string? Code { get; set; }
 }

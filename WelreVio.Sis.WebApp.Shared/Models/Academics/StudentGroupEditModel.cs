@@ -20,9 +20,12 @@ public class StudentGroupEditModel
 
     public List<int> SelectedUsers { get; set; } = new();
 
-    public DateTime? SnapshotDateTime { get; set; }
+    public DateTimeOffset? SnapshotDateTime { get; set; }
 
     public List<int> StudentIds { get; set; } = new();
 
     public string? StudentQuery { get; set; }
+
+    /// <summary>"N" saves a new group, "A" appends to an existing one, "R" replaces its members.</summary>
+    public string? ReplaceOrAppendExistingGroup { get; set; }
 }

@@ -2,7 +2,9 @@ namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
 
 public class StudentGroupMembersModel
 {
-    public bool AddStudents { get; set; }
+    public List<StudentGroupMembersStudentMessage> AddStudents { get; set; } = new();
+
+    public string? ReplaceOrAppendExistingGroup { get; set; }
 
     public int Id { get; set; }
 }

@@ -9,5 +9,11 @@ public class ScriptLogModel
 
     public string? Message { get; set; }
 
+    public int LogId { get; set; }
+
+    public string? TemplateName { get; set; }
+
+    public string? PersonName { get; set; }
+
     public DateTime? DateAdded { get; set; }
 }

@@ -10,4 +10,6 @@ public class ScriptTemplateModel
     public string? Name { get; set; }
 
     public string? Description { get; set; }
+
+    public int SequenceNumber { get; set; }
 }

@@ -9,6 +9,8 @@ public class StudentPortalContentElementEditModel
 
     public string? Name { get; set; }
 
+    public string? Code { get; set; }
+
     public string? Body { get; set; }
 
     public string? BodyFormat { get; set; }

@@ -23,8 +23,6 @@ namespace Telerik.Blazor
     public enum ButtonType { Button, Submit }
     public enum ButtonSize { Small }
     public enum ButtonGroupSelectionMode { Single, Multiple }
-    public enum LoaderType { InfiniteSpinner, ConvergingSpinner, Pulsing }
-    public enum LoaderPosition { Top, Start, Center, Middle }
     public enum AnimationType { PushDown, PushUp, SlideDown, Zoom, ZoomOut }
     public enum NotificationVerticalPosition { Top }
     public enum RadioGroupLayout { Vertical, Horizontal }
@@ -51,4 +49,11 @@ namespace Telerik.Blazor
     public enum GanttView { Year }
     public enum ProgressBarLabelPosition { Start }
     public enum StringFilterOperator { Contains, Equal }
+}
+
+namespace Telerik.Blazor.Components
+{
+    // The product keeps its loader enums with the components (compiled pages name them Telerik.Blazor.Components.LoaderType).
+    public enum LoaderType { InfiniteSpinner, ConvergingSpinner, Pulsing }
+    public enum LoaderPosition { Top, Start, Center, Middle }
 }

@@ -247,6 +247,13 @@ namespace Telerik.Blazor.Components
         protected override string Pattern => "yyyy-MM-dd";
     }
 
+    /// <summary>A date typed in place (no popup calendar in the product either).</summary>
+    public class TelerikDateInput<TValue> : TelerikDateInputBase<TValue>
+    {
+        protected override string InputType => "date";
+        protected override string Pattern => "yyyy-MM-dd";
+    }
+
     public class TelerikDateTimePicker<TValue> : TelerikDateInputBase<TValue>
     {
         /// <summary>The value the picker starts from when Value is empty.</summary>

@@ -21,7 +21,7 @@ public class SettingsListTests : StudentAccountsTestContext
     [Fact]
     public void Transaction_descriptions_list_shows_the_descriptions()
     {
-        Api.Respond("/api/StudentAccountsAPI/TransactionDescriptions", new[] { new TransactionDescriptionModel { Id = 2, Description = "Lab fee" } });
+        Api.Respond("/api/StudentAccountsAPI/TransactionDescriptions", new[] { new TransactionDescriptionModel { Id = 2, Name = "Lab fee" } });
 
         var cut = RenderPage<TransactionDescriptionList>();
 

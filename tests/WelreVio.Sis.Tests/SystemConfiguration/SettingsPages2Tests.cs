@@ -30,6 +30,22 @@ public class SettingsPages2Tests : SystemConfigurationTestContext
     }
 
     [Fact]
+    public void A_content_element_opened_from_the_list_is_saved_and_the_list_reloads()
+    {
+        Api.Respond("/api/SystemConfigurationAPI/Institutions/StudentPortalContentElements?statusId=0", new[] { new StudentPortalContentElementListModel { Id = 4, Name = "Orientation video" } });
+        Api.Respond("/api/SystemConfigurationAPI/Institutions/StudentPortalContentElements/4", new StudentPortalContentElementEditModel { Id = 4, Name = "Orientation video", RenderLocation = "T" });
+        var cut = RenderPage<StudentPortalContentElementList>();
+
+        cut.WaitForAssertion(() => cut.FindAll("button").First(b => b.TextContent == "Orientation video").Click());
+        cut.WaitForAssertion(() => Assert.Equal("Orientation video", cut.Find("#Name").GetAttribute("value")));
+        cut.Find("#Name").Change("Welcome video");
+        cut.Find("form").Submit();
+
+        cut.WaitForAssertion(() => Assert.Contains(Sent(HttpMethod.Put), r => r.Path == "/api/SystemConfigurationAPI/Institutions/StudentPortalContentElements" && r.Body!.Contains("\"name\":\"Welcome video\"")));
+        cut.WaitForAssertion(() => Assert.Equal(2, Api.Requests.Count(r => r.Method == HttpMethod.Get && r.Uri.PathAndQuery.EndsWith("StudentPortalContentElements?statusId=0"))));
+    }
+
+    [Fact]
     public void Account_provisioning_settings_are_saved()
     {
         Api.Respond("/api/SystemConfigurationAPI/Organization/AccountProvisioning", new AccountProvisioningModel { EnableAccountProvisioning = false, ProviderId = 2 });

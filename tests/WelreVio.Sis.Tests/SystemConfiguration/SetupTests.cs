@@ -18,11 +18,26 @@ public class SetupTests : SystemConfigurationTestContext
     [Fact]
     public void A_new_api_user_is_posted_to_the_tenant_users()
     {
+        Api.Respond("/api/SystemConfigurationAPI/Users?activeOnly=True", new[] { new UserListModel { Id = 4, Code = "lms-sync", Name = "LMS sync" } });
+        Api.Respond("/api/Tenants/TenantUsers", new ApiUserModel { Id = 8, Username = "lms-sync", IsActive = true });
         var cut = RenderPage<ApiUserDetails>(p => p.Add(x => x.id, 0));
 
-        cut.Find("#Username").Change("lms-sync");
+        cut.WaitForAssertion(() => Assert.Contains("lms-sync", cut.Find("select").TextContent));
+        // The combo box offers the users by position; the first user is option 0.
+        cut.Find("select").Change("0");
         cut.Find("form").Submit();
 
         cut.WaitForAssertion(() => Assert.Contains(Sent(HttpMethod.Post), r => r.Path == "/api/Tenants/TenantUsers" && r.Body!.Contains("\"username\":\"lms-sync\"")));
+    }
+
+    [Fact]
+    public void An_api_user_without_a_username_is_not_saved()
+    {
+        var cut = RenderPage<ApiUserDetails>(p => p.Add(x => x.id, 0));
+
+        cut.Find("form").Submit();
+
+        Assert.Empty(Sent(HttpMethod.Post));
+        Assert.Contains("validation-message", cut.Markup);
     }
 }

@@ -8,7 +8,7 @@ using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Localization;
 using Microsoft.JSInterop;
-using static WelreVio.Sis.WebApp.Shared.Services.MenuService;
+using static WelreVio.Sis.WebApp.SPA.Services.MenuService;
 using WelreVio.Web.Shared.Framework;
 using WelreVio.Sis.WebApp.Shared.Models.Academics;
 using WelreVio.Sis.WebApp.Shared.Services.Academics;

@@ -72,4 +72,9 @@ public class FeeSchedulesService : IFeeSchedulesService
         return await _httpClient.PutAsJsonAsync($"FeeSchedules/{item.Id}", item);
     }
 
+    public async Task<HttpResponseMessage> DeleteAsync(int id)
+    {
+        return await _httpClient.DeleteAsync($"FeeSchedules/{id}");
+    }
+
 }

@@ -1,0 +1,5 @@
+namespace WelreVio.Sis.WebApp.Shared.Models.Student;
+
+public class StudentInformationReleaseTypeModel
+{
+}

@@ -1,0 +1,85 @@
+using Bunit;
+using WelreVio.Sis.Academics.Components.AcademicStandingStatuses;
+using WelreVio.Sis.Academics.Components.GraduationHonorPolicies;
+using WelreVio.Sis.Academics.Components.Schools;
+using WelreVio.Sis.Academics.Components.Shifts;
+
+namespace WelreVio.Sis.Tests.Academics;
+
+/// <summary>Settings forms send the model they hold; lists that filter or shape what they show.</summary>
+public class SettingsDetailsTests : AcademicsTestContext
+{
+    [Fact]
+    public void A_new_school_is_posted_and_the_page_goes_back_to_the_list()
+    {
+        Open("/settings/config/0/schools/0");
+        var cut = RenderPage<SchoolDetails>(p => p.Add(x => x.id, 0));
+
+        cut.Find("#Name").Change("School of Nursing");
+        cut.Find("form").Submit();
+
+        var post = Assert.Single(Sent(HttpMethod.Post));
+        Assert.Equal("/api/AcademicsAPI/Schools", post.Path);
+        Assert.Contains("\"name\":\"School of Nursing\"", post.Body);
+        Assert.EndsWith("/settings/config/0/schools", Uri);
+    }
+
+    [Fact]
+    public void An_edited_shift_is_put_with_its_id()
+    {
+        Api.Respond("/api/AcademicsAPI/Shifts/3", new { id = 3, name = "Day", code = "D", isActive = true });
+        var cut = RenderPage<ShiftDetails>(p => p.Add(x => x.id, 3));
+
+        cut.WaitForAssertion(() => Assert.Equal("Day", cut.Find("#Name").GetAttribute("value")));
+        cut.Find("#Name").Change("Day shift");
+        cut.Find("form").Submit();
+
+        var put = Assert.Single(Sent(HttpMethod.Put));
+        Assert.Equal("/api/AcademicsAPI/Shifts", put.Path);
+        Assert.Contains("\"id\":3", put.Body);
+        Assert.Contains("\"name\":\"Day shift\"", put.Body);
+    }
+
+    [Fact]
+    public void A_shift_switched_off_is_saved_with_its_obsolete_date()
+    {
+        Api.Respond("/api/AcademicsAPI/Shifts/4", new { id = 4, name = "Night", code = "N", isActive = false });
+        var cut = RenderPage<ShiftDetails>(p => p.Add(x => x.id, 4));
+
+        cut.WaitForAssertion(() => Assert.Equal("Night", cut.Find("#Name").GetAttribute("value")));
+        cut.Find("form").Submit();
+
+        var put = Assert.Single(Sent(HttpMethod.Put));
+        Assert.DoesNotContain("\"dateObsolete\":null", put.Body);
+    }
+
+    [Fact]
+    public void Graduation_honor_policies_list_shows_only_graduation_policies()
+    {
+        Api.Respond("/api/AcademicsAPI/AcademicStandingPolicies?activeOnly=False", new[]
+        {
+            new { id = 1, name = "Summa cum laude", policyType = "G", isActive = true },
+            new { id = 2, name = "Probation policy", policyType = "A", isActive = true }
+        });
+
+        var cut = RenderPage<GraduationHonorPolicyList>();
+
+        cut.WaitForAssertion(() => Assert.Contains("Summa cum laude", cut.Markup));
+        Assert.DoesNotContain("Probation policy", cut.Markup);
+    }
+
+    [Fact]
+    public void A_new_academic_standing_status_is_posted_and_the_page_goes_back_to_the_list()
+    {
+        Open("/settings/config/0/academics/academicstandingstatuses/0");
+        var cut = RenderPage<AcademicStandingStatusDetails>(p => p.Add(x => x.id, 0));
+
+        cut.Find("#Name").Change("Probation");
+        cut.Find("form").Submit();
+
+        var post = Assert.Single(Sent(HttpMethod.Post));
+        Assert.Equal("/api/AcademicsAPI/AcademicStandingStatuses", post.Path);
+        Assert.Contains("\"name\":\"Probation\"", post.Body);
+        Assert.EndsWith("/settings/config/0/academics/academicstandingstatuses", Uri);
+    }
+}

@@ -1,0 +1,50 @@
+using Bunit;
+using WelreVio.Sis.Admissions.Components.ApplicationPages;
+using WelreVio.Sis.Admissions.Components.EntranceExams;
+using WelreVio.Sis.Admissions.Components.Leads;
+using WelreVio.Sis.WebApp.Shared.Models;
+using WelreVio.Sis.WebApp.Shared.Models.Admissions;
+
+namespace WelreVio.Sis.Tests.Admissions;
+
+/// <summary>The admissions pages show what their services read from the API.</summary>
+public class PagesTests : AdmissionsTestContext
+{
+    [Fact]
+    public void Entrance_exams_page_lists_the_applicants_exams()
+    {
+        Api.Respond("/api/AdmissionsAPI/Exams/Applicants", new DataEnvelope<ApplicantExamGridQueryResultModel>
+        {
+            CurrentPageData = [new() { Id = 1, ApplicantFullName = "Grace Hopper", ExamName = "Placement math" }],
+            TotalItemCount = 1
+        });
+        var cut = RenderPage<ManageEntranceExams>();
+
+        cut.WaitForAssertion(() => Assert.Contains("Grace Hopper", cut.Markup));
+        Assert.Contains("Placement math", cut.Markup);
+    }
+
+    [Fact]
+    public void Leads_page_lists_the_leads_the_query_returns()
+    {
+        Api.Respond("/api/AdmissionsAPI/Leads/Query", new DataEnvelope<ApplicantGridQueryResultModel>
+        {
+            CurrentPageData = [new() { Id = 4, FullName = "Alan Turing", LastName = "Turing", FirstName = "Alan" }],
+            TotalItemCount = 1
+        });
+        var cut = RenderPage<LeadList>();
+
+        cut.WaitForAssertion(() => Assert.Contains("Alan Turing", cut.Markup));
+        Assert.Contains(Api.Requests, r => r.Method == HttpMethod.Post && r.Uri.AbsolutePath == "/api/AdmissionsAPI/Leads/Query");
+    }
+
+    [Fact]
+    public void Application_pages_list_shows_the_program_applications()
+    {
+        JSInterop.Setup<string>("getUserSessionSetting", "selected-institution").SetResult("1");
+        Api.Respond("/api/AdmissionsAPI/ProgramApplications", new[] { new ProgramApplicationListModel { Id = 2, Name = "Nursing application" } });
+        var cut = RenderPage<ProgramApplicationList>();
+
+        cut.WaitForAssertion(() => Assert.Contains("Nursing application", cut.Markup));
+    }
+}

@@ -1,0 +1,49 @@
+using Bunit;
+using WelreVio.Sis.StudentAccounts.Components;
+using WelreVio.Sis.StudentAccounts.Components.BatchCharges;
+using WelreVio.Sis.WebApp.Shared.Models.StudentAccounts;
+
+namespace WelreVio.Sis.Tests.StudentAccounts;
+
+/// <summary>The student accounts pages list what their services return.</summary>
+public class PageTests : StudentAccountsTestContext
+{
+    [Fact]
+    public void Batch_charges_page_lists_the_open_batches()
+    {
+        Api.Respond("/api/StudentAccountsAPI/ChargeBatches", new[] { new BatchChargeSummaryModel { Id = 7, BatchName = "Fall lab fees" } });
+
+        var cut = RenderPage<AccountBatchCharges>();
+
+        cut.WaitForAssertion(() => Assert.Contains("Fall lab fees", cut.Markup));
+    }
+
+    [Fact]
+    public void Bank_deposits_page_lists_the_previous_deposits_of_the_first_account()
+    {
+        Api.Respond("/api/StudentAccountsAPI/BankAccounts", new[] { new BankAccountListModel { Id = 2, Name = "Operating" } });
+        Api.Respond("/api/StudentAccountsAPI/BankAccounts/2/Deposits", new[] { new BankDepositListModel { Id = 11, BankAccountName = "Operating", Total = 321.5m } });
+
+        var cut = RenderPage<BankDeposits>();
+        cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll("button[role='tab']").Count));
+        cut.FindAll("button[role='tab']")[1].Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("321", cut.Markup));
+    }
+
+    [Fact]
+    public void General_ledger_mapping_shows_the_mapped_transaction_types()
+    {
+        Api.Respond("/api/StudentAccountsAPI/TransactionTypes/GeneralLedgerMap", new[] { new { TransactionTypeId = 4, TransactionTypeName = "Tuition charge", DebitGeneralLedgerAccountId = 1 } });
+        Api.Respond("/api/StudentAccountsAPI/GeneralLedgerAccounts", new[] { new GeneralLedgerAccountModel { Id = 1, Code = "1200-AR", Name = "Receivables" } });
+        Api.Respond("/api/SystemConfigurationAPI/Institutions/DefaultInstitution", new { Id = 1 });
+
+        var cut = RenderPage<GLAccountsMap>();
+
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Contains("Tuition charge", cut.Markup);
+            Assert.Contains("1200-AR", cut.Markup);
+        });
+    }
+}
