@@ -339,3 +339,17 @@ namespace WelreVio.Sis.WebApp.Shared.Services.Setup
     {
     }
 }
+
+namespace WelreVio.Sis.Shared.Extensions
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Reports
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}

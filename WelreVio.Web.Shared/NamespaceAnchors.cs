@@ -141,3 +141,17 @@ namespace WelreVio.Web.Shared.TelerikFilter
     {
     }
 }
+
+namespace WelreVio.Web.Shared.Services.ErrorHandling
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Web.Shared.Framework.UserProfile
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}

@@ -1,4 +1,5 @@
 using Bunit;
+using WelreVio.Sis.Admissions.Components.Applicants;
 using WelreVio.Sis.Admissions.Components.ApplicationPages;
 using WelreVio.Sis.Admissions.Components.EntranceExams;
 using WelreVio.Sis.Admissions.Components.Leads;
@@ -46,5 +47,18 @@ public class PagesTests : AdmissionsTestContext
         var cut = RenderPage<ProgramApplicationList>();
 
         cut.WaitForAssertion(() => Assert.Contains("Nursing application", cut.Markup));
+    }
+
+    [Fact]
+    public void Applicants_page_lists_the_applicants_the_query_returns()
+    {
+        Api.Respond("/api/AdmissionsAPI/Applicants/Query", new DataEnvelope<ApplicantGridQueryResultModel>
+        {
+            CurrentPageData = [new() { Id = 7, FullName = "Ada Lovelace", LastName = "Lovelace", FirstName = "Ada" }],
+            TotalItemCount = 1
+        });
+        var cut = RenderPage<ApplicantList>();
+
+        cut.WaitForAssertion(() => Assert.Contains("Ada Lovelace", cut.Markup));
     }
 }

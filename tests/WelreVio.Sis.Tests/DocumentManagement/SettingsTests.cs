@@ -98,6 +98,7 @@ public class SettingsTests : DocumentManagementTestContext
     public void A_new_documentation_request_definition_is_posted_and_the_page_goes_back_to_the_list()
     {
         Api.Respond("/api/SystemConfigurationAPI/IntegrationSections/6", new { id = 6, integrationPreferences = Array.Empty<object>() });
+        Api.Respond("/api/Reports/Maintenance/Reports", new { reportsList = Array.Empty<object>() });
         Open("/settings/config/0/documentmanagement/documentationdefinitions/0");
         var cut = RenderPage<DocumentationRequestDefinitionDetails>(p => p.Add(x => x.id, 0));
 

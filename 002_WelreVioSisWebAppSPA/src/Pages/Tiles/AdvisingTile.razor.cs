@@ -4,6 +4,7 @@ using WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
 using WelreVio.Sis.WebApp.Shared.Services;
 using WelreVio.Sis.WebApp.Shared.Services.Communication;
 using WelreVio.Sis.WebApp.Shared.Services.SystemConfiguration;
+using IPeopleService = WelreVio.Sis.WebApp.Shared.Services.Communication.IPeopleService;
 using Microsoft.Extensions.Localization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;

@@ -4,7 +4,6 @@ using WelreVio.Sis.Academics.Components.StudentOrganizations;
 using Bunit;
 using WelreVio.Sis.WebApp.Shared.Services;
 using WelreVio.Sis.WebApp.Shared.Models.Academics;
-using WelreVio.Web.Shared.DataModels;
 using NSubstitute;
 using Telerik.Blazor.Components;
 
