@@ -7,4 +7,18 @@ public class StudentQueryResponseModel
     public string? Name { get; set; }
 
     public string? StudentIdentifier { get; set; }
+
+    public int PersonId { get; set; }
+
+    public string? CampusName { get; set; }
+
+    public string? StatusName { get; set; }
+
+    public string? ProgramName { get; set; }
+
+    public bool HasPendingRequests { get; set; }
+
+    public int InstitutionId { get; set; }
+
+    public int StatusTypeId { get; set; }
 }

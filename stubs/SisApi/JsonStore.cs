@@ -69,6 +69,24 @@ public class JsonStore
                     ["totalItemCount"] = items.Count
                 });
             }
+            if (body is JsonObject wrapper && Field(wrapper, "settings") is JsonArray settings)
+            {
+                // Institution settings are saved as {appName, settings:[...]} and read back as the
+                // list of settings: each one replaces the stored setting of its name.
+                var stored = Collection(path);
+                foreach (var setting in settings.OfType<JsonObject>())
+                {
+                    var name = Field(setting, "name")?.ToString();
+                    var existing = stored.OfType<JsonObject>().FirstOrDefault(d =>
+                        string.Equals(Field(d, "name")?.ToString(), name, StringComparison.OrdinalIgnoreCase));
+                    var doc = (JsonObject)setting.DeepClone();
+                    doc["appName"] ??= Field(wrapper, "appName")?.DeepClone();
+                    if (existing != null)
+                        stored.Remove(existing);
+                    AddOrReplace(stored, doc, null);
+                }
+                return Json(stored);
+            }
             if (ApiShapes.IsSingleton(path) || _nodes.GetValueOrDefault(path) is JsonObject)
             {
                 _nodes[path] = body ?? new JsonObject();

@@ -29,6 +29,7 @@ namespace WelreVio.Sis.Academics.Components.StudentOrganizations
             // The code column is hidden for this list.
             builder.AddComponentParameter(1, "HideCode", true);
             builder.AddComponentParameter(2, "EntityService", _service);
+            builder.AddComponentParameter(3, "AdditionalColumns", AdditionalColNames);
             builder.CloseComponent();
         }
     }

@@ -12,6 +12,8 @@ public class FacultyCourseModel
 
     public int PendingStudentCount { get; set; }
 
+    public int RequiredAssignments { get; set; }
+
     public string? SectionCode { get; set; }
 
     public int StudentCount { get; set; }

@@ -42,4 +42,6 @@ public class PersonEditModel
     public bool SendtoFaServicer { get; set; }
 
     public bool PushtoFaServicer { get; set; }
+
+    public bool BlockFERPAInformation { get; set; }
 }

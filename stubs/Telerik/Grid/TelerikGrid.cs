@@ -137,6 +137,12 @@ namespace Telerik.Blazor.Components
         /// <summary>Reads the data again (calls OnRead) and redraws.</summary>
         public void Rebind()
         {
+            // A grid that has not been rendered yet reads its data when it first renders.
+            if (!_initialized)
+            {
+                return;
+            }
+
             _ = InvokeAsync(async () =>
             {
                 await LoadAsync();

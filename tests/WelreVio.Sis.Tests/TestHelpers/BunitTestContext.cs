@@ -16,6 +16,15 @@ namespace WelreVio.Sis
             Services.AddSingleton(Api);
         }
 
+        /// <summary>
+        /// Renders the component with the parameters of the builder. Declared here so that a
+        /// lambda such as <c>p => { }</c> binds to the parameter builder rather than to the
+        /// base class's RenderFragment overload (which would render nothing of the component).
+        /// </summary>
+        public new IRenderedComponent<TComponent> Render<TComponent>(Action<ComponentParameterCollectionBuilder<TComponent>> parameterBuilder)
+            where TComponent : Microsoft.AspNetCore.Components.IComponent
+            => base.Render<TComponent>(parameterBuilder);
+
         /// <summary>The back-end APIs of the app's named clients, as requests and set responses.</summary>
         protected FakeHttpMessageHandler Api { get; } = new();
     }

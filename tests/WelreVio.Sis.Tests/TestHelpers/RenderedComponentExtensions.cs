@@ -1,3 +1,4 @@
+using System.Reflection;
 using Bunit;
 using Microsoft.AspNetCore.Components;
 
@@ -15,10 +16,23 @@ namespace WelreVio.Sis
             Action<ComponentParameterCollectionBuilder<TComponent>> parameterBuilder)
             where TComponent : IComponent
         {
-            var parameters = new ComponentParameterCollectionBuilder<TComponent>(parameterBuilder).Build();
-            var values = parameters
-                .Where(p => !p.IsCascadingValue && p.Name != null)
-                .ToDictionary(p => p.Name!, p => p.Value);
+            // bUnit 2 keeps the builder's Build and the parameter type internal; Build is what
+            // its own Render overloads use, and each parameter has Name, Value and IsCascadingValue.
+            var builder = new ComponentParameterCollectionBuilder<TComponent>(parameterBuilder);
+            var parameters = (System.Collections.IEnumerable)typeof(ComponentParameterCollectionBuilder<TComponent>)
+                .GetMethod("Build", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)!
+                .Invoke(builder, null)!;
+            var values = new Dictionary<string, object?>();
+            foreach (var parameter in parameters)
+            {
+                var type = parameter.GetType();
+                var name = (string?)type.GetProperty("Name")!.GetValue(parameter);
+                if (name != null && type.GetProperty("IsCascadingValue")!.GetValue(parameter) is false)
+                {
+                    values[name] = type.GetProperty("Value")!.GetValue(parameter);
+                }
+            }
+
             _ = renderedComponent.InvokeAsync(() =>
             {
                 _ = renderedComponent.Instance.SetParametersAsync(ParameterView.FromDictionary(values));
