@@ -353,3 +353,18 @@ namespace WelreVio.Sis.WebApp.Shared.Reports
     {
     }
 }
+
+namespace WelreVio.Sis.AppModel.Dtos.StudentAccounts
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+// A `using static` directive needs a type rather than a namespace: Constants anchors WelreVio.Sis.AppModel.Utilities.
+namespace WelreVio.Sis.AppModel.Utilities
+{
+    public static class Constants
+    {
+    }
+}

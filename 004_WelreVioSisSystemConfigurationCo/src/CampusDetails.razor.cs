@@ -289,10 +289,10 @@ public class CampusDetails : ComponentBase
         builder.AddContent(1, _loc["IS_THIS_ITEM_ACTIVE"].Value);
         builder.CloseElement();
         builder.OpenComponent<ActiveItemSwitch<CampusModel>>(2);
-        builder.AddAttribute(3, "DataItem", _entity);
+        builder.AddAttribute(3, "Item", _entity);
         // The switch can hand back a CampusModel; replacing _entity here changes the object the
         // form's Model points to on the next render.
-        builder.AddAttribute(4, "DataItemChanged", EventCallback.Factory.Create<CampusModel>(this, value => _entity = value));
+        builder.AddAttribute(4, "ItemChanged", EventCallback.Factory.Create<CampusModel>(this, value => _entity = value));
         builder.CloseComponent();
     }
 

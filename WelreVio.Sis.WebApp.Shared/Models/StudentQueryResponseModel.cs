@@ -21,4 +21,6 @@ public class StudentQueryResponseModel
     public int InstitutionId { get; set; }
 
     public int StatusTypeId { get; set; }
+
+    public bool IsInternationalStudent { get; set; }
 }

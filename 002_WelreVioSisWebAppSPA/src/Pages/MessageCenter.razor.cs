@@ -15,6 +15,8 @@ using Telerik.Blazor.Components;
 
 namespace WelreVio.Sis.WebApp.SPA.Pages;
 
+using Shared = WelreVio.Sis.WebApp.Shared;
+
 [Route("/messages")]
 public class MessageCenter : ComponentBase
 {

@@ -66,7 +66,7 @@ public class ProgramRequiredComboBox : ComponentBase
         // loads only that catalog's programs.
         if (CatalogId == null)
         {
-            Data = await _service.GetListAsync(activeOnly: true, catalogId: null);
+            Data = await _service.GetListAsync(activeOnly: true, id: null);
         }
         else
         {

@@ -21,6 +21,8 @@ using Telerik.DataSource.Extensions;
 using Telerik.FontIcons;
 using WelreVio.Sis.WebApp.Shared.Extensions;
 using WelreVio.Web.Shared.Academics;
+using CampusListModel = WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration.CampusListModel;
+using IProgramsService = WelreVio.Sis.WebApp.Shared.Services.Academics.IProgramsService;
 
 namespace WelreVio.Sis.Academics.Components.Statuses;
 

@@ -19,4 +19,8 @@ public class BookListModel
     public int? PercentOfGrade { get; set; }
 
     public string? Description { get; set; }
+
+    public bool IsActive { get; set; }
+
+    public decimal? Price { get; set; }
 }

@@ -1,7 +1,13 @@
+using WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.Academics.International;
 
 public class StudentDependentModel
 {
+    public int Id { get; set; }
+
+    public PersonEditModel DependentPerson { get; set; } = new();
+
     public int CountryOfBirthId { get; set; }
 
     public int CountryOfCitizenshipId { get; set; }

@@ -3,7 +3,7 @@
 namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics
 {
     using WelreVio.Sis.WebApp.SPA;
-    using WelreVio.Sis.WebApp.SPA.Layout;
+    using WelreVio.Sis.WebApp.SPA.Pages.ReportTools;
     using WelreVio.Sis.WebApp.Shared;
     using WelreVio.Sis.WebApp.Shared.Models.Academics;
     using WelreVio.Sis.WebApp.Shared.Models.ReportingTools.Academics;

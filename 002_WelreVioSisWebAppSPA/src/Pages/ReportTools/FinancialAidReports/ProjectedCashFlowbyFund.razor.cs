@@ -14,6 +14,7 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Localization;
 using Telerik.Blazor;
 using Telerik.Blazor.Components;
+using IInstitutionsService = WelreVio.Sis.WebApp.Shared.Services.SystemConfiguration.IInstitutionsService;
 
 namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.FinancialAidReports;
 

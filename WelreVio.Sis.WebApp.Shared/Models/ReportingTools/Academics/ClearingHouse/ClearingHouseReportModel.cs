@@ -8,7 +8,7 @@ public class ClearingHouseReportModel
 
     public int ClearingHouseConfigurationId { get; set; }
 
-    public DateTime? DateAdded { get; set; }
+    public DateTimeOffset DateAdded { get; set; }
 
     public int Id { get; set; }
 

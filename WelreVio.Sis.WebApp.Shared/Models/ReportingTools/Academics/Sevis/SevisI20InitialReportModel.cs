@@ -21,13 +21,13 @@ public class SevisI20InitialReportModel
 
     public string BatchId { get; set; } = string.Empty;
 
-    public DateTime? DateAdded { get; set; }
+    public DateTimeOffset DateAdded { get; set; }
 
     public string Name { get; set; } = string.Empty;
 
     public string? OriginalFileName { get; set; }
 
-    public string? PrintForm { get; set; }
+    public bool PrintForm { get; set; }
 
     public int SevisConfigurationId { get; set; }
 

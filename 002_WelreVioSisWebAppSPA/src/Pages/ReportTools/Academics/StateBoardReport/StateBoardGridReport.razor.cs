@@ -2,7 +2,7 @@ using WelreVio.Sis.WebApp.Shared.Models.ConstantLists;
 using WelreVio.Sis.WebApp.Shared.Services.DocumentManagement;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
-using WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Layout;
+using WelreVio.Sis.WebApp.SPA.Pages.ReportTools;
 using Microsoft.AspNetCore.Components.Web;
 using Telerik.Blazor;
 using Telerik.Blazor.Components;

@@ -21,7 +21,7 @@ using Telerik.Blazor.Components;
 using Telerik.Blazor;
 using Microsoft.Extensions.Localization;
 using WelreVio.Sis.WebApp.Shared;
-using WelreVio.Sis.WebApp.SPA.Shared.Layout;
+using WelreVio.Sis.WebApp.SPA.Pages.ReportTools;
 using System.ComponentModel.DataAnnotations;
 
 namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.StudentAccounts.Report9010
