@@ -368,3 +368,395 @@ namespace WelreVio.Sis.AppModel.Utilities
     {
     }
 }
+
+namespace WelreVio.Sis.WebApp.Shared.Services.Extensions
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.ReportingTools.Common
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.ContentLibrary
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.SecurityFilter
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Services.ContentLibrary
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Attendance
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Communications
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Gradebook
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Registrations
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Services.Attendance
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Services.Gradebook
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Services.Students
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Academics.Validators
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.SystemSettings
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Commun
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Commun.Model
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Commun.Response
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Framework
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Admissions.Template
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Shared
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Shared.Layout
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Domain
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Dtos
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Requests
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Responses
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Networking.StudentAccounts
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Academics.AdmissionsPendingLeads
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Extensions.Ef
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Services.Core
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Services.Common
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Registrar
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Services.People
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Users
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Interfaces.Admissions
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Lookups
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Services.Lookups
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.ActionResult
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WebApp.SPA.Common
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WebApp.SPA.Common.ApiServices.Academics
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WebApp.SPA.Common.Services
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.StudentAcademics
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.OAuth
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Communication.MassCommunication
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Financial
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Securities
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Fluent
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Models
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.Academics.Models
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.SystemConfiguration.Models
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.StudentAccounts.TaxStudent.Transaction
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Enrollment
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Services.StudentManagement.StudentList
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Services.StudentAccounts.Courses
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Attributes
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.Academics.Components.Shared
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.Academics.Components.Students
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}

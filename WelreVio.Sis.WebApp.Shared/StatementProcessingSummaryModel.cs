@@ -1,3 +1,5 @@
+using WelreVio.Sis.WebApp.Shared.Models.StudentAccounts;
+
 namespace WelreVio.Sis.WebApp.Shared;
 
 /// <summary>
@@ -15,4 +17,10 @@ public class StatementProcessingSummaryModel
     public string? ProgramName { get; set; }
     public string? TermName { get; set; }
     public string? BillingMethodName { get; set; }
+    public string? ReferenceNumber { get; set; }
+    public DateOnly? TransactionDate { get; set; }
+    public int? TermId { get; set; }
+    public decimal? LateFeePercent { get; set; }
+    public int? LateFeeTransactionTypeId { get; set; }
+    public List<StatementProcessingDetailModel> Details { get; set; } = new();
 }

@@ -155,3 +155,108 @@ namespace WelreVio.Web.Shared.Framework.UserProfile
     {
     }
 }
+
+namespace WelreVio.Web.Shared.Common.Grids
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Web.Shared.Security
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Web.Shared.Utilities.Telerik
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Web.Shared.Models.Admissions
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Web.Shared.Models.Common
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Web.Shared.Models.Student
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Web.Shared.Utility
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Web.Shared.Framework.Security
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Web.Shared.Framework.Http
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Web.Shared.Models.SystemConfiguration
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Web.Shared.Models.Communication
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Web.Shared.Models.Navigation
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Web.Shared.Queries
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Web.Shared.Features.Store
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Web.Shared.Features.UserProfile
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}

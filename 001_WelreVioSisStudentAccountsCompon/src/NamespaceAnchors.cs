@@ -14,3 +14,10 @@ namespace WelreVio.Sis.StudentAccounts.Components.PaymentPlanTemplate
     {
     }
 }
+
+namespace WelreVio.Sis.StudentAccounts.Features.StatementPrint
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}

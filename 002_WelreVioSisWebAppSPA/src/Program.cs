@@ -223,6 +223,22 @@ namespace WelreVio.Sis.WebApp.SPA
             builder.Services.AddTransient<IPendingChargesService, PendingChargesService>();
             builder.Services.AddTransient<IMenuService, MenuService>();
 
+            // What the student account page (StudentAccount.razor) injects besides its services.
+            builder.Services.AddTransient<IReportHelperService, ReportHelperService>();
+            builder.Services.AddTransient<WelreVio.Sis.WebApp.Shared.Controllers.StudentAccounts.AccountLedgerTransactionsController>();
+            builder.Services.AddTransient<WelreVio.Sis.WebApp.Shared.Controllers.StudentAccounts.AccountLedgerTransactionAuditController>();
+            builder.Services.AddTransient<WelreVio.Sis.WebApp.Shared.Controllers.StudentAccounts.TransactionCodesController>();
+            builder.Services.AddTransient<WelreVio.Sis.WebApp.Shared.Controllers.StudentAccounts.StatementsController>();
+            builder.Services.AddTransient<WelreVio.Sis.WebApp.Shared.Controllers.StudentAccounts.BankAccountsController>();
+            builder.Services.AddTransient<WelreVio.Sis.WebApp.Shared.Controllers.StudentAccounts.StudentAccountsAdvisorsController>();
+            builder.Services.AddTransient<WelreVio.Sis.WebApp.Shared.Controllers.Academics.ProgramsController>();
+            builder.Services.AddTransient<WelreVio.Sis.WebApp.Shared.Controllers.Academics.StudentsController>();
+            builder.Services.AddTransient<WelreVio.Sis.WebApp.Shared.Controllers.Academics.TermsController>();
+            builder.Services.AddTransient<WelreVio.Sis.WebApp.Shared.Controllers.Academics.AdvisorsController>();
+            builder.Services.AddTransient<WelreVio.Sis.WebApp.Shared.Controllers.FinancialAid.FundSourcesController>();
+            builder.Services.AddTransient<WelreVio.Sis.WebApp.Shared.Controllers.FinancialAid.StudentAwardsController>();
+            builder.Services.AddTransient<WelreVio.Sis.WebApp.Shared.Controllers.FinancialAid.AwardLetterController>();
+
             builder.Services.AddTransient<IAnnouncementsService, AnnouncementsService>();
             builder.Services.AddTransient<ICalendarItemsService, CalendarItemsService>();
             builder.Services.AddTransient<WelreVio.Sis.WebApp.Shared.Services.SystemConfiguration.IInstitutionsService, WelreVio.Sis.WebApp.SPA.Services.SystemConfiguration.InstitutionsService>();

@@ -15,3 +15,10 @@ namespace WelreVio.Sis.FinancialAid.Components.FinancialAidOfficers
     {
     }
 }
+
+namespace WelreVio.Sis.FinancialAid.Components.Shared
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}

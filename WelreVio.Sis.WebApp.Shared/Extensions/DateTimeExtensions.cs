@@ -27,4 +27,16 @@ public static class DateTimeExtensions
     {
         return value.HasValue ? value.Value.ToLocalDateTimeString() : string.Empty;
     }
+
+    /// <summary>The date part only, in the browser's time zone and the current culture's short date pattern ("d").</summary>
+    public static string ToLocalDateString(this DateTime? value)
+    {
+        if (!value.HasValue)
+        {
+            return string.Empty;
+        }
+
+        var utc = value.Value.Kind == DateTimeKind.Unspecified ? DateTime.SpecifyKind(value.Value, DateTimeKind.Utc) : value.Value;
+        return utc.ToLocalTime().ToString("d");
+    }
 }

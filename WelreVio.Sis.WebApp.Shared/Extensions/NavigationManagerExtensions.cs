@@ -20,4 +20,26 @@ public static class NavigationManagerExtensions
         var lastSlash = path.LastIndexOf('/');
         navigationManager.NavigateTo(lastSlash > 0 ? path.Substring(0, lastSlash) : string.Empty);
     }
+
+    /// <summary>
+    /// Leaves a page for the page <paramref name="levels"/> path segments above it, followed by
+    /// <paramref name="append"/> when given (for example /students/5/contact with (1, "summary")
+    /// -> /students/5/summary); query and fragment are dropped.
+    /// </summary>
+    public static void NavigateUp(this NavigationManager navigationManager, int levels, string? append = null)
+    {
+        var path = navigationManager.ToBaseRelativePath(navigationManager.Uri);
+        var end = path.IndexOfAny(new[] { '?', '#' });
+        if (end >= 0)
+        {
+            path = path.Substring(0, end);
+        }
+        var segments = path.Trim('/').Split('/', StringSplitOptions.RemoveEmptyEntries).ToList();
+        segments = segments.Take(Math.Max(0, segments.Count - levels)).ToList();
+        if (!string.IsNullOrEmpty(append))
+        {
+            segments.Add(append.Trim('/'));
+        }
+        navigationManager.NavigateTo("/" + string.Join("/", segments));
+    }
 }

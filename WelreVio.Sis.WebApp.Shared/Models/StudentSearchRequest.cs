@@ -14,4 +14,6 @@ public class StudentSearchRequest
     public string? SSN { get; set; }
 
     public string? EmailAddress { get; set; }
+
+    public List<StudentSearchFilter> SearchFilters { get; set; } = new();
 }

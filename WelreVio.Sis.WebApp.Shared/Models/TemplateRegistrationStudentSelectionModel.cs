@@ -21,4 +21,14 @@ public class TemplateRegistrationStudentSelectionModel
     public string? TermName { get; set; }
 
     public int TermOrder { get; set; }
+
+    public string? FullName { get; set; }
+
+    public string? StudentIdentifier { get; set; }
+
+    public string? CourseName { get; set; }
+
+    public string? SectionCode { get; set; }
+
+    public string? RequiredStatus { get; set; }
 }

@@ -58,6 +58,12 @@ namespace WelreVio.Sis.WebApp.Shared.BasePages
         /// <summary>Width, in rem, of the page parts beside the grid.</summary>
         [Parameter] public int WidthOffset { get; set; } = 23;
 
+        /// <summary>
+        /// The institution whose settings are listed (the "{instid}" of the settings menu path);
+        /// add and edit open the detail page under it. 0: the institution of the current address.
+        /// </summary>
+        [Parameter] public int InstitutionId { get; set; }
+
         private static readonly PropertyInfo? IdProperty = typeof(TList).GetProperty("Id");
         private static readonly PropertyInfo? NameProperty = typeof(TList).GetProperty("Name");
         private static readonly PropertyInfo? CodeProperty = typeof(TList).GetProperty("Code");
@@ -141,9 +147,9 @@ namespace WelreVio.Sis.WebApp.Shared.BasePages
 
         /// <summary>
         /// The path of the settings menu entry this list is shown under: the longest menu path
-        /// that starts the current address, with the institution of the address in place of
-        /// "{instid}". The settings navigator shows the entry's detail page at that path followed
-        /// by the id. Without a matching entry the current path is used.
+        /// that starts the current address, with the institution of the address (InstitutionId
+        /// when given) in place of "{instid}". The settings navigator shows the entry's detail
+        /// page at that path followed by the id. Without a matching entry the current path is used.
         /// </summary>
         private async Task<string> GetListPathAsync()
         {
@@ -151,13 +157,17 @@ namespace WelreVio.Sis.WebApp.Shared.BasePages
 
             var menuItems = await _menuService.GetDefinedMenuItems(MenuType.Configuration);
             string? bestMatch = null;
+            var bestLength = 0;
             foreach (var menuItem in Flatten(menuItems).Where(m => !string.IsNullOrEmpty(m.ListType)))
             {
                 var pattern = "^" + Regex.Escape(menuItem.NavigatePath.TrimEnd('/')).Replace(Regex.Escape("{instid}"), @"\d+") + "(?=/|$)";
                 var match = Regex.Match(currentPath, pattern, RegexOptions.IgnoreCase);
-                if (match.Success && (bestMatch == null || match.Value.Length > bestMatch.Length))
+                if (match.Success && match.Value.Length > bestLength)
                 {
-                    bestMatch = match.Value;
+                    bestLength = match.Value.Length;
+                    bestMatch = InstitutionId > 0
+                        ? menuItem.NavigatePath.TrimEnd('/').Replace("{instid}", InstitutionId.ToString())
+                        : match.Value;
                 }
             }
 

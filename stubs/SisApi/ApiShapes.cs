@@ -51,7 +51,27 @@ public static class ApiShapes
         "*/Students/#/FundSources/ScheduledDisbursements/#",
         "*/Documents/Signed/Search/#");
 
+    /// <summary>POSTs whose callers read back only the new document's id, as a bare number.</summary>
+    static readonly Regex[] IdAnswers = Compile(
+        "Academics/Courses",
+        "SystemConfiguration/DataManagement/SourceImport");
+
+    /// <summary>
+    /// POSTs that start a batch run: the run is stored in the collection before "StartNew" and the
+    /// answer names it as {"Data":[{"Id":...}]} (read with case-sensitive default options).
+    /// </summary>
+    static readonly Regex[] StartNew = Compile("*/*/StartNew");
+
+    /// <summary>POSTs that ask for a new model built from the body, answered as {"data": model} and stored nowhere.</summary>
+    static readonly Regex[] Builds = Compile("**/StudentAcademicYears/Create");
+
     public static bool IsSingleton(string path) => Singletons.Any(r => r.IsMatch(path));
+
+    public static bool AnswersId(string path) => IdAnswers.Any(r => r.IsMatch(path));
+
+    public static bool IsStartNew(string path) => StartNew.Any(r => r.IsMatch(path));
+
+    public static bool IsBuild(string path) => Builds.Any(r => r.IsMatch(path));
 
     public static bool IsList(string path) => Lists.Any(r => r.IsMatch(path));
 

@@ -2,6 +2,9 @@
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+using WelreVio.Sis.WebApp.Shared.Models.ConstantLists;
+using WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
 
 namespace SisApi;
 
@@ -9,6 +12,9 @@ namespace SisApi;
 /// One JSON node per resource path (the path after "/api/", without the query): a JSON array for
 /// a collection, a JSON object for a resource the app reads as one object. Nothing is computed:
 /// reports, batch runs, evaluations and exports answer from what is stored under their path.
+/// Where a caller reads an answer of another form than the stored document (a bare id, a started
+/// run, a built model, an imported batch, an integration section by a provider's code) the answer
+/// takes that form from what is stored.
 /// Field names are kept as sent (web defaults: camelCase) and matched without case.
 /// </summary>
 public class JsonStore
@@ -32,6 +38,13 @@ public class JsonStore
         var path = Normalize(rawPath);
         lock (_lock)
         {
+            if (SectionByCode.Match(path) is { Success: true } byCode)
+            {
+                // The integration section that holds a provider of this code, with all its providers.
+                var section = (_nodes.GetValueOrDefault(byCode.Groups["sections"].Value) as JsonArray)?.OfType<JsonObject>()
+                    .FirstOrDefault(d => Preferences(d).Any(p => string.Equals(Field(p, "code")?.ToString(), byCode.Groups["code"].Value, StringComparison.OrdinalIgnoreCase)));
+                return Json(section ?? new JsonObject());
+            }
             if (_nodes.TryGetValue(path, out var stored))
                 return stored is JsonArray list ? ListResult(path, list) : Json(stored);
             if (ApiShapes.IsSingleton(path))
@@ -68,6 +81,30 @@ public class JsonStore
                     ["currentPageData"] = items.DeepClone(),
                     ["totalItemCount"] = items.Count
                 });
+            }
+            if (isPost && ApiShapes.IsBuild(path))
+                return Json(new JsonObject { ["data"] = AsDocument(body).DeepClone() });
+            if (isPost && ApiShapes.IsStartNew(path))
+            {
+                // The run is kept with what started it; its id names it to the caller.
+                var run = AddOrReplace(Collection(path[..path.LastIndexOf('/')]), AsDocument(body), null);
+                return Json(new JsonObject { ["Data"] = new JsonArray(new JsonObject { ["Id"] = GetId(run) }) });
+            }
+            if (BatchByPath.Match(path) is { Success: true } batchPath && body is JsonObject batch)
+                return Json(SaveBatch(batchPath.Groups["batches"].Value, long.Parse(batchPath.Groups["id"].Value), batch, isPost));
+            if (SectionById.IsMatch(path) && body is JsonObject update && Field(update, "preferences") is JsonArray preferences
+                && TrySplitId(path, out var sections, out var sectionId))
+                return Json(SaveSection(sections, sectionId, update, preferences));
+            if (path.EndsWith("/contacts", StringComparison.OrdinalIgnoreCase)
+                && body is JsonObject contactsBody && Field(contactsBody, "contacts") is JsonArray contacts)
+            {
+                // People/5/Contacts is saved as { contacts: [...] }, the whole list at once, and
+                // read back as that list.
+                var saved = new JsonArray();
+                foreach (var contact in contacts.OfType<JsonObject>())
+                    AddOrReplace(saved, (JsonObject)contact.DeepClone(), null);
+                _nodes[path] = saved;
+                return Json(saved);
             }
             if (body is JsonObject wrapper && Field(wrapper, "settings") is JsonArray settings)
             {
@@ -109,14 +146,17 @@ public class JsonStore
                 }
                 return Json(saved);
             }
-            var single = AsDocument(body);
-            return Json(AddOrReplace(list, single, null));
+            var single = AddOrReplace(list, AsDocument(body), null);
+            return isPost && ApiShapes.AnswersId(path) ? Json(JsonValue.Create(GetId(single))!) : Json(single);
         }
     }
 
     /// <summary>A multipart POST: every file (as base64 "content") with the form fields, one document each.</summary>
     public async Task<IResult> Upload(string rawPath, IFormCollection form)
     {
+        if (BatchUpload.Match(Normalize(rawPath)) is { Success: true } upload)
+            return await ImportBatch(upload.Groups["batches"].Value, int.Parse(upload.Groups["type"].Value), form);
+
         var docs = new List<JsonObject>();
         foreach (var file in form.Files)
         {
@@ -172,6 +212,124 @@ public class JsonStore
             }
             return Results.NotFound();
         }
+    }
+
+    static readonly Regex SectionByCode = new(@"^(?<sections>[^/]+/IntegrationSections)/Code/(?<code>[^/]+)$", RegexOptions.IgnoreCase);
+    static readonly Regex SectionById = new(@"^[^/]+/IntegrationSections/[0-9]+$", RegexOptions.IgnoreCase);
+    static readonly Regex BatchUpload = new(@"^(?<batches>[^/]+/BatchImport)/-?[0-9]+/Type/(?<type>[0-9]+)$", RegexOptions.IgnoreCase);
+    static readonly Regex BatchByPath = new(@"^(?<batches>[^/]+/BatchImport)/(?<id>[0-9]+)$", RegexOptions.IgnoreCase);
+
+    static IEnumerable<JsonObject> Preferences(JsonObject section) =>
+        (Field(section, "integrationPreferences") as JsonArray)?.OfType<JsonObject>() ?? [];
+
+    /// <summary>
+    /// Saving a section's providers ({sectionId, defaultPreference, preferences}): each provider
+    /// sent replaces the stored one of its id, and the default is the one named.
+    /// </summary>
+    JsonObject SaveSection(string sections, long id, JsonObject update, JsonArray preferences)
+    {
+        var section = Find(sections, id) ?? AddOrReplace(Collection(sections), new JsonObject { ["integrationPreferences"] = new JsonArray() }, id);
+        if (Field(section, "integrationPreferences") is not JsonArray stored)
+            section["integrationPreferences"] = stored = new JsonArray();
+        foreach (var preference in preferences.OfType<JsonObject>())
+            AddOrReplace(stored, (JsonObject)preference.DeepClone(), GetId(preference));
+        var defaultId = Field(update, "defaultPreference")?.GetValue<long>() ?? 0;
+        section["defaultPreference"] = defaultId;
+        foreach (var preference in stored.OfType<JsonObject>())
+            preference["isDefault"] = GetId(preference) == defaultId;
+        return section;
+    }
+
+    /// <summary>
+    /// A CSV file imported as a batch of the entity type: the batch (open, "Imported") in the
+    /// BatchImport collection and one row per line under BatchImport/{id}/Details, the line's
+    /// fields as JSON keyed by the header's names.
+    /// </summary>
+    async Task<IResult> ImportBatch(string batches, int entityTypeId, IFormCollection form)
+    {
+        var file = form.Files.FirstOrDefault();
+        if (file == null)
+            return Json(new JsonObject { ["isSuccess"] = false, ["message"] = "No file was sent." });
+        using var reader = new StreamReader(file.OpenReadStream());
+        var lines = (await reader.ReadToEndAsync()).Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.Length > 0).ToList();
+        if (lines.Count < 2)
+            return Json(new JsonObject { ["isSuccess"] = false, ["message"] = $"{file.FileName} holds no rows under its header." });
+        var header = CsvFields(lines[0]);
+
+        lock (_lock)
+        {
+            var profile = _nodes.GetValueOrDefault("SystemConfiguration/UserProfile") as JsonObject;
+            var batch = AddOrReplace(Collection(batches), new JsonObject
+            {
+                ["entityTypeId"] = entityTypeId,
+                ["entityType"] = Enum.GetName((SystemConfigurationConstantListsValues.EntityTypesEnum)entityTypeId),
+                ["batchStatusId"] = (int)ProcessBatchStatusEnum.Imported,
+                ["batchStatus"] = nameof(ProcessBatchStatusEnum.Imported),
+                ["batchStatusDate"] = DateTimeOffset.Now,
+                ["personName"] = profile == null ? null : Field(profile, "fullName")?.DeepClone(),
+                ["fileName"] = file.FileName
+            }, null);
+            var id = GetId(batch)!.Value;
+            var details = Collection($"{batches}/{id}/Details");
+            foreach (var line in lines.Skip(1))
+            {
+                var values = CsvFields(line);
+                var row = new JsonObject();
+                for (var i = 0; i < header.Count; i++)
+                    row[header[i]] = i < values.Count ? values[i] : "";
+                row["Errors"] = new JsonArray();
+                AddOrReplace(details, new JsonObject
+                {
+                    ["batchProcessId"] = id,
+                    ["status"] = nameof(ProcessBatchStatusEnum.Imported),
+                    ["batchDetailJson"] = row.ToJsonString(Output)
+                }, null);
+            }
+            return Json(new JsonObject
+            {
+                ["isSuccess"] = true,
+                ["recordsAdded"] = lines.Count - 1,
+                ["exceptionCount"] = 0,
+                ["message"] = $"{lines.Count - 1} rows of {file.FileName} imported into batch {id}."
+            });
+        }
+    }
+
+    /// <summary>
+    /// A batch saved (PUT: a cancel sends its new status id) or posted (POST): the status name
+    /// follows the id, and the batch's rows take the batch's status.
+    /// </summary>
+    JsonObject SaveBatch(string batches, long id, JsonObject batch, bool isPost)
+    {
+        var doc = AddOrReplace(Collection(batches), (JsonObject)batch.DeepClone(), id);
+        var statusId = isPost ? (int)ProcessBatchStatusEnum.Posted : Field(doc, "batchStatusId")?.GetValue<int>() ?? 0;
+        var status = Enum.GetName((ProcessBatchStatusEnum)statusId);
+        doc.Remove(doc.FirstOrDefault(p => string.Equals(p.Key, "batchStatusId", StringComparison.OrdinalIgnoreCase)).Key ?? "batchStatusId");
+        doc.Remove(doc.FirstOrDefault(p => string.Equals(p.Key, "batchStatus", StringComparison.OrdinalIgnoreCase)).Key ?? "batchStatus");
+        doc["batchStatusId"] = statusId;
+        doc["batchStatus"] = status;
+        doc["batchStatusDate"] = DateTimeOffset.Now;
+        foreach (var row in (_nodes.GetValueOrDefault($"{batches}/{id}/Details") as JsonArray)?.OfType<JsonObject>() ?? [])
+            row["status"] = status;
+        return doc;
+    }
+
+    /// <summary>The fields of one CSV line: separated by commas, a field in double quotes may hold commas and "" for a quote.</summary>
+    static List<string> CsvFields(string line)
+    {
+        var fields = new List<string>();
+        var field = new System.Text.StringBuilder();
+        var quoted = false;
+        for (var i = 0; i < line.Length; i++)
+        {
+            var c = line[i];
+            if (quoted && c == '"' && i + 1 < line.Length && line[i + 1] == '"') { field.Append('"'); i++; }
+            else if (c == '"') quoted = !quoted;
+            else if (c == ',' && !quoted) { fields.Add(field.ToString().Trim()); field.Clear(); }
+            else field.Append(c);
+        }
+        fields.Add(field.ToString().Trim());
+        return fields;
     }
 
     static string Normalize(string path)

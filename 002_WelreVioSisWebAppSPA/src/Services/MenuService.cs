@@ -1410,7 +1410,7 @@ public class MenuService : IMenuService
                 },
                 new NavMenuItem("STUDENT_SCHEDULES", "studentschedules")
                 {
-                    NavigatePath = "/reportingtools/studentschedule",
+                    NavigatePath = "/reportingtools/studentschedules",
                     IconName = "k-icon k-font-icon k-i-report-header-section",
                     IconColor = "#C286FF"
                 },

@@ -321,7 +321,7 @@ namespace WelreVio.Sis.Academics.Components.AcademicStandingPolicies
             // The settings component is given the grid reference captured during the last render,
             // so on the very first render it receives null.
             builder.OpenComponent<GridSettingsComponent<AcademicStandingEvaluationStudentEditModel>>(6);
-            builder.AddAttribute(7, "SettingsKey", "AcademicStandingEvalDetailsSettings");
+            builder.AddAttribute(7, "SettingsName", "AcademicStandingEvalDetailsSettings");
             builder.AddAttribute(8, "GridLabel", AcademicStandingEvalGridLabel);
             builder.AddAttribute(9, "Grid", AcademicStandingGrid);
             builder.AddComponentReferenceCapture(10, reference => AcademicStandingGridSettings = (GridSettingsComponent<AcademicStandingEvaluationStudentEditModel>)reference);

@@ -9,6 +9,7 @@ using WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
 using WelreVio.Sis.WebApp.Shared.Models.Academics;
 using WelreVio.Sis.WebApp.Shared.Services;
 using WelreVio.Sis.WebApp.Shared.Components;
+using WelreVio.Web.Shared.Framework;
 using Microsoft.Extensions.Localization;
 using WelreVio.Sis.WebApp.Shared;
 using Telerik.Blazor.Components;
@@ -278,9 +279,9 @@ public partial class AttendanceCourseList : ComponentBase
         builder.AddComponentParameter(3, "SelectedItems", _selectedItems);
         // On the first render attendanceGrid is still unset, because the grid is captured later in
         // the same render. The header only gets the grid instance on a later render.
-        builder.AddComponentParameter(4, "Grid", attendanceGrid);
-        builder.AddComponentParameter(5, "ModuleName", "Academics");
-        builder.AddComponentParameter(6, "PageName", "AttendanceRecordingList");
+        builder.AddComponentParameter(4, "GridRef", attendanceGrid);
+        builder.AddComponentParameter(5, "Area", "Academics");
+        builder.AddComponentParameter(6, "ReportName", "AttendanceRecordingList");
         builder.AddComponentParameter(7, "ShowEmail", false);
         builder.AddComponentParameter(8, "ShowText", false);
         builder.AddComponentParameter(9, "ShowLetter", false);

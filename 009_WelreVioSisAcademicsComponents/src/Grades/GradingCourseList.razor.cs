@@ -232,14 +232,14 @@ namespace WelreVio.Sis.Academics.Components.Grades
 
             builder.OpenComponent<GridStudentToolsComponent<TermCourseSectionModel>>(2);
             builder.AddComponentParameter(3, "TotalRows", gridTotalRows);
-            builder.AddComponentParameter(4, "ExtractStudentIds", new Func<Task<List<int>>>(ExtractStudentIds));
+            builder.AddComponentParameter(4, "GetStudentIds", new Func<Task<List<int>>>(ExtractStudentIds));
             builder.AddComponentParameter(5, "SelectedItems", _selectedItems);
             // The grid reference is captured further down, during rendering of the card body. On
             // the very first render this is still the default value, and later renders pass the
             // captured grid.
-            builder.AddComponentParameter(6, "Grid", gradesGrid);
-            builder.AddComponentParameter(7, "Module", "Academics");
-            builder.AddComponentParameter(8, "Source", "GradesRecordingList");
+            builder.AddComponentParameter(6, "GridRef", gradesGrid);
+            builder.AddComponentParameter(7, "Area", "Academics");
+            builder.AddComponentParameter(8, "ReportName", "GradesRecordingList");
             builder.AddComponentParameter(9, "Title", _loc["GRADE_PROCESSING"].Value);
             builder.AddComponentParameter(10, "ShowEmail", false);
             builder.AddComponentParameter(11, "ShowSms", false);

@@ -81,13 +81,13 @@ namespace WelreVio.Sis.Academics.Components.Registration
 
         private void RenderCardHeader(RenderTreeBuilder builder)
         {
-            builder.OpenComponent<CreateGridStudentTools<TermRegistrationStudentDetailModel>>(0);
+            builder.OpenComponent<GridStudentToolsComponent<TermRegistrationStudentDetailModel>>(0);
             builder.AddComponentParameter(1, "Title", Localize("STUDENT_REGISTRATION_DETAIL"));
             builder.AddComponentParameter(2, "TotalRows", gridTotalRows);
             builder.AddComponentParameter(3, "SelectedItems", gridSelectedItems);
             builder.AddComponentParameter(4, "GridRef", _gridRef);
-            builder.AddComponentParameter(5, "GridType", "ReportingToolsRegistration");
-            builder.AddComponentParameter(6, "ReportType", "StudentRegistrationDetail");
+            builder.AddComponentParameter(5, "Area", "ReportingToolsRegistration");
+            builder.AddComponentParameter(6, "ReportName", "StudentRegistrationDetail");
             builder.CloseComponent();
         }
 

@@ -1068,7 +1068,7 @@ namespace WelreVio.Sis.Academics.Components.Scheduling
                     {
                         DirtyFields = new List<string>();
 
-                        _messages = new[] {_loc["COURSE_SECTION_SAVED"]};
+                        _messages = new[] {_loc["COURSE_SECTION_SAVED"].Value};
                         notifier.ShowSuccess(_loc["COURSE_SECTION_SAVED"]);
                         _navigationManager.NavigateUpOneLevel();
                     }

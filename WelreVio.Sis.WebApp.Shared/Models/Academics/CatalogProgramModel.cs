@@ -16,5 +16,9 @@ public class CatalogProgramModel
 
     public int ProgramId { get; set; }
 
+    public int CatalogId { get; set; }
+
+    public bool IsActive { get; set; }
+
     public bool UseProgramDefaultFeeSchedule { get; set; }
 }

@@ -4,6 +4,10 @@ public class CourseEditModel
 {
     public int Id { get; set; }
 
+    public string? Code { get; set; }
+
+    public string? Name { get; set; }
+
     public List<CourseLinkListModel> LinkedCourses { get; set; } = new();
 
     public List<BookListModel> CourseBooks { get; set; } = new();

@@ -9,4 +9,7 @@ public class CourseListModel
     public string? Code { get; set; }
 
     public bool IsActive { get; set; }
+
+    /// <summary>The text a picker shows for the course, such as "MATH101 - Algebra".</summary>
+    public string? TextValue { get; set; }
 }

@@ -18,9 +18,15 @@ public class CourseTemplateCourseModel
 
     public int StudentId { get; set; }
 
-    public int TermCourseSectionId { get; set; }
+    public int? TermCourseSectionId { get; set; }
 
     public int TermId { get; set; }
 
     public int TermOrder { get; set; }
+
+    public string? TermName { get; set; }
+
+    public string? CourseName { get; set; }
+
+    public string? CourseCode { get; set; }
 }

@@ -18,6 +18,8 @@ public class FacultyListModel
 
     public int Id { get; set; }
 
+    public int? CampusId { get; set; }
+
     public bool IsCurrentlyTeaching { get; set; }
 
     public string? JobTitle { get; set; }

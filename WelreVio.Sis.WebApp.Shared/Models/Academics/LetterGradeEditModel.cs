@@ -27,4 +27,6 @@ public class LetterGradeEditModel
     public string? Name { get; set; }
 
     public int ViewModelId { get; set; }
+
+    public int Id { get; set; }
 }

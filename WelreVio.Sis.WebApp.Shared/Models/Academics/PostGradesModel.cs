@@ -3,4 +3,6 @@ namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
 public class PostGradesModel
 {
     public int TermCourseSectionId { get; set; }
+
+    public List<StudentGradeMessage> StudentGradeMessages { get; set; } = new();
 }

@@ -2,7 +2,7 @@ namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
 
 public class ProgramEditModel
 {
-    public int DefaultFeeScheduleId { get; set; }
+    public int? DefaultFeeScheduleId { get; set; }
 
     public int Id { get; set; }
 
@@ -15,6 +15,8 @@ public class ProgramEditModel
     public List<ProgramCampusModel> ProgramCampuses { get; set; } = new();
 
     public string? Name { get; set; }
+
+    public string? Code { get; set; }
 
     public int? DegreeId { get; set; }
 

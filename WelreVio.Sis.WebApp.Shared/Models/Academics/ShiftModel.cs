@@ -9,4 +9,6 @@ public class ShiftModel
     public string? Name { get; set; }
 
     public bool IsActive { get; set; }
+
+    public string? Code { get; set; }
 }

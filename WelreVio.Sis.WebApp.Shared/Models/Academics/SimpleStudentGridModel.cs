@@ -114,7 +114,7 @@ public class SimpleStudentGridModel
 
     public DateTime? LOAEndDate { get; set; }
 
-    public DateTime? LeadCreationDate { get; set; }
+    public DateTime LeadCreationDate { get; set; }
 
     public DateTime? ApplicationStartedDate { get; set; }
 

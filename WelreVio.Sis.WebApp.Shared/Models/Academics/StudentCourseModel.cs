@@ -18,7 +18,11 @@ public class StudentCourseModel
 
     public bool CanRetake { get; set; }
 
-    public decimal? ClockHours { get; set; }
+    public decimal ClockHours { get; set; }
+
+    public string? ClockOrCredit { get; set; }
+
+    public List<StudentCourseChangeLogModel> ChangeLogs { get; set; } = new List<StudentCourseChangeLogModel>();
 
     public string? Comment { get; set; }
 
@@ -26,9 +30,9 @@ public class StudentCourseModel
 
     public string? CourseName { get; set; }
 
-    public decimal? CreditHours { get; set; }
+    public decimal CreditHours { get; set; }
 
-    public DateTime DateAdded { get; set; }
+    public DateTimeOffset DateAdded { get; set; }
 
     public int? GradeScaleId { get; set; }
 
@@ -54,29 +58,29 @@ public class StudentCourseModel
 
     public string? StatusName { get; set; }
 
-    public int StudentTermCourseSectionId { get; set; }
+    public int? StudentTermCourseSectionId { get; set; }
 
     public string? TermCode { get; set; }
 
     public string? TermName { get; set; }
 
-    public decimal? ContinuingEdUnits { get; set; }
+    public decimal ContinuingEdUnits { get; set; }
 
     public bool IsAudit { get; set; }
 
     public int? LetterGradeId { get; set; }
 
-    public decimal? MaximumClockHours { get; set; }
+    public decimal MaximumClockHours { get; set; }
 
-    public decimal? MaximumContinuingEdUnits { get; set; }
+    public decimal MaximumContinuingEdUnits { get; set; }
 
-    public decimal? MaximumCreditHours { get; set; }
+    public decimal MaximumCreditHours { get; set; }
 
-    public decimal? MinimumClockHours { get; set; }
+    public decimal MinimumClockHours { get; set; }
 
-    public decimal? MinimumContinuingEdUnits { get; set; }
+    public decimal MinimumContinuingEdUnits { get; set; }
 
-    public decimal? MinimumCreditHours { get; set; }
+    public decimal MinimumCreditHours { get; set; }
 
     public bool OverrideRegistrationHold { get; set; }
 

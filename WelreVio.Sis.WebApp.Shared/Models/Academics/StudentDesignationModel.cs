@@ -6,7 +6,7 @@ public class StudentDesignationModel
 
     public DateTime? DateAdded { get; set; }
 
-    public DateTime? DateConferred { get; set; }
+    public DateOnly? DateConferred { get; set; }
 
     public int? DegreeId { get; set; }
 

@@ -2,6 +2,10 @@ namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
 
 public class StudentDetailModel
 {
+    public List<StudentGpaModel> Gpas { get; set; } = new List<StudentGpaModel>();
+
+    public List<WelreVio.Sis.WebApp.Shared.Models.FinancialAid.AdvisorListModel> Advisors { get; set; } = new List<WelreVio.Sis.WebApp.Shared.Models.FinancialAid.AdvisorListModel>();
+
     public int Id { get; set; }
 
     public int CampusId { get; set; }
@@ -51,6 +55,10 @@ public class StudentDetailModel
     public string? ShiftName { get; set; }
 
     public DateTime? StartDate { get; set; }
+
+    public DateTime? LastDateAttended { get; set; }
+
+    public DateTime? DateConfirmedDisclosureAndConsent { get; set; }
 
     public int StartTermId { get; set; }
 

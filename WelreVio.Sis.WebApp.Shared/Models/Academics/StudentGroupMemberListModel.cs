@@ -23,4 +23,6 @@ public class StudentGroupMemberListModel
     public string? StudentIdentifier { get; set; }
 
     public string? StudentName { get; set; }
+
+    public int PersonId { get; set; }
 }

@@ -2,4 +2,5 @@ namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
 
 public class StudentGroupSharedRoleListModel
 {
+    public int RoleId { get; set; }
 }

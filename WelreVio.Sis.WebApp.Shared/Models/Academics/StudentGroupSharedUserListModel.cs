@@ -2,4 +2,5 @@ namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
 
 public class StudentGroupSharedUserListModel
 {
+    public int UserId { get; set; }
 }

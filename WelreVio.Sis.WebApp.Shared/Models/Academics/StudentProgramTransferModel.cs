@@ -36,7 +36,7 @@ public class StudentProgramTransferModel
 
     public int CreateNewStudentEnrollmentRecordId { get; set; }
 
-    public int CurrentStudentNewStatusId { get; set; }
+    public int? CurrentStudentNewStatusId { get; set; }
 
-    public int NewStudentStatusId { get; set; }
+    public int? NewStudentStatusId { get; set; }
 }

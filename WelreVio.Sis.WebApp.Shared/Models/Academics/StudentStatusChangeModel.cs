@@ -6,9 +6,9 @@ public class StudentStatusChangeModel
 
     public DateTime? CompletionDate { get; set; }
 
-    public DateTime? DateAccepted { get; set; }
+    public DateTime DateAccepted { get; set; }
 
-    public DateTime? DateEffective { get; set; }
+    public DateTimeOffset? DateEffective { get; set; }
 
     public DateTime? DateEnrolled { get; set; }
 

@@ -9,4 +9,6 @@ public class StudentStatusChangeReasonModel
     public string? Name { get; set; }
 
     public List<WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration.StatusModel> Statuses { get; set; } = new();
+
+    public string? Code { get; set; }
 }

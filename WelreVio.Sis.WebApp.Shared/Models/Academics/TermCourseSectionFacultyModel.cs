@@ -1,14 +1,15 @@
+using WelreVio.Sis.WebApp.Shared.Models;
 namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
 
-public class TermCourseSectionFacultyModel
+public class TermCourseSectionFacultyModel : ObservableModel
 {
-    public int FacultyId { get; set; }
+    public int FacultyId { get; set => Set(ref field, value); }
 
-    public string? FacultyName { get; set; }
+    public string? FacultyName { get; set => Set(ref field, value); }
 
-    public int FacultyTypeId { get; set; }
+    public int FacultyTypeId { get; set => Set(ref field, value); }
 
-    public int Id { get; set; }
+    public int Id { get; set => Set(ref field, value); }
 
-    public bool IsPrimaryFaculty { get; set; }
+    public bool IsPrimaryFaculty { get; set => Set(ref field, value); }
 }

@@ -5,4 +5,8 @@ public class TermCourseSectionGradeScaleModel
     public int GradeScaleId { get; set; }
 
     public int TermCourseSectionId { get; set; }
+
+    public int Id { get; set; }
+
+    public string? Name { get; set; }
 }

@@ -1,72 +1,73 @@
+using WelreVio.Sis.WebApp.Shared.Models;
 namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
 
-public class TermCourseSectionModel
+public class TermCourseSectionModel : ObservableModel
 {
-    public bool AllowAudits { get; set; }
+    public bool AllowAudits { get; set => Set(ref field, value); }
 
-    public int CampusId { get; set; }
+    public int CampusId { get; set => Set(ref field, value); }
 
-    public string? CampusName { get; set; }
+    public string? CampusName { get; set => Set(ref field, value); }
 
-    public string? CourseCode { get; set; }
+    public string? CourseCode { get; set => Set(ref field, value); }
 
-    public int CourseId { get; set; }
+    public int CourseId { get; set => Set(ref field, value); }
 
-    public string? CourseName { get; set; }
+    public string? CourseName { get; set => Set(ref field, value); }
 
-    public string? CrosslistCourseCode { get; set; }
+    public string? CrosslistCourseCode { get; set => Set(ref field, value); }
 
-    public string? CrosslistPrimaryCourseCode { get; set; }
+    public string? CrosslistPrimaryCourseCode { get; set => Set(ref field, value); }
 
-    public DateTime EndDate { get; set; }
+    public DateTime EndDate { get; set => Set(ref field, value); }
 
-    public List<int> GradeScaleIds { get; set; } = new();
+    public List<int> GradeScaleIds { get; set => Set(ref field, value); } = new();
 
-    public int Id { get; set; }
+    public int Id { get; set => Set(ref field, value); }
 
-    public int InstructionalMethodId { get; set; }
+    public int InstructionalMethodId { get; set => Set(ref field, value); }
 
-    public string? InstructionalMethodName { get; set; }
+    public string? InstructionalMethodName { get; set => Set(ref field, value); }
 
-    public bool IsCrosslistPrimary { get; set; }
+    public bool IsCrosslistPrimary { get; set => Set(ref field, value); }
 
-    public bool IsCrosslisted { get; set; }
+    public bool IsCrosslisted { get; set => Set(ref field, value); }
 
-    public DateTime? LastDateAttendanceRecorded { get; set; }
+    public DateTime? LastDateAttendanceRecorded { get; set => Set(ref field, value); }
 
-    public int? MaximumStudents { get; set; }
+    public int? MaximumStudents { get; set => Set(ref field, value); }
 
-    public int? MinimumStudents { get; set; }
+    public int? MinimumStudents { get; set => Set(ref field, value); }
 
-    public int PortalRegistrationOptionId { get; set; }
+    public int PortalRegistrationOptionId { get; set => Set(ref field, value); }
 
-    public string? PrimaryFacultyName { get; set; }
+    public string? PrimaryFacultyName { get; set => Set(ref field, value); }
 
-    public string? SectionCode { get; set; }
+    public string? SectionCode { get; set => Set(ref field, value); }
 
-    public List<int> SharedCampusIds { get; set; } = new();
+    public List<int> SharedCampusIds { get; set => Set(ref field, value); } = new();
 
-    public List<TermCourseSectionSpecificMeetingTimeModel> SpecificMeetingTimes { get; set; } = new();
+    public ICollection<TermCourseSectionSpecificMeetingTimeModel> SpecificMeetingTimes { get; set => Set(ref field, value); } = new List<TermCourseSectionSpecificMeetingTimeModel>();
 
-    public DateTime StartDate { get; set; }
+    public DateTime StartDate { get; set => Set(ref field, value); }
 
-    public int StudentCount { get; set; }
+    public int StudentCount { get; set => Set(ref field, value); }
 
-    public int TermId { get; set; }
+    public int TermId { get; set => Set(ref field, value); }
 
-    public string? TermName { get; set; }
+    public string? TermName { get; set => Set(ref field, value); }
 
-    public List<TransactionTypeModel> TransactionTypes { get; set; } = new();
+    public List<TransactionTypeModel> TransactionTypes { get; set => Set(ref field, value); } = new();
 
-    public List<TermCourseSectionFacultyModel> FacultyMembers { get; set; } = new();
+    public List<TermCourseSectionFacultyModel> FacultyMembers { get; set => Set(ref field, value); } = new();
 
-    public List<TermCourseSectionGradeScaleModel> GradeScales { get; set; } = new();
+    public List<TermCourseSectionGradeScaleModel> GradeScales { get; set => Set(ref field, value); } = new();
 
-    public List<TermCourseSectionMeetingTimeModel> MeetingTimes { get; set; } = new();
+    public ICollection<TermCourseSectionMeetingTimeModel> MeetingTimes { get; set => Set(ref field, value); } = new List<TermCourseSectionMeetingTimeModel>();
 
-    public List<TermCourseSectionSharedCampusModel> SharedCampuses { get; set; } = new();
+    public List<TermCourseSectionSharedCampusModel> SharedCampuses { get; set => Set(ref field, value); } = new();
 
-    public List<TermCourseSectionBookModel> TermCourseSectionBooks { get; set; } = new();
+    public List<TermCourseSectionBookModel> TermCourseSectionBooks { get; set => Set(ref field, value); } = new();
 
-    public string? Status { get; set; }
+    public string? Status { get; set => Set(ref field, value); }
 }

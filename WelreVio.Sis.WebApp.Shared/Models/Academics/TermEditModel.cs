@@ -30,9 +30,9 @@ public class TermEditModel
 
     public string? TermType { get; set; }
 
-    public bool AddDropEndDate { get; set; }
+    public DateTime? AddDropEndDate { get; set; }
 
-    public bool AddDropStartDate { get; set; }
+    public DateTime? AddDropStartDate { get; set; }
 
     public DateTime? RegistrationEndDate { get; set; }
 

@@ -16,5 +16,9 @@ public class TermListModel
 
     public int StudentCount { get; set; }
 
+    public DateTime? ScheduledBreakStartDate { get; set; }
+
+    public DateTime? ScheduledBreakEndDate { get; set; }
+
     public string? TermType { get; set; }
 }

@@ -2,11 +2,11 @@ namespace WelreVio.Sis.WebApp.Shared.Models.Admissions;
 
 public class StudentMergeModel
 {
-    public string? LookupMethod { get; set; }
+    public int LookupMethod { get; set; }
 
-    public string? MergeDirection { get; set; }
+    public int MergeDirection { get; set; }
 
-    public string? MergeScope { get; set; }
+    public int MergeScope { get; set; }
 
     public int PersonId { get; set; }
 

@@ -14,6 +14,12 @@ namespace WelreVio.Sis.WebApp.Shared.Models.ConstantLists
         List<SelectOptionModel> GetDashBoardTypes();
 
         /// <summary>
+        /// Kinds of record a data management batch imports; the ids are the values of
+        /// <see cref="SystemConfigurationConstantListsValues.EntityTypesEnum"/>.
+        /// </summary>
+        List<SelectOptionModel> GetEntityTypesList();
+
+        /// <summary>
         /// Days of the week; the ids run 0 for Sunday to 6 for Saturday, as <see cref="DayOfWeek"/>.
         /// </summary>
         List<SelectOptionModel> GetDaysOfWeek(bool shortNames);

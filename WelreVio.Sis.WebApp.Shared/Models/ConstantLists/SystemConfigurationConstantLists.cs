@@ -1,4 +1,5 @@
 using System.Globalization;
+using System.Text.RegularExpressions;
 using Microsoft.Extensions.Localization;
 using WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration.WorkflowModels;
 
@@ -26,6 +27,20 @@ namespace WelreVio.Sis.WebApp.Shared.Models.ConstantLists
                     Id = (int)s,
                     Code = s.ToString(),
                     Name = _loc[s.ToString().ToUpperInvariant()]
+                })
+                .ToList();
+        }
+
+        public List<SelectOptionModel> GetEntityTypesList()
+        {
+            // The enum name is the code ("TransferCredits"); its words in upper case, joined by
+            // "_", are the text key ("TRANSFER_CREDITS").
+            return Enum.GetValues<SystemConfigurationConstantListsValues.EntityTypesEnum>()
+                .Select(s => new SelectOptionModel
+                {
+                    Id = (int)s,
+                    Code = s.ToString(),
+                    Name = _loc[Regex.Replace(s.ToString(), "(?<=[a-z])(?=[A-Z])", "_").ToUpperInvariant()]
                 })
                 .ToList();
         }

@@ -14,5 +14,15 @@ namespace WelreVio.Sis.WebApp.Shared.Models.ConstantLists
             Student = 2,
             Other = 3
         }
+
+        /// <summary>
+        /// The kinds of record a data management batch imports from a file; the name is the
+        /// batch's EntityType, which picks the columns of its detail grid.
+        /// </summary>
+        public enum EntityTypesEnum
+        {
+            TransferCredits = 1,
+            HighSchool = 2
+        }
     }
 }

@@ -10,6 +10,8 @@ public class RoomListModel
 
     public string? Name { get; set; }
 
+    public int? BuildingId { get; set; }
+
     public string? BuildingName { get; set; }
 
     public string? RoomNumber { get; set; }

@@ -1,3 +1,5 @@
+using WelreVio.Sis.WebApp.Shared.Models.Admissions;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.Student;
 
 /// <summary>
@@ -15,4 +17,6 @@ public class BatchStudentStatusItemModel
     public bool IsSelected { get; set; }
     public bool IsApplicationReady { get; set; }
     public string? Result { get; set; }
+    public ApplicationStatusModel? application { get; set; }
+    public ApplicantEditModel? applicant { get; set; }
 }

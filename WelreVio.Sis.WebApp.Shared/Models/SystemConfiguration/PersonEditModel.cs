@@ -17,6 +17,8 @@ public class PersonEditModel
 
     public string? PreferredName { get; set; }
 
+    public string? StudentIdentifier { get; set; }
+
     public DateTime? BirthDate { get; set; }
 
     public int? SexId { get; set; }
@@ -33,7 +35,7 @@ public class PersonEditModel
 
     public string? SmsPhoneNumber { get; set; }
 
-    public bool AllowSms { get; set; }
+    public bool? AllowSms { get; set; }
 
     public string? DirectoryId { get; set; }
 

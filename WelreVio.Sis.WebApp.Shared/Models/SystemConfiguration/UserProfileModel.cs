@@ -19,7 +19,7 @@ public class UserProfileModel
 
     public string? SmsPhoneNumber { get; set; }
 
-    public bool AllowSms { get; set; }
+    public bool? AllowSms { get; set; }
 
     public DateTimeOffset? InactiveDate { get; set; }
 

@@ -79,6 +79,20 @@ namespace Telerik.Blazor.Components
         protected override void BuildRenderTree(RenderTreeBuilder b) => b.AddContent(0, ChildContent);
     }
 
+    /// <summary>
+    /// The settings of one series held as data, for a page that prepares a series (such as a
+    /// drill-down) before a chart shows it: a ChartSeries takes these same values as parameters.
+    /// </summary>
+    public class ChartSeriesDescriptor
+    {
+        public string Name { get; set; }
+        public object Data { get; set; }
+        public ChartSeriesType? Type { get; set; }
+        public string Field { get; set; }
+        public string CategoryField { get; set; }
+        public string ExplodeField { get; set; }
+    }
+
     public class ChartSeriesItems : ChartPart { }
     public class ChartCategoryAxes : ChartPart { }
     public class ChartValueAxes : ChartPart { }

@@ -218,6 +218,9 @@ namespace Telerik.Blazor.Components
         [Parameter] public string ColumnSpacing { get; set; }
         [Parameter] public FormOrientation Orientation { get; set; }
         [Parameter] public RenderFragment<GridPopupEditFormTemplateContext> FormTemplate { get; set; }
+
+        /// <summary>The popup's buttons in place of Save and Cancel (GridCommandButtons with those commands).</summary>
+        [Parameter] public RenderFragment<GridPopupEditFormTemplateContext> ButtonsTemplate { get; set; }
     }
 
     public class GridAggregate : GridSettingsBase

@@ -73,6 +73,12 @@ namespace Telerik.Blazor.Components
     {
         public CompositeFilterDescriptor FilterDescriptor { get; set; }
 
+        /// <summary>
+        /// The column's filter as one value and operator that a template may edit instead of
+        /// FilterDescriptor: Filter applies it to the column when the template changed it.
+        /// </summary>
+        public object FilterModel { get; set; }
+
         /// <summary>The column whose filter menu is open.</summary>
         public GridColumn Column { get; set; }
         internal Func<Task> Apply { get; set; }
@@ -80,6 +86,13 @@ namespace Telerik.Blazor.Components
 
         public Task FilterAsync() => Apply?.Invoke() ?? Task.CompletedTask;
         public Task ClearFilterAsync() => Clear?.Invoke() ?? Task.CompletedTask;
+    }
+
+    /// <summary>A text filter of one column: the value looked for and how it is matched.</summary>
+    public class StringFilter
+    {
+        public string Value { get; set; }
+        public StringFilterOperator Operator { get; set; }
     }
 
     public class FooterTemplateContext

@@ -717,13 +717,31 @@ namespace Telerik.Blazor.Components
         {
             CompositeFilterDescriptor descriptor = ColumnFilter(column.Field);
             descriptor ??= new CompositeFilterDescriptor();
+            FilterDescriptor first = descriptor.FilterDescriptors.OfType<FilterDescriptor>().FirstOrDefault();
+            string seedValue = first?.Value?.ToString();
+            StringFilterOperator seedOperator = first != null && first.Operator != FilterOperator.Contains ? StringFilterOperator.Equal : StringFilterOperator.Contains;
+            var model = new StringFilter { Value = seedValue, Operator = seedOperator };
             return new FilterMenuTemplateContext
             {
                 FilterDescriptor = descriptor,
+                FilterModel = model,
                 Column = column,
                 Apply = async () =>
                 {
                     _state.FilterDescriptors.Remove(descriptor);
+                    if (model.Value != seedValue || model.Operator != seedOperator)
+                    {
+                        // The template edited the filter model: it becomes the column's filter.
+                        descriptor.FilterDescriptors.Clear();
+                        if (!string.IsNullOrWhiteSpace(model.Value))
+                        {
+                            Type type = FieldType(column.Field);
+                            descriptor.FilterDescriptors.Add(new FilterDescriptor(column.Field,
+                                model.Operator == StringFilterOperator.Equal ? FilterOperator.IsEqualTo : FilterOperator.Contains,
+                                ConvertText(model.Value, type)) { MemberType = type });
+                        }
+                    }
+
                     foreach (FilterDescriptor f in descriptor.FilterDescriptors.OfType<FilterDescriptor>())
                     {
                         f.Member ??= column.Field;
@@ -1337,7 +1355,7 @@ namespace Telerik.Blazor.Components
             }
             else
             {
-                foreach (GridColumn column in VisibleColumns.OfType<GridColumn>().Where(c => c.Editable && !string.IsNullOrEmpty(c.Field)))
+                foreach (GridColumn column in VisibleColumns.OfType<GridColumn>().Where(c => c.Editable && (!string.IsNullOrEmpty(c.Field) || c.EditorTemplate != null)))
                 {
                     b.OpenElement(10, "div");
                     b.AddAttribute(11, "class", "k-form-field");
@@ -1359,6 +1377,18 @@ namespace Telerik.Blazor.Components
 
             b.OpenElement(20, "div");
             b.AddAttribute(21, "class", "k-actions");
+            if (_popupFormSettings?.ButtonsTemplate != null)
+            {
+                b.OpenComponent<CascadingValue<GridRowContext>>(32);
+                b.AddAttribute(33, "Value", new GridRowContext { Item = EditItem, IsEditing = true });
+                b.AddAttribute(34, "ChildContent", _popupFormSettings.ButtonsTemplate(new GridPopupEditFormTemplateContext { Item = EditItem }));
+                b.CloseComponent();
+                b.CloseElement();
+                b.CloseElement();
+                b.CloseElement();
+                return;
+            }
+
             b.OpenElement(22, "button");
             b.AddAttribute(23, "type", "button");
             b.AddAttribute(24, "class", "k-button k-button-primary");

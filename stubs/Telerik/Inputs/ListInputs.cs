@@ -46,6 +46,9 @@ namespace Telerik.Blazor.Components
         /// <summary>Shown under the list while Data holds no items.</summary>
         [Parameter] public RenderFragment NoDataTemplate { get; set; }
 
+        /// <summary>Shown under the list, whatever Data holds.</summary>
+        [Parameter] public RenderFragment FooterTemplate { get; set; }
+
         private ElementReference _select;
 
         /// <summary>Whether an empty choice heads the list.</summary>
@@ -53,6 +56,15 @@ namespace Telerik.Blazor.Components
 
         /// <summary>Puts the focus on the list so the user can choose (a native list opens from there).</summary>
         public void Open() => _ = _select.FocusAsync().AsTask();
+
+        /// <summary>Puts the focus on the list; nothing happens before the list has rendered.</summary>
+        public async Task FocusAsync()
+        {
+            if (_select.Context != null)
+            {
+                await _select.FocusAsync();
+            }
+        }
 
         protected override void BuildRenderTree(RenderTreeBuilder b)
         {
@@ -104,6 +116,14 @@ namespace Telerik.Blazor.Components
                 b.OpenElement(22, "div");
                 b.AddAttribute(23, "class", "k-no-data");
                 b.AddContent(24, NoDataTemplate);
+                b.CloseElement();
+            }
+
+            if (FooterTemplate != null)
+            {
+                b.OpenElement(25, "div");
+                b.AddAttribute(26, "class", "k-list-footer");
+                b.AddContent(27, FooterTemplate);
                 b.CloseElement();
             }
         }

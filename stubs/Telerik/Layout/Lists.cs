@@ -588,6 +588,10 @@ namespace Telerik.Blazor.Components
         }
     }
 
+    /// <summary>
+    /// A menu bar over Data: an item with children (ItemsField) opens a list of them; choosing an
+    /// item without children raises OnItemClick with it. ItemTemplate draws an item's text.
+    /// </summary>
     public class TelerikMenu<TItem> : ComponentBase
     {
         /// <summary>Attributes the page sets that this stand-in does not act on.</summary>
@@ -595,20 +599,87 @@ namespace Telerik.Blazor.Components
 
         [Parameter] public IEnumerable<TItem> Data { get; set; }
         [Parameter] public string TextField { get; set; } = "Text";
+        [Parameter] public string ItemsField { get; set; } = "Items";
         [Parameter] public string Class { get; set; }
         [Parameter] public EventCallback<TItem> OnItemClick { get; set; }
+        [Parameter] public RenderFragment<TItem> ItemTemplate { get; set; }
+
+        private object _open;
+
+        private List<TItem> ChildrenOf(TItem item) =>
+            DataSourceEngine.GetValue(item, ItemsField) is IEnumerable children and not string
+                ? children.OfType<TItem>().ToList()
+                : new List<TItem>();
+
+        private void RenderText(RenderTreeBuilder b, TItem item)
+        {
+            if (ItemTemplate != null)
+            {
+                b.AddContent(0, ItemTemplate(item));
+            }
+            else
+            {
+                b.AddContent(1, DataSourceEngine.ToText(DataSourceEngine.GetValue(item, TextField)));
+            }
+        }
+
+        private async Task ChooseAsync(TItem item)
+        {
+            _open = null;
+            await OnItemClick.InvokeAsync(item);
+        }
 
         protected override void BuildRenderTree(RenderTreeBuilder b)
         {
             b.OpenElement(0, "nav");
-            b.AddAttribute(1, "class", "k-menu");
+            b.AddAttribute(1, "class", $"k-menu {Class}".Trim());
+            b.AddAttribute(2, "style", "display:inline-flex;position:relative");
             foreach (TItem item in Data ?? Enumerable.Empty<TItem>())
             {
-                b.OpenElement(2, "button");
-                b.AddAttribute(3, "type", "button");
-                b.AddAttribute(4, "class", Class ?? "k-menu-item k-button");
-                b.AddAttribute(5, "onclick", EventCallback.Factory.Create(this, () => OnItemClick.InvokeAsync(item)));
-                b.AddContent(6, DataSourceEngine.ToText(DataSourceEngine.GetValue(item, TextField)));
+                List<TItem> children = ChildrenOf(item);
+                b.OpenElement(3, "span");
+                b.AddAttribute(4, "class", "k-item");
+                b.AddAttribute(5, "style", "position:relative");
+                b.OpenElement(6, "button");
+                b.AddAttribute(7, "type", "button");
+                b.AddAttribute(8, "class", "k-menu-link k-button");
+                b.AddAttribute(9, "onclick", EventCallback.Factory.Create(this, () =>
+                {
+                    if (children.Count == 0)
+                    {
+                        return ChooseAsync(item);
+                    }
+
+                    _open = Equals(_open, item) ? null : item;
+                    return Task.CompletedTask;
+                }));
+                b.AddContent(10, t => RenderText(t, item));
+                if (children.Count > 0)
+                {
+                    b.AddContent(11, " ▾");
+                }
+
+                b.CloseElement();
+                if (children.Count > 0 && Equals(_open, item))
+                {
+                    b.OpenElement(12, "ul");
+                    b.AddAttribute(13, "class", "k-menu-group");
+                    b.AddAttribute(14, "style", "position:absolute;z-index:20;background:#fff;border:1px solid #ccc;list-style:none;margin:0;padding:.25rem;min-width:10rem");
+                    foreach (TItem child in children)
+                    {
+                        b.OpenElement(15, "li");
+                        b.OpenElement(16, "button");
+                        b.AddAttribute(17, "type", "button");
+                        b.AddAttribute(18, "class", "k-menu-link btn btn-link");
+                        b.AddAttribute(19, "onclick", EventCallback.Factory.Create(this, () => ChooseAsync(child)));
+                        b.AddContent(20, t => RenderText(t, child));
+                        b.CloseElement();
+                        b.CloseElement();
+                    }
+
+                    b.CloseElement();
+                }
+
                 b.CloseElement();
             }
 

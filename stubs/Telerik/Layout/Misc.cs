@@ -1,4 +1,5 @@
 // Stands in for the Telerik UI for Blazor product: tooltip, splitter, stack and tile layouts, media query, animation container, popup, wizard, tool bar, avatar and calendar in plain markup.
+using System.Globalization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
@@ -662,6 +663,18 @@ namespace Telerik.Blazor.Components
         }
     }
 
+    /// <summary>A thin vertical line between two groups of tool bar items.</summary>
+    public class ToolBarSeparator : ComponentBase
+    {
+        protected override void BuildRenderTree(RenderTreeBuilder b)
+        {
+            b.OpenElement(0, "span");
+            b.AddAttribute(1, "class", "k-separator");
+            b.AddAttribute(2, "style", "align-self:stretch;border-left:1px solid #dee2e6;margin:0 .25rem;");
+            b.CloseElement();
+        }
+    }
+
     public class ToolBarTemplateItem : ComponentBase
     {
         /// <summary>Attributes the page sets that this stand-in does not act on.</summary>
@@ -686,6 +699,11 @@ namespace Telerik.Blazor.Components
         protected override string CssClass => "k-avatar";
     }
 
+    /// <summary>
+    /// A month view: Date is the day whose month is shown (the arrows move it and raise
+    /// DateChanged); choosing a day between Min and Max raises ValueChanged. MonthCellTemplate
+    /// draws a day's cell.
+    /// </summary>
     public class TelerikCalendar : ComponentBase
     {
         /// <summary>Attributes the page sets that this stand-in does not act on.</summary>
@@ -697,26 +715,111 @@ namespace Telerik.Blazor.Components
         [Parameter] public EventCallback<DateTime> ValueChanged { get; set; }
         [Parameter] public DateTime Min { get; set; }
         [Parameter] public DateTime Max { get; set; }
+        [Parameter] public RenderFragment<DateTime> MonthCellTemplate { get; set; }
+
+        private DateTime _picked;
+
+        private bool InRange(DateTime day) =>
+            (Min == default || day >= Min.Date) && (Max == default || day <= Max.Date);
+
+        private async Task MoveAsync(int months)
+        {
+            DateTime shown = Date != default ? Date : DateTime.Today;
+            Date = new DateTime(shown.Year, shown.Month, 1).AddMonths(months);
+            await DateChanged.InvokeAsync(Date);
+        }
+
+        private async Task PickAsync(DateTime day)
+        {
+            _picked = day;
+            await ValueChanged.InvokeAsync(day);
+        }
 
         protected override void BuildRenderTree(RenderTreeBuilder b)
         {
-            DateTime shown = Value != default ? Value : Date;
-            b.OpenElement(0, "input");
-            b.AddAttribute(1, "type", "date");
-            b.AddAttribute(2, "class", "k-calendar form-control");
-            b.AddAttribute(3, "min", Min != default ? Min.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture) : null);
-            b.AddAttribute(4, "max", Max != default ? Max.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture) : null);
-            b.AddAttribute(5, "value", shown != default ? shown.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture) : null);
-            b.AddAttribute(6, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, async e =>
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            DateTime shown = Date != default ? Date : Value != default ? Value : DateTime.Today;
+            DateTime selected = Value != default ? Value.Date : _picked != default ? _picked : Date.Date;
+            var first = new DateTime(shown.Year, shown.Month, 1);
+            int lead = ((int)first.DayOfWeek - (int)culture.DateTimeFormat.FirstDayOfWeek + 7) % 7;
+            DateTime start = first.AddDays(-lead);
+
+            b.OpenElement(0, "div");
+            b.AddMultipleAttributes(1, AdditionalAttributes);
+            b.AddAttribute(2, "class", "k-calendar");
+            b.OpenElement(3, "div");
+            b.AddAttribute(4, "class", "k-calendar-header");
+            b.AddAttribute(5, "style", "display:flex;justify-content:space-between;align-items:center");
+            b.OpenElement(6, "button");
+            b.AddAttribute(7, "type", "button");
+            b.AddAttribute(8, "class", "k-button k-calendar-nav-prev");
+            b.AddAttribute(9, "disabled", Min != default && first <= Min.Date);
+            b.AddAttribute(10, "onclick", EventCallback.Factory.Create(this, () => MoveAsync(-1)));
+            b.AddContent(11, "‹");
+            b.CloseElement();
+            b.OpenElement(12, "span");
+            b.AddAttribute(13, "class", "k-calendar-title");
+            b.AddContent(14, first.ToString("MMMM yyyy", culture));
+            b.CloseElement();
+            b.OpenElement(15, "button");
+            b.AddAttribute(16, "type", "button");
+            b.AddAttribute(17, "class", "k-button k-calendar-nav-next");
+            b.AddAttribute(18, "disabled", Max != default && first.AddMonths(1) > Max.Date);
+            b.AddAttribute(19, "onclick", EventCallback.Factory.Create(this, () => MoveAsync(1)));
+            b.AddContent(20, "›");
+            b.CloseElement();
+            b.CloseElement();
+
+            b.OpenElement(21, "table");
+            b.AddAttribute(22, "class", "k-calendar-table");
+            b.OpenElement(23, "thead");
+            b.OpenElement(24, "tr");
+            for (int d = 0; d < 7; d++)
             {
-                if (DateTime.TryParse(e.Value?.ToString(), System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime picked))
+                b.OpenElement(25, "th");
+                b.AddContent(26, culture.DateTimeFormat.GetShortestDayName((DayOfWeek)(((int)culture.DateTimeFormat.FirstDayOfWeek + d) % 7)));
+                b.CloseElement();
+            }
+
+            b.CloseElement();
+            b.CloseElement();
+            b.OpenElement(27, "tbody");
+            for (int week = 0; week < 6; week++)
+            {
+                b.OpenElement(28, "tr");
+                for (int d = 0; d < 7; d++)
                 {
-                    Value = picked;
-                    Date = picked;
-                    await DateChanged.InvokeAsync(picked);
-                    await ValueChanged.InvokeAsync(picked);
+                    DateTime day = start.AddDays(week * 7 + d);
+                    bool enabled = InRange(day);
+                    b.OpenElement(29, "td");
+                    b.SetKey(day);
+                    b.AddAttribute(30, "class", $"k-calendar-td{(day.Month != first.Month ? " k-other-month" : "")}{(day == selected ? " k-selected" : "")}{(enabled ? "" : " k-disabled")}");
+                    b.AddAttribute(31, "style", $"padding:2px;text-align:center;{(day == selected ? "outline:2px solid #0d6efd;" : "")}{(day.Month != first.Month ? "opacity:.5;" : "")}");
+                    b.OpenElement(32, "button");
+                    b.AddAttribute(33, "type", "button");
+                    b.AddAttribute(34, "class", "k-link btn btn-sm");
+                    b.AddAttribute(35, "style", "width:2.5rem;height:2.5rem;padding:0");
+                    b.AddAttribute(36, "title", day.ToString("D", culture));
+                    b.AddAttribute(37, "disabled", !enabled);
+                    b.AddAttribute(38, "onclick", EventCallback.Factory.Create(this, () => PickAsync(day)));
+                    if (MonthCellTemplate != null)
+                    {
+                        b.AddContent(39, MonthCellTemplate(day));
+                    }
+                    else
+                    {
+                        b.AddContent(40, day.Day);
+                    }
+
+                    b.CloseElement();
+                    b.CloseElement();
                 }
-            }));
+
+                b.CloseElement();
+            }
+
+            b.CloseElement();
+            b.CloseElement();
             b.CloseElement();
         }
     }

@@ -54,6 +54,12 @@ namespace Microsoft.Extensions.DependencyInjection
                     services.AddTransient(contract, type);
                 }
             }
+            // The controller types a page injects (Program.cs registers them by their own type).
+            foreach (var type in sharedAssembly.GetTypes()
+                         .Where(t => t.IsClass && !t.IsAbstract && t.Namespace?.StartsWith("WelreVio.Sis.WebApp.Shared.Controllers") == true))
+            {
+                services.AddTransient(type);
+            }
             services.AddSingleton<IHttpClientFactory>(sp => sp.GetRequiredService<FakeHttpMessageHandler>().Factory());
             services.AddSingleton<IApiUrlProvider>(new ApiUrlProvider("http://localhost/", "http://localhost", false));
             services.AddBlazoredLocalStorage();

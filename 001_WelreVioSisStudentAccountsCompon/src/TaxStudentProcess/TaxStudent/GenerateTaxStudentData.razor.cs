@@ -626,7 +626,7 @@ namespace WelreVio.Sis.StudentAccounts.Components.TaxStudentProcess.TaxStudent
         {
             if (args.PropertyName == "FilterDescriptors")
             {
-                gridSelectedItems = new();
+                gridSelectedItems = new List<StudentQueryResponseModel>();
             }
         }
 

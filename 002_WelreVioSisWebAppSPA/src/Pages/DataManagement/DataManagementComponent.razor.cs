@@ -1,5 +1,6 @@
 using WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
 using WelreVio.Sis.WebApp.Shared.Models.Communication;
+using WelreVio.Sis.WebApp.Shared.Models.StudentAccounts;
 using WelreVio.Web.Shared.Framework;
 using WelreVio.Web.Shared.Framework.Security;
 using WelreVio.Web.Shared.Framework.Http;

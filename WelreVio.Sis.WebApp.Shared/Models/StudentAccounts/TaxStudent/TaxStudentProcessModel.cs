@@ -10,7 +10,7 @@ namespace WelreVio.Sis.WebApp.Shared.Models.StudentAccounts.TaxStudent
 
         public string? TaxProcessType { get; set; }
 
-        public int TaxationYear { get; set; }
+        public string? TaxationYear { get; set; }
 
         public string? Status { get; set; }
 

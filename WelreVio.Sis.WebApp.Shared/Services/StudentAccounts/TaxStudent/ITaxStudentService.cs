@@ -31,7 +31,7 @@ namespace WelreVio.Sis.WebApp.Shared.Services.StudentAccounts.TaxStudent
 
         Task<HttpResponseMessage> GenerateTaxStudentDataAsync(int id, int studentId);
 
-        Task<HttpResponseMessage> BatchGenerateTaxStudentDataReportAsync(int taxStudentProcessId, string generateDataOrReport, List<int> Ids);
+        Task<HttpResponseMessage> BatchGenerateTaxStudentDataReportAsync(int taxStudentProcessId, string operationType, List<int> taxStudentIds);
 
         Task<HttpResponseMessage> AutoGenerateTaxSudentDataAsync(int id);
 

@@ -18,6 +18,7 @@ using IFilterDescriptor = Telerik.DataSource.IFilterDescriptor;
 
 namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics
 {
+    using Shared = WelreVio.Sis.WebApp.Shared;
     [Route("/reportingtools/attendance")]
     [Layout(typeof(ReportLayout))]
     public partial class AttendanceGridReport

@@ -699,19 +699,18 @@ namespace __Blazor.WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.Attendanc
     internal static class TypeInference
     {
         /// <summary>
-        /// Renders the student tools component. The "SelecteIdsFunc" name must match the
-        /// component's parameter name exactly, spelling included.
+        /// Renders the student tools component.
         /// </summary>
         public static void CreateGridStudentToolsComponent_0<TModel>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, global::System.Int32 __arg0, int __seq1, global::System.Func<global::System.Threading.Tasks.Task<global::System.Collections.Generic.List<global::System.Int32>>> __arg1, int __seq2, global::System.Collections.Generic.IEnumerable<TModel> __arg2, int __seq3, global::Telerik.Blazor.Components.TelerikGrid<TModel> __arg3, int __seq4, global::System.String __arg4, int __seq5, global::System.String __arg5, int __seq6, global::System.Action<global::WelreVio.Web.Shared.Framework.GridStudentToolsComponent<TModel>> __arg6)
         {
         __builder.OpenComponent<global::WelreVio.Web.Shared.Framework.GridStudentToolsComponent<TModel>>(seq);
-        __builder.AddAttribute(__seq0, "GridTotalRows", __arg0);
-        __builder.AddAttribute(__seq1, "SelecteIdsFunc", __arg1);
+        __builder.AddAttribute(__seq0, "TotalRows", __arg0);
+        __builder.AddAttribute(__seq1, "GetStudentIds", __arg1);
         __builder.AddAttribute(__seq2, "SelectedItems", __arg2);
-        __builder.AddAttribute(__seq3, "Grid", __arg3);
-        __builder.AddAttribute(__seq4, "SendToWizardArea", __arg4);
-        __builder.AddAttribute(__seq5, "SendToWizardController", __arg5);
-        __builder.AddAttribute(__seq6, "SettingsChanged", __arg6);
+        __builder.AddAttribute(__seq3, "GridRef", __arg3);
+        __builder.AddAttribute(__seq4, "Area", __arg4);
+        __builder.AddAttribute(__seq5, "ReportName", __arg5);
+        __builder.AddAttribute(__seq6, "OnReady", __arg6);
         __builder.CloseComponent();
         }
         public static void CreateTelerikMultiColumnComboBox_1<TItem, TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, global::System.String __arg0, int __seq1, global::System.String __arg1, int __seq2, global::System.Collections.Generic.IEnumerable<TItem> __arg2, int __seq3, global::Microsoft.AspNetCore.Components.EventCallback<global::System.Object> __arg3, int __seq4, System.Boolean __arg4, int __seq5, global::System.String __arg5, int __seq6, global::System.String __arg6, int __seq7, global::System.Boolean __arg7, int __seq8, TValue __arg8, int __seq9, global::Microsoft.AspNetCore.Components.EventCallback<TValue> __arg9, int __seq10, global::System.Linq.Expressions.Expression<global::System.Func<TValue>> __arg10, int __seq11, global::Microsoft.AspNetCore.Components.RenderFragment __arg11)

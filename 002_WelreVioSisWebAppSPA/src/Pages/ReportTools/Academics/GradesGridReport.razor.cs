@@ -1,6 +1,6 @@
 using System.Net;
 using System.Net.Http.Json;
-using WelreVio.Sis.WebApp.SPA.Pages.Reports;
+using static WelreVio.Sis.WebApp.SPA.Pages.Reports;
 using WelreVio.Sis.WebApp.Shared.Models;
 using WelreVio.Sis.WebApp.Shared.Models.Academics;
 using WelreVio.Sis.WebApp.Shared.Models.FinancialAid;
@@ -87,9 +87,9 @@ public class GradesGridReport : ComponentBase
                 // successful read.
                 header.AddComponentParameter(8, "TotalRows", gridTotalRows);
                 header.AddComponentParameter(9, "SelectedItems", gridSelectedItems);
-                header.AddComponentParameter(10, "Grid", _resultsGridRef);
-                header.AddComponentParameter(11, "Module", "ReportingTools");
-                header.AddComponentParameter(12, "Feature", "GradesTracking");
+                header.AddComponentParameter(10, "GridRef", _resultsGridRef);
+                header.AddComponentParameter(11, "Area", "ReportingTools");
+                header.AddComponentParameter(12, "ReportName", "GradesTracking");
                 header.CloseComponent();
             }));
             card.CloseComponent();

@@ -18,11 +18,12 @@ using System.Linq.Expressions;
 using System.Threading.Tasks;
 using Telerik.Blazor;
 using Telerik.Blazor.Components;
+using IInstitutionsService = WelreVio.Sis.WebApp.Shared.Services.SystemConfiguration.IInstitutionsService;
 
 namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.FinancialAidReports
 {
     [Route("/reportingtools/scheduledfundsoverdue")]
-    [Layout(typeof(Layout.ReportLayout))]
+    [Layout(typeof(ReportLayout))]
     public class ScheduledFundsOverdue : ComponentBase
     {
         [Inject] private IFinancialAidReportsService _financialAidReportsService { get; set; }

@@ -102,8 +102,8 @@ public class AccountBalanceGridReport : ComponentBase
 		builder.AddContent(2, _loc["Account Balances"].Value);
 		builder.CloseElement();
 		builder.OpenComponent<GridStudentToolsComponent<AccountBalanceModel>>(3);
-		builder.AddAttribute(4, "GridTotalRows", gridTotalRows);
-		builder.AddAttribute(5, "GridSettingsKey", "AccountBalancesGridSettings");
+		builder.AddAttribute(4, "TotalRows", gridTotalRows);
+		builder.AddAttribute(5, "SettingsKey", "AccountBalancesGridSettings");
 		// The header tools and the grid share this selection, so actions in the header apply to
 		// the rows checked in the grid.
 		builder.AddAttribute(6, "SelectedItems", gridSelectedItems);

@@ -963,7 +963,7 @@ namespace __Blazor.WelreVio.Sis.WebApp.SPA.Pages.ReportTools.StudentAccounts.Acc
         __builder.AddComponentParameter(__seq7, "ScrollMode", __arg7);
         __builder.AddComponentParameter(__seq8, "Aggregates", __arg8);
         __builder.AddComponentParameter(__seq9, "GridColumns", __arg9);
-        __builder.AddComponentReferenceCapture(__seq10, __value => { __arg10(__value); });
+        __builder.AddComponentReferenceCapture(__seq10, __value => { __arg10((global::Telerik.Blazor.Components.TelerikGrid<TItem>)__value); });
         __builder.CloseComponent();
         }
     }

@@ -316,7 +316,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.StudentAccounts
 
             builder.OpenComponent<GridStudentToolsComponent<AccountLedgerTransactionGridResultModel>>(3);
             builder.AddAttribute(4, "TotalRows", gridTotalRows);
-            builder.AddAttribute(5, "SettingsName", "AccountLedgerTransactionGridSettings");
+            builder.AddAttribute(5, "SettingsKey", "AccountLedgerTransactionGridSettings");
             builder.AddAttribute(6, "SelectedItems", gridSelectedItems);
             // The tools component receives the grid reference as it stands at this render, which
             // is null on the first pass.

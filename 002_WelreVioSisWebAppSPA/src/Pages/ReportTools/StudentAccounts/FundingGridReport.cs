@@ -92,10 +92,10 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.StudentAccounts
 
             builder.OpenComponent<GridStudentToolsComponent<FundingQueryModel>>(3);
             builder.AddComponentParameter(4, "TotalRows", gridTotalRows);
-            builder.AddComponentParameter(5, "Selection", gridSelectedItems);
-            builder.AddComponentParameter(6, "GridComponentRef", _resultsGridRef);
-            builder.AddComponentParameter(7, "EntityCategory", "ReportingTools");
-            builder.AddComponentParameter(8, "EntityType", "Funding");
+            builder.AddComponentParameter(5, "SelectedItems", gridSelectedItems);
+            builder.AddComponentParameter(6, "GridRef", _resultsGridRef);
+            builder.AddComponentParameter(7, "Area", "ReportingTools");
+            builder.AddComponentParameter(8, "ReportName", "Funding");
             builder.CloseComponent();
         }
 

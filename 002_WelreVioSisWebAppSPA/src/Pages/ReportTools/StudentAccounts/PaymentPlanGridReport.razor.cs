@@ -27,6 +27,7 @@ using WelreVio.Sis.WebApp.Shared.Models.StudentAccounts;
 using WelreVio.Sis.WebApp.Shared.Models.FinancialAid;
 using WelreVio.Sis.WebApp.Shared.Services.FinancialAid;
 using WelreVio.Sis.WebApp.Shared.Services.StudentAccounts;
+using IAdvisorsService = WelreVio.Sis.WebApp.Shared.Services.FinancialAid.IAdvisorsService;
 
 namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.StudentAccounts
 {
@@ -246,7 +247,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.StudentAccounts
                     headerBuilder.AddAttribute(10, "SelectedItems", gridSelectedItems);
                     headerBuilder.AddAttribute(11, "GridRef", _resultsGridRef);
                     headerBuilder.AddAttribute(12, "Area", "ReportingTools");
-                    headerBuilder.AddAttribute(13, "ViewName", "PaymentPlans");
+                    headerBuilder.AddAttribute(13, "ReportName", "PaymentPlans");
                     headerBuilder.CloseComponent();
                 }));
                 cardBuilder.CloseComponent();
@@ -483,7 +484,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.StudentAccounts
                 string frequency = string.Empty;
                 switch (plan.PaymentFrequency)
                 {
-                    case PaymentFrequencyType.SemiMonthly:
+                    case PaymentFrequencyType.Semimonthly:
                         frequency = _loc["SEMI_MONTHLY"];
                         break;
                     case PaymentFrequencyType.Monthly:

@@ -33,6 +33,30 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Students
     using WelreVio.Sis.WebApp.Shared.Extensions;
     using WelreVio.Sis.WebApp.SPA.Services.PortalWebAppService;
     using WelreVio.Web.Shared.Common;
+    using System.Threading;
+    using WelreVio.Sis.WebApp.Shared;
+    using WelreVio.Sis.WebApp.Shared.Models.Requests;
+    using WelreVio.Sis.WebApp.Shared.Models.Responses;
+    using WelreVio.Sis.WebApp.Shared.Services;
+    using WelreVio.Web.Shared.Framework;
+    using WelreVio.Web.Shared.Utilities.Telerik;
+    using Microsoft.AspNetCore.Components.Forms;
+    using Microsoft.JSInterop;
+    using System.Threading.Tasks;
+    using Telerik.Blazor.Components.DropDownList;
+    using Telerik.Blazor.Components.Grid.Columns;
+    using Telerik.FontIcons;
+    using WelreVio.Sis.WebApp.Shared.Models.Dtos;
+    using WelreVio.Web.Shared.Common.Grids;
+    using WelreVio.Sis.WebApp.Shared.Models.Academics;
+    using WelreVio.Sis.WebApp.Shared.Models.Admissions;
+    using WelreVio.Sis.WebApp.Shared.Models.FinancialAid;
+    using WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
+    using WelreVio.Sis.WebApp.Shared.Services.Academics;
+    using WelreVio.Sis.WebApp.Shared.Services.Admissions;
+    using static WelreVio.Web.Shared.Common.ChartDisplay;
+    using Telerik.Blazor.Components.Common.Grid.State;
+    using WelreVio.Sis.WebApp.Shared.Models.ConstantLists;
 
     [Route("/reportingtools/students")]
     [Layout(typeof(ReportLayout))]
@@ -97,9 +121,9 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Students
             header.OpenComponent<GridStudentToolsComponent<StudentQueryResponseModel>>(3);
             header.AddComponentParameter(4, "TotalRows", gridTotalRows);
             header.AddComponentParameter(5, "SelectedItems", gridSelectedItems);
-            header.AddComponentParameter(6, "GridReference", _resultsGridRef);
-            header.AddComponentParameter(7, "ModuleName", "ReportingTools");
-            header.AddComponentParameter(8, "ListName", "StudentsList");
+            header.AddComponentParameter(6, "GridRef", _resultsGridRef);
+            header.AddComponentParameter(7, "Area", "ReportingTools");
+            header.AddComponentParameter(8, "ReportName", "StudentsList");
             header.CloseComponent();
         }
 
@@ -508,5 +532,521 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Students
             cell.AddContent(2, student.LeadCreationDate.Date == DateTime.MinValue.Date ? "" : new DateTimeOffset(student.LeadCreationDate).ToLocalDateTimeString());
             cell.CloseElement();
         };
+
+        /// <summary>
+        /// Null until a cancellable load creates it; nullable, so callers must null-check before
+        /// cancelling.
+        /// </summary>
+        private CancellationTokenSource? cts;
+
+        [CascadingParameter] public NotificationComponent? notifier { get; set; }
+        [CascadingParameter] bool isReadonly { get; set; }
+        DataSourceRequest _lastSearchRequest { get; set; } = new();
+        TelerikGrid<StudentQueryResponseModel> _resultsGridRef { get; set; } = default!;
+        int gridTotalRows { get; set; } = 0;
+
+        GridSettingsComponent<StudentQueryResponseModel> _resultsGridSettings { get; set; } = default!;
+
+        List<int?> _gridPageSizes => new List<int?> { 15, 30, 50, 100, null };
+
+        protected override async Task OnInitializedAsync()
+        {
+            await InitializeLists();
+        }
+        private ChartDisplay _studentChart { get; set; } = default!;
+
+        private string _chartTitle { get; set; } = "";
+        private bool ViewCharts { get; set; } = false;
+
+
+        private void HandleCloseChartButtonClick()
+        {
+            ViewCharts = false;
+        }
+
+        /// <summary>
+        /// Being async void, an exception from the chart load is not returned to the caller.
+        /// </summary>
+        private async void HandleViewChartClick()
+        {
+            ViewCharts = ViewCharts ? false : true;
+            if (ViewCharts)
+            {
+                await ReloadChartData();
+            }
+            StateHasChanged();
+
+        }
+
+        private async Task ReloadChartData()
+        {
+            // Any chart load still in flight is cancelled first, so a slower earlier response
+            // cannot overwrite the data of a later one.
+            if (cts != null) { cts.Cancel(); }
+
+            cts = new CancellationTokenSource();
+
+            HttpClient httpClient = _httpClientFactory.CreateClient("AcademicsAPI");
+            // summaryDataOnly asks for grouped counts rather than rows, filtered by the same
+            // request the grid last searched with.
+            var response = await httpClient.PostAsJsonAsync("ReportingTools/Students/Query?summaryDataOnly=true", _lastSearchRequest, cancellationToken: cts.Token);
+            if (response.IsSuccessStatusCode)
+            {
+                // The body is assumed to be present; a null body throws here instead of showing an
+                // empty chart.
+                List<ChartDisplay.ChartModelData> data = (await response.Content.ReadFromJsonAsync<ChartDisplay.ChartDataWrapper>())!.CurrentPageData;
+                string? entityGroupName = "";
+                // With no groups the previous chart data is left in place and the title ends in an
+                // empty group name.
+                if (data.Any())
+                {
+                    entityGroupName = data.First().Member;
+                    // Groups are ordered by count, largest first, with ties broken by key so the
+                    // order stays stable between reloads.
+                    List<ChartDisplay.ChartModelData>? formattedData = SetupDrilldowns(data).OrderByDescending(o => o.ItemCount).ThenBy(o => o.Key).ToList();
+                    _chartData = formattedData;
+                }
+                _chartTitle = "Student Count by " + entityGroupName;
+                StateHasChanged();
+            }
+            // This clears the field without disposing the source, and it is not reached when the
+            // post throws or is cancelled.
+            cts = null;
+        }
+
+        /// <summary>
+        /// Each group that has subgroups gets a pie series of them; groups without subgroups keep
+        /// their Details untouched. The items are changed in place.
+        /// </summary>
+        private ChartDisplay.ChartModelData[] SetupDrilldowns(List<ChartDisplay.ChartModelData> data)
+        {
+            foreach (var item in data)
+            {
+                if (item.Subgroups.Any())
+                {
+                    item.Details = new()
+                    {
+                        Name = $"{item.Key} {_loc["BY"]} {item.Subgroups.First().Member}",
+                        Data = item.Subgroups.OrderByDescending(o => o.ItemCount).ToArray(),
+                        Type = ChartSeriesType.Pie,
+                        Field = nameof(ChartDisplay.ChartModelData.ItemCount),
+                        CategoryField = nameof(ChartDisplay.ChartModelData.Key),
+                        ExplodeField = nameof(ChartDisplay.ChartModelData.Explode),
+                    };
+                }
+            }
+            return data.ToArray();
+        }
+
+        private void HandleRefreshClick()
+        {
+            RefreshGrid();
+        }
+
+          /// <summary>
+          /// Loads every filter list in parallel from the academics, admissions and system configuration
+          /// services, then stores each one sorted by name. If any request fails, the awaited WhenAll
+          /// faults and the method throws, and none of the filter lists are assigned.
+          /// </summary>
+          public async Task InitializeLists()
+            {
+                // The three clients are disposed when this block ends. The block ends only after the
+                // awaited WhenAll and its continuation complete, so no request is still using a client
+                // when it is disposed.
+                using (HttpClient client = _httpClientFactory.CreateClient("AcademicsAPI"))
+                using (HttpClient admissionsClient = _httpClientFactory.CreateClient("AdmissionsAPI"))
+                using (HttpClient configClient = _httpClientFactory.CreateClient("SystemConfigurationAPI"))
+                {
+                    // The calls with activeOnly=false also return inactive entries. This lets a report
+                    // filter on values that are no longer in active use. The calls without the flag use
+                    // the service's own default.
+                    var academicStandingStatusesTask = client.GetFromJsonAsync<ReferenceItemModel[]>("ReferenceTypes/AcademicStandingStatuses?activeOnly=false");
+                    var admissionTypesTask = admissionsClient.GetFromJsonAsync<List<SelectOptionModel>>("ReferenceTypes/AdmissionsTypes");
+                    // The false passed to each service's GetListAsync follows the same pattern as
+                    // activeOnly=false in the URL calls. The meaning of that argument is defined in the
+                    // services themselves.
+                    var advisorsTask = _advisorService.GetListAsync(false);
+                    var applicantTypesTask = admissionsClient.GetFromJsonAsync<List<SelectOptionModel>>("ReferenceTypes/ApplicantTypes");
+                    var campusesTask = client.GetFromJsonAsync<ReferenceItemModel[]>("ReferenceTypes/Campuses?activeOnly=false");
+                    var catalogTask = _catalogService.GetListAsync(false);
+                    var citizenshipListTask = admissionsClient.GetFromJsonAsync<List<SelectOptionModel>>("ReferenceTypes/Citizenships?activeOnly=false");
+                    var countriesTask = _countriesService.GetCountriesListAsync();
+                    var degreesTask = _degreeService.GetListAsync(false);
+                    var ethnicityListTask = admissionsClient.GetFromJsonAsync<List<SelectOptionModel>>("ReferenceTypes/Ethnicities?activeOnly=false");
+                    var gradeLevelsTask = _gradeLevelService.GetListAsync(false);
+                    var leadCategoriesTask = admissionsClient.GetFromJsonAsync<List<ReferenceItemModel>>("ReferenceTypes/LeadCategories?activeOnly=false");
+                    var leadSourcesTask = _leadSourceService.GetListAsync(false);
+                    var maritalStatusListTask = admissionsClient.GetFromJsonAsync<List<SelectOptionModel>>("ReferenceTypes/MaritalStatuses?activeOnly=false");
+                    var militaryTypesTask = admissionsClient.GetFromJsonAsync<List<SelectOptionModel>>("ReferenceTypes/MilitaryTypes?activeOnly=false");
+                    var nationalityListTask = admissionsClient.GetFromJsonAsync<List<SelectOptionModel>>("ReferenceTypes/Nationalities?activeOnly=false");
+                    var programsTask = client.GetFromJsonAsync<ReferenceItemModel[]>("ReferenceTypes/Programs?activeOnly=false");
+                    var raceListTask = admissionsClient.GetFromJsonAsync<List<SelectOptionModel>>("ReferenceTypes/Races?activeOnly=false");
+                    var sapstatusesTask = client.GetFromJsonAsync<ReferenceItemModel[]>("ReferenceTypes/SapStatuses?activeOnly=false");
+                    var sexListTask = admissionsClient.GetFromJsonAsync<List<SelectOptionModel>>("ReferenceTypes/Sexes?activeOnly=false");
+                    var shiftsTask = _shiftService.GetListAsync(false);
+                    var sponsorsTask = _sponsorService.GetListAsync(false);
+                    var statusesTask = client.GetFromJsonAsync<ReferenceItemModel[]>("ReferenceTypes/Statuses?activeOnly=false");
+                    var statusReasonsTask = client.GetFromJsonAsync<List<StudentStatusChangeReasonModel>>("StudentStatusChangeReasons");
+                    var termsTask = client.GetFromJsonAsync<ReferenceItemModel[]>("ReferenceTypes/Terms?activeOnly=false");
+                    // Visa statuses come from the system configuration service, not the admissions
+                    // service.
+                    var visaStatusesTask = configClient.GetFromJsonAsync<List<ReferenceItemModel>>("ReferenceTypes/VisaStatuses?activeOnly=false");
+
+                    // The continuation runs only after every task has finished. It is declared without a
+                    // continuation option, so it would still run if one task faulted; reading that task's
+                    // Result would then throw an AggregateException inside the continuation. That fault
+                    // then surfaces here through the await.
+                    await Task.WhenAll(
+                        academicStandingStatusesTask,
+                        admissionTypesTask,
+                        advisorsTask,
+                        applicantTypesTask,
+                        campusesTask,
+                        catalogTask,
+                        citizenshipListTask,
+                        countriesTask,
+                        degreesTask,
+                        ethnicityListTask,
+                        gradeLevelsTask,
+                        leadCategoriesTask,
+                        leadSourcesTask,
+                        maritalStatusListTask,
+                        militaryTypesTask,
+                        nationalityListTask,
+                        programsTask,
+                        raceListTask,
+                        sapstatusesTask,
+                        sexListTask,
+                        shiftsTask,
+                        sponsorsTask,
+                        statusesTask,
+                        statusReasonsTask,
+                        termsTask,
+                        visaStatusesTask
+                    ).ContinueWith(_antecendent =>
+                    {
+                        // Reading Result here does not block, because every task is already complete. If a
+                        // response body is the JSON literal null, Result is null and OrderBy throws.
+                        _academicStandingStatuses = academicStandingStatusesTask.Result.OrderBy(o => o.Name).ToList();
+                        _admissionTypes = admissionTypesTask.Result.OrderBy(o => o.Name).ToList();
+                        // Advisor and shift entries are copied into SelectOptionModel, keeping only Id,
+                        // Name and Code, so they bind like the other SelectOptionModel lists. The sort
+                        // runs before the projection, so the order comes from the service model's Name,
+                        // which is the same value copied into the new item.
+                        _advisors = advisorsTask.Result.OrderBy(o => o.Name).Select(s => new SelectOptionModel()
+                        {
+                            Id = s.Id,
+                            Name = s.Name,
+                            Code = s.Code,
+                        }).ToList();
+                        _applicantTypes = applicantTypesTask.Result.OrderBy(o => o.Name).ToList();
+                        _campuses = campusesTask.Result.OrderBy(o => o.Name).ToList();
+                        // Catalog, country, degree, grade level, lead source, sponsor and status reason
+                        // entries are reduced to ReferenceItemModel with only Id, Name and Code. This lets
+                        // them share one item type with the lists that are read directly as
+                        // ReferenceItemModel.
+                        _catalogs = catalogTask.Result.OrderBy(o => o.Name).Select(s => new ReferenceItemModel()
+                        {
+                            Id = s.Id,
+                            Name = s.Name,
+                            Code = s.Code,
+                        }).ToList();
+                        _citizenships = citizenshipListTask.Result.OrderBy(o => o.Name).ToList();
+                        _countries = countriesTask.Result.OrderBy(o => o.Name).Select(s => new ReferenceItemModel()
+                        {
+                            Id = s.Id,
+                            Name = s.Name,
+                            Code = s.Code,
+                        }).ToList();
+                        _degrees = degreesTask.Result.OrderBy(o => o.Name).Select(s => new ReferenceItemModel()
+                        {
+                            Id = s.Id,
+                            Name = s.Name,
+                            Code = s.Code,
+                        }).ToList();
+                        _ethnicities = ethnicityListTask.Result.OrderBy(o => o.Name).ToList();
+                        _gradeLevels = gradeLevelsTask.Result.OrderBy(o => o.Name).Select(s => new ReferenceItemModel()
+                        {
+                            Id = s.Id,
+                            Name = s.Name,
+                            Code = s.Code,
+                        }).ToList();
+                        _leadCategories = leadCategoriesTask.Result.OrderBy(o => o.Name).ToList();
+                        _leadSources = leadSourcesTask.Result.OrderBy(o => o.Name).Select(s => new ReferenceItemModel()
+                        {
+                            Id = s.Id,
+                            Name = s.Name,
+                            Code = s.Code,
+                        }).ToList();
+                        _maritalStatuses = maritalStatusListTask.Result.OrderBy(o => o.Name).ToList();
+                        _militaryTypes = militaryTypesTask.Result.OrderBy(o => o.Name).ToList();
+                        _nationalities = nationalityListTask.Result.OrderBy(o => o.Name).ToList();
+                        _programs = programsTask.Result.OrderBy(o => o.Name).ToList();
+                        _races = raceListTask.Result.OrderBy(o => o.Name).ToList();
+                        _sapstatuses = sapstatusesTask.Result.OrderBy(o => o.Name).ToList();
+                        _sexes = sexListTask.Result.OrderBy(o => o.Name).ToList();
+                        _shifts = shiftsTask.Result.OrderBy(o => o.Name).Select(s => new SelectOptionModel()
+                        {
+                            Id = s.Id,
+                            Name = s.Name,
+                            Code = s.Code,
+                        }).ToList();
+                        _sponsors = sponsorsTask.Result.OrderBy(o => o.Name).Select(s => new ReferenceItemModel()
+                        {
+                            Id = s.Id,
+                            Name = s.Name,
+                            Code = s.Code,
+                        }).ToList();
+                        _statuses = statusesTask.Result.OrderBy(o => o.Name).ToList();
+                        _statusReasons = statusReasonsTask.Result.OrderBy(o => o.Name).Select(s => new ReferenceItemModel()
+                        {
+                            Id = s.Id,
+                            Name = s.Name,
+                            Code = s.Code,
+                        }).ToList();
+                        _terms = termsTask.Result.OrderBy(o => o.Name).ToList();
+                        _visastatuses = visaStatusesTask.Result.OrderBy(o => o.Name).ToList();
+                    });
+                    // Enrollment levels come from a local list and not from a service, so this runs only
+                    // after the remote lists load successfully.
+                    _enrollmentLevels = _lists.GetEnrollmentLevelsList();
+                }
+            }
+
+        [Inject] IAcademicsConstantLists _lists { get; set; } = default!;
+        [Inject] IAdvisorsService _advisorService { get; set; } = default!;
+        [Inject] IShiftsService _shiftService { get; set; } = default!;
+        [Inject] ICountriesService _countriesService { get; set; } = default!;
+        [Inject] IGradeLevelsService _gradeLevelService { get; set; } = default!;
+        [Inject] IDegreesService _degreeService { get; set; } = default!;
+        [Inject] ILeadSourcesService _leadSourceService { get; set; } = default!;
+        [Inject] ISponsorsService _sponsorService { get; set; } = default!;
+        [Inject] private IJSRuntime JSRuntime { get; set; } = default!;
+        [Inject] ICatalogsService _catalogService { get; set; } = default!;
+        [Inject] private IStringLocalizer<SharedResourceStrings> _loc { get; set; } = default!;
+        [Inject] NavigationManager _navigationManager { get; set; } = default!;
+        [Inject] IHttpClientFactory _httpClientFactory { get; set; } = default!;
+
+
+        private List<ReferenceItemModel> _campuses { get; set; } = [];
+        private List<ReferenceItemModel> _programs { get; set; } = [];
+        private List<ReferenceItemModel> _statuses { get; set; } = [];
+        private List<ReferenceItemModel> _terms { get; set; } = [];
+        private List<ReferenceItemModel> _sapstatuses { get; set; } = [];
+        private List<ReferenceItemModel> _visastatuses { get; set; } = [];
+        private List<ReferenceItemModel> _catalogs { get; set; } = [];
+        private List<SelectOptionModel> _maritalStatuses { get; set; } = [];
+        private List<SelectOptionModel> _races { get; set; } = [];
+        private List<SelectOptionModel> _ethnicities { get; set; } = [];
+        private List<SelectOptionModel> _nationalities { get; set; } = [];
+        private List<SelectOptionModel> _sexes { get; set; } = [];
+        private List<SelectOptionModel> _citizenships { get; set; } = [];
+        private List<ReferenceItemModel> _sponsors { get; set; } = [];
+        private List<ReferenceItemModel> _leadSources { get; set; } = [];
+        private List<ReferenceItemModel> _leadCategories { get; set; } = [];
+        private List<ReferenceItemModel> _countries { get; set; } = [];
+        private List<ReferenceItemModel> _degrees { get; set; } = [];
+        private List<ReferenceItemModel> _gradeLevels { get; set; } = [];
+        private List<ReferenceItemModel> _statusReasons { get; set; } = [];
+        private List<ReferenceItemModel> _academicStandingStatuses { get; set; } = [];
+        private List<SelectOptionModel> _shifts { get; set; } = [];
+        private List<SelectOptionModel> _enrollmentLevels { get; set; } = [];
+        private List<SelectOptionModel> _militaryTypes { get; set; } = [];
+        private List<SelectOptionModel> _applicantTypes { get; set; } = [];
+        private List<SelectOptionModel> _admissionTypes { get; set; } = [];
+        private List<SelectOptionModel> _advisors { get; set; } = [];
+
+        IEnumerable<StudentQueryResponseModel> gridSelectedItems { get; set; } = new List<StudentQueryResponseModel>();
+        private string[] searchFields = [nameof(StudentQueryResponseModel.StudentIdentifier)];
+        private int pageSize { get; set; } = 15;
+        private List<ChartModelData> _chartData { get; set; } = [];
+
+
+        private List<string> GetSelectFilterValues(FilterMenuTemplateContext context)
+        {
+            List<string> values = [];
+
+            // Copied with ToList so the loop reads a snapshot of the descriptors. Entries whose
+            // Value is null are skipped, so the multi-select shows only real selections.
+            foreach (var item in context.FilterDescriptor.FilterDescriptors.ToList())
+            {
+                if (((FilterDescriptor)item)?.Value != null)
+                {
+                    values.Add(((FilterDescriptor)item)?.Value.ToString());
+                }
+            }
+
+            return values;
+        }
+
+        private void HandleSelectFilterValueChanged(List<string> listValues, FilterMenuTemplateContext context, string entityName)
+        {
+            var filter = context.FilterDescriptor;
+            // Selected values are joined with Or, so a row matches if its column equals any one of
+            // them.
+            filter.LogicalOperator = FilterCompositionLogicalOperator.Or;
+
+            string field = entityName;
+            var count = filter.FilterDescriptors.Count();
+            // Removes from the front a fixed number of times, because the count is taken before
+            // the collection shrinks; the old values are cleared before the new list is added.
+            for (int i = 0; i < count; i++)
+            {
+                filter.FilterDescriptors.Remove(filter.FilterDescriptors.ElementAt(0));
+            }
+
+            // Checked after clearing, so a missing field leaves the column unfiltered and the user
+            // is asked to reopen the menu.
+            if (field == null)
+            {
+                notifier.ShowError("Reopen filter menu");
+                return;
+            }
+
+            foreach (var value in listValues)
+            {
+                // An empty listValues leaves the descriptor with no children, which removes this
+                // column filter.
+                filter.FilterDescriptors.Add(
+                    new FilterDescriptor()
+                    {
+                        Member = field,
+                        Operator = FilterOperator.IsEqualTo,
+                        Value = value,
+                        MemberType = typeof(string)
+                    });
+            }
+        }
+
+        private void RefreshGrid()
+        {
+            // Rebind raises a new read, which goes through ReadDataItems and cancels any read
+            // still running.
+            _resultsGridRef.Rebind();
+        }
+
+        private async Task ReadDataItems(GridReadEventArgs args)
+        {
+            // Cancels the previous request so that a slower earlier response cannot overwrite the
+            // data of a newer read.
+            if (cts is not null)
+            {
+                cts.Cancel();
+            }
+
+            cts = new CancellationTokenSource();
+
+            SetupSearchFields(args);
+            var response = await _httpClientFactory.CreateClient("AcademicsAPI")
+             .PostAsJsonAsync("ReportingTools/Students/Query", args.Request, cts.Token);
+
+            // Kept after the post so that other actions on the page work from the filters, groups
+            // and paging last sent to the server.
+            _lastSearchRequest = args.Request;
+
+            // Any status other than OK leaves args.Data and args.Total unset and gridTotalRows
+            // unchanged.
+            if (response.StatusCode == System.Net.HttpStatusCode.OK)
+            {
+                var result = await response.Content.ReadFromJsonAsync<DataEnvelope<StudentQueryResponseModel>>();
+                // With grouping the server returns GroupedData instead of CurrentPageData, so the
+                // grid needs the deserialized groups rather than flat rows.
+                if (args.Request.Groups.Count > 0)
+                {
+                    var jsonData = result.GroupedData;
+                    var groups = GroupDataHelpers.DeserializeGroups<StudentQueryResponseModel>(jsonData);
+                    args.Data = groups.Cast<object>().ToList();
+                }
+                else
+                {
+                    args.Data = result.CurrentPageData.Cast<object>().ToList();
+                }
+
+                args.Total = result.TotalItemCount;
+                gridTotalRows = args.Total;
+            }
+
+            // Cleared once the read completes, whatever the status.
+            cts = null;
+
+            // Charts are reloaded only while shown, after the grid data, so they follow the same
+            // search.
+            if (ViewCharts)
+            {
+                await ReloadChartData();
+            }
+        }
+
+        private void SetupSearchFields(GridReadEventArgs args)
+        {
+            if (args.Request.Filters.Any())
+            {
+                // Reads the keyword from the grid state rather than from args.Request, which holds
+                // column filters and search together; a grid with no search filter leaves keyword
+                // null and nothing is added.
+                var searchTerm = ((CompositeFilterDescriptor?)_resultsGridRef.GetState().SearchFilter)?.FilterDescriptors[0] as FilterDescriptor;
+                var keyword = searchTerm?.Value?.ToString();
+
+                if (!string.IsNullOrEmpty(keyword))
+                {
+                    foreach (var filter in args.Request.Filters)
+                    {
+                        var filterDescriptor = filter as CompositeFilterDescriptor;
+
+                        // The keyword search arrives as a composite whose first child is itself a
+                        // composite holding the keyword first; matching its value against the
+                        // search box picks out the search filter among the column filters.
+                        var filterDescriptorValue = (((CompositeFilterDescriptor)filterDescriptor?.FilterDescriptors[0]!)?.FilterDescriptors[0] as FilterDescriptor)?.Value?.ToString();
+
+                        if (keyword == filterDescriptorValue)
+                        {
+                            // The grid's search only covers searchFields, which holds
+                            // StudentIdentifier alone, so Name and FirstName matches are appended
+                            // to the same composite and the server sees them alongside the
+                            // identifier match.
+                            filterDescriptor?.FilterDescriptors.Add(new FilterDescriptor()
+                            {
+                                Member = nameof(StudentQueryResponseModel.Name),
+                                MemberType = typeof(string),
+                                Value = keyword,
+                                Operator = FilterOperator.Contains
+                            });
+
+                            filterDescriptor?.FilterDescriptors.Add(new FilterDescriptor()
+                            {
+                                Member = nameof(StudentQueryResponseModel.FirstName),
+                                MemberType = typeof(string),
+                                Value = keyword,
+                                Operator = FilterOperator.Contains
+                            });
+
+                            // Only the first composite whose value equals the keyword is extended;
+                            // a column filter that happens to hold the same text would otherwise
+                            // get name matches too.
+                            break;
+                        }
+                    }
+                }
+            }
+        }
+
+        private void OnResultsGridStateChangedHandler(GridStateEventArgs<StudentQueryResponseModel> args)
+        {
+            // A filter change can drop selected rows out of the result, so the selection is
+            // cleared rather than left pointing at rows no longer shown.
+            if (args.PropertyName == "FilterDescriptors")
+            {
+                // Reset gridSelectedItems after filtering
+                gridSelectedItems = new List<StudentQueryResponseModel>();
+            }
+        }
+
+        private void HandleCancelSearchClick()
+        {
+            // cts is null whenever no read is in flight, so this handler is meant only for while a
+            // search is running.
+            cts.Cancel();
+            cts = null;
+        }
     }
 }

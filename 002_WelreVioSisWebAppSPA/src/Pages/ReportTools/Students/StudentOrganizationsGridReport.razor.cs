@@ -512,7 +512,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Students
 			builder.AddAttribute(4, "TotalRows", gridTotalRows);
 			builder.AddAttribute(5, "SelectedItems", gridSelectedItems);
 			builder.AddAttribute(6, "GridRef", _resultsGridRef);
-			builder.AddAttribute(7, "ApiName", "ReportingTools");
+			builder.AddAttribute(7, "Area", "ReportingTools");
 			builder.AddAttribute(8, "ReportName", "StudentOrganizationsList");
 			builder.CloseComponent();
 		}

@@ -16,7 +16,7 @@ using Telerik.Blazor.Components;
 
 namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Academics
 {
-    [Layout(typeof(Layouts.StudentLayout))]
+    [Layout(typeof(StudentLayout))]
     public partial class StudentCourseList : ComponentBase
     {
         /// <summary>

@@ -28,6 +28,7 @@ using WelreVio.Sis.WebApp.Shared;
 using Telerik.Blazor;
 using Telerik.Blazor.Components;
 using Telerik.FontIcons;
+using IStudentsService = WelreVio.Sis.WebApp.Shared.Services.Academics.IStudentsService;
 
 namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Academics
 {

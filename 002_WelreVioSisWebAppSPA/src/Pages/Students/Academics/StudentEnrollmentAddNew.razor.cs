@@ -33,6 +33,8 @@ using System.Net.Http.Json;
 using System.Threading.Tasks;
 using Telerik.Blazor;
 using Telerik.Blazor.Components;
+using IStudentsService = WelreVio.Sis.WebApp.Shared.Services.Academics.IStudentsService;
+using IAdvisorsService = WelreVio.Sis.WebApp.Shared.Services.Academics.IAdvisorsService;
 
 namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Academics
 {

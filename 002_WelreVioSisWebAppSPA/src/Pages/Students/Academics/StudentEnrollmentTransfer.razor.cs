@@ -16,6 +16,7 @@ using WelreVio.Sis.WebApp.Shared.Extensions;
 using WelreVio.Sis.WebApp.Shared.Models;
 using WelreVio.Sis.WebApp.Shared;
 using WelreVio.Sis.WebApp.Shared.Models.Academics.AdmissionsPendingLeads;
+using IStudentsService = WelreVio.Sis.WebApp.Shared.Services.Academics.IStudentsService;
 
 namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Academics
 {

@@ -19,6 +19,8 @@ using System.Net;
 using System.Net.Http.Json;
 using System.Web;
 using Telerik.Blazor.Components;
+using IStudentsService = WelreVio.Sis.WebApp.Shared.Services.Academics.IStudentsService;
+using IProgramsService = WelreVio.Sis.WebApp.Shared.Services.Academics.IProgramsService;
 
 namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Admissions
 {
@@ -296,7 +298,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Admissions
                         }
                     }
 
-                    var LeadSources = await _leadSourceService.GetListAsync(isActive: true, currentId: entity.LeadSourceId);
+                    var LeadSources = await _leadSourceService.GetListAsync(activeOnly: true, id: entity.LeadSourceId);
                     _leadSourcesData = LeadSources;
                 }
             }

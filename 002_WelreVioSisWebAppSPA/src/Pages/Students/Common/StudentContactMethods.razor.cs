@@ -18,6 +18,8 @@ using Telerik.FontIcons;
 
 namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Common
 {
+    using SystemConfiguration = WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
+
     [Layout(typeof(StudentLayout))]
     [Route("/students/{StudentId:int}/contact")]
     public class StudentContactMethods : ComponentBase

@@ -183,7 +183,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Common
 
                     response = await client.PostAsync("Profile/ProfilePicture", content);
 
-                    var result = await response.Content.ReadFromJsonAsync<Shared.Models.UploadResultModel>();
+                    var result = await response.Content.ReadFromJsonAsync<WebApp.Shared.Models.UploadResultModel>();
 
                     if (result != null)
                     {

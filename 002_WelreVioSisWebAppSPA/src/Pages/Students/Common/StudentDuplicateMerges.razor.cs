@@ -13,6 +13,8 @@ using Microsoft.Extensions.Localization;
 using System.Net.Http.Json;
 using System.Text.Json;
 using Telerik.FontIcons;
+using IProgramsService = WelreVio.Sis.WebApp.Shared.Services.Academics.IProgramsService;
+using IStudentsService = WelreVio.Sis.WebApp.Shared.Services.Academics.IStudentsService;
 
 namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Common;
 

@@ -99,7 +99,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Common
         void RenderCardHeader(RenderTreeBuilder builder)
         {
             builder.OpenComponent<GridSettingsComponent<StudentGroupListModel>>(0);
-            builder.AddAttribute(1, "SettingsKey", "StudentGroupsListSettings");
+            builder.AddAttribute(1, "SettingsName", "StudentGroupsListSettings");
             builder.AddAttribute(2, "Title", _loc["STUDENT_GROUPS"].Value);
             // studentsGrid is filled by the reference capture in RenderCardBody, which runs after
             // this header in the same render, so the settings component gets null on the first

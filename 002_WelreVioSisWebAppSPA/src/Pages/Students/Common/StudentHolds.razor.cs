@@ -104,7 +104,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Common
 
             // Only active reasons are offered, and they are fetched again each time the pane
             // opens, so reasons changed elsewhere are picked up.
-            _holdReasonList = await _holdReasonService.GetListAsync(onlyActive: true);
+            _holdReasonList = await _holdReasonService.GetListAsync(activeOnly: true);
 
             //hide release student hold form
             _showReleasePane = false;

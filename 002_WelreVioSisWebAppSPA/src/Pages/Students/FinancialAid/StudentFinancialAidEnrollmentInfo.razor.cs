@@ -24,6 +24,8 @@ using Microsoft.Extensions.Localization;
 using Microsoft.JSInterop;
 using Telerik.Blazor.Components;
 using Telerik.FontIcons;
+using IAdvisorsService = WelreVio.Sis.WebApp.Shared.Services.FinancialAid.IAdvisorsService;
+using IStudentsService = WelreVio.Sis.WebApp.Shared.Services.Academics.IStudentsService;
 
 namespace WelreVio.Sis.WebApp.SPA.Pages.Students.FinancialAid
 {

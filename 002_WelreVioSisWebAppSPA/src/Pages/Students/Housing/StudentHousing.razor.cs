@@ -1,7 +1,7 @@
 using WelreVio.Sis.WebApp.Shared.Models;
 using WelreVio.Sis.WebApp.Shared.Models.Facilities;
 using WelreVio.Sis.WebApp.Shared.Services.Academics;
-using WelreVio.Sis.WebApp.Shared.SharedResourceStrings;
+using WelreVio.Sis.WebApp.Shared;
 using WelreVio.Web.Shared.Framework;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;

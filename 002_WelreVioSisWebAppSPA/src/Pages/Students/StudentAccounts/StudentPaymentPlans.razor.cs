@@ -297,7 +297,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.StudentAccounts
                 string frequency = string.Empty;
                 switch (plan.PaymentFrequency)
                 {
-                    case PaymentFrequencyType.SemiMonthly:
+                    case PaymentFrequencyType.Semimonthly:
                         frequency = _loc["SEMI_MONTHLY"];
                         break;
                     case PaymentFrequencyType.Monthly:

@@ -6,9 +6,11 @@ public class ClearingHouseConfigurationModel
 
     public int Id { get; set; }
 
-    public int IdentificationTypeId { get; set; }
+    public int? IdentificationTypeId { get; set; }
 
     public bool IsActive { get; set; }
 
     public string? Name { get; set; }
+
+    public List<ClearingHouseConfigurationValueMappingModelList> ClearingHouseConfigurationValueMappings { get; set; } = new();
 }

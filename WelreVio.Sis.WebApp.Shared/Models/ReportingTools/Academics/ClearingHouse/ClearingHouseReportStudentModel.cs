@@ -15,4 +15,6 @@ public class ClearingHouseReportStudentModel
     public int Id { get; set; }
 
     public int StudentId { get; set; }
+
+    public List<ClearinghouseProgramJsonModel> ProgramData { get; set; } = new();
 }

@@ -9,4 +9,6 @@ public class SSCRConfigurationModel
     public string? Name { get; set; }
 
     public int SSNIdentificationTypeId { get; set; }
+
+    public List<SSCRConfigurationValueMappingModelList> SSCRConfigurationValueMappings { get; set; } = new();
 }

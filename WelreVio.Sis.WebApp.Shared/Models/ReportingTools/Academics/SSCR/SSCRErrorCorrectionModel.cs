@@ -11,4 +11,6 @@ public class SSCRErrorCorrectionModel
     public bool IsDataUpdated { get; set; }
 
     public string? RecordType { get; set; }
+
+    public SSCRModel? NewDataModel { get; set; }
 }

@@ -2,7 +2,7 @@ namespace WelreVio.Sis.WebApp.Shared.Models.ReportingTools.Academics.Sevis;
 
 public class SevisConfigurationModel
 {
-    public int ForeignAddressTypeId { get; set; }
+    public int? ForeignAddressTypeId { get; set; }
 
     public int Id { get; set; }
 
@@ -10,7 +10,9 @@ public class SevisConfigurationModel
 
     public string? Name { get; set; }
 
-    public int USAddressTypeId { get; set; }
+    public int? USAddressTypeId { get; set; }
 
     public string? SchoolCode { get; set; }
+
+    public List<SevisConfigurationValueMappingModel> SevisConfigurationValueMappings { get; set; } = new();
 }

@@ -30,6 +30,7 @@ using Telerik.FontIcons;
 
 namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.ClearingHouse
 {
+    using Shared = WelreVio.Sis.WebApp.Shared;
     /// <summary>
     /// A staff page for one clearinghouse enrollment report. Id 0 creates a new report; any other
     /// id loads an existing one for generating, downloading or deleting its file.

@@ -32,6 +32,7 @@ using WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration.WorkflowModels;
 using WelreVio.Sis.WebApp.Shared.Models.StudentAccounts;
 
 namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.ReportCards;
+using Shared = WelreVio.Sis.WebApp.Shared;
 
 [Layout(typeof(ReportLayout))]
 [Route("/reportingtools/reportcards/new")]

@@ -1,5 +1,5 @@
 using System.Net.Http.Json;
-using WelreVio.Sis.WebApp.SPA.Pages.Shared.Layouts;
+using WelreVio.Sis.WebApp.SPA.Shared.Layouts;
 using WelreVio.Sis.WebApp.Shared;
 using WelreVio.Sis.WebApp.Shared.Models.ReportingTools.Academics;
 using WelreVio.Web.Shared.Framework;

@@ -22,6 +22,7 @@ using ProgramListModel = WelreVio.Sis.WebApp.Shared.Models.Academics.ProgramList
 
 namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.SEVIS
 {
+    using Shared = WelreVio.Sis.WebApp.Shared;
     /// <summary>
     /// Route id 0 means a new, unsaved report; any other value loads that report and shows the
     /// results section below the form.

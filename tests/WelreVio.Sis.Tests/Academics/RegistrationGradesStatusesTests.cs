@@ -1,0 +1,115 @@
+using Bunit;
+using WelreVio.Sis.Academics.Components.Grades;
+using WelreVio.Sis.Academics.Components.Registration;
+using WelreVio.Sis.Academics.Components.Statuses;
+
+namespace WelreVio.Sis.Tests.Academics;
+
+/// <summary>Grading a section, exam codes, the term detail report, template registration and batch status change.</summary>
+public class RegistrationGradesStatusesTests : AcademicsTestContext
+{
+    private void SectionWithOneStudent()
+    {
+        Api.Respond("/api/AcademicsAPI/TermCourseSections/7/Students", new[] { new { studentId = 31, fullName = "Grace Hopper", gradeScaleId = 3, letterGrade = "A", numericGrade = 95.5m } });
+        Api.Respond("/api/AcademicsAPI/TermCourseSections/7", new { id = 7, termName = "Fall 2026", courseCode = "CS101", courseName = "Programming", sectionCode = "01" });
+        Api.Respond("/api/AcademicsAPI/GradeScales/3", new { id = 3, name = "Letter" });
+    }
+
+    [Fact]
+    public void Grading_student_list_shows_the_section_roster()
+    {
+        SectionWithOneStudent();
+
+        var cut = RenderPage<GradingStudentList>(p => p.Add(x => x.id, 7));
+
+        cut.WaitForAssertion(() => Assert.Contains("Grace Hopper", cut.Markup));
+        Assert.Contains("CS101", cut.Markup);
+    }
+
+    [Fact]
+    public void Saving_final_grades_sends_every_student_of_the_roster()
+    {
+        SectionWithOneStudent();
+        var cut = RenderPage<GradingStudentList>(p => p.Add(x => x.id, 7));
+        cut.WaitForAssertion(() => Assert.Contains("Grace Hopper", cut.Markup));
+
+        cut.FindAll("button").First(b => b.TextContent.Trim() == "SAVE").Click();
+
+        cut.WaitForAssertion(() => Assert.Contains(Sent(HttpMethod.Put), r => r.Path == "/api/AcademicsAPI/TermCourseSections/7/FinalGrades"));
+        var body = Sent(HttpMethod.Put).Single(r => r.Path.EndsWith("/FinalGrades")).Body!;
+        Assert.Contains("\"studentGradeMessages\":[{\"studentId\":31,\"letterGrade\":\"A\",\"numericGrade\":95.5", body);
+        Assert.EndsWith("academics/grades", Uri);
+    }
+
+    private void TermWithRegistrations()
+    {
+        Api.Respond("/api/AcademicsAPI/Terms/4", new { id = 4, code = "F26", name = "Fall 2026" });
+        Api.Respond("/api/AcademicsAPI/Terms/4/RegistrationSummaryReport?registeredStudentsOnly=True",
+            new[] { new { studentId = 31, fullName = "Grace Hopper", examCode = "123456" }, new { studentId = 32, fullName = "Alan Turing", examCode = "654321" } });
+    }
+
+    [Fact]
+    public void Generate_codes_page_lists_the_registered_students_of_the_term()
+    {
+        TermWithRegistrations();
+
+        var cut = RenderPage<GradingGenerateCodes>(p => p.Add(x => x.termid, 4));
+
+        cut.WaitForAssertion(() => Assert.Contains("Alan Turing", cut.Markup));
+        Assert.Contains("654321", cut.Markup);
+        Assert.Contains("EXAMCODES_NOT_GENERATED", cut.Markup);
+    }
+
+    [Fact]
+    public void Generating_codes_posts_the_range_and_reloads_the_list()
+    {
+        TermWithRegistrations();
+        var cut = RenderPage<GradingGenerateCodes>(p => p.Add(x => x.termid, 4));
+        cut.WaitForAssertion(() => Assert.Contains("Alan Turing", cut.Markup));
+
+        cut.FindAll("button").First(b => b.TextContent.Trim() == "GENERATE_CODES").Click();
+        cut.Find("form").Submit();
+
+        cut.WaitForAssertion(() => Assert.Contains(Sent(HttpMethod.Post), r => r.Path == "/api/AcademicsAPI/Terms/4/GenerateRandomExamCodes"));
+        Assert.Equal("{\"termId\":4,\"minValue\":100000,\"maxValue\":999999,\"replaceExisting\":false}",
+            Sent(HttpMethod.Post).Single(r => r.Path.EndsWith("GenerateRandomExamCodes")).Body);
+        Assert.Equal(2, Sent(HttpMethod.Get).Count(r => r.Path.StartsWith("/api/AcademicsAPI/Terms/4/RegistrationSummaryReport")));
+    }
+
+    [Fact]
+    public void Generating_codes_with_a_range_too_small_for_the_students_sends_nothing()
+    {
+        TermWithRegistrations();
+        var cut = RenderPage<GradingGenerateCodes>(p => p.Add(x => x.termid, 4));
+        cut.WaitForAssertion(() => Assert.Contains("Alan Turing", cut.Markup));
+        cut.FindAll("button").First(b => b.TextContent.Trim() == "GENERATE_CODES").Click();
+
+        cut.FindAll("form input").First(i => i.GetAttribute("value") == "999999").Change("100000");
+        cut.Find("form").Submit();
+
+        cut.WaitForAssertion(() => Assert.Contains("MIN_VALUE_MUST_BE_LESS_THAN_MAX_VALUE", cut.Markup));
+        Assert.Contains("NOT_ENOUGH_CODES_FOR_STUDENTS", cut.Markup);
+        Assert.DoesNotContain(Sent(HttpMethod.Post), r => r.Path.EndsWith("GenerateRandomExamCodes"));
+    }
+
+    [Fact]
+    public void Term_detail_report_lists_the_students_registered_in_the_term()
+    {
+        Api.Respond("/api/SystemConfigurationAPI/UserProfile/AppPreferences", new[] { new { appName = "S1S", name = "Term", value = "4" } });
+        Api.Respond("/api/AcademicsAPI/Terms/4/RegistrationStudentDetailReport?courseId=0", new[] { new { studentId = 31, fullName = "Grace Hopper" } });
+
+        var cut = RenderPage<TermDetailReport>(p => p.Add(x => x.TermId, 4));
+
+        cut.WaitForAssertion(() => Assert.Contains("Grace Hopper", cut.Markup));
+    }
+
+    [Fact]
+    public void Term_detail_report_reads_the_course_of_the_link()
+    {
+        Open("/academics/scheduling/details/4?courseId=12&catalogId=2");
+
+        var cut = RenderPage<TermDetailReport>(p => p.Add(x => x.TermId, 4));
+
+        cut.WaitForAssertion(() => Assert.Contains(Sent(HttpMethod.Get), r => r.Path == "/api/AcademicsAPI/Terms/0/RegistrationStudentDetailReport?courseId=12"));
+    }
+}

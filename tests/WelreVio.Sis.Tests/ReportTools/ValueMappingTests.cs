@@ -1,0 +1,43 @@
+using Bunit;
+using WelreVio.Sis.WebApp.Shared.Models.ReportingTools.Academics.SSCR;
+using WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.SSCR;
+
+namespace WelreVio.Sis.Tests.ReportTools;
+
+/// <summary>
+/// The SSCR value mapping turns the saved rows (one per selected id) into one entry per code and
+/// back, which is what the configuration page saves.
+/// </summary>
+public class ValueMappingTests : ReportToolsTestContext
+{
+    private IRenderedComponent<SSCRConfigurationValueMapping> RenderMapping(List<SSCRConfigurationValueMappingModelList> saved) =>
+        RenderPage<SSCRConfigurationValueMapping>(p => p.Add(x => x.valueMappings, saved));
+
+    [Fact]
+    public void Saved_rows_come_back_one_per_selected_id()
+    {
+        var saved = new List<SSCRConfigurationValueMappingModelList>
+        {
+            new() { Name = "STATUS", Value = "G", Key = 4 },
+            new() { Name = "STATUS", Value = "G", Key = 9 },
+            new() { Name = "SSN", Value = "SSN", Key = 2 },
+        };
+
+        var cut = RenderMapping(saved);
+
+        cut.WaitForAssertion(() =>
+        {
+            var rows = cut.Instance.GetValueMappings();
+            Assert.Equal(new int?[] { 4, 9 }, rows.Where(r => r.Name == "STATUS" && r.Value == "G").Select(r => r.Key));
+            Assert.Contains(rows, r => r.Name == "SSN" && r.Key == 2);
+        });
+    }
+
+    [Fact]
+    public void A_saved_row_for_an_unknown_code_is_dropped()
+    {
+        var cut = RenderMapping([new() { Name = "STATUS", Value = "Z", Key = 7 }]);
+
+        cut.WaitForAssertion(() => Assert.DoesNotContain(cut.Instance.GetValueMappings(), r => r.Key == 7));
+    }
+}
