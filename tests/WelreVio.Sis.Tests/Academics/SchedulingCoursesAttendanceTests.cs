@@ -1,5 +1,7 @@
 using System.Net.Http;
 using Bunit;
+using Microsoft.Extensions.DependencyInjection;
+using WelreVio.Sis.WebApp.Shared.Models.ConstantLists;
 using WelreVio.Sis.Academics.Components.Attendance;
 using WelreVio.Sis.Academics.Components.Courses;
 using WelreVio.Sis.Academics.Components.Programs;
@@ -12,6 +14,13 @@ public class SchedulingCoursesAttendanceTests : AcademicsTestContext
 {
     private const string Sections = "/api/AcademicsAPI/TermCourseSections";
 
+    public SchedulingCoursesAttendanceTests()
+    {
+        // The constant lists the scheduling editors read, as Program.cs registers them.
+        Services.AddTransient<ISystemConfigurationConstantLists, SystemConfigurationConstantLists>();
+        Services.AddTransient<IAcademicsConstantLists, AcademicsConstantLists>();
+    }
+
     [Fact]
     public void Scheduling_lists_the_sections_of_the_users_term()
     {
@@ -23,6 +32,8 @@ public class SchedulingCoursesAttendanceTests : AcademicsTestContext
         });
 
         var cut = RenderPage<SchedulingSectionsList>();
+        Thread.Sleep(300);
+        Console.WriteLine("DBG " + string.Join(" | ", Api.Requests.Select(r => r.Uri.PathAndQuery)));
 
         cut.WaitForAssertion(() =>
         {
@@ -143,6 +154,7 @@ public class SchedulingCoursesAttendanceTests : AcademicsTestContext
         cut.WaitForAssertion(() => Assert.Contains("Ada Lovelace", cut.Markup));
 
         cut.FindAll("button").First(b => b.TextContent.Contains("ADD_EDIT_ATTENDANCE")).Click();
+        Console.WriteLine("DBG " + string.Join(" | ", cut.FindAll("button").Select(b => b.TextContent.Trim())));
         cut.FindAll("button").First(b => b.TextContent.Trim() == "SAVE").Click();
 
         cut.WaitForAssertion(() => Assert.Single(Sent(HttpMethod.Post)));

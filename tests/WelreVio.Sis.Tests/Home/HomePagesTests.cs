@@ -6,6 +6,7 @@ using WelreVio.Sis.Tests.SystemConfiguration;
 using WelreVio.Sis.WebApp.Shared.Models;
 using WelreVio.Sis.WebApp.Shared.Models.ConstantLists;
 using WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
+using WelreVio.Sis.WebApp.Shared.Services.SystemConfiguration;
 using WelreVio.Sis.WebApp.SPA.Pages;
 using WelreVio.Web.Shared.Framework;
 
@@ -83,7 +84,7 @@ public class HomePagesTests : SystemConfigurationTestContext
         cut.WaitForAssertion(() => Assert.Contains("CREATE_NEW_DASHBOARD", cut.Markup));
         cut.FindAll("button").First(b => b.TextContent.Contains("CREATE_NEW_DASHBOARD")).Click();
 
-        cut.Find("input.k-textbox, input[type=text]").Input("Advising");
+        cut.Find("input.k-textbox, input[type=text]").Change("Advising");
         cut.FindAll("select").Last().Change("2");
         cut.FindAll("button").Last(b => b.TextContent.Contains("SAVE")).Click();
 
@@ -117,7 +118,7 @@ public class HomePagesTests : SystemConfigurationTestContext
         cut.FindAll("form")[0].Submit();
 
         var post = Assert.Single(Sent(HttpMethod.Post), r => r.Path == Config + "UserProfile");
-        Assert.Contains("\"smsPhoneNumber\":\"+15551234567\"", post.Body);
+        Assert.Contains("\"smsPhoneNumber\":\"+15551234567\"", post.Body!.Replace("\\u002B", "+"));
         Assert.Equal("http://localhost/", Uri);
     }
 

@@ -1,5 +1,10 @@
 using Bunit;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Localization;
+using WelreVio.Sis.WebApp.Shared;
 using WelreVio.Sis.WebApp.Shared.Models.ReportingTools.Academics.SSCR;
+using WelreVio.Sis.WebApp.Shared.Models.ReportingTools.Academics.Sevis;
+using WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.SEVIS;
 using WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.SSCR;
 
 namespace WelreVio.Sis.Tests.ReportTools;
@@ -39,5 +44,33 @@ public class ValueMappingTests : ReportToolsTestContext
         var cut = RenderMapping([new() { Name = "STATUS", Value = "Z", Key = 7 }]);
 
         cut.WaitForAssertion(() => Assert.DoesNotContain(cut.Instance.GetValueMappings(), r => r.Key == 7));
+    }
+
+    [Fact]
+    public void Saving_a_sevis_configuration_puts_its_mappings_and_address_types()
+    {
+        Api.Respond("/api/AcademicsAPI/Sevis/Configurations/7", new SevisConfigurationModel
+        {
+            Id = 7,
+            Name = "Main campus",
+            SevisConfigurationValueMappings =
+            [
+                new() { Name = "VISA", Value = "03", Key = 5 },
+                new() { Name = "ADDRESS", Value = "US", Key = 2 },
+            ]
+        });
+        var cut = RenderPage<SevisConfigurationDetails>(p => p.Add(x => x.id, 7));
+        cut.WaitForAssertion(() => Assert.Contains("Main campus", cut.Markup));
+
+        var save = Services.GetRequiredService<IStringLocalizer<SharedResourceStrings>>()["SAVE"].Value;
+        cut.FindAll("button").First(b => b.TextContent.Trim() == save).Click();
+
+        cut.WaitForAssertion(() =>
+        {
+            var put = Assert.Single(Sent(HttpMethod.Put));
+            Assert.Equal("/api/AcademicsAPI/Sevis/Configurations/7", put.Path);
+            Assert.Contains("\"usAddressTypeId\":2", put.Body);
+            Assert.Contains("\"key\":5", put.Body);
+        });
     }
 }

@@ -126,6 +126,7 @@ public class TaxFormsTests : StudentAccountsTestContext
 
         var cut = RenderPage<TaxStudentGrid>(p => p
             .Add(x => x.TaxStudentProcessId, 5)
+            .Add(x => x.TaxType, "T4A")
             .Add(x => x.StatusType, "Report")
             .Add(x => x.CurrentStatus, "Valid_Report")
             .Add(x => x.ProgressRef, progress));

@@ -25,36 +25,36 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.StudentAccounts
     // The routes and the layout are set by the markup (@page, @layout).
     public partial class StudentAccount : ComponentBase
     {
-        private StudentModel _student;
+        private StudentModel _student = new();
         /// <summary>
         /// Only this field and _selectedRefund are declared, not initialized, so the lists and
         /// arrays stay null until assigned. Markup that reads them before the first load must
         /// handle null.
         /// </summary>
         private List<AccountTransactionModel> _data;
-        private NewAccountChargeTransactionModel _newChargeTransaction;
-        private NewAccountPaymentTransactionModel _newPaymentTransaction;
-        private NewAccountRefundTransactionModel _newRefundTransaction;
-        private List<TermListModel> _termsList;
-        private List<BankAccountListModel> _bankAccountsList;
-        private List<AccountLedgerTransactionAuditModel> _changeHistory;
-        private List<TransactionTypeListModel> _chargeTypesList;
-        private List<TransactionTypeListModel> _paymentTypesList;
-        private List<TransactionTypeListModel> _filteredPaymentTypesList;
-        private List<AccountTransactionModel> _refundData;
-        private List<StudentProgramEnrollmentModel> _programsList;
+        private NewAccountChargeTransactionModel _newChargeTransaction = new();
+        private NewAccountPaymentTransactionModel _newPaymentTransaction = new();
+        private NewAccountRefundTransactionModel _newRefundTransaction = new();
+        private List<TermListModel> _termsList = new();
+        private List<BankAccountListModel> _bankAccountsList = new();
+        private List<AccountLedgerTransactionAuditModel> _changeHistory = new();
+        private List<TransactionTypeListModel> _chargeTypesList = new();
+        private List<TransactionTypeListModel> _paymentTypesList = new();
+        private List<TransactionTypeListModel> _filteredPaymentTypesList = new();
+        private List<AccountTransactionModel> _refundData = new();
+        private List<StudentProgramEnrollmentModel> _programsList = new();
         /// <summary>
         /// A compile-time string constant, so it cannot change at runtime and any comparison
         /// against it is case-sensitive.
         /// </summary>
         const string Payment = "P";
-        private StudentScheduledDisbursementsModel[] _scheduledDisbursements;
-        private StudentScheduledDisbursementsModel[] _paidDisbursements;
+        private StudentScheduledDisbursementsModel[] _scheduledDisbursements = [];
+        private StudentScheduledDisbursementsModel[] _paidDisbursements = [];
         /// <summary>
         /// This field has the same element type as _paidDisbursements, so a filtered subset can be
         /// stored without conversion.
         /// </summary>
-        private StudentScheduledDisbursementsModel[] _paidDisbursementsFiltered;
+        private StudentScheduledDisbursementsModel[] _paidDisbursementsFiltered = [];
         /// <summary>
         /// This field is nullable because no refund may be selected.
         /// </summary>
@@ -162,7 +162,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.StudentAccounts
 
         int _studentId;
 
-        private SelectOptionModel selectedTransTypeValue { get; set; }
+        private SelectOptionModel selectedTransTypeValue { get; set; } = new();
         protected List<SelectOptionModel> paymentTypeOptions { get; set; }
 
         /// <summary>
@@ -233,6 +233,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.StudentAccounts
             // This runs last because RefreshAdvisor matches against _advisorsData, which must
             // already be filled.
             await RefreshData();
+            _showLedgerPane = true;
         }
         protected async override Task OnParametersSetAsync()
         {
@@ -359,9 +360,9 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.StudentAccounts
             // rebound, or the footer would show sums from the previous student or view.
             CalculateTotals();
             CalculateBalance(_data);
-            // GridRef is assigned only after the first render. Reaching this line before then
-            // would throw.
-            GridRef.Rebind();
+            // GridRef is assigned only once the ledger pane has rendered; before that the grid
+            // binds _data when it first renders.
+            GridRef?.Rebind();
 
             StateHasChanged();
         }

@@ -1,0 +1,147 @@
+using System.Text.Json;
+using Bunit;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+using WelreVio.Sis.WebApp.Shared.Models;
+using WelreVio.Sis.WebApp.Shared.Models.Academics;
+using WelreVio.Sis.WebApp.SPA.Pages.Students.Academics;
+using WelreVio.Sis.WebApp.SPA.Pages.Students.Admissions;
+using WelreVio.Web.Shared.Framework;
+
+namespace WelreVio.Sis.Tests.Students;
+
+/// <summary>The academic and applicant pages of the student record over the app's services and the fake API.</summary>
+public class StudentAcademicsTests : BunitTestContext
+{
+    public StudentAcademicsTests()
+    {
+        Services.AddLocalizationService();
+        Services.AddTelerikBlazor();
+        Services.AddLoggedInUserAccesor();
+        Services.AddNotificationService();
+        Services.AddIdentityAuthorization();
+        Services.AddBlazorServices();
+        AddAuthorization().SetAuthorized("admin");
+    }
+
+    private IRenderedComponent<TComponent> RenderPage<TComponent>(Action<ComponentParameterCollectionBuilder<TComponent>> parameters)
+        where TComponent : IComponent
+    {
+        var notifier = Render<NotificationComponent>().Instance;
+        return Render<TComponent>(p =>
+        {
+            p.AddCascadingValue(notifier);
+            parameters(p);
+        });
+    }
+
+    private string Uri => Services.GetRequiredService<NavigationManager>().Uri;
+
+    private static StudentDetailModel Student() => new()
+    {
+        Id = 5,
+        PersonId = 50,
+        CatalogId = 2,
+        ProgramId = 7,
+        ProgramName = "Nursing",
+        StatusName = "Active",
+        Advisors = [new() { Id = 3, Name = "Ada Advisor", IsPrimary = true }],
+        Gpas = [new() { GpaName = "Institutional", Gpa = 3.5m }]
+    };
+
+    [Fact]
+    public void Enrollment_page_shows_the_student_program_and_primary_advisor()
+    {
+        Api.Respond("/api/AcademicsAPI/Students/5/Details", Student());
+        // The enrollment page shows the student's terms, read from the query API.
+        const string termsQuery = "Students?$Filter=id eq 5&$Select=Id"
+            + "&$Expand=StudentTerms($Expand=Term($Select=Name,Code,StartDate,EndDate),StudentTermGpas($Select=Id,Gpa,CumulativeGpa;$Expand=GpaType($Select=Name;$Filter=IsOverallGpa eq true)),AcademicStandingStatus($Select=Name))";
+        Api.Respond(new System.Uri(new System.Uri("http://localhost/api/QueryAPI/"), termsQuery).PathAndQuery, new StudentTermODataResponse());
+
+        var cut = RenderPage<StudentEnrollment>(p => p.Add(x => x.id, 5));
+
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Contains("Nursing", cut.Markup);
+            Assert.Contains("Ada Advisor", cut.Markup);
+        });
+    }
+
+    [Fact]
+    public void Enrollment_transfer_sends_the_transfer_with_the_catalog_default_fee_schedule_and_goes_back()
+    {
+        Api.Respond("/api/AcademicsAPI/Students/5/Details", Student());
+        Api.Respond("/api/AcademicsAPI/Catalogs/2/Programs", new[]
+        {
+            new CatalogProgramModel { Id = 11, ProgramId = 7, CatalogId = 2, Name = "Nursing", IsActive = true, UseProgramDefaultFeeSchedule = false, DefaultFeeScheduleId = 9 }
+        });
+        Services.GetRequiredService<NavigationManager>().NavigateTo("/students/5/enrollment/transfer");
+
+        var cut = RenderPage<StudentEnrollmentTransfer>(p => p.Add(x => x.id, 5));
+        cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll("form")));
+        cut.Find("form").Submit();
+
+        cut.WaitForAssertion(() =>
+        {
+            var put = Api.Requests.Single(r => r.Method == HttpMethod.Put);
+            Assert.Equal("/api/AcademicsAPI/Students/5/ProgramTransfer", put.Uri.AbsolutePath);
+            var sent = JsonSerializer.Deserialize<StudentProgramTransferModel>(put.Body!, JsonSerializerOptions.Web)!;
+            Assert.Equal(7, sent.ProgramId);
+            Assert.Equal(9, sent.FeeScheduleId);
+            Assert.EndsWith("/students/5/enrollment", Uri);
+        });
+    }
+
+    [Fact]
+    public void Enrollment_transfer_drops_a_program_that_the_catalog_does_not_offer()
+    {
+        Api.Respond("/api/AcademicsAPI/Students/5/Details", Student());
+        Api.Respond("/api/AcademicsAPI/Catalogs/2/Programs", new[]
+        {
+            new CatalogProgramModel { Id = 12, ProgramId = 8, CatalogId = 2, Name = "Welding", IsActive = true }
+        });
+
+        var cut = RenderPage<StudentEnrollmentTransfer>(p => p.Add(x => x.id, 5));
+        cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll("form")));
+        cut.Find("form").Submit();
+
+        cut.WaitForAssertion(() =>
+        {
+            var put = Api.Requests.Single(r => r.Method == HttpMethod.Put);
+            var sent = JsonSerializer.Deserialize<StudentProgramTransferModel>(put.Body!, JsonSerializerOptions.Web)!;
+            Assert.Equal(0, sent.ProgramId);
+        });
+    }
+
+    [Fact]
+    public void Course_list_shows_the_student_courses()
+    {
+        Api.Respond("/api/AcademicsAPI/Students/5", Student());
+        Api.Respond("/api/StudentPortalAPI/Profile", new WelreVio.Sis.WebApp.Shared.Models.Student.StudentProfileModel());
+        Api.Respond("/api/AcademicsAPI/Students/5/courses?includeChangeLogs=True", new[]
+        {
+            new StudentCourseModel { Id = 21, StudentId = 5, CourseCode = "BIO101", CourseName = "Biology", Status = "AS", CreditHours = 3 }
+        });
+
+        var cut = RenderPage<StudentCourseList>(p => p.Add(x => x.id, 5));
+
+        cut.WaitForAssertion(() => Assert.Contains("BIO101", cut.Markup));
+    }
+
+    [Fact]
+    public void Applicant_transfer_courses_list_the_courses_from_other_institutions()
+    {
+        Api.Respond("/api/AdmissionsAPI/Applicants/5/TransferCourses", new[]
+        {
+            new WelreVio.Sis.WebApp.Shared.Models.Admissions.ApplicantTransferCourseModel { TransferInstitutionName = "City College", TransferCourseName = "Algebra I" }
+        });
+
+        var cut = RenderPage<ApplicantTransferList>(p => p.Add(x => x.StudentId, 5));
+
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Contains("City College", cut.Markup);
+            Assert.Contains("Algebra I", cut.Markup);
+        });
+    }
+}
