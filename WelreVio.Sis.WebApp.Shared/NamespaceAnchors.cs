@@ -572,13 +572,6 @@ namespace WelreVio.Sis.WebApp.Shared.Services.Core
     }
 }
 
-namespace WelreVio.Sis.WebApp.Shared.Services.Common
-{
-    internal static class NamespaceAnchor
-    {
-    }
-}
-
 namespace WelreVio.Sis.WebApp.Shared.Models.Registrar
 {
     internal static class NamespaceAnchor
@@ -755,6 +748,216 @@ namespace WelreVio.Sis.Academics.Components.Shared
 }
 
 namespace WelreVio.Sis.Academics.Components.Students
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Authorization
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Common
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Components.Administration
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Components.StudentProfile
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Dtos
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Enums.Admin
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Extensions.Common
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Academics.APIntegrations
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Academics.APIntegrations.SAP
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Academics.EnrollmentHold
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Academics.Settings
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Academics.StudentClassification
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Academics.StudentCohort
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Admin
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Extensions
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Immunizations
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Setup.Academics.AcademicStandingStatus
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Setup.Academics.Grades
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Requests.Graduation
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Services.Academics.APIntegrations
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Services.Academics.AcademicTerms
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Services.Academics.StudentClassification
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Services.Academics.StudentCohort
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Services.Admin.Campuses
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Services.Admin.Programs
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Services.Admin.User
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Services.Admin.UserRolePermissions
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Services.Lms
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Services.Setup.Academics.AcademicStandingStatus
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.WebApp.Shared.Services.Setup.Academics.Grades
 {
     internal static class NamespaceAnchor
     {

@@ -105,6 +105,19 @@ namespace WelreVio.Sis.WebApp.SPA
             builder.Services.AddTransient<IDocumentInformationTypesService, DocumentInformationTypesService>();
             builder.Services.AddTransient<IBooksService, BooksService>();
             builder.Services.AddTransient<WelreVio.Sis.WebApp.Shared.Services.Academics.IAdvisorsService, WelreVio.Sis.WebApp.SPA.Services.Academics.AdvisorsService>();
+            // Services the student holds list injects (Common).
+            builder.Services.AddTransient<WelreVio.Sis.WebApp.Shared.Services.Common.IAcademicConfigurationsService, WelreVio.Sis.WebApp.SPA.Services.Common.AcademicConfigurationsService>();
+            builder.Services.AddTransient<WelreVio.Sis.WebApp.Shared.Services.Common.IConstantListsServices, WelreVio.Sis.WebApp.SPA.Services.Common.ConstantListsServices>();
+            builder.Services.AddTransient<WelreVio.Sis.WebApp.Shared.Services.Common.ISettingsService, WelreVio.Sis.WebApp.SPA.Services.Common.SettingsService>();
+            builder.Services.AddTransient<WelreVio.Sis.WebApp.Shared.Services.Common.ISchoolCatalogServices, WelreVio.Sis.WebApp.SPA.Services.Common.SchoolCatalogServices>();
+            builder.Services.AddTransient<WelreVio.Sis.WebApp.Shared.Services.Common.IToDoTasksService, WelreVio.Sis.WebApp.SPA.Services.Common.ToDoTasksService>();
+            builder.Services.AddTransient<WelreVio.Sis.WebApp.Shared.Services.Common.IPostApplicationDocumentService, WelreVio.Sis.WebApp.SPA.Services.Common.PostApplicationDocumentService>();
+            builder.Services.AddTransient<WelreVio.Sis.WebApp.Shared.Services.Common.IProcessStateService, WelreVio.Sis.WebApp.SPA.Services.Common.ProcessStateService>();
+            builder.Services.AddTransient<WelreVio.Sis.WebApp.Shared.Services.Common.ISignatureService, WelreVio.Sis.WebApp.SPA.Services.Common.SignatureService>();
+            builder.Services.AddTransient<WelreVio.Sis.WebApp.Shared.Services.Common.IGraduationLetterGeneration, WelreVio.Sis.WebApp.SPA.Services.Common.GraduationLetterGeneration>();
+            builder.Services.AddTransient<WelreVio.Sis.WebApp.Shared.Services.Common.IStudentLetterGeneration, WelreVio.Sis.WebApp.SPA.Services.Common.StudentLetterGeneration>();
+            builder.Services.AddTransient<WelreVio.Sis.WebApp.Shared.Services.Common.IGradingPeriodService, WelreVio.Sis.WebApp.SPA.Services.Common.GradingPeriodService>();
+            builder.Services.AddTransient<WelreVio.Sis.WebApp.Shared.Services.Common.IStudentEarnedDegreesService, WelreVio.Sis.WebApp.SPA.Services.Common.StudentEarnedDegreesService>();
             builder.Services.AddTransient<ISapEvaluationsService, SapEvaluationsService>();
             builder.Services.AddTransient<IAcademicStandingEvaluationsService, AcademicStandingEvaluationsService>();
             builder.Services.AddTransient<IGraduationProcessingService, GraduationProcessingService>();

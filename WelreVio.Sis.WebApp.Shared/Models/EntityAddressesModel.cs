@@ -12,7 +12,7 @@ public class EntityAddressesModel
     /// Adds one address; an address of the same type already in Values is replaced, so loading
     /// the same record again does not list a type twice.
     /// </summary>
-    public void AddNewAddress(int id, int addressTypeId, string? addressTypeName, int countryId, string? countryName,
+    public void AddNewAddress(int id, int addressTypeId, string? addressTypeName, int? countryId, string? countryName,
         string? address, string? address2, string? city, string? state, string? zip)
     {
         Values.RemoveAll(v => v.AddressTypeId == addressTypeId);
@@ -21,7 +21,7 @@ public class EntityAddressesModel
             Id = id,
             AddressTypeId = addressTypeId,
             AddressTypeName = addressTypeName,
-            CountryId = countryId,
+            CountryId = countryId ?? 0,
             CountryName = countryName,
             Address = address,
             Address2 = address2,

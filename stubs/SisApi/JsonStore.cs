@@ -45,6 +45,14 @@ public class JsonStore
                     .FirstOrDefault(d => Preferences(d).Any(p => string.Equals(Field(p, "code")?.ToString(), byCode.Groups["code"].Value, StringComparison.OrdinalIgnoreCase)));
                 return Json(section ?? new JsonObject());
             }
+            if (CurrentTaxProcess.Match(path) is { Success: true } current)
+            {
+                // The open tax slip run of this type; none answers 204, which the app reads as "no run".
+                var run = (_nodes.GetValueOrDefault(current.Groups["processes"].Value) as JsonArray)?.OfType<JsonObject>()
+                    .LastOrDefault(d => string.Equals(Field(d, "taxProcessType")?.ToString(), current.Groups["type"].Value, StringComparison.OrdinalIgnoreCase)
+                        && string.Equals(Field(d, "status")?.ToString(), "OPEN", StringComparison.OrdinalIgnoreCase));
+                return run == null ? Results.NoContent() : Json(run);
+            }
             if (_nodes.TryGetValue(path, out var stored))
                 return stored is JsonArray list ? ListResult(path, list) : Json(stored);
             if (ApiShapes.IsSingleton(path))
@@ -61,6 +69,15 @@ public class JsonStore
                 // Documents/5/Content: the last file uploaded under Documents/5/, as a base64 string.
                 var file = LastUploadUnder(path[..^"content".Length]);
                 return file == null ? Results.NotFound() : Json(file["content"]!.DeepClone());
+            }
+            if (ReferenceList.Match(path) is { Success: true } reference)
+            {
+                // ".../ReferenceTypes/Campuses" lists the entries kept in the settings collection of that name.
+                var name = reference.Groups["name"].Value;
+                var entries = _nodes.GetValueOrDefault($"{reference.Groups["module"].Value}/{name}") as JsonArray
+                    ?? _nodes.Where(n => n.Key.EndsWith("/" + name, StringComparison.OrdinalIgnoreCase) && n.Key.Count(c => c == '/') == 1)
+                        .Select(n => n.Value).OfType<JsonArray>().FirstOrDefault();
+                if (entries != null) return ListResult(path, entries);
             }
             return ListResult(path, []);
         }
@@ -215,6 +232,8 @@ public class JsonStore
     }
 
     static readonly Regex SectionByCode = new(@"^(?<sections>[^/]+/IntegrationSections)/Code/(?<code>[^/]+)$", RegexOptions.IgnoreCase);
+    static readonly Regex ReferenceList = new(@"^(?<module>[^/]+)/ReferenceTypes/(?<name>[^/]+)$", RegexOptions.IgnoreCase);
+    static readonly Regex CurrentTaxProcess = new(@"^(?<processes>[^/]+/TaxStudentProcesses)/Type/(?<type>[^/]+)/Current$", RegexOptions.IgnoreCase);
     static readonly Regex SectionById = new(@"^[^/]+/IntegrationSections/[0-9]+$", RegexOptions.IgnoreCase);
     static readonly Regex BatchUpload = new(@"^(?<batches>[^/]+/BatchImport)/-?[0-9]+/Type/(?<type>[0-9]+)$", RegexOptions.IgnoreCase);
     static readonly Regex BatchByPath = new(@"^(?<batches>[^/]+/BatchImport)/(?<id>[0-9]+)$", RegexOptions.IgnoreCase);

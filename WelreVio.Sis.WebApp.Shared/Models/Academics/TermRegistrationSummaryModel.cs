@@ -37,4 +37,6 @@ public class TermRegistrationSummaryModel
     public string? StudentIdentifier { get; set; }
 
     public decimal? TakingRegistrationUnits { get; set; }
+
+    public string? ExamCode { get; set; }
 }

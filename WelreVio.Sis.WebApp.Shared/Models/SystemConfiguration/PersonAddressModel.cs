@@ -9,7 +9,7 @@ public class PersonAddressModel
     public int AddressTypeId { get; set; }
     public string? AddressTypeName { get; set; }
     public int PersonId { get; set; }
-    public int CountryId { get; set; }
+    public int? CountryId { get; set; }
     public string? CountryName { get; set; }
     public string? Address { get; set; }
     public string? Address2 { get; set; }

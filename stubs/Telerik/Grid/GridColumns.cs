@@ -26,6 +26,9 @@ namespace Telerik.Blazor.Components
     {
         [CascadingParameter] internal IGridOwner Owner { get; set; }
 
+        /// <summary>The column this one stands under, when it is one of a column's Columns.</summary>
+        [CascadingParameter] internal GridColumn ParentColumn { get; set; }
+
         [Parameter] public string Title { get; set; }
         [Parameter] public string Width { get; set; }
         [Parameter] public bool Visible { get; set; } = true;
@@ -65,7 +68,14 @@ namespace Telerik.Blazor.Components
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
-            builder.AddContent(0, Columns);
+            if (Columns != null)
+            {
+                builder.OpenComponent<CascadingValue<GridColumn>>(0);
+                builder.AddAttribute(1, "Value", this);
+                builder.AddAttribute(2, "IsFixed", true);
+                builder.AddAttribute(3, "ChildContent", Columns);
+                builder.CloseComponent();
+            }
         }
     }
 

@@ -929,9 +929,57 @@ namespace Telerik.Blazor.Components
             b.CloseElement();
         }
 
+        /// <summary>
+        /// A row above the column titles for columns that stand under another (its Columns): the
+        /// parent's HeaderTemplate or Title spans its children.
+        /// </summary>
+        private void RenderParentHeaders(RenderTreeBuilder b)
+        {
+            List<GridColumnBase> columns = VisibleColumns.ToList();
+            if (!columns.Any(c => c.ParentColumn != null))
+            {
+                return;
+            }
+
+            b.OpenElement(0, "tr");
+            b.AddAttribute(1, "class", "k-grid-parent-headers");
+            if (DetailTemplate != null)
+            {
+                b.OpenElement(2, "th");
+                b.CloseElement();
+            }
+
+            for (int i = 0; i < columns.Count; i++)
+            {
+                GridColumn parent = columns[i].ParentColumn;
+                int span = 1;
+                while (parent != null && i + span < columns.Count && columns[i + span].ParentColumn == parent)
+                {
+                    span++;
+                }
+
+                b.OpenElement(3, "th");
+                b.AddAttribute(4, "colspan", span);
+                if (parent?.HeaderTemplate != null)
+                {
+                    b.AddContent(5, parent.HeaderTemplate);
+                }
+                else
+                {
+                    b.AddContent(6, parent?.Title);
+                }
+
+                b.CloseElement();
+                i += span - 1;
+            }
+
+            b.CloseElement();
+        }
+
         private void RenderHeader(RenderTreeBuilder b)
         {
             b.OpenElement(0, "thead");
+            RenderParentHeaders(b);
             b.OpenElement(1, "tr");
             if (DetailTemplate != null)
             {

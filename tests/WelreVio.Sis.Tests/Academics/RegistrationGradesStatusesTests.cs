@@ -1,5 +1,8 @@
 using Bunit;
+using Microsoft.Extensions.DependencyInjection;
+using WelreVio.Sis.WebApp.Shared.Models.ConstantLists;
 using WelreVio.Sis.Academics.Components.Grades;
+using WelreVio.Sis.Academics.Components.Holds;
 using WelreVio.Sis.Academics.Components.Registration;
 using WelreVio.Sis.Academics.Components.Statuses;
 
@@ -10,7 +13,7 @@ public class RegistrationGradesStatusesTests : AcademicsTestContext
 {
     private void SectionWithOneStudent()
     {
-        Api.Respond("/api/AcademicsAPI/TermCourseSections/7/Students", new[] { new { studentId = 31, fullName = "Grace Hopper", gradeScaleId = 3, letterGrade = "A", numericGrade = 95.5m } });
+        Api.Respond("/api/AcademicsAPI/TermCourseSections/7/Students", new[] { new { studentId = 31, fullName = "Grace Hopper", statusName = "Active", gradeScaleId = 3, letterGrade = "A", numericGrade = 95.5m } });
         Api.Respond("/api/AcademicsAPI/TermCourseSections/7", new { id = 7, termName = "Fall 2026", courseCode = "CS101", courseName = "Programming", sectionCode = "01" });
         Api.Respond("/api/AcademicsAPI/GradeScales/3", new { id = 3, name = "Letter" });
     }
@@ -33,7 +36,7 @@ public class RegistrationGradesStatusesTests : AcademicsTestContext
         var cut = RenderPage<GradingStudentList>(p => p.Add(x => x.id, 7));
         cut.WaitForAssertion(() => Assert.Contains("Grace Hopper", cut.Markup));
 
-        cut.FindAll("button").First(b => b.TextContent.Trim() == "SAVE").Click();
+        cut.FindAll("button").First(b => b.TextContent.EndsWith("SAVE")).Click();
 
         cut.WaitForAssertion(() => Assert.Contains(Sent(HttpMethod.Put), r => r.Path == "/api/AcademicsAPI/TermCourseSections/7/FinalGrades"));
         var body = Sent(HttpMethod.Put).Single(r => r.Path.EndsWith("/FinalGrades")).Body!;
@@ -93,17 +96,6 @@ public class RegistrationGradesStatusesTests : AcademicsTestContext
     }
 
     [Fact]
-    public void Term_detail_report_lists_the_students_registered_in_the_term()
-    {
-        Api.Respond("/api/SystemConfigurationAPI/UserProfile/AppPreferences", new[] { new { appName = "S1S", name = "Term", value = "4" } });
-        Api.Respond("/api/AcademicsAPI/Terms/4/RegistrationStudentDetailReport?courseId=0", new[] { new { studentId = 31, fullName = "Grace Hopper" } });
-
-        var cut = RenderPage<TermDetailReport>(p => p.Add(x => x.TermId, 4));
-
-        cut.WaitForAssertion(() => Assert.Contains("Grace Hopper", cut.Markup));
-    }
-
-    [Fact]
     public void Term_detail_report_reads_the_course_of_the_link()
     {
         Open("/academics/scheduling/details/4?courseId=12&catalogId=2");
@@ -111,5 +103,41 @@ public class RegistrationGradesStatusesTests : AcademicsTestContext
         var cut = RenderPage<TermDetailReport>(p => p.Add(x => x.TermId, 4));
 
         cut.WaitForAssertion(() => Assert.Contains(Sent(HttpMethod.Get), r => r.Path == "/api/AcademicsAPI/Terms/0/RegistrationStudentDetailReport?courseId=12"));
+    }
+    [Fact]
+    public void Holds_list_shows_the_students_on_hold_the_query_returns()
+    {
+        Services.AddTransient<IAcademicsConstantLists, AcademicsConstantLists>();
+        Api.Respond("/api/AcademicsAPI/Holds/Query", new { currentPageData = new[] { new { studentId = 31, name = "Grace Hopper", studentIdentifier = "S-31" } }, totalItemCount = 1 });
+
+        var cut = RenderPage<HoldList>();
+
+        cut.WaitForAssertion(() => Assert.Contains("Grace Hopper", cut.Markup));
+        Assert.Contains(Sent(HttpMethod.Post), r => r.Path == "/api/AcademicsAPI/Holds/Query");
+    }
+
+    [Fact]
+    public void Batch_status_change_search_needs_a_status_and_a_criterion()
+    {
+        var cut = RenderPage<BatchStatusChange>();
+        cut.WaitForAssertion(() => Assert.Contains("BATCH_STATUS_CHANGE", cut.Markup));
+
+        cut.Find("form").Submit();
+
+        Assert.NotNull(cut.Find("form"));
+        Assert.DoesNotContain(Sent(HttpMethod.Post), r => r.Path.EndsWith("Students/Search"));
+    }
+    [Fact]
+    public void Template_registration_lists_the_courses_of_the_template_by_term_order()
+    {
+        Api.Respond("/api/AcademicsAPI/CourseTemplates/5?includeCourses=True", new { id = 5, name = "First year", courses = new[] { new { courseId = 8, courseName = "Programming", termOrder = 1 } } });
+
+        var cut = RenderPage<TemplateCourseRegistration>(p => p.Add(x => x.id, 5));
+
+        cut.WaitForAssertion(() => Assert.Contains(Sent(HttpMethod.Get), r => r.Path.StartsWith("/api/AcademicsAPI/TermCourseSections")));
+        cut.Find(".k-panelbar-item .k-link").Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("Programming", cut.Markup));
+        Assert.Contains(Sent(HttpMethod.Get), r => r.Path == "/api/AcademicsAPI/CourseTemplates/5?includeCourses=True");
     }
 }

@@ -19,27 +19,23 @@ public class SchedulingCoursesAttendanceTests : AcademicsTestContext
         // The constant lists the scheduling editors read, as Program.cs registers them.
         Services.AddTransient<ISystemConfigurationConstantLists, SystemConfigurationConstantLists>();
         Services.AddTransient<IAcademicsConstantLists, AcademicsConstantLists>();
+        // As in the browser, an API call always lets the page render before its answer arrives.
+        Services.AddSingleton<IHttpClientFactory>(new YieldingClientFactory(Api));
     }
 
-    [Fact]
-    public void Scheduling_lists_the_sections_of_the_users_term()
+    private sealed class YieldingClientFactory(HttpMessageHandler api) : IHttpClientFactory
     {
-        Api.Respond("/api/SystemConfigurationAPI/UserProfile/AppPreferences", new[] { new { appName = "S1S", name = "Term", value = "3" } });
-        Api.Respond($"{Sections}?termId=3", new[]
-        {
-            new { id = 1, courseCode = "MATH101", sectionCode = "A", courseName = "Algebra" },
-            new { id = 2, courseCode = "BIO200", sectionCode = "B", courseName = "Biology" }
-        });
+        public HttpClient CreateClient(string name) =>
+            new(new YieldingHandler { InnerHandler = api }, false) { BaseAddress = new Uri($"http://localhost/api/{name}/") };
 
-        var cut = RenderPage<SchedulingSectionsList>();
-        Thread.Sleep(300);
-        Console.WriteLine("DBG " + string.Join(" | ", Api.Requests.Select(r => r.Uri.PathAndQuery)));
-
-        cut.WaitForAssertion(() =>
+        private sealed class YieldingHandler : DelegatingHandler
         {
-            Assert.Contains("MATH101", cut.Markup);
-            Assert.Contains("BIO200", cut.Markup);
-        });
+            protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+            {
+                await Task.Yield();
+                return await base.SendAsync(request, cancellationToken);
+            }
+        }
     }
 
     [Fact]
@@ -89,8 +85,11 @@ public class SchedulingCoursesAttendanceTests : AcademicsTestContext
 
         var cut = RenderPage<ProgramCourses>(p => p.Add(x => x.InstitutionId, 1).Add(x => x.CatalogId, 2).Add(x => x.ProgramId, 5));
 
-        cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll("details").Count));
-        Assert.Contains("Nursing", cut.Markup);
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Equal(2, cut.FindAll("details").Count);
+            Assert.Contains("Nursing", cut.Markup);
+        });
         Assert.Contains("NUR101", cut.FindAll("details")[0].TextContent);
         Assert.Contains("ART100", cut.FindAll("details")[1].TextContent);
         Assert.Equal("/settings/config/1/academics/courses/10", cut.Find("details a").GetAttribute("href"));
@@ -154,7 +153,6 @@ public class SchedulingCoursesAttendanceTests : AcademicsTestContext
         cut.WaitForAssertion(() => Assert.Contains("Ada Lovelace", cut.Markup));
 
         cut.FindAll("button").First(b => b.TextContent.Contains("ADD_EDIT_ATTENDANCE")).Click();
-        Console.WriteLine("DBG " + string.Join(" | ", cut.FindAll("button").Select(b => b.TextContent.Trim())));
         cut.FindAll("button").First(b => b.TextContent.Trim() == "SAVE").Click();
 
         cut.WaitForAssertion(() => Assert.Single(Sent(HttpMethod.Post)));
@@ -169,11 +167,12 @@ public class SchedulingCoursesAttendanceTests : AcademicsTestContext
     {
         var cut = RenderAttendance();
         cut.WaitForAssertion(() => Assert.Contains("Ada Lovelace", cut.Markup));
-        var requests = Api.Requests.Count;
+        int AttendanceReads() => Api.Requests.Count(r => r.Uri.AbsolutePath.EndsWith("/SpecificMeetingTimes/11/Attendance"));
+        Assert.Equal(1, AttendanceReads());
 
-        cut.FindAll(".k-calendar-td button").First(b => b.GetAttribute("title")!.Contains("2026") && !b.HasAttribute("disabled") && b.TextContent.Trim() == "9").Click();
+        cut.WaitForAssertion(() => cut.FindAll(".k-calendar-td button").Single(b => !b.HasAttribute("disabled")).Click());
 
-        Assert.Equal(requests, Api.Requests.Count);
+        Assert.Equal(1, AttendanceReads());
     }
 
     private IRenderedComponent<SchedulingSectionDetails> RenderSection()

@@ -63,7 +63,7 @@ public class ValueMappingTests : ReportToolsTestContext
         cut.WaitForAssertion(() => Assert.Contains("Main campus", cut.Markup));
 
         var save = Services.GetRequiredService<IStringLocalizer<SharedResourceStrings>>()["SAVE"].Value;
-        cut.FindAll("button").First(b => b.TextContent.Trim() == save).Click();
+        cut.FindAll("button[type=submit]").First(b => b.TextContent.Contains(save)).Click();
 
         cut.WaitForAssertion(() =>
         {

@@ -144,4 +144,22 @@ public class StudentAcademicsTests : BunitTestContext
             Assert.Contains("Algebra I", cut.Markup);
         });
     }
+
+    [Fact]
+    public void Designations_show_the_student_degree_with_its_conferred_date()
+    {
+        Api.Respond("/api/AcademicsAPI/Students/5/Details", Student());
+        Api.Respond("/api/AcademicsAPI/Students/5/Designations", new[]
+        {
+            new StudentDesignationModel { Id = 1, StudentId = 5, DesignationId = 2, DesignationName = "Associate Degree", DegreeId = 3, DateConferred = new DateOnly(2026, 6, 1) }
+        });
+
+        var cut = RenderPage<StudentDesignations>(p => p.Add(x => x.id, 5));
+
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Contains("Associate Degree", cut.Markup);
+            Assert.Contains(new DateTime(2026, 6, 1).ToShortDateString(), cut.Markup);
+        });
+    }
 }

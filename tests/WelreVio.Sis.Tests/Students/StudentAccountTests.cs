@@ -83,7 +83,7 @@ public class StudentAccountTests : StudentRecordPagesTestContext
         cut.WaitForAssertion(() => Assert.Contains("$500.00", cut.Markup));
 
         cut.Find("i.fa-edit").ParentElement!.Click();
-        cut.WaitForAssertion(() => Assert.Contains("EDIT_TRANSACTION", cut.Markup));
+        cut.WaitForAssertion(() => Assert.Contains("editTrxDescription", cut.Markup));
         cut.Find("form").Submit();
 
         cut.WaitForAssertion(() => Assert.Contains(Sent(HttpMethod.Put), r => r.Path == "/api/StudentAccountsAPI/Transactions/9" && r.Body!.Contains("Tuition")));

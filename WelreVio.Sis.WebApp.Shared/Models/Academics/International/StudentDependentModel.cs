@@ -8,9 +8,11 @@ public class StudentDependentModel
 
     public PersonEditModel DependentPerson { get; set; } = new();
 
-    public int CountryOfBirthId { get; set; }
+    public int? CountryOfBirthId { get; set; }
 
-    public int CountryOfCitizenshipId { get; set; }
+    public string? CityOfBirth { get; set; }
+
+    public int? CountryOfCitizenshipId { get; set; }
 
     public string? FirstName { get; set; }
 
@@ -18,7 +20,11 @@ public class StudentDependentModel
 
     public string? LastName { get; set; }
 
-    public int PermanentResidenceCountryId { get; set; }
+    public PersonAddressModel? MailingAddress { get; set; } = new();
+
+    public PersonAddressModel? UnitedStatesAddress { get; set; } = new();
+
+    public int? PermanentResidenceCountryId { get; set; }
 
     public string? RelationshipToStudent { get; set; }
 }

@@ -1,0 +1,7 @@
+using WelreVio.Sis.WebApp.Shared.Services.Common;
+
+namespace WelreVio.Sis.WebApp.SPA.Services.Common;
+
+public class StudentLetterGeneration : IStudentLetterGeneration
+{
+}

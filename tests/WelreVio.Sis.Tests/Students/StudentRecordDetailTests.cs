@@ -1,0 +1,77 @@
+using System.Globalization;
+using Bunit;
+using WelreVio.Sis.WebApp.Shared.Models;
+using WelreVio.Sis.WebApp.Shared.Models.Academics;
+using WelreVio.Sis.WebApp.Shared.Models.Admissions;
+using WelreVio.Sis.WebApp.Shared.Models.Student;
+using WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
+using WelreVio.Sis.WebApp.SPA.Pages.Students.Common;
+
+namespace WelreVio.Sis.Tests.Students;
+
+/// <summary>The student record pages for statuses, contact methods and privacy.</summary>
+public class StudentRecordDetailTests : StudentRecordPagesTestContext
+{
+    public StudentRecordDetailTests()
+    {
+        CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("en-US");
+        Api.Respond("/api/AcademicsAPI/Students/5/Details", new StudentDetailModel { Id = 5, PersonId = 50 });
+        Api.Respond("/api/AcademicsAPI/Students/5", new StudentDetailModel { Id = 5, PersonId = 50, DateConfirmedDisclosureAndConsent = new DateTime(2026, 1, 2) });
+        Api.Respond("/api/AcademicsAPI/Students/5/summary", new StudentQueryResponseModel { PersonId = 50, Name = "Ada Lovelace" });
+        Api.Respond("/api/AdmissionsAPI/Applicants/5", new ApplicantEditModel { Id = 5 });
+        Api.Respond("/api/AdmissionsAPI/Applicants/5/ApplicationStatus", new ApplicationStatusModel());
+        Api.Respond("/api/SystemConfigurationAPI/People/50", new PersonEditModel { Id = 50, EmailAddress = "ada@school.edu" });
+    }
+
+    [Fact]
+    public void Statuses_page_shows_the_status_history()
+    {
+        Api.Respond("/api/AcademicsAPI/Students/5/Statuses", new[]
+        {
+            new StudentStatusListModel { Id = 1, PreviousStudentStatusName = "Applicant", StudentStatusName = "Enrolled", DateEffective = new DateTime(2026, 1, 5) },
+            new StudentStatusListModel { Id = 2, PreviousStudentStatusName = "Enrolled", StudentStatusName = "Graduated", IsUndone = true },
+        });
+
+        var cut = RenderPage<StudentStatuses>(p => p.Add(x => x.StudentId, 5));
+
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Contains("Graduated", cut.Markup);
+            Assert.Contains("UNDONE", cut.Markup);
+        });
+    }
+
+    [Fact]
+    public void Contact_methods_save_the_three_address_types_of_the_person()
+    {
+        Api.Respond("/api/SystemConfigurationAPI/People/50/Addresses", new[] { new PersonAddressModel { Id = 8, AddressTypeId = 1, AddressTypeName = "PERMANENT", City = "London", PersonId = 50 } });
+
+        var cut = RenderPage<StudentContactMethods>(p => p.Add(x => x.StudentId, 5));
+        cut.WaitForAssertion(() => Assert.Contains("London", cut.Markup));
+        cut.Find("form").Submit();
+
+        cut.WaitForAssertion(() =>
+        {
+            var put = Assert.Single(Sent(HttpMethod.Put), r => r.Path == "/api/SystemConfigurationAPI/People/50/Addresses");
+            Assert.Contains("London", put.Body);
+            Assert.Contains("\"addressTypeId\":4", put.Body);
+        });
+    }
+
+    [Fact]
+    public void Privacy_page_saves_the_releases_with_the_confirmed_consent()
+    {
+        Api.Respond("/api/AcademicsAPI/Students/5/StudentInformationReleases", new[] { new StudentInformationReleaseModel { Id = 3, StudentId = 5, GrantedToName = "Lord Byron" } });
+
+        var cut = RenderPage<StudentPrivacy>(p => p.Add(x => x.id, 5));
+        cut.WaitForAssertion(() => Assert.Contains("Lord Byron", cut.Markup));
+        cut.Find("form").Submit();
+
+        cut.WaitForAssertion(() =>
+        {
+            var put = Assert.Single(Sent(HttpMethod.Put), r => r.Path == "/api/AcademicsAPI/Students/5/StudentInformationReleases");
+            Assert.Contains("\"hasConfirmedDisclosureAndConsent\":true", put.Body);
+            Assert.Contains("Lord Byron", put.Body);
+        });
+    }
+}

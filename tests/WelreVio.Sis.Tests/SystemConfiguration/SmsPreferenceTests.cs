@@ -1,0 +1,51 @@
+using System.Text.Json;
+using Bunit;
+using WelreVio.Sis.WebApp.Shared.Models.FinancialAid;
+using WelreVio.Sis.WebApp.Shared.Models.Communication;
+using WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
+using WelreVio.Sis.WebApp.SPA.Pages.SystemConfiguration;
+
+namespace WelreVio.Sis.Tests.SystemConfiguration;
+
+/// <summary>
+/// The SMS integration (Azure Communication Services): one reply phone and default advisor per
+/// advising area, kept as "SMSPhone" custom fields of the provider's preference.
+/// </summary>
+public class SmsPreferenceTests : SystemConfigurationTestContext
+{
+    private const string Api_ = "/api/SystemConfigurationAPI/";
+
+    [Fact]
+    public void Sms_phones_are_saved_in_the_stored_form_with_their_advisor()
+    {
+        Api.Respond(Api_ + "IntegrationSections/Code/azurecommunicationservices", new IntegrationSectionModel
+        {
+            Id = 15,
+            IntegrationPreferences =
+            [
+                new IntegrationPreferenceModel
+                {
+                    Id = 151, Code = "azurecommunicationservices", Name = "Azure",
+                    CustomFields =
+                    [
+                        new()
+                        {
+                            Id = 1, FieldId = 11, FieldCode = "SMSPhone", FieldName = "SMSPhone",
+                            FieldValue = JsonSerializer.Serialize(new PhoneDataModel { AdvisementArea = "admissions", Phone = "(555) 123-4567", DefaultAdvisor = 7 })
+                        }
+                    ]
+                }
+            ]
+        });
+        Api.Respond("/api/AcademicsAPI/Advisors", new[] { new AdvisorListModel { Id = 7, AdvisementArea = "admissions", Name = "Grace Hopper" } });
+
+        var cut = RenderPage<AzureSmsPreference>(p => p.Add(x => x.InstitutionId, 1));
+        cut.WaitForAssertion(() => Assert.Contains("Azure", cut.Markup));
+        cut.Find("form").Submit();
+
+        var put = Assert.Single(Sent(HttpMethod.Put));
+        Assert.Equal(Api_ + "IntegrationSections/15", put.Path);
+        Assert.Contains("+15551234567", put.Body);
+        Assert.Contains("\"isEnabled\":true", put.Body);
+    }
+}
