@@ -963,3 +963,31 @@ namespace WelreVio.Sis.WebApp.Shared.Services.Setup.Academics.Grades
     {
     }
 }
+
+namespace WelreVio.Sis.WebApp.Shared.Models.Administration
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.EntityModels.Academics
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.EntityModels.Contacts
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace WelreVio.Sis.ODin
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}

@@ -7,3 +7,10 @@ namespace WelreVio.Sis.Academics.Components.Pages
     {
     }
 }
+
+namespace WelreVio.Sis.Academics.Components.Services
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}

@@ -30,7 +30,7 @@ namespace WelreVio.Sis.WebApp.Shared.Models
 
         public string? DetailType { get; set; }
 
-        public Dictionary<string, object>? ListTypeParameters { get; set; }
+        public Dictionary<string, object>? ListTypeParameters { get; set; } = new();
 
         public bool SupportsSubArea { get; set; }
 

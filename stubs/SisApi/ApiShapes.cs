@@ -28,6 +28,8 @@ public static class ApiShapes
         "*/Applicants/#/ApplicationStatus",
         "*/Students/#/summary",
         "*/Students/#/Details",
+        "*/Students/#/ShoppingSheet",
+        "*/People/#/HousingProfile",
         "**/Students/#/GetOrCreateStudent",
         "*/Students/#/AccountLedger/PaymentTransactions/#/Receipt",
         "**/Students/#/Isirs/*/MostRecent",

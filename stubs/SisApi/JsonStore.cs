@@ -70,6 +70,13 @@ public class JsonStore
                 var file = LastUploadUnder(path[..^"content".Length]);
                 return file == null ? Results.NotFound() : Json(file["content"]!.DeepClone());
             }
+            if (path.EndsWith("/WebRequests/Incoming", StringComparison.OrdinalIgnoreCase))
+            {
+                // People/5/WebRequests/Incoming: the messages sent to person 5 (posted to People/5/WebRequests).
+                return ListResult(path, _nodes.GetValueOrDefault(path[..^"/Incoming".Length]) as JsonArray ?? []);
+            }
+            if (path.EndsWith("/AccountLedger/Transactions/Enrollment", StringComparison.OrdinalIgnoreCase))
+                return ListResult(path, _nodes.GetValueOrDefault(path[..^"/Enrollment".Length]) as JsonArray ?? []);
             if (ReferenceList.Match(path) is { Success: true } reference)
             {
                 // ".../ReferenceTypes/Campuses" lists the entries kept in the settings collection of that name.
@@ -106,6 +113,18 @@ public class JsonStore
                 // The run is kept with what started it; its id names it to the caller.
                 var run = AddOrReplace(Collection(path[..path.LastIndexOf('/')]), AsDocument(body), null);
                 return Json(new JsonObject { ["Data"] = new JsonArray(new JsonObject { ["Id"] = GetId(run) }) });
+            }
+            if (isPost && path.EndsWith("/WebRequests", StringComparison.OrdinalIgnoreCase) && body is JsonObject message)
+                message["dateAdded"] ??= DateTime.Now;
+            if (isPost && LedgerPost.Match(path) is { Success: true } posted && body is JsonObject transaction)
+                return Json(PostLedgerTransaction(posted.Groups["ledger"].Value, posted.Groups["kind"].Value, transaction));
+            if (isPost && VoidPost.Match(path) is { Success: true } voidPath)
+            {
+                // Transactions/7/Void marks ledger row 7 void; the page leaves void rows out of the balance.
+                var row = LedgerRows().FirstOrDefault(r => GetId(r) == long.Parse(voidPath.Groups["id"].Value));
+                if (row == null) return Results.NotFound();
+                row["isVoided"] = true;
+                return Json(row);
             }
             if (BatchByPath.Match(path) is { Success: true } batchPath && body is JsonObject batch)
                 return Json(SaveBatch(batchPath.Groups["batches"].Value, long.Parse(batchPath.Groups["id"].Value), batch, isPost));
@@ -234,6 +253,8 @@ public class JsonStore
     static readonly Regex SectionByCode = new(@"^(?<sections>[^/]+/IntegrationSections)/Code/(?<code>[^/]+)$", RegexOptions.IgnoreCase);
     static readonly Regex ReferenceList = new(@"^(?<module>[^/]+)/ReferenceTypes/(?<name>[^/]+)$", RegexOptions.IgnoreCase);
     static readonly Regex CurrentTaxProcess = new(@"^(?<processes>[^/]+/TaxStudentProcesses)/Type/(?<type>[^/]+)/Current$", RegexOptions.IgnoreCase);
+    static readonly Regex LedgerPost = new(@"^(?<ledger>[^/]+/Students/[0-9]+/AccountLedger)/(?<kind>Charge|Payment|Refund)Transactions$", RegexOptions.IgnoreCase);
+    static readonly Regex VoidPost = new(@"^[^/]+/Transactions/(?<id>[0-9]+)/Void$", RegexOptions.IgnoreCase);
     static readonly Regex SectionById = new(@"^[^/]+/IntegrationSections/[0-9]+$", RegexOptions.IgnoreCase);
     static readonly Regex BatchUpload = new(@"^(?<batches>[^/]+/BatchImport)/-?[0-9]+/Type/(?<type>[0-9]+)$", RegexOptions.IgnoreCase);
     static readonly Regex BatchByPath = new(@"^(?<batches>[^/]+/BatchImport)/(?<id>[0-9]+)$", RegexOptions.IgnoreCase);
@@ -318,6 +339,51 @@ public class JsonStore
     /// A batch saved (PUT: a cancel sends its new status id) or posted (POST): the status name
     /// follows the id, and the batch's rows take the batch's status.
     /// </summary>
+    /// <summary>
+    /// A posted charge, payment or refund becomes a row of the student's ledger (".../AccountLedger/Transactions"):
+    /// a charge adds to what the student owes, a payment takes from it and a refund gives back, as a negative payment.
+    /// Row ids run across all ledgers, because a void names the row by id alone.
+    /// </summary>
+    JsonObject PostLedgerTransaction(string ledger, string kind, JsonObject posted)
+    {
+        var charge = kind.Equals("Charge", StringComparison.OrdinalIgnoreCase);
+        var refund = kind.Equals("Refund", StringComparison.OrdinalIgnoreCase);
+        var typeId = Field(posted, charge ? "transactionTypeId" : refund ? "refundTypeId" : "paymentTypeId");
+        var amount = decimal.TryParse(Field(posted, charge ? "amount" : "transactionAmount")?.ToString(),
+            System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out var value) ? value : 0;
+        var id = LedgerRows().Select(r => GetId(r) ?? 0).DefaultIfEmpty(0).Max() + 1;
+        var row = new JsonObject
+        {
+            ["id"] = id,
+            ["transactionNumber"] = id,
+            ["termName"] = NameOf("/Terms", Field(posted, "termId")),
+            ["transactionDate"] = Field(posted, "transactionDateTime")?.DeepClone(),
+            ["transactionTypeId"] = typeId?.DeepClone(),
+            ["transactionTypeName"] = NameOf("/TransactionTypes", typeId) ?? Field(posted, "paymentTypeName")?.ToString(),
+            ["referenceNumber"] = Field(posted, "referenceNumber")?.DeepClone(),
+            ["description"] = Field(posted, "description")?.DeepClone(),
+            ["chargeOrPayment"] = charge ? "C" : "P",
+            ["chargeAmount"] = charge ? amount : 0,
+            ["paymentAmount"] = charge ? 0 : refund ? -amount : amount,
+            ["isRefund"] = refund,
+            ["isVoided"] = false
+        };
+        Collection(ledger + "/Transactions").Add(row);
+        return row;
+    }
+
+    IEnumerable<JsonObject> LedgerRows() => _nodes
+        .Where(n => n.Key.EndsWith("/AccountLedger/Transactions", StringComparison.OrdinalIgnoreCase))
+        .SelectMany(n => n.Value as JsonArray ?? []).OfType<JsonObject>();
+
+    /// <summary>The name of the document with this id in a stored collection whose path ends so (".../Terms").</summary>
+    string? NameOf(string collectionEnd, JsonNode? id) =>
+        long.TryParse(id?.ToString(), out var n)
+            ? _nodes.Where(c => c.Key.EndsWith(collectionEnd, StringComparison.OrdinalIgnoreCase))
+                .SelectMany(c => c.Value as JsonArray ?? []).OfType<JsonObject>()
+                .Where(d => GetId(d) == n).Select(d => Field(d, "name")?.ToString()).FirstOrDefault()
+            : null;
+
     JsonObject SaveBatch(string batches, long id, JsonObject batch, bool isPost)
     {
         var doc = AddOrReplace(Collection(batches), (JsonObject)batch.DeepClone(), id);

@@ -92,7 +92,7 @@ namespace WelreVio.Sis.StudentAccounts.Components.MiscReceiptTransactions
             builder.OpenComponent<GridSettingsComponent<MiscReceiptTransactionListModel>>(0);
             // This name keys the stored grid layouts; changing it detaches users from their saved
             // views.
-            builder.AddAttribute(1, "GridName", "MiscReceiptsTransactionGridSettings");
+            builder.AddAttribute(1, "SettingsName", "MiscReceiptsTransactionGridSettings");
             builder.AddAttribute(2, "Title", (string)_loc["MISCELLANEOUS_RECEIPTS"]);
             // transactionGridRef is null on the first render, because the grid in the card body is
             // captured after the header is built; the settings component receives the grid only on

@@ -815,8 +815,8 @@ namespace WelreVio.Sis.Admissions.Components.Sponsors
             builder.AddContent(310, _loc["IS_THIS_ITEM_ACTIVE"].Value);
             builder.CloseElement();
             builder.OpenComponent<ActiveItemSwitch<SponsorEditModel>>(312);
-            builder.AddComponentParameter(313, "Value", _entity);
-            builder.AddComponentParameter(314, "ValueChanged", EventCallback.Factory.Create<SponsorEditModel>(this, value => _entity = value));
+            builder.AddComponentParameter(313, "Item", _entity);
+            builder.AddComponentParameter(314, "ItemChanged", EventCallback.Factory.Create<SponsorEditModel>(this, value => _entity = value));
             builder.CloseComponent();
         }
 

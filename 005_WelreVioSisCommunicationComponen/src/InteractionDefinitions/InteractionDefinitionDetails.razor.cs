@@ -203,8 +203,8 @@ namespace WelreVio.Sis.Communication.Components.InteractionDefinitions
                     item.AddContent(88, _loc["IS_THIS_ITEM_ACTIVE"].Value);
                     item.CloseElement();
                     item.OpenComponent<ActiveItemSwitch<InteractionDefinitionEditModel>>(89);
-                    item.AddComponentParameter(90, "Entity", _entity);
-                    item.AddComponentParameter(91, "EntityChanged", EventCallback.Factory.Create<InteractionDefinitionEditModel>(this, (InteractionDefinitionEditModel value) => { _entity = value; }));
+                    item.AddComponentParameter(90, "Item", _entity);
+                    item.AddComponentParameter(91, "ItemChanged", EventCallback.Factory.Create<InteractionDefinitionEditModel>(this, (InteractionDefinitionEditModel value) => { _entity = value; }));
                     item.CloseComponent();
                 }));
                 items.CloseComponent();

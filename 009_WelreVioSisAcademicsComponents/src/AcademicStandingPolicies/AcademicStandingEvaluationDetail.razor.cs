@@ -322,7 +322,7 @@ namespace WelreVio.Sis.Academics.Components.AcademicStandingPolicies
             // so on the very first render it receives null.
             builder.OpenComponent<GridSettingsComponent<AcademicStandingEvaluationStudentEditModel>>(6);
             builder.AddAttribute(7, "SettingsName", "AcademicStandingEvalDetailsSettings");
-            builder.AddAttribute(8, "GridLabel", AcademicStandingEvalGridLabel);
+            builder.AddAttribute(8, "Title", AcademicStandingEvalGridLabel);
             builder.AddAttribute(9, "Grid", AcademicStandingGrid);
             builder.AddComponentReferenceCapture(10, reference => AcademicStandingGridSettings = (GridSettingsComponent<AcademicStandingEvaluationStudentEditModel>)reference);
             builder.CloseComponent();

@@ -137,10 +137,10 @@ namespace WelreVio.Sis.Academics.Components.ActivityDefinitions
                         activeBuilder.CloseElement();
 
                         activeBuilder.OpenComponent<ActiveItemSwitch<ActivityDefinitionEditModel>>(49);
-                        activeBuilder.AddComponentParameter(50, "Value", _entity);
+                        activeBuilder.AddComponentParameter(50, "Item", _entity);
                         // The switch hands back a whole model, and it replaces _entity. The form's
                         // Model is then a different object on the next render.
-                        activeBuilder.AddComponentParameter(51, "ValueChanged", EventCallback.Factory.Create<ActivityDefinitionEditModel>(this, new Action<ActivityDefinitionEditModel>(value => _entity = value)));
+                        activeBuilder.AddComponentParameter(51, "ItemChanged", EventCallback.Factory.Create<ActivityDefinitionEditModel>(this, new Action<ActivityDefinitionEditModel>(value => _entity = value)));
                         activeBuilder.CloseComponent();
                     }));
                     groupBuilder.CloseComponent();

@@ -129,10 +129,10 @@ public class BookDetails : ComponentBase
                     template.CloseElement();
                     template.AddMarkupContent(50, "\n                                ");
                     template.OpenComponent<ActiveItemSwitch<BookEditModel>>(51);
-                    template.AddComponentParameter(52, "Value", _entity);
+                    template.AddComponentParameter(52, "Item", _entity);
                     // The switch hands back the whole model rather than a bool, so the entity
                     // reference is replaced here.
-                    template.AddComponentParameter(53, "ValueChanged", EventCallback.Factory.Create<BookEditModel>(this, value =>
+                    template.AddComponentParameter(53, "ItemChanged", EventCallback.Factory.Create<BookEditModel>(this, value =>
                     {
                         _entity = value;
                     }));

@@ -116,8 +116,8 @@ namespace WelreVio.Sis.Academics.Components.DocumentInformationTypes
                         // model that replaces _entity, so the form keeps editing the returned
                         // instance.
                         template.OpenComponent<ActiveItemSwitch<DocumentInformationTypeModel>>(30);
-                        template.AddComponentParameter(31, "Value", _entity);
-                        template.AddComponentParameter(32, "ValueChanged", EventCallback.Factory.Create<DocumentInformationTypeModel>(this, value => _entity = value));
+                        template.AddComponentParameter(31, "Item", _entity);
+                        template.AddComponentParameter(32, "ItemChanged", EventCallback.Factory.Create<DocumentInformationTypeModel>(this, value => _entity = value));
                         template.CloseComponent();
                     }));
                     group.CloseComponent();

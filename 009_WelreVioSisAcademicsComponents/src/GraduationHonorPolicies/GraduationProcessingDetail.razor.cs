@@ -149,7 +149,7 @@ public class GraduationProcessingDetail : ComponentBase
     {
         builder.OpenComponent<GridSettingsComponent<GraduationProcessingStudentEditModel>>(6);
         builder.AddComponentParameter(7, "SettingsName", "GraduationProcessingDetailsSettings");
-        builder.AddComponentParameter(8, "GridLabel", graduationProcessingGridLabel);
+        builder.AddComponentParameter(8, "Title", graduationProcessingGridLabel);
         builder.AddComponentParameter(9, "Grid", graduationProcessingGrid);
         builder.AddComponentReferenceCapture(10, value => graduationProcessingGridSettings = (GridSettingsComponent<GraduationProcessingStudentEditModel>)value);
         builder.CloseComponent();

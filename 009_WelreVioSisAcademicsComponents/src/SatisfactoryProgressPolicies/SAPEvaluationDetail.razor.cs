@@ -81,8 +81,8 @@ namespace WelreVio.Sis.Academics.Components.SatisfactoryProgressPolicies
         private void RenderCardHeader(RenderTreeBuilder builder)
         {
             builder.OpenComponent<GridSettingsComponent<SapEvaluationStudentEditModel>>(6);
-            builder.AddAttribute(7, "GridName", "SapEvalDetailsSettings");
-            builder.AddAttribute(8, "GridLabel", SapEvalGridLabel);
+            builder.AddAttribute(7, "SettingsName", "SapEvalDetailsSettings");
+            builder.AddAttribute(8, "Title", SapEvalGridLabel);
             builder.AddAttribute(9, "Grid", sapGrid);
             builder.AddComponentReferenceCapture(10, value => sapGridSettings = (GridSettingsComponent<SapEvaluationStudentEditModel>)value);
             builder.CloseComponent();

@@ -27,4 +27,8 @@ public class RegistrationStudentSelectionModel
     public string? StudentIdentifier { get; set; }
 
     public decimal? TermCredits { get; set; }
+
+    public List<TermCourseSectionModel> CourseSectionsOfInterest { get; set; } = new();
+
+    public List<TermCourseSectionModel> CourseSectionsOfNeed { get; set; } = new();
 }

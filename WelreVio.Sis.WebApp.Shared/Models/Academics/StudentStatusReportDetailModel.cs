@@ -7,4 +7,13 @@ public class StudentStatusReportDetailModel
     public string? StatusName { get; set; }
 
     public int StudentId { get; set; }
+
+    // Grouped and filtered on by name (AcademicsSummary's secondary chart options), as strings.
+    public string? StartTermName { get; set; }
+
+    public string? EnrollmentLevelName { get; set; }
+
+    public string? ProgramName { get; set; }
+
+    public string? CampusName { get; set; }
 }

@@ -55,6 +55,10 @@ public class TermCourseSectionModel : ObservableModel
 
     public int TermId { get; set => Set(ref field, value); }
 
+    public int TermCourseSectionStatusId { get; set => Set(ref field, value); }
+
+    public string? Name { get; set => Set(ref field, value); }
+
     public string? TermName { get; set => Set(ref field, value); }
 
     public List<TransactionTypeModel> TransactionTypes { get; set => Set(ref field, value); } = new();

@@ -192,6 +192,12 @@ namespace Telerik.Blazor.Components
 
         private TValue ValueOf(TItem item)
         {
+            // Bound to the items themselves (TValue is TItem): the value is the item.
+            if (typeof(TValue) == typeof(TItem) && item is TValue self)
+            {
+                return self;
+            }
+
             object raw = IsSimple(item) ? item : DataSourceEngine.GetValue(item, ValueField);
             if (raw is TValue typed)
             {

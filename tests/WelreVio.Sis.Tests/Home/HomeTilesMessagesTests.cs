@@ -1,3 +1,4 @@
+using System.Globalization;
 using Bunit;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
@@ -8,6 +9,7 @@ using WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
 using WelreVio.Sis.WebApp.SPA.Pages;
 using WelreVio.Sis.WebApp.SPA.Pages.FinancialAid.Dja;
 using WelreVio.Sis.WebApp.SPA.Pages.Tiles;
+using WelreVio.Sis.WebApp.SPA.Shared;
 using WelreVio.Web.Shared.Framework;
 
 namespace WelreVio.Sis.Tests.Home;
@@ -44,6 +46,20 @@ public class HomeTilesMessagesTests : BunitTestContext
         cut.FindAll("button").First(b => b.TextContent.Contains("Ada Lovelace")).Click();
 
         Assert.EndsWith("/students/5/messages", Uri);
+    }
+
+    [Fact]
+    public void Bell_turns_red_for_a_student_message_and_lists_it()
+    {
+        CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("en-US");
+        Api.Respond(Incoming, new[] { new MessageModel { Id = 1, SenderId = 50, SenderEntityId = 5, SenderName = "Ada Lovelace", Text = "Can we meet?" } });
+
+        Api.Respond("/api/SystemConfigurationAPI/Institutions/DefaultInstitution", new InstitutionModel { Id = 1, Name = "Main campus" });
+        var cut = Render<MainLayout>(p => p.Add(x => x.Body, (RenderFragment)(b => b.AddContent(0, "page"))));
+        cut.WaitForAssertion(() => Assert.Contains("notification-any", cut.Find("span[title='NOTIFICATIONS']").ClassName));
+        cut.Find("span[title='NOTIFICATIONS']").Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("Can we meet?", cut.Find(".notifications-panel").TextContent));
     }
 
     [Fact]

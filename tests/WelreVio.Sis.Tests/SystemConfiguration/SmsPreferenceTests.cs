@@ -1,4 +1,5 @@
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using Bunit;
 using WelreVio.Sis.WebApp.Shared.Models.FinancialAid;
 using WelreVio.Sis.WebApp.Shared.Models.Communication;
@@ -45,7 +46,9 @@ public class SmsPreferenceTests : SystemConfigurationTestContext
 
         var put = Assert.Single(Sent(HttpMethod.Put));
         Assert.Equal(Api_ + "IntegrationSections/15", put.Path);
-        Assert.Contains("+15551234567", put.Body);
         Assert.Contains("\"isEnabled\":true", put.Body);
+        var field = JsonNode.Parse(put.Body!)!["preferences"]![0]!["customFields"]![0]!["fieldValue"]!.GetValue<string>();
+        var phone = JsonSerializer.Deserialize<PhoneDataModel>(field)!;
+        Assert.Equal(("admissions", "+15551234567", 7), (phone.AdvisementArea, phone.Phone, phone.DefaultAdvisor));
     }
 }

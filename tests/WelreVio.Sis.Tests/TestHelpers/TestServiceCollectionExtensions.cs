@@ -2,6 +2,7 @@ using Blazored.LocalStorage;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
+using Microsoft.Extensions.DependencyInjection.Extensions;
 using WelreVio.Sis.Tests.TestHelpers;
 using WelreVio.Sis.WebApp.Shared.Services;
 using WelreVio.Sis.WebApp.SPA.Services;
@@ -51,7 +52,7 @@ namespace Microsoft.Extensions.DependencyInjection
             {
                 foreach (var contract in type.GetInterfaces().Where(i => i.Assembly == sharedAssembly && !i.IsGenericType || i.IsGenericType && i.Assembly == sharedAssembly && i.GetGenericTypeDefinition() != typeof(ICrudService<,>)))
                 {
-                    services.AddTransient(contract, type);
+                    services.TryAddTransient(contract, type);
                 }
             }
             // The controller types a page injects (Program.cs registers them by their own type).

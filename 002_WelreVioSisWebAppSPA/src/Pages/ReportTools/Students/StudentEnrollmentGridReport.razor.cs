@@ -59,6 +59,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Students
     using WelreVio.Sis.WebApp.Shared.Models.ConstantLists;
 
     [Route("/reportingtools/students")]
+    [Route("/main/studentlist")]
     [Layout(typeof(ReportLayout))]
     public partial class StudentEnrollmentGridReport : ComponentBase
     {
