@@ -71,7 +71,7 @@ public class RegistrationGradesStatusesTests : AcademicsTestContext
         cut.WaitForAssertion(() => Assert.Contains("Alan Turing", cut.Markup));
 
         cut.FindAll("button").First(b => b.TextContent.Trim() == "GENERATE_CODES").Click();
-        cut.Find("form").Submit();
+        cut.WaitForElement("form").Submit();
 
         cut.WaitForAssertion(() => Assert.Contains(Sent(HttpMethod.Post), r => r.Path == "/api/AcademicsAPI/Terms/4/GenerateRandomExamCodes"));
         Assert.Equal("{\"termId\":4,\"minValue\":100000,\"maxValue\":999999,\"replaceExisting\":false}",
@@ -87,6 +87,7 @@ public class RegistrationGradesStatusesTests : AcademicsTestContext
         cut.WaitForAssertion(() => Assert.Contains("Alan Turing", cut.Markup));
         cut.FindAll("button").First(b => b.TextContent.Trim() == "GENERATE_CODES").Click();
 
+        cut.WaitForAssertion(() => Assert.Contains(cut.FindAll("form input"), i => i.GetAttribute("value") == "999999"));
         cut.FindAll("form input").First(i => i.GetAttribute("value") == "999999").Change("100000");
         cut.Find("form").Submit();
 
