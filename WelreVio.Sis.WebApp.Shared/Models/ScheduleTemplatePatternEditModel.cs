@@ -41,4 +41,6 @@ public class ScheduleTemplatePatternEditModel
         ScheduleDays.Dates(start, end, daysOfWeek, FrequencyInWeeks ?? 1)
             .Select(date => ScheduleDays.Meeting(date, StartTime, EndTime, recurringTime))
             .ToList();
+
+    public string? Code { get; set; }
 }

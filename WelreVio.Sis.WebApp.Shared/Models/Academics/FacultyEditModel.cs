@@ -23,4 +23,14 @@ public class FacultyEditModel
     public bool IsActive { get; set; }
 
     public int JobTitleId { get; set; }
+
+    public decimal? BudgetHoursPerWeek { get; set; }
+
+    public decimal? CostPerCourse { get; set; }
+
+    public decimal? CostPerHour { get; set; }
+
+    public string? LastName { get; set; }
+
+    public string? PreferredName { get; set; }
 }

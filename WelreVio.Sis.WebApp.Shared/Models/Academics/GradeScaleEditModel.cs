@@ -7,4 +7,8 @@ public class GradeScaleEditModel
     public List<LetterGradeEditModel> LetterGrades { get; set; } = new();
 
     public string? Name { get; set; }
+
+    public string? Code { get; set; }
+
+    public bool IsActive { get; set; }
 }

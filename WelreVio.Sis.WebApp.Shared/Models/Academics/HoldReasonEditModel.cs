@@ -15,4 +15,6 @@ public class HoldReasonEditModel
     public bool IsActive { get; set; }
 
     public bool ShowOnStudentPortal { get; set; }
+
+    public string? Code { get; set; }
 }

@@ -31,4 +31,30 @@ public class ProgramEditModel
     public string? ClockOrCredit { get; set; }
 
     public bool ExternshipRequired { get; set; }
+
+    public decimal? ClockHoursPerYear { get; set; }
+
+    public decimal? CreditHoursPerYear { get; set; }
+
+    public decimal? ExternHoursPerWeek { get; set; }
+
+    public string? GlMapCode { get; set; }
+
+    public decimal? MinimumFullTime { get; set; }
+
+    public decimal? MinimumHalfTime { get; set; }
+
+    public decimal? MinimumThreeQuarterTime { get; set; }
+
+    public decimal? MinimumTime { get; set; }
+
+    public decimal? MonthsInProgram { get; set; }
+
+    public decimal? TotalClockHours { get; set; }
+
+    public decimal? TotalCreditHours { get; set; }
+
+    public decimal? TotalExternHours { get; set; }
+
+    public decimal? WeeksInProgram { get; set; }
 }

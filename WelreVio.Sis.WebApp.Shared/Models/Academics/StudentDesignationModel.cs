@@ -21,4 +21,6 @@ public class StudentDesignationModel
     public int StudentId { get; set; }
 
     public int TermId { get; set; }
+
+    public string? Comment { get; set; }
 }

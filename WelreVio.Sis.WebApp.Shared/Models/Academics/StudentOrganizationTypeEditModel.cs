@@ -7,4 +7,8 @@ public class StudentOrganizationTypeEditModel
     public int Id { get; set; }
 
     public bool IsActive { get; set; }
+
+    public string? Code { get; set; }
+
+    public string? Name { get; set; }
 }

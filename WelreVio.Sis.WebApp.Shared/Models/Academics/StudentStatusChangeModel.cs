@@ -35,4 +35,6 @@ public class StudentStatusChangeModel
     public int? TermId { get; set; }
 
     public DateTime? ReentryStartDate { get; set; }
+
+    public string? Comment { get; set; }
 }

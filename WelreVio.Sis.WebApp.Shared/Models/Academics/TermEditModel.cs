@@ -37,4 +37,8 @@ public class TermEditModel
     public DateTime? RegistrationEndDate { get; set; }
 
     public DateTime? RegistrationStartDate { get; set; }
+
+    public DateTime? ScheduledBreakEndDate { get; set; }
+
+    public DateTime? ScheduledBreakStartDate { get; set; }
 }

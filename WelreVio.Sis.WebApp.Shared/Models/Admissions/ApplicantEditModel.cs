@@ -96,4 +96,54 @@ public class ApplicantEditModel
     public string? HighSchoolName { get; set; }
 
     public int? HighSchoolGradYear { get; set; }
+
+    public int? AcademicCalendarId { get; set; }
+
+    public List<int>? ApplicantInterests { get; set; }
+
+    public int AreLoansExpected { get; set; }
+
+    public int? CampusTypeId { get; set; }
+
+    public bool FinancialAidOptOut { get; set; }
+
+    public int FirstTimeBorrower { get; set; }
+
+    public decimal? HoursGiven { get; set; }
+
+    public decimal? HoursToDate { get; set; }
+
+    public int IncarceratedIndicator { get; set; }
+
+    public int IsPLUSDenied { get; set; }
+
+    public int IsPLUSExpected { get; set; }
+
+    public int? LivingSituationId { get; set; }
+
+    public int? MealPlanId { get; set; }
+
+    public Guid? NewLeafAcademicCalendar { get; set; }
+
+    public Guid? NewLeafCostSchedule { get; set; }
+
+    public Guid? NewLeafEnrollmentId { get; set; }
+
+    public Guid? NewLeafId { get; set; }
+
+    public Guid? NewLeafPace { get; set; }
+
+    public Guid? NewLeafShoppingSheetId { get; set; }
+
+    public int PackageMaxLoans { get; set; }
+
+    public int? StudentEligibility { get; set; }
+
+    public int? StudentLivesWith { get; set; }
+
+    public int? TransportationTypeId { get; set; }
+
+    public int UseStandardBudgetForHours { get; set; }
+
+    public decimal? WeeksGiven { get; set; }
 }

@@ -30,4 +30,6 @@ public class HighSchoolEditModel
     public string? Phone { get; set; }
 
     public List<int> InstitutionIds { get; set; } = [];
+
+    public List<int>? HighSchoolInstitutions { get; set; }
 }

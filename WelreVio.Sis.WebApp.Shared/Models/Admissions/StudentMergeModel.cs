@@ -15,4 +15,8 @@ public class StudentMergeModel
     public int StudentSourceId { get; set; }
 
     public int StudentTargetId { get; set; }
+
+    public int LinkMethod { get; set; }
+
+    public int MergeMethod { get; set; }
 }

@@ -48,5 +48,7 @@ namespace WelreVio.Sis.WebApp.Shared.Models.DocumentManagement
         public List<ExtensionModel> Extensions { get; set; } = new List<ExtensionModel>();
 
         public List<UploadFileModel> Attachment { get; set; } = new List<UploadFileModel>();
+
+        public bool ISIRVerficationFlag { get; set; }
     }
 }

@@ -48,5 +48,7 @@ namespace WelreVio.Sis.WebApp.Shared.Models.DocumentManagement
         public DateTime? DateLastReminderSent { get; set; }
 
         public DateTime? DateAccepted { get; set; }
+
+        public int? Score { get; set; }
     }
 }

@@ -8,4 +8,6 @@ public class GeneralSettingsModel
     public int DefaultAwardingStatusId { get; set; }
 
     public int DefaultStudentStatusId { get; set; }
+
+    public int? SelectedServicerId { get; set; }
 }

@@ -27,5 +27,7 @@ namespace WelreVio.Sis.WebApp.Shared.Models.StudentAccounts
         public decimal TotalAmount { get; set; }
 
         public decimal Adjustments { get; set; }
+
+        public decimal NetAmount { get; set; }
     }
 }

@@ -60,4 +60,12 @@ public class InstitutionModel
     public string? UsersDomain { get; set; }
 
     public string? StudentsDomain { get; set; }
+
+    public string? ApplicantPortalPageHeading { get; set; }
+
+    public string? DefaultEmailFromAddress { get; set; }
+
+    public string? DefaultEmailFromName { get; set; }
+
+    public string? PageHeading { get; set; }
 }

@@ -26,4 +26,8 @@ public class StudentPortalContentElementEditModel
     public string? StatusList { get; set; }
 
     public List<int> SelectedStatuses { get; set; } = new();
+
+    public string? SectionHeading { get; set; }
+
+    public string? Url { get; set; }
 }

@@ -12,5 +12,7 @@ namespace WelreVio.Sis.WebApp.Shared.Services.StudentAccounts
         public string? TransactionDateOption { get; set; }
 
         public DateTime TransactionDate { get; set; }
+
+        public string? ReferenceNumber { get; set; }
     }
 }

@@ -2,6 +2,10 @@ using Bunit;
 using Microsoft.Extensions.DependencyInjection;
 using WelreVio.Sis.Tests.TestHelpers;
 
+// The app's services keep some state in static fields (the user's cached preferences), as they
+// would in one browser tab, so test classes run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace WelreVio.Sis
 {
     /// <summary>
