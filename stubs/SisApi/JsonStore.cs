@@ -121,9 +121,13 @@ public class JsonStore
             if (isPost && VoidPost.Match(path) is { Success: true } voidPath)
             {
                 // Transactions/7/Void marks ledger row 7 void; the page leaves void rows out of the balance.
-                var row = LedgerRows().FirstOrDefault(r => GetId(r) == long.Parse(voidPath.Groups["id"].Value));
-                if (row == null) return Results.NotFound();
+                var rowId = long.Parse(voidPath.Groups["id"].Value);
+                var ledger = _nodes.FirstOrDefault(n => n.Key.EndsWith("/AccountLedger/Transactions", StringComparison.OrdinalIgnoreCase)
+                    && (n.Value as JsonArray)?.OfType<JsonObject>().Any(r => GetId(r) == rowId) == true);
+                if (ledger.Key == null) return Results.NotFound();
+                var row = ((JsonArray)ledger.Value).OfType<JsonObject>().First(r => GetId(r) == rowId);
                 row["isVoided"] = true;
+                UpdateBalance(ledger.Key[..^"/Transactions".Length]);
                 return Json(row);
             }
             if (BatchByPath.Match(path) is { Success: true } batchPath && body is JsonObject batch)
@@ -369,7 +373,22 @@ public class JsonStore
             ["isVoided"] = false
         };
         Collection(ledger + "/Transactions").Add(row);
+        UpdateBalance(ledger);
         return row;
+    }
+
+    /// <summary>The student's account balance (".../Students/5" accountBalance): charges less payments, void rows left out.</summary>
+    void UpdateBalance(string ledger)
+    {
+        static decimal Amount(JsonObject row, string name) =>
+            decimal.TryParse(Field(row, name)?.ToString(), System.Globalization.NumberStyles.Number,
+                System.Globalization.CultureInfo.InvariantCulture, out var value) ? value : 0;
+        var balance = ((_nodes.GetValueOrDefault(ledger + "/Transactions") as JsonArray)?.OfType<JsonObject>() ?? [])
+            .Where(r => Field(r, "isVoided")?.ToString() != "true")
+            .Sum(r => Amount(r, "chargeAmount") - Amount(r, "paymentAmount"));
+        if (!TrySplitId(ledger[..^"/AccountLedger".Length], out var students, out var id)) return;
+        var student = Find(students, id) ?? AddOrReplace(Collection(students), new JsonObject(), id);
+        student["accountBalance"] = balance;
     }
 
     IEnumerable<JsonObject> LedgerRows() => _nodes
