@@ -67,6 +67,16 @@ public static class ApiShapes
     /// <summary>POSTs that ask for a new model built from the body, answered as {"data": model} and stored nowhere.</summary>
     static readonly Regex[] Builds = Compile("**/StudentAcademicYears/Create");
 
+    /// <summary>
+    /// Reads of what is stored at the parent path: People/5/WebRequests/Incoming lists the messages
+    /// posted to People/5/WebRequests; a student's enrollment ledger is the student's ledger.
+    /// </summary>
+    static readonly Regex[] ParentReads = Compile(
+        "**/WebRequests/Incoming",
+        "**/AccountLedger/Transactions/Enrollment");
+
+    public static bool ReadsParent(string path) => ParentReads.Any(r => r.IsMatch(path));
+
     public static bool IsSingleton(string path) => Singletons.Any(r => r.IsMatch(path));
 
     public static bool AnswersId(string path) => IdAnswers.Any(r => r.IsMatch(path));

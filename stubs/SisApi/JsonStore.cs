@@ -70,13 +70,8 @@ public class JsonStore
                 var file = LastUploadUnder(path[..^"content".Length]);
                 return file == null ? Results.NotFound() : Json(file["content"]!.DeepClone());
             }
-            if (path.EndsWith("/WebRequests/Incoming", StringComparison.OrdinalIgnoreCase))
-            {
-                // People/5/WebRequests/Incoming: the messages sent to person 5 (posted to People/5/WebRequests).
-                return ListResult(path, _nodes.GetValueOrDefault(path[..^"/Incoming".Length]) as JsonArray ?? []);
-            }
-            if (path.EndsWith("/AccountLedger/Transactions/Enrollment", StringComparison.OrdinalIgnoreCase))
-                return ListResult(path, _nodes.GetValueOrDefault(path[..^"/Enrollment".Length]) as JsonArray ?? []);
+            if (ApiShapes.ReadsParent(path))
+                return ListResult(path, _nodes.GetValueOrDefault(path[..path.LastIndexOf('/')]) as JsonArray ?? []);
             if (ReferenceList.Match(path) is { Success: true } reference)
             {
                 // ".../ReferenceTypes/Campuses" lists the entries kept in the settings collection of that name.
@@ -122,12 +117,10 @@ public class JsonStore
             {
                 // Transactions/7/Void marks ledger row 7 void; the page leaves void rows out of the balance.
                 var rowId = long.Parse(voidPath.Groups["id"].Value);
-                var ledger = _nodes.FirstOrDefault(n => n.Key.EndsWith("/AccountLedger/Transactions", StringComparison.OrdinalIgnoreCase)
-                    && (n.Value as JsonArray)?.OfType<JsonObject>().Any(r => GetId(r) == rowId) == true);
-                if (ledger.Key == null) return Results.NotFound();
-                var row = ((JsonArray)ledger.Value).OfType<JsonObject>().First(r => GetId(r) == rowId);
+                var (ledger, row) = LedgerRows().FirstOrDefault(r => GetId(r.Row) == rowId);
+                if (row == null) return Results.NotFound();
                 row["isVoided"] = true;
-                UpdateBalance(ledger.Key[..^"/Transactions".Length]);
+                UpdateBalance(ledger);
                 return Json(row);
             }
             if (BatchByPath.Match(path) is { Success: true } batchPath && body is JsonObject batch)
@@ -355,7 +348,7 @@ public class JsonStore
         var typeId = Field(posted, charge ? "transactionTypeId" : refund ? "refundTypeId" : "paymentTypeId");
         var amount = decimal.TryParse(Field(posted, charge ? "amount" : "transactionAmount")?.ToString(),
             System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out var value) ? value : 0;
-        var id = LedgerRows().Select(r => GetId(r) ?? 0).DefaultIfEmpty(0).Max() + 1;
+        var id = LedgerRows().Select(r => GetId(r.Row) ?? 0).DefaultIfEmpty(0).Max() + 1;
         var row = new JsonObject
         {
             ["id"] = id,
@@ -391,9 +384,10 @@ public class JsonStore
         student["accountBalance"] = balance;
     }
 
-    IEnumerable<JsonObject> LedgerRows() => _nodes
+    /// <summary>Every ledger row, with its ledger (".../Students/5/AccountLedger").</summary>
+    IEnumerable<(string Ledger, JsonObject Row)> LedgerRows() => _nodes
         .Where(n => n.Key.EndsWith("/AccountLedger/Transactions", StringComparison.OrdinalIgnoreCase))
-        .SelectMany(n => n.Value as JsonArray ?? []).OfType<JsonObject>();
+        .SelectMany(n => (n.Value as JsonArray ?? []).OfType<JsonObject>().Select(r => (n.Key[..^"/Transactions".Length], r)));
 
     /// <summary>The name of the document with this id in a stored collection whose path ends so (".../Terms").</summary>
     string? NameOf(string collectionEnd, JsonNode? id) =>
