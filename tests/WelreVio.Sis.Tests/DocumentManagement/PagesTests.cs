@@ -34,6 +34,7 @@ public class PagesTests : DocumentManagementTestContext
             totalItemCount = 1
         });
         Open("/Admissions/Application/documentmanagement");
+        Api.AnswersLater = true;
 
         var cut = RenderPage<DocumentList>(p => p.Add(x => x.moduleName, "Admissions").Add(x => x.processName, "Application"));
 

@@ -15,6 +15,9 @@ public class FakeHttpMessageHandler : HttpMessageHandler
 
     public List<(HttpMethod Method, Uri Uri, string? Body)> Requests { get; } = [];
 
+    /// <summary>Answers as a network does, after the caller has gone on (a page renders before its data arrives).</summary>
+    public bool AnswersLater { get; set; }
+
     public FakeHttpMessageHandler Respond(string pathAndQuery, object body)
     {
         _responses[pathAndQuery] = JsonSerializer.Serialize(body, JsonSerializerOptions.Web);
@@ -32,6 +35,7 @@ public class FakeHttpMessageHandler : HttpMessageHandler
 
     protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
     {
+        if (AnswersLater) await Task.Yield();
         var body = request.Content == null ? null : await request.Content.ReadAsStringAsync(cancellationToken);
         Requests.Add((request.Method, request.RequestUri!, body));
         var json = _responses.TryGetValue(request.RequestUri!.PathAndQuery, out var found) ? found : "[]";
