@@ -50,7 +50,7 @@ public partial class GradingGenerateCodes
     private int _selectedTermId { get; set; }
     private TelerikGrid<TermRegistrationSummaryModel> _gridRef { get; set; }
     private int gridTotalRows { get; set; }
-    private TermEditModel termInfo { get; set; }
+    private TermEditModel termInfo { get; set; } = new();
 
     [Inject]
     private IUserProfileService _userProfileService { get; set; }

@@ -55,6 +55,7 @@ public class RegistrationGradesStatusesTests : AcademicsTestContext
     public void Generate_codes_page_lists_the_registered_students_of_the_term()
     {
         TermWithRegistrations();
+        Api.AnswersLater = true;
 
         var cut = RenderPage<GradingGenerateCodes>(p => p.Add(x => x.termid, 4));
 

@@ -59,6 +59,7 @@ public class ValueMappingTests : ReportToolsTestContext
                 new() { Name = "ADDRESS", Value = "US", Key = 2 },
             ]
         });
+        Api.AnswersLater = true;
         var cut = RenderPage<SevisConfigurationDetails>(p => p.Add(x => x.id, 7));
         cut.WaitForAssertion(() => Assert.Contains("Main campus", cut.Markup));
 

@@ -187,6 +187,8 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.SEVIS
 
         protected override async Task OnInitializedAsync()
         {
+            // The fields render before the lists arrive, so every mapping key is seeded first.
+            dictValueMapping = SetUpValueMappingDictionary();
             await InitializeLists();
         }
 
