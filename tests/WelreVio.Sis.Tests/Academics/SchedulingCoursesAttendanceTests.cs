@@ -163,6 +163,25 @@ public class SchedulingCoursesAttendanceTests : AcademicsTestContext
     }
 
     [Fact]
+    public void A_students_attendance_edited_in_the_popup_is_saved_with_its_absent_units()
+    {
+        var cut = RenderAttendance();
+        cut.WaitForAssertion(() => Assert.Contains("Ada Lovelace", cut.Markup));
+        cut.FindAll("button").First(b => b.TextContent.Contains("ADD_EDIT_ATTENDANCE")).Click();
+
+        cut.FindAll(".day-edit-button")[0].Click();
+        cut.FindAll("label.k-radio-item").First(l => l.TextContent.Contains("ABSENT")).QuerySelector("input")!.Change(true);
+        cut.FindAll("button").First(b => b.TextContent.Trim() == "UPDATE").Click();
+        cut.FindAll("button").First(b => b.TextContent.Trim() == "SAVE").Click();
+
+        cut.WaitForAssertion(() => Assert.Single(Sent(HttpMethod.Post)));
+        var body = Sent(HttpMethod.Post)[0].Body!;
+        var ada = body[body.IndexOf("\"studentId\":100")..];
+        Assert.Contains("\"unitsAttended\":0", ada[..ada.IndexOf('}')]);
+        Assert.Contains("\"unitsAbsent\":2", ada[..ada.IndexOf('}')]);
+    }
+
+    [Fact]
     public void Attendance_calendar_does_not_reload_when_the_shown_day_is_picked_again()
     {
         var cut = RenderAttendance();
