@@ -2,6 +2,8 @@ namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
 
 public class DegreeEditModel
 {
+    public string? Code { get; set; }
+
     public DateTimeOffset? DateObsolete { get; set; }
 
     public int? DegreeLevelId { get; set; }
@@ -11,4 +13,6 @@ public class DegreeEditModel
     public bool IsActive { get; set; }
 
     public bool IsDegree { get; set; }
+
+    public string? Name { get; set; }
 }

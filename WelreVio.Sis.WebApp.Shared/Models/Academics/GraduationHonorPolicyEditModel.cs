@@ -4,6 +4,8 @@ public class GraduationHonorPolicyEditModel
 {
     public string Basis { get; set; } = string.Empty;
 
+    public string? Code { get; set; }
+
     public int Id { get; set; }
 
     public int InstitutionGpaTypeId { get; set; }
@@ -13,6 +15,10 @@ public class GraduationHonorPolicyEditModel
     public decimal? MaximumHoursCompleted { get; set; }
 
     public decimal? MinimumHoursCompleted { get; set; }
+
+    public decimal? MinimumInstitutionHours { get; set; }
+
+    public string? Name { get; set; }
 
     public string? PolicyType { get; set; }
 

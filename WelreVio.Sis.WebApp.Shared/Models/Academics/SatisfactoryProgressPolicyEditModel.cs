@@ -4,11 +4,19 @@ public class SatisfactoryProgressPolicyEditModel
 {
     public string Basis { get; set; } = string.Empty;
 
+    public string? Code { get; set; }
+
     public decimal CompletionRate { get; set; }
 
     public int Id { get; set; }
 
+    public bool IncludeTransferHours { get; set; }
+
+    public bool IsActive { get; set; }
+
     public decimal MaximumTimeFrame { get; set; }
+
+    public string? Name { get; set; }
 
     public int PassedNotificationTemplateId { get; set; }
 

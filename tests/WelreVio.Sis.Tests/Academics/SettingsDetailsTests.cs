@@ -1,7 +1,11 @@
 using Bunit;
 using WelreVio.Sis.Academics.Components.AcademicStandingStatuses;
+using WelreVio.Sis.Academics.Components.Degrees;
+using WelreVio.Sis.Academics.Components.FacultyTypes;
+using WelreVio.Sis.Academics.Components.GpaTypes;
 using WelreVio.Sis.Academics.Components.GraduationHonorPolicies;
 using WelreVio.Sis.Academics.Components.Schools;
+using WelreVio.Sis.Academics.Components.SatisfactoryProgressPolicies;
 using WelreVio.Sis.Academics.Components.Shifts;
 
 namespace WelreVio.Sis.Tests.Academics;
@@ -81,5 +85,59 @@ public class SettingsDetailsTests : AcademicsTestContext
         Assert.Equal("/api/AcademicsAPI/AcademicStandingStatuses", post.Path);
         Assert.Contains("\"name\":\"Probation\"", post.Body);
         Assert.EndsWith("/settings/config/0/academics/academicstandingstatuses", Uri);
+    }
+
+    [Fact]
+    public void A_new_degree_is_posted_with_the_name_and_code_the_form_holds()
+    {
+        var cut = RenderPage<DegreeDetails>(p => p.Add(x => x.id, 0));
+
+        cut.Find("#Name").Change("Bachelor of Science");
+        cut.Find("#Code").Change("BS");
+        cut.Find("form").Submit();
+
+        var post = Assert.Single(Sent(HttpMethod.Post));
+        Assert.Contains("\"name\":\"Bachelor of Science\"", post.Body);
+        Assert.Contains("\"code\":\"BS\"", post.Body);
+    }
+
+    [Fact]
+    public void A_new_faculty_type_is_posted_with_the_name_the_form_holds()
+    {
+        var cut = RenderPage<FacultyTypeDetails>(p => p.Add(x => x.id, 0));
+
+        cut.Find("#Name").Change("Adjunct");
+        cut.Find("form").Submit();
+
+        Assert.Contains("\"name\":\"Adjunct\"", Assert.Single(Sent(HttpMethod.Post)).Body);
+    }
+
+    [Fact]
+    public void A_new_gpa_type_is_posted_after_the_confirmation_with_its_flags()
+    {
+        var cut = RenderPage<GpaTypeDetails>(p => p.Add(x => x.id, 0));
+
+        cut.Find("#Name").Change("Major GPA");
+        cut.Find("#ShowOnTranscript").Change(true);
+        cut.Find("form").Submit();
+        cut.FindAll("button").First(b => b.TextContent.Trim() == "YES").Click();
+
+        var post = Assert.Single(Sent(HttpMethod.Post));
+        Assert.Contains("\"name\":\"Major GPA\"", post.Body);
+        Assert.Contains("\"showOnTranscript\":true", post.Body);
+    }
+
+    [Fact]
+    public void A_new_sap_policy_is_posted_with_its_transfer_hours_flag()
+    {
+        var cut = RenderPage<SatisfactoryProgressPolicyDetails>(p => p.Add(x => x.id, 0));
+
+        cut.Find("#Name").Change("Standard SAP");
+        cut.Find("#IncludeTransferHours").Change(true);
+        cut.Find("form").Submit();
+
+        var post = Assert.Single(Sent(HttpMethod.Post));
+        Assert.Contains("\"name\":\"Standard SAP\"", post.Body);
+        Assert.Contains("\"includeTransferHours\":true", post.Body);
     }
 }

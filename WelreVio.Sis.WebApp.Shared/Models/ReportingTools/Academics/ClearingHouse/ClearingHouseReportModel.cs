@@ -6,6 +6,8 @@ public class ClearingHouseReportModel
 
     public int? CampusId { get; set; }
 
+    public string? CertificationDateFH { get; set; }
+
     public int ClearingHouseConfigurationId { get; set; }
 
     public DateTimeOffset DateAdded { get; set; }
@@ -21,4 +23,6 @@ public class ClearingHouseReportModel
     public string? StorageIdentifier { get; set; }
 
     public int TermId { get; set; }
+
+    public string? TotalRecordCountKT { get; set; }
 }
