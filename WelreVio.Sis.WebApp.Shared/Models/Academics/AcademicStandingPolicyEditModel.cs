@@ -4,6 +4,8 @@ public class AcademicStandingPolicyEditModel
 {
     public string Basis { get; set; } = string.Empty;
 
+    public string? Code { get; set; }
+
     public decimal? CompletionRate { get; set; }
 
     public int Id { get; set; }
@@ -17,6 +19,8 @@ public class AcademicStandingPolicyEditModel
     public decimal? MaximumTimeFrame { get; set; }
 
     public decimal? MinimumHoursCompleted { get; set; }
+
+    public string? Name { get; set; }
 
     public string? PolicyType { get; set; }
 

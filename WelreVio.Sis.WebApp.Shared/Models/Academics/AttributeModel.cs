@@ -2,6 +2,8 @@ namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
 
 public class AttributeModel
 {
+    public string? Code { get; set; }
+
     public DateTimeOffset? DateObsolete { get; set; }
 
     public int Id { get; set; }

@@ -12,6 +12,8 @@ namespace WelreVio.Sis.WebApp.Shared.Models.DocumentManagement
 
         public string? DocumentationRequestDefinitionName { get; set; }
 
+        public string? InternalComment { get; set; }
+
         public int StudentId { get; set; }
 
         public string? StudentIdentifier { get; set; }
@@ -23,6 +25,8 @@ namespace WelreVio.Sis.WebApp.Shared.Models.DocumentManagement
         public bool IsStudentGroup { get; set; }
 
         public int StudentGroupId { get; set; }
+
+        public string? StudentPortalComment { get; set; }
 
         public int? TermId { get; set; }
 

@@ -4,6 +4,8 @@ public class GradeLevelEditModel
 {
     public int Id { get; set; }
 
+    public bool IsActive { get; set; }
+
     public string? Name { get; set; }
 
     public string? Code { get; set; }

@@ -11,6 +11,10 @@ public class SevisI20InitialReportModel
 {
     public int Id { get; set; }
 
+    public DateTime? MaximumStartDate { get; set; }
+
+    public DateTime? MinimumStartDate { get; set; }
+
     public string? ProgramIds { get; set; }
 
     public string? StudentGroupIds { get; set; }
