@@ -11,4 +11,5 @@ public class RevenueRecognitionSummaryModel
     public DateTimeOffset DateStarted { get; set; }
     public DateTimeOffset? DateCompleted { get; set; }
     public List<RevenueRecognitionDetailModel> Details { get; set; } = new();
+    public string? FullName { get; set; }
 }

@@ -13,4 +13,12 @@ public class AcademicStandingEvaluationStudentEditModel
     public string? StudentName { get; set; }
 
     public int? NotificationId { get; set; }
+
+    public string? StudentIdentifier { get; set; }
+
+    public string? StatusName { get; set; }
+
+    public string? AcademicStandingStatusName { get; set; }
+
+    public string? IntermediateAcademicStandingStatusName { get; set; }
 }

@@ -30,7 +30,11 @@ public class GraduationProcessingStudentEditModel
 
     public string? StudentName { get; set; }
 
-    public bool AddComponentParameter { get; set; }
-
     public int? NotificationId { get; set; }
+
+    public decimal? AccountBalance { get; set; }
+
+    public string? DesignationName { get; set; }
+
+    public string? DegreeName { get; set; }
 }

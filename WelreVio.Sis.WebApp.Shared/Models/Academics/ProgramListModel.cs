@@ -19,4 +19,10 @@ public class ProgramListModel
     public string? GlMapCode { get; set; }
 
     public bool IsActive { get; set; }
+
+    public decimal? TotalClockHours { get; set; }
+
+    public decimal? TotalCreditHours { get; set; }
+
+    public string? NcesProgramCodeCode { get; set; }
 }

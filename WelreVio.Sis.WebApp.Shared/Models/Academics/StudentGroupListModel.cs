@@ -25,4 +25,6 @@ public class StudentGroupListModel
     public int OwnedByPersonId { get; set; }
 
     public int CreatorUserId { get; set; }
+
+    public string? OwnerName { get; set; }
 }

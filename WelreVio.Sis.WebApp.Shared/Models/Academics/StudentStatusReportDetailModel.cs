@@ -16,4 +16,6 @@ public class StudentStatusReportDetailModel
     public string? ProgramName { get; set; }
 
     public string? CampusName { get; set; }
+
+    public string? StudentIdentifier { get; set; }
 }

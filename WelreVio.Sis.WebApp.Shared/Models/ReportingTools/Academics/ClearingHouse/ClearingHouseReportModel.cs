@@ -25,4 +25,6 @@ public class ClearingHouseReportModel
     public int TermId { get; set; }
 
     public string? TotalRecordCountKT { get; set; }
+
+    public string? ReportingLevelGH { get; set; }
 }

@@ -13,4 +13,8 @@ public class SSCRErrorCorrectionModel
     public string? RecordType { get; set; }
 
     public SSCRModel? NewDataModel { get; set; }
+
+    public string? StudentCurrentSSN { get; set; }
+
+    public string? BundleRejectedFlag { get; set; }
 }

@@ -68,4 +68,6 @@ public class SevisI20InitialReportModel
             .Select(x => x!.Value)
             .ToList();
     }
+
+    public DateTimeOffset? DateGenerated { get; set; }
 }
