@@ -26,6 +26,8 @@ public class ScheduleTemplatePatternEditModel
 
     public int PatternType { get; set; }
 
+    public string? PatternTypeName { get; set; }
+
     public DateTime? EndTime { get; set; }
 
     public DateTime? StartTime { get; set; }

@@ -7,4 +7,8 @@ public class SapEvaluationListModel
     public int Id { get; set; }
 
     public string? Name { get; set; }
+
+    public string? EvaluationStatusName { get; set; }
+
+    public string? StartedByPersonName { get; set; }
 }

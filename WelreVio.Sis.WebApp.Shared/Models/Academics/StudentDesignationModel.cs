@@ -10,6 +10,8 @@ public class StudentDesignationModel
 
     public int? DegreeId { get; set; }
 
+    public string? DegreeName { get; set; }
+
     public string? DesignationCode { get; set; }
 
     public int DesignationId { get; set; }
@@ -21,6 +23,8 @@ public class StudentDesignationModel
     public int StudentId { get; set; }
 
     public int TermId { get; set; }
+
+    public string? TermName { get; set; }
 
     public string? Comment { get; set; }
 }
