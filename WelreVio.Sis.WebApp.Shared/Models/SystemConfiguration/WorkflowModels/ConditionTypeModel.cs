@@ -7,6 +7,8 @@ public class ConditionTypeModel
 {
     public int Id { get; set; }
 
+    public string? Name { get; set; }
+
     public string? Condition { get; set; }
 
     public string? AttributeType { get; set; }
