@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
 
 public class TermEditModel
@@ -6,6 +8,7 @@ public class TermEditModel
 
     public string? Code { get; set; }
 
+    [Required]
     public DateTime? EndDate { get; set; }
 
     public string? FirstMonthLabel { get; set; }
@@ -22,12 +25,14 @@ public class TermEditModel
 
     public bool Selected { get; set; }
 
+    [Required]
     public DateTime? StartDate { get; set; }
 
     public string? ExamCodesGeneratedByPersonName { get; set; }
 
     public DateTime? ExamCodesGeneratedDate { get; set; }
 
+    [Required]
     public string? TermType { get; set; }
 
     public DateTime? AddDropEndDate { get; set; }

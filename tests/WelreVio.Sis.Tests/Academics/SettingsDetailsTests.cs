@@ -7,6 +7,7 @@ using WelreVio.Sis.Academics.Components.GraduationHonorPolicies;
 using WelreVio.Sis.Academics.Components.Schools;
 using WelreVio.Sis.Academics.Components.SatisfactoryProgressPolicies;
 using WelreVio.Sis.Academics.Components.Shifts;
+using WelreVio.Sis.Academics.Components.Terms;
 
 namespace WelreVio.Sis.Tests.Academics;
 
@@ -139,5 +140,36 @@ public class SettingsDetailsTests : AcademicsTestContext
         var post = Assert.Single(Sent(HttpMethod.Post));
         Assert.Contains("\"name\":\"Standard SAP\"", post.Body);
         Assert.Contains("\"includeTransferHours\":true", post.Body);
+    }
+
+    [Fact]
+    public void A_new_term_is_posted_with_its_type_and_dates()
+    {
+        var cut = RenderPage<TermDetails>(p => p.Add(x => x.id, 0).Add(x => x.IsDetailVisible, true));
+        cut.WaitForAssertion(() => cut.Find("#termtype"));
+
+        cut.Find("#Name").Change("Fall 2027");
+        cut.Find("#termtype").Change(cut.FindAll("#termtype option").First(o => o.TextContent == "Semester").GetAttribute("value"));
+        cut.Find("#startDate").Change("2027-09-01");
+        cut.Find("#endDate").Change("2027-12-20");
+        cut.Find("form").Submit();
+
+        var post = Assert.Single(Sent(HttpMethod.Post));
+        Assert.Contains("\"termType\":\"S\"", post.Body);
+        Assert.Contains("\"startDate\":\"2027-09-01", post.Body);
+        Assert.Contains("\"endDate\":\"2027-12-20", post.Body);
+    }
+
+    [Fact]
+    public void A_term_without_its_dates_is_not_saved()
+    {
+        var cut = RenderPage<TermDetails>(p => p.Add(x => x.id, 0).Add(x => x.IsDetailVisible, true));
+        cut.WaitForAssertion(() => cut.Find("#termtype"));
+
+        cut.Find("#Name").Change("Fall 2027");
+        cut.Find("#termtype").Change(cut.FindAll("#termtype option").First(o => o.TextContent == "Semester").GetAttribute("value"));
+        cut.Find("form").Submit();
+
+        Assert.Empty(Sent(HttpMethod.Post));
     }
 }
