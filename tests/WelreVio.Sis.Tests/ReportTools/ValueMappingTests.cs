@@ -59,9 +59,10 @@ public class ValueMappingTests : ReportToolsTestContext
                 new() { Name = "ADDRESS", Value = "US", Key = 2 },
             ]
         });
+        Api.Respond("/api/SystemConfigurationAPI/ReferenceTypes/VisaStatuses?activeOnly=false", new[] { new { id = 5, name = "Exchange visitor" } });
         Api.AnswersLater = true;
         var cut = RenderPage<SevisConfigurationDetails>(p => p.Add(x => x.id, 7));
-        cut.WaitForAssertion(() => Assert.Contains("Main campus", cut.Markup));
+        cut.WaitForAssertion(() => Assert.Equal("Exchange visitor", cut.Find("[id='J-1'] option[selected]").TextContent));
 
         var save = Services.GetRequiredService<IStringLocalizer<SharedResourceStrings>>()["SAVE"].Value;
         cut.FindAll("button[type=submit]").First(b => b.TextContent.Contains(save)).Click();
