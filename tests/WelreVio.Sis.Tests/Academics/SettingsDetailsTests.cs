@@ -145,11 +145,7 @@ public class SettingsDetailsTests : AcademicsTestContext
     [Fact]
     public void A_new_term_is_posted_with_its_type_and_dates()
     {
-        var cut = RenderPage<TermDetails>(p => p.Add(x => x.id, 0).Add(x => x.IsDetailVisible, true));
-        cut.WaitForAssertion(() => cut.Find("#termtype"));
-
-        cut.Find("#Name").Change("Fall 2027");
-        cut.Find("#termtype").Change(cut.FindAll("#termtype option").First(o => o.TextContent == "Semester").GetAttribute("value"));
+        var cut = RenderNewSemester();
         cut.Find("#startDate").Change("2027-09-01");
         cut.Find("#endDate").Change("2027-12-20");
         cut.Find("form").Submit();
@@ -163,13 +159,20 @@ public class SettingsDetailsTests : AcademicsTestContext
     [Fact]
     public void A_term_without_its_dates_is_not_saved()
     {
+        var cut = RenderNewSemester();
+        cut.Find("form").Submit();
+
+        Assert.Empty(Sent(HttpMethod.Post));
+    }
+
+    /// <summary>A new term's form, named and typed as a semester.</summary>
+    private IRenderedComponent<TermDetails> RenderNewSemester()
+    {
         var cut = RenderPage<TermDetails>(p => p.Add(x => x.id, 0).Add(x => x.IsDetailVisible, true));
         cut.WaitForAssertion(() => cut.Find("#termtype"));
 
         cut.Find("#Name").Change("Fall 2027");
         cut.Find("#termtype").Change(cut.FindAll("#termtype option").First(o => o.TextContent == "Semester").GetAttribute("value"));
-        cut.Find("form").Submit();
-
-        Assert.Empty(Sent(HttpMethod.Post));
+        return cut;
     }
 }
