@@ -20,22 +20,7 @@ public class SchedulingCoursesAttendanceTests : AcademicsTestContext
         Services.AddTransient<ISystemConfigurationConstantLists, SystemConfigurationConstantLists>();
         Services.AddTransient<IAcademicsConstantLists, AcademicsConstantLists>();
         // As in the browser, an API call always lets the page render before its answer arrives.
-        Services.AddSingleton<IHttpClientFactory>(new YieldingClientFactory(Api));
-    }
-
-    private sealed class YieldingClientFactory(HttpMessageHandler api) : IHttpClientFactory
-    {
-        public HttpClient CreateClient(string name) =>
-            new(new YieldingHandler { InnerHandler = api }, false) { BaseAddress = new Uri($"http://localhost/api/{name}/") };
-
-        private sealed class YieldingHandler : DelegatingHandler
-        {
-            protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
-            {
-                await Task.Yield();
-                return await base.SendAsync(request, cancellationToken);
-            }
-        }
+        Api.AnswersLater = true;
     }
 
     [Fact]
