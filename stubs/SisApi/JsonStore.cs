@@ -17,7 +17,7 @@ namespace SisApi;
 /// takes that form from what is stored.
 /// Field names are kept as sent (web defaults: camelCase) and matched without case.
 /// </summary>
-public class JsonStore
+public partial class JsonStore
 {
     readonly Dictionary<string, JsonNode> _nodes = new(StringComparer.OrdinalIgnoreCase);
     readonly Lock _lock = new();
@@ -33,10 +33,16 @@ public class JsonStore
         }
     }
 
-    public IResult Get(string rawPath)
+    public IResult Get(string rawPath, IQueryCollection? query = null)
     {
         var path = Normalize(rawPath);
         lock (_lock)
+            return ServerWork(new StoreRequest(path, HttpMethods.Get, query, null)) ?? GetStored(path);
+    }
+
+    /// <summary>A read answered from what is stored at the path (or, by its shape, near it).</summary>
+    IResult GetStored(string path)
+    {
         {
             if (SectionByCode.Match(path) is { Success: true } byCode)
             {
@@ -61,7 +67,9 @@ public class JsonStore
             {
                 // A missing document reads as an empty object: callers use GetFromJsonAsync, which
                 // throws on 404, and test the fields (Terms/0 for an unset default term).
-                return Json(Find(collection, id) ?? new JsonObject());
+                var doc = (JsonObject?)Find(collection, id)?.DeepClone() ?? new JsonObject();
+                if (doc.Count > 0) ServerFields(collection, doc);
+                return Json(doc);
             }
             if (path.EndsWith("/content", StringComparison.OrdinalIgnoreCase)
                 && TrySplitId(path[..^"/content".Length], out _, out _))
@@ -86,10 +94,16 @@ public class JsonStore
     }
 
     /// <summary>POST and PUT: store the body. A grid query (".../Query") is answered, not stored.</summary>
-    public IResult Write(string rawPath, JsonNode? body, bool isPost)
+    public IResult Write(string rawPath, JsonNode? body, bool isPost, IQueryCollection? query = null)
     {
         var path = Normalize(rawPath);
         lock (_lock)
+            return ServerWork(new StoreRequest(path, isPost ? HttpMethods.Post : HttpMethods.Put, query, body)) ?? WriteStored(path, body, isPost);
+    }
+
+    /// <summary>A write kept at the path as sent (or in the form its path names).</summary>
+    IResult WriteStored(string path, JsonNode? body, bool isPost)
+    {
         {
             if (isPost && path.EndsWith("/query", StringComparison.OrdinalIgnoreCase))
             {
@@ -97,7 +111,7 @@ public class JsonStore
                 var items = _nodes.GetValueOrDefault(path[..^"/query".Length]) as JsonArray ?? [];
                 return Json(new JsonObject
                 {
-                    ["currentPageData"] = items.DeepClone(),
+                    ["currentPageData"] = Rows(path[..^"/query".Length], items),
                     ["totalItemCount"] = items.Count
                 });
             }
@@ -215,10 +229,15 @@ public class JsonStore
         }
     }
 
-    public IResult Delete(string rawPath)
+    public IResult Delete(string rawPath, IQueryCollection? query = null)
     {
         var path = Normalize(rawPath);
         lock (_lock)
+            return ServerWork(new StoreRequest(path, HttpMethods.Delete, query, null)) ?? DeleteStored(path);
+    }
+
+    IResult DeleteStored(string path)
+    {
         {
             if (TrySplitId(path, out var collection, out var id))
             {
@@ -446,10 +465,18 @@ public class JsonStore
     }
 
     /// <summary>The Query API answers in the OData form { "value": [...] }.</summary>
-    static IResult ListResult(string path, JsonArray list) =>
+    IResult ListResult(string path, JsonArray list) =>
         path.StartsWith("Query/", StringComparison.OrdinalIgnoreCase)
-            ? Json(new JsonObject { ["value"] = list.DeepClone() })
-            : Json(list);
+            ? Json(new JsonObject { ["value"] = Rows(path, list) })
+            : Json(Rows(path, list));
+
+    /// <summary>A copy of the stored rows of a list with the fields the server adds to each (see ServerFields).</summary>
+    JsonArray Rows(string path, JsonArray list)
+    {
+        var rows = (JsonArray)list.DeepClone();
+        foreach (var row in rows.OfType<JsonObject>()) ServerFields(path, row);
+        return rows;
+    }
 
     JsonArray Collection(string path)
     {

@@ -18,8 +18,8 @@ app.MapStaticAssets();
 // Every module API is at /api/{Module}/ (ApiUrlProvider on localhost); the hub sits under Communications.
 app.MapHub<MessageHub>("/api/Communications/messageHub");
 
-app.MapGet("/api/{**path}", (string path, JsonStore store) => store.Get(path));
-app.MapDelete("/api/{**path}", (string path, JsonStore store) => store.Delete(path));
+app.MapGet("/api/{**path}", (string path, HttpRequest request, JsonStore store) => store.Get(path, request.Query));
+app.MapDelete("/api/{**path}", (string path, HttpRequest request, JsonStore store) => store.Delete(path, request.Query));
 app.MapMethods("/api/{**path}", ["POST", "PUT"], async (string path, HttpRequest request, JsonStore store) =>
 {
     if (request.HasFormContentType)
@@ -36,7 +36,7 @@ app.MapMethods("/api/{**path}", ["POST", "PUT"], async (string path, HttpRequest
     {
         return Results.BadRequest();
     }
-    return store.Write(path, body, request.Method == HttpMethods.Post);
+    return store.Write(path, body, request.Method == HttpMethods.Post, request.Query);
 }).DisableAntiforgery();
 
 app.MapFallbackToFile("index.html");
