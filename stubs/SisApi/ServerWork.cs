@@ -27,6 +27,7 @@ public partial class JsonStore
         if (answer == null) Academics(request, ref answer);
         if (answer == null) AccountsAndReports(request, ref answer);
         if (answer == null) CallerShapes(request, ref answer);
+        if (answer == null) PlacementReport(request, ref answer);
         return answer;
     }
 
@@ -53,4 +54,6 @@ public partial class JsonStore
     /// <summary>Answers in the shape their callers read, lists that show what was saved (CallerShapes.cs).</summary>
     partial void CallerShapes(StoreRequest request, ref IResult? answer);
     partial void CallerShapesFields(string collection, JsonObject row);
+    /// <summary>The placement analysis report's rows (PlacementReport.cs).</summary>
+    partial void PlacementReport(StoreRequest request, ref IResult? answer);
 }
