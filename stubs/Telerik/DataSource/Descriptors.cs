@@ -1,9 +1,12 @@
 // Stands in for the Telerik UI for Blazor product: the data-source descriptors (filter, sort, group) the app builds and reads.
 using System.Collections.ObjectModel;
+using System.Text.Json.Serialization;
 
 namespace Telerik.DataSource
 {
-    /// <summary>Any filter: a single <see cref="FilterDescriptor"/> or a <see cref="CompositeFilterDescriptor"/>.</summary>
+    /// <summary>Any filter: a single <see cref="FilterDescriptor"/> or a <see cref="CompositeFilterDescriptor"/>, sent to the APIs with its own fields.</summary>
+    [JsonDerivedType(typeof(FilterDescriptor))]
+    [JsonDerivedType(typeof(CompositeFilterDescriptor))]
     public interface IFilterDescriptor
     {
     }
@@ -42,7 +45,7 @@ namespace Telerik.DataSource
         }
 
         public string Member { get; set; }
-        public Type MemberType { get; set; }
+        [JsonIgnore] public Type MemberType { get; set; }
         public FilterOperator Operator { get; set; }
         public object Value { get; set; }
     }
@@ -75,7 +78,7 @@ namespace Telerik.DataSource
 
     public class GroupDescriptor : SortDescriptor
     {
-        public Type MemberType { get; set; }
+        [JsonIgnore] public Type MemberType { get; set; }
     }
 
     /// <summary>One group of rows: its key, its rows (or subgroups) and their sums.</summary>
