@@ -1,0 +1,257 @@
+// Stand-in for the SIS back-end web APIs: answers in the shape their callers read, and lists that show what another call saved.
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+
+namespace SisApi;
+
+public partial class JsonStore
+{
+    /// <summary>What a rule does with a request to its path (see Shapes).</summary>
+    enum Does
+    {
+        /// <summary>Kept (or read) at the other path, answered as the plain store answers there.</summary>
+        Keep,
+        /// <summary>Kept at the other path, answered with the new document's id as a bare number.</summary>
+        Id,
+        /// <summary>Kept at the other path, answered as a command response {id, code, message}.</summary>
+        Command,
+        /// <summary>A report asked for: the rows stored at the other path, the request itself not kept.</summary>
+        Rows,
+        /// <summary>The body's fields laid over the stored document of the body's id (a settings page, a release).</summary>
+        Merge,
+        /// <summary>The whole list sent (or the body's field Arg) replaces the list kept at the other path.</summary>
+        Replace,
+        /// <summary>The one document of the other path whose field Arg is the path's last number.</summary>
+        ByField,
+        /// <summary>A run: a row of the list at the other path, stamped as Arg says, answered {batchId, isSuccess, status}.</summary>
+        Run,
+        /// <summary>A run per entry of the body's list Arg, answered {"Data":[{"Id":...}]} (read case-sensitively).</summary>
+        RunEach,
+        /// <summary>A new API key (Arg: "key1" is apiKey1) kept in the tenant info, answered as the key's text.</summary>
+        NewKey
+    }
+
+    /// <summary>
+    /// Path rules, tried in order: the methods ("POST|PUT"), the path (a regular expression on the path
+    /// after "/api/", without case), the path it is kept or read at (with $1 from the match), and what
+    /// it does. Run stamps are "field=now" (the time), "field=user" (the user's full name),
+    /// "field=@name" (the body's field) or "field=text".
+    /// </summary>
+    static readonly (string Method, Regex Path, string Store, Does Does, string? Arg)[] Shapes =
+    [
+        // Saves whose callers read the new id (Convert.ToInt32 / int.TryParse of the body).
+        ("POST", Rx("(Admissions/LeadApplications)/Post"), "$1", Does.Id, null),
+        ("PUT", Rx("(Admissions/(?:Lead|Program)Applications)/Put"), "$1", Does.Keep, null),
+        ("POST", Rx("(Admissions/ProgramApplications)/Post"), "$1", Does.Keep, null),
+        ("POST", Rx("(Admissions/LeadApplications/[0-9]+/Pages)"), "$1", Does.Id, null),
+        ("POST", Rx("(Admissions/TransferInstitutions)"), "$1", Does.Id, null),
+        ("POST", Rx("(Admissions/Applicants/[0-9]+/Exams)"), "$1", Does.Id, null),
+        ("POST", Rx("(Communications/EmailDefinitions)"), "$1", Does.Id, null),
+        ("POST", Rx("(DocumentManagement/DocumentDefinitions)"), "$1", Does.Id, null),
+        ("POST", Rx("(DocumentManagement/People/[0-9]+/Documents)"), "$1", Does.Id, null),
+        ("POST", Rx("(Academics/Programs)"), "$1", Does.Id, null),
+        // Saves whose callers read a command response.
+        ("POST|PUT", Rx("(Academics/CourseTemplates)"), "$1", Does.Command, null),
+        // Reports whose callers read a list of rows: only what is stored for them.
+        ("POST", Rx("(Academics/Students/IPEDSData)"), "$1", Does.Rows, null),
+        ("POST", Rx("(FinancialAid/ReportingTools/ProjectedCashFlowByFund)"), "$1", Does.Rows, null),
+        // One record read by another path than the one it is saved at.
+        ("GET", Rx("(Admissions/LeadApplications)/Institution/[0-9]+"), "$1", Does.ByField, "institutionId"),
+        ("GET", Rx("(Admissions/ProgramApplications)/0/Programs/[0-9]+"), "$1", Does.ByField, "programId"),
+        ("GET", Rx("(CareerServices/Graduates)/Student/[0-9]+"), "$1", Does.ByField, "studentId"),
+        ("GET", Rx("(StudentAccounts/StatementGenerationProcess/Summaries/[0-9]+)/Details"), "$1", Does.Keep, null),
+        ("GET", Rx("(SystemConfiguration)/Institutions/(Announcements|CalendarItems)"), "$1/$2", Does.Keep, null),
+        ("POST", Rx("(SystemConfiguration/Institutions)/ApplicantPortalOptions"), "$1", Does.Merge, null),
+        ("PUT", Rx("(Academics/Students/[0-9]+/Holds)"), "$1", Does.Merge, null),
+        // Lists saved whole: what is sent is the list kept.
+        ("PUT", Rx("(StudentAccounts/BusinessProcessConfigurations/[^/]+)"), "$1", Does.Replace, null),
+        ("POST", Rx("(DocumentManagement/Institutions/DocumentExtensions)"), "$1", Does.Replace, "documentExtensions"),
+        ("POST", Rx("(DocumentManagement/DocumentDefinitions/[0-9]+/Extensions)"), "$1", Does.Replace, "extensions"),
+        // Runs listed where their pages list them.
+        ("POST", Rx("(StudentAccounts/(?:RevenueRecognition|GeneralLedgerExport|StatementGeneration)Process)"), "$1/Summaries", Does.Run, "statusCode=N,dateStarted=now,fullName=user"),
+        ("POST", Rx("(StudentAccounts/Student9010Process)/QueueStudent9010BatchJob"), "$1", Does.Run, "batchStatusDate=now,createdByPersonName=user"),
+        ("POST", Rx("(Academics/FvtGeReports)/Report"), "$1", Does.Run, "dateCreated=now,reportType=@type"),
+        ("POST", Rx("(Academics/GraduationProcessing)/StartNew"), "$1", Does.RunEach, "items"),
+        ("POST", Rx("(Academics/AcademicStandingEvaluations)/StartNew"), "$1", Does.RunEach, "parameters"),
+        ("PUT", Rx("SystemConfiguration/Organization/GenerateApiKey"), "SystemConfiguration/Organization/TenantInfo", Does.NewKey, null),
+    ];
+
+    /// <summary>
+    /// Names the server builds from stored codes, per collection: the code field, the name field and
+    /// the name of each code (the resource keys the pages localize, as the details page names them).
+    /// </summary>
+    static readonly (Regex Collection, string Code, string Name, Dictionary<string, string> Names)[] CodeNames =
+    [
+        (Rx("StudentAccounts/BillingMethods"), "frequency", "frequencyName",
+            new() { ["P"] = "PROGRAM", ["T"] = "TERM", ["Y"] = "PAYMENT_PERIOD", ["A"] = "ACADEMIC_YEAR" }),
+        (Rx("StudentAccounts/BillingMethods"), "effectiveDate", "effectiveDateName",
+            new() { ["E"] = "DATE_ENROLLED", ["S"] = "START_DATE", ["C"] = "COURSE_SECTION_START", ["R"] = "DATE_REGISTERED" }),
+    ];
+
+    /// <summary>
+    /// Fields the server copies from a linked record, per collection: the id field, the field set, the
+    /// linked collection (path end) and its field. An id list kept as {"Data":[...]} joins every name.
+    /// </summary>
+    static readonly (Regex Collection, string Id, string Field, string Linked, string From)[] Links =
+    [
+        (Rx("Academics/Students/[0-9]+/Holds"), "holdReasonId", "holdProcesses", "/HoldReasons", "holdProcesses"),
+        (Rx("Academics/GraduationProcessing"), "campusIdString", "campusNames", "/Campuses", "name"),
+        (Rx("Academics/GraduationProcessing"), "programIdString", "programNames", "/Programs", "name"),
+        (Rx("Academics/GraduationProcessing"), "statusIdString", "statusNames", "/Statuses", "name"),
+    ];
+
+    partial void CallerShapes(StoreRequest request, ref IResult? answer)
+    {
+        foreach (var (method, pattern, store, does, arg) in Shapes)
+        {
+            if (!method.Split('|').Contains(request.Method, StringComparer.OrdinalIgnoreCase)) continue;
+            var match = pattern.Match(request.Path);
+            if (!match.Success) continue;
+            answer = Shape(request, match.Result(store), does, arg);
+            return;
+        }
+    }
+
+    IResult Shape(StoreRequest request, string store, Does does, string? arg)
+    {
+        var body = request.Body;
+        switch (does)
+        {
+            case Does.Keep:
+                return request.IsGet ? GetStored(store) : WriteStored(store, body, request.IsPost);
+            case Does.Id:
+            {
+                var doc = AddOrReplace(Collection(store), AsDocument(body), null);
+                return Json(JsonValue.Create(GetId(doc))!);
+            }
+            case Does.Command:
+            {
+                var doc = AddOrReplace(Collection(store), AsDocument(body), null);
+                return Json(new JsonObject { ["id"] = GetId(doc), ["code"] = StatusCodes.Status200OK, ["message"] = null });
+            }
+            case Does.Rows:
+                return ListResult(store, _nodes.GetValueOrDefault(store) as JsonArray ?? []);
+            case Does.Merge:
+            {
+                var sent = AsDocument(body);
+                var doc = Find(store, GetId(sent) ?? 0);
+                if (doc == null) return Json(AddOrReplace(Collection(store), (JsonObject)sent.DeepClone(), null));
+                foreach (var (name, value) in sent)
+                {
+                    var key = doc.FirstOrDefault(p => string.Equals(p.Key, name, StringComparison.OrdinalIgnoreCase)).Key ?? name;
+                    doc[key] = value?.DeepClone();
+                }
+                return Json(doc);
+            }
+            case Does.Replace:
+            {
+                var list = (arg == null ? body : body is JsonObject wrapper ? Field(wrapper, arg) : null) as JsonArray ?? [];
+                var kept = new JsonArray();
+                foreach (var item in list.OfType<JsonObject>())
+                    AddOrReplace(kept, (JsonObject)item.DeepClone(), null);
+                _nodes[store] = kept;
+                return ListResult(store, kept);
+            }
+            case Does.ByField:
+            {
+                var value = request.Path[(request.Path.LastIndexOf('/') + 1)..];
+                var docs = (_nodes.GetValueOrDefault(store) as JsonArray)?.OfType<JsonObject>().ToList() ?? [];
+                // A record that names none is the one of the caller's own (only) institution.
+                var doc = docs.FirstOrDefault(d => Field(d, arg!)?.ToString() == value)
+                    ?? docs.FirstOrDefault(d => Field(d, arg!) == null);
+                var found = (JsonObject?)doc?.DeepClone() ?? new JsonObject();
+                if (found.Count > 0) ServerFields(store, found);
+                return Json(found);
+            }
+            case Does.Run:
+            {
+                var run = AddOrReplace(Collection(store), Stamped(AsDocument(body), arg!), null);
+                return Json(new JsonObject { ["batchId"] = GetId(run), ["isSuccess"] = true, ["status"] = Field(run, "statusCode")?.DeepClone() });
+            }
+            case Does.RunEach:
+            {
+                var runs = new JsonArray();
+                foreach (var item in (body is JsonObject wrapper ? Field(wrapper, arg!) as JsonArray : null)?.OfType<JsonObject>() ?? [])
+                    runs.Add(new JsonObject { ["Id"] = GetId(AddOrReplace(Collection(store), (JsonObject)item.DeepClone(), null)) });
+                return Json(new JsonObject { ["Data"] = runs });
+            }
+            case Does.NewKey:
+            {
+                var key = Convert.ToHexString(System.Security.Cryptography.RandomNumberGenerator.GetBytes(32)).ToLowerInvariant();
+                if (_nodes.GetValueOrDefault(store) is not JsonObject tenant) _nodes[store] = tenant = new JsonObject();
+                var keyId = body is JsonObject keyRequest ? Field(keyRequest, "keyId")?.ToString() : null;
+                tenant[keyId == "key2" ? "apiKey2" : "apiKey1"] = key;
+                return Results.Text(key);
+            }
+        }
+        return Results.NotFound();
+    }
+
+    /// <summary>The run as the server keeps it: what was posted with the stamps of its rule.</summary>
+    JsonObject Stamped(JsonObject run, string stamps)
+    {
+        foreach (var stamp in stamps.Split(','))
+        {
+            var (name, source) = (stamp[..stamp.IndexOf('=')], stamp[(stamp.IndexOf('=') + 1)..]);
+            run[name] = source switch
+            {
+                "now" => DateTimeOffset.Now,
+                "user" => (_nodes.GetValueOrDefault("SystemConfiguration/UserProfile") as JsonObject) is { } profile ? Field(profile, "fullName")?.DeepClone() : null,
+                _ when source.StartsWith('@') => Field(run, source[1..])?.DeepClone(),
+                _ => source
+            };
+        }
+        return run;
+    }
+
+    partial void CallerShapesFields(string collection, JsonObject row)
+    {
+        foreach (var (pattern, code, name, names) in CodeNames)
+            if (pattern.IsMatch(collection) && Field(row, code)?.ToString() is { } value && names.TryGetValue(value, out var key))
+                row[name] = key;
+
+        foreach (var (pattern, id, field, linked, from) in Links)
+        {
+            if (!pattern.IsMatch(collection) || Field(row, field) != null || Field(row, id) is not { } ids) continue;
+            var joined = (ids is JsonValue v && v.TryGetValue(out string? text) && text.StartsWith('{') ? IdList(text) : [ids.ToString()])
+                .Select(i => LinkedField(linked, i, from)).Where(n => n != null).ToList();
+            if (joined.Count > 0) row[field] = string.Join(", ", joined);
+        }
+
+        // A name joined from an id stored with the row: holdReasonId names a HoldReasons record.
+        foreach (var (key, value) in row.ToList())
+        {
+            if (!key.EndsWith("Id", StringComparison.OrdinalIgnoreCase) || key.Length <= 2 || value is not JsonValue) continue;
+            var stem = key[..^2];
+            if (Field(row, stem + "Name") != null) continue;
+            var plural = char.ToUpperInvariant(stem[0]) + stem[1..];
+            var name = new[] { plural + "s", plural + "es", plural.EndsWith('y') ? plural[..^1] + "ies" : null }
+                .Where(p => p != null).Select(p => NameOf("/" + p, value)).FirstOrDefault(n => n != null);
+            if (name != null) row[stem + "Name"] = name;
+        }
+    }
+
+    /// <summary>The ids of a list kept as JSON text {"Data":[1,2]}.</summary>
+    static string[] IdList(string text)
+    {
+        try
+        {
+            return (JsonNode.Parse(text) as JsonObject)?["Data"] is JsonArray data ? data.Select(d => d?.ToString() ?? "").ToArray() : [];
+        }
+        catch (JsonException)
+        {
+            return [];
+        }
+    }
+
+    /// <summary>A field of the record with this id in a stored collection whose path ends so.</summary>
+    string? LinkedField(string collectionEnd, string id, string field) =>
+        long.TryParse(id, out var n)
+            ? _nodes.Where(c => c.Key.EndsWith(collectionEnd, StringComparison.OrdinalIgnoreCase))
+                .SelectMany(c => c.Value as JsonArray ?? []).OfType<JsonObject>()
+                .Where(d => GetId(d) == n).Select(d => Field(d, field)?.ToString()).FirstOrDefault(f => f != null)
+            : null;
+
+    static Regex Rx(string pattern) => new("^" + pattern + "$", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
+}
