@@ -1,5 +1,4 @@
 // Stand-in for the SIS back-end web APIs: answers in the shape their callers read, and lists that show what another call saved.
-using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 
@@ -26,7 +25,7 @@ public partial class JsonStore
         ByField,
         /// <summary>A run: a row of the list at the other path, stamped as Arg says, answered {batchId, isSuccess, status}.</summary>
         Run,
-        /// <summary>A run per entry of the body's list Arg, answered {"Data":[{"Id":...}]} (read case-sensitively).</summary>
+        /// <summary>A run per entry of the body's list named in Arg (before ":", then its stamps), answered {"Data":[{"Id":...}]} (read case-sensitively).</summary>
         RunEach,
         /// <summary>A new API key (Arg: "key1" is apiKey1) kept in the tenant info, answered as the key's text.</summary>
         NewKey
@@ -72,7 +71,7 @@ public partial class JsonStore
         ("POST", Rx("(StudentAccounts/(?:RevenueRecognition|GeneralLedgerExport|StatementGeneration)Process)"), "$1/Summaries", Does.Run, "statusCode=N,dateStarted=now,fullName=user"),
         ("POST", Rx("(StudentAccounts/Student9010Process)/QueueStudent9010BatchJob"), "$1", Does.Run, "batchStatusDate=now,createdByPersonName=user"),
         ("POST", Rx("(Academics/FvtGeReports)/Report"), "$1", Does.Run, "dateCreated=now,reportType=@type"),
-        ("POST", Rx("(Academics/GraduationProcessing)/StartNew"), "$1", Does.RunEach, "items"),
+        ("POST", Rx("(Academics/GraduationProcessing)/StartNew"), "$1", Does.RunEach, "items:evaluationDate=now,startedByPersonName=user"),
         ("POST", Rx("(Academics/AcademicStandingEvaluations)/StartNew"), "$1", Does.RunEach, "parameters"),
         ("PUT", Rx("SystemConfiguration/Organization/GenerateApiKey"), "SystemConfiguration/Organization/TenantInfo", Does.NewKey, null),
     ];
@@ -91,14 +90,11 @@ public partial class JsonStore
 
     /// <summary>
     /// Fields the server copies from a linked record, per collection: the id field, the field set, the
-    /// linked collection (path end) and its field. An id list kept as {"Data":[...]} joins every name.
+    /// linked collection (path end) and its field.
     /// </summary>
     static readonly (Regex Collection, string Id, string Field, string Linked, string From)[] Links =
     [
         (Rx("Academics/Students/[0-9]+/Holds"), "holdReasonId", "holdProcesses", "/HoldReasons", "holdProcesses"),
-        (Rx("Academics/GraduationProcessing"), "campusIdString", "campusNames", "/Campuses", "name"),
-        (Rx("Academics/GraduationProcessing"), "programIdString", "programNames", "/Programs", "name"),
-        (Rx("Academics/GraduationProcessing"), "statusIdString", "statusNames", "/Statuses", "name"),
     ];
 
     partial void CallerShapes(StoreRequest request, ref IResult? answer)
@@ -172,8 +168,9 @@ public partial class JsonStore
             case Does.RunEach:
             {
                 var runs = new JsonArray();
-                foreach (var item in (body is JsonObject wrapper ? Field(wrapper, arg!) as JsonArray : null)?.OfType<JsonObject>() ?? [])
-                    runs.Add(new JsonObject { ["Id"] = GetId(AddOrReplace(Collection(store), (JsonObject)item.DeepClone(), null)) });
+                var (list, stamps) = arg!.Contains(':') ? (arg[..arg.IndexOf(':')], arg[(arg.IndexOf(':') + 1)..]) : (arg, "");
+                foreach (var item in (body is JsonObject wrapper ? Field(wrapper, list) as JsonArray : null)?.OfType<JsonObject>() ?? [])
+                    runs.Add(new JsonObject { ["Id"] = GetId(AddOrReplace(Collection(store), Stamped((JsonObject)item.DeepClone(), stamps), null)) });
                 return Json(new JsonObject { ["Data"] = runs });
             }
             case Does.NewKey:
@@ -191,7 +188,7 @@ public partial class JsonStore
     /// <summary>The run as the server keeps it: what was posted with the stamps of its rule.</summary>
     JsonObject Stamped(JsonObject run, string stamps)
     {
-        foreach (var stamp in stamps.Split(','))
+        foreach (var stamp in stamps.Split(',', StringSplitOptions.RemoveEmptyEntries))
         {
             var (name, source) = (stamp[..stamp.IndexOf('=')], stamp[(stamp.IndexOf('=') + 1)..]);
             run[name] = source switch
@@ -212,12 +209,8 @@ public partial class JsonStore
                 row[name] = key;
 
         foreach (var (pattern, id, field, linked, from) in Links)
-        {
-            if (!pattern.IsMatch(collection) || Field(row, field) != null || Field(row, id) is not { } ids) continue;
-            var joined = (ids is JsonValue v && v.TryGetValue(out string? text) && text.StartsWith('{') ? IdList(text) : [ids.ToString()])
-                .Select(i => LinkedField(linked, i, from)).Where(n => n != null).ToList();
-            if (joined.Count > 0) row[field] = string.Join(", ", joined);
-        }
+            if (pattern.IsMatch(collection) && Field(row, field) == null && LinkedField(linked, Field(row, id)?.ToString(), from) is { } linkedValue)
+                row[field] = linkedValue;
 
         // A name joined from an id stored with the row: holdReasonId names a HoldReasons record.
         foreach (var (key, value) in row.ToList())
@@ -232,21 +225,8 @@ public partial class JsonStore
         }
     }
 
-    /// <summary>The ids of a list kept as JSON text {"Data":[1,2]}.</summary>
-    static string[] IdList(string text)
-    {
-        try
-        {
-            return (JsonNode.Parse(text) as JsonObject)?["Data"] is JsonArray data ? data.Select(d => d?.ToString() ?? "").ToArray() : [];
-        }
-        catch (JsonException)
-        {
-            return [];
-        }
-    }
-
     /// <summary>A field of the record with this id in a stored collection whose path ends so.</summary>
-    string? LinkedField(string collectionEnd, string id, string field) =>
+    string? LinkedField(string collectionEnd, string? id, string field) =>
         long.TryParse(id, out var n)
             ? _nodes.Where(c => c.Key.EndsWith(collectionEnd, StringComparison.OrdinalIgnoreCase))
                 .SelectMany(c => c.Value as JsonArray ?? []).OfType<JsonObject>()
