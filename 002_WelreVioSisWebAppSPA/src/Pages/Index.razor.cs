@@ -34,6 +34,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages
         [Inject] private IUserProfileService? _userProfileService { get; set; }
         [Inject] private NavigationManager? _navigationManager { get; set; }
         [Inject] private IHttpClientFactory _httpClientFactory { get; set; }
+        [Inject] private IInstitutionsService? _institutionsService { get; set; }
 
         private bool? _servicesOnLine { get; set; } = null;
         IEnumerable<AppointmentDto> _appointments = new List<AppointmentDto>();
@@ -120,6 +121,10 @@ namespace WelreVio.Sis.WebApp.SPA.Pages
 
                 preferenceResult = await _userProfileService.GetPreferenceSwitchAsync("dashboard.showProfile");
                 _showProfile = preferenceResult;
+
+                // The school calendar tile shows the institution's calendar items as all-day entries.
+                _appointments = (await _institutionsService!.GetCalendarItemsAsync() ?? new())
+                    .Select(c => new AppointmentDto { Id = c.Id, Title = c.Name ?? "", Start = c.StartDate, End = c.EndDate, IsAllDay = true }).ToList();
 
                 // Restore saved tile layout after setup completes
                 await RestoreSavedTileState();

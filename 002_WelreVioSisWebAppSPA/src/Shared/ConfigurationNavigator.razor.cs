@@ -445,8 +445,8 @@ namespace WelreVio.Sis.WebApp.SPA.Shared
                     _selectedItemType = Type.GetType(_selectedMenuItem.ListType)!;
 
                     // An id of -1 or an absent id means the list view. Any other value, including
-                    // 0, switches to the detail component type.
-                    if (id.GetValueOrDefault(-1) != -1)
+                    // 0, switches to the detail component type, where the entry names one.
+                    if (id.GetValueOrDefault(-1) != -1 && !string.IsNullOrEmpty(_selectedMenuItem.DetailType))
                     {
                         _selectedItemType = Type.GetType(_selectedMenuItem.DetailType!)!;
 

@@ -75,8 +75,8 @@ public class WorkflowDetails : ComponentBase
             _entity = await _workflowService.GetAsync(id);
             buttonName = "Update";
             // Fills the object combo for an existing workflow, since its module change event never
-            // fires on load.
-            _workflowEntities = descriptorDictionary.GetValueOrDefault(_entity.ModuleNameDisplay);
+            // fires on load; an id that is not stored comes back without a module and no list.
+            _workflowEntities = descriptorDictionary.GetValueOrDefault(_entity.ModuleNameDisplay ?? "");
         }
     }
 

@@ -807,7 +807,8 @@ namespace WelreVio.Sis.Academics.Components.Scheduling
                     }
                     // The default institution id is read from browser session storage through JS
                     // interop. When it parses as an integer, the institution's portal settings set
-                    // the starting registration option. Registration not allowed gives option 3.
+                    // the starting registration option; id 0 (no institution) gives no institution
+                    // and keeps option 1. Registration not allowed gives option 3.
                     // Registration that must be reviewed gives option 2. Otherwise option 1 is
                     // kept.
                     string tenantIdString = await JSRuntime.InvokeAsync<string>("getUserSessionSetting", "default-institution");
@@ -816,12 +817,12 @@ namespace WelreVio.Sis.Academics.Components.Scheduling
                     {
                         InstitutionModel tenant = await _institutionsService.GetAsync(tenantId);
 
-                        if (!tenant.StudentPortalAllowStudentRegistration)
+                        if (tenant?.StudentPortalAllowStudentRegistration == false)
                         {
                             _entity.PortalRegistrationOptionId = 3;
                         }
                         
-                        else if (tenant.StudentPortalRegistrationMustBeReviewed)
+                        else if (tenant?.StudentPortalRegistrationMustBeReviewed == true)
                         {
                             _entity.PortalRegistrationOptionId = 2;
                         }

@@ -13,6 +13,8 @@ public class UserProfileModel
 
     public string? FirstName { get; set; }
 
+    public string? LastName { get; set; }
+
     public string? FullName { get; set; }
 
     public string? EmailAddress { get; set; }

@@ -96,9 +96,9 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students
 
         protected override async Task OnParametersSetAsync()
         {
-            // The student id comes from the route value "studentId" first, then "id"; either must
-            // hold an int or the cast throws.
-            if (Body.Target is Microsoft.AspNetCore.Components.RouteView rv && rv.RouteData.RouteValues?.TryGetValue("studentId", out var idStudent) == true)
+            // The student id comes from the route value "studentId" first, then "id"; a null value
+            // (no id in the route) is passed over, any other must hold an int or the cast throws.
+            if (Body.Target is Microsoft.AspNetCore.Components.RouteView rv && rv.RouteData.RouteValues?.TryGetValue("studentId", out var idStudent) == true && idStudent is not null)
             { _studentId = (int)idStudent; }
             else if (Body.Target is Microsoft.AspNetCore.Components.RouteView rv2 && rv2.RouteData.RouteValues?.TryGetValue("id", out var id) == true && id is not null)
             { _studentId = (int)id; }

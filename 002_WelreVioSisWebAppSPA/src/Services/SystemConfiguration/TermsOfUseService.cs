@@ -42,4 +42,9 @@ public class TermsOfUseService :
         // An update uses PUT on the collection route, and the item itself must carry its id.
         return await HttpClient.PutAsJsonAsync($"Institutions/TermsOfUse", item);
     }
+
+    public override async Task<HttpResponseMessage> DeleteAsync(int id)
+    {
+        return await HttpClient.DeleteAsync($"Institutions/TermsOfUse/{id}");
+    }
 }

@@ -21,6 +21,10 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.InstitutionalReports.Sevis;
 [Route("/instreports/sevis/batches/{batchId:int}/{itemId:int}")]
 public class SevisReportingItemDetail : ComponentBase
 {
+    [Parameter]
+    public int BatchId { get; set; }
+    [Parameter]
+    public int ItemId { get; set; }
     [CascadingParameter]
     public NotificationComponent notifier { get; set; }
     [Inject]

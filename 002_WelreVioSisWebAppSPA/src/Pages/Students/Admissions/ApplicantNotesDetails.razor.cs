@@ -173,7 +173,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Admissions {
                         __builder4.AddComponentParameter(27, "LabelText", (
 #nullable restore
 #line 172 "Z:\Projects\obveno\sis-blazor-template\WelreVio.WebApp\WebApp.SPA\Pages\Students\Admissions\ApplicantNotesDetails.razor"
-                                                 _loc["TITLE"]
+                                                 _loc["TITLE"].Value
 
 #line default
 #line hidden
@@ -194,7 +194,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Admissions {
                         __builder4.AddComponentParameter(31, "LabelText", (
 #nullable restore
 #line 173 "Z:\Projects\obveno\sis-blazor-template\WelreVio.WebApp\WebApp.SPA\Pages\Students\Admissions\ApplicantNotesDetails.razor"
-                                                           _loc["DESCRIPTION"]
+                                                           _loc["DESCRIPTION"].Value
 
 #line default
 #line hidden
@@ -237,7 +237,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Admissions {
                             __builder5.AddComponentParameter(39, "Name", (
 #nullable restore
 #line 176 "Z:\Projects\obveno\sis-blazor-template\WelreVio.WebApp\WebApp.SPA\Pages\Students\Admissions\ApplicantNotesDetails.razor"
-                                                                                             _loc["STATUS"]
+                                                                                             _loc["STATUS"].Value
 
 #line default
 #line hidden

@@ -69,10 +69,10 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Common
 
             // Each link advances the sequence by 20 so its four frames (li, NavLink, href,
             // content) stay unique and in ascending order; spacing under 4 would collide.
-            AddReportLink(builder, 10, "/studentreports/reportselection/StudentSummary/Student Summary Report", "Student Summary Report");
+            AddReportLink(builder, 10, "/studentreports/reportselection/Custom/Students/StudentSummary/Student Summary Report", "Student Summary Report");
             builder.AddMarkupContent(20, "\n                        ");
 
-            AddReportLink(builder, 30, "/studentreports/reportselection/StudentStatusChanges/Status Changes Report", "Status Changes Report");
+            AddReportLink(builder, 30, "/studentreports/reportselection/Custom/Students/StudentStatusChanges/Status Changes Report", "Status Changes Report");
             builder.AddMarkupContent(40, "\n                        ");
 
             // Only this link text is localized; the other two are fixed English strings.

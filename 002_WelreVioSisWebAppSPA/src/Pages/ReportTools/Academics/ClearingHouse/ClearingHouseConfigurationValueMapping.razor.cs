@@ -280,6 +280,8 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.ClearingHouse
 
         protected override async Task OnInitializedAsync()
             {
+            // The keys are set up before the lists load, so the first render finds every mapping.
+            dictValueMapping = SetUpValueMappingDictionary();
             await InitializeLists();
         }
         public async Task InitializeLists()
