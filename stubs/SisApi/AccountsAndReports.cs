@@ -66,14 +66,14 @@ public partial class JsonStore
             stored.Add(saved);
             answer = Json(saved);
         }
+        else if (request.IsGet && path.Equals("SystemConfiguration/Campuses/ReportingInfo1098T", StringComparison.OrdinalIgnoreCase))
+            // The 1098-T filer codes (TCC and taxpayer id) that the stored campuses carry.
+            answer = Json(new JsonArray(Docs("SystemConfiguration/Campuses")
+                .Select(c => (JsonNode)new JsonObject { ["tccNumber"] = Field(c, "tccNumber")?.DeepClone(), ["taxpayerId"] = Field(c, "taxpayerId")?.DeepClone() }).ToArray()));
         else if (request.IsGet && path.Equals("Admissions/Applicants/SummaryReportData", StringComparison.OrdinalIgnoreCase))
             answer = Json(new JsonArray(Docs("Admissions/Applicants")
                 .GroupBy(a => Field(a, "statusName")?.ToString() ?? NameOf("/Statuses", Field(a, "statusId")) ?? "")
                 .Select(g => (JsonNode)new JsonObject { ["statusName"] = g.Key, ["depositName"] = null, ["appCount"] = g.Count() }).ToArray()));
-    }
-
-    partial void AccountsAndReportsFields(string collection, JsonObject row)
-    {
     }
 
     IEnumerable<JsonObject> Docs(string collection) => (_nodes.GetValueOrDefault(collection) as JsonArray)?.OfType<JsonObject>() ?? [];
