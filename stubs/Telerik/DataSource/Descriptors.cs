@@ -1,9 +1,13 @@
 // Stands in for the Telerik UI for Blazor product: the data-source descriptors (filter, sort, group) the app builds and reads.
 using System.Collections.ObjectModel;
+using System.Text.Json.Serialization;
 
 namespace Telerik.DataSource
 {
-    /// <summary>Any filter: a single <see cref="FilterDescriptor"/> or a <see cref="CompositeFilterDescriptor"/>.</summary>
+    /// <summary>Any filter: a single <see cref="FilterDescriptor"/> or a <see cref="CompositeFilterDescriptor"/>; sent as JSON with its kind, so a grid read carries its filters.</summary>
+    [JsonPolymorphic]
+    [JsonDerivedType(typeof(FilterDescriptor), "filter")]
+    [JsonDerivedType(typeof(CompositeFilterDescriptor), "composite")]
     public interface IFilterDescriptor
     {
     }
@@ -42,7 +46,8 @@ namespace Telerik.DataSource
         }
 
         public string Member { get; set; }
-        public Type MemberType { get; set; }
+        // A Type cannot be written as JSON; the server takes the member's type from its own rows.
+        [JsonIgnore] public Type MemberType { get; set; }
         public FilterOperator Operator { get; set; }
         public object Value { get; set; }
     }
@@ -75,7 +80,7 @@ namespace Telerik.DataSource
 
     public class GroupDescriptor : SortDescriptor
     {
-        public Type MemberType { get; set; }
+        [JsonIgnore] public Type MemberType { get; set; }
     }
 
     /// <summary>One group of rows: its key, its rows (or subgroups) and their sums.</summary>

@@ -52,7 +52,7 @@ namespace Telerik.Windows.Documents.Spreadsheet.Model
     {
         private readonly Dictionary<string, CellStyle> _styles = new Dictionary<string, CellStyle>(StringComparer.Ordinal);
 
-        public CellStyle Add(string name, CellStyleCategory category)
+        public CellStyle Add(string name, CellStyleCategory category = CellStyleCategory.Custom)
         {
             var style = new CellStyle(name, category);
             _styles[name] = style;

@@ -25,8 +25,6 @@ using Telerik.Blazor.Components.Grid.Toolbar.ComplexCommandButton;
 using Telerik.Blazor.Components.Grid.Toolbar.SearchBox;
 using Telerik.Blazor.Components.Grid.Toolbar.SearchBox.CustomizableSearch;
 using Telerik.Blazor.Components.Grid.Toolbar.SearchBox.FieldsSelectionMenu;
-using Telerik.Blazor.Components.GridColumn.ComparisonOptions;
-using Telerik.Blazor.Components.GridColumn.ComplexFilter.MultiSelect;
 using Telerik.Blazor.GridState;
 using Telerik.Blazor.Model.Grid;
 using Telerik.DataSource;
