@@ -4,9 +4,10 @@ using System.Text.Json.Serialization;
 
 namespace Telerik.DataSource
 {
-    /// <summary>Any filter: a single <see cref="FilterDescriptor"/> or a <see cref="CompositeFilterDescriptor"/>, sent to the APIs with its own fields.</summary>
-    [JsonDerivedType(typeof(FilterDescriptor))]
-    [JsonDerivedType(typeof(CompositeFilterDescriptor))]
+    /// <summary>Any filter: a single <see cref="FilterDescriptor"/> or a <see cref="CompositeFilterDescriptor"/>; sent as JSON with its kind, so a grid read carries its filters.</summary>
+    [JsonPolymorphic]
+    [JsonDerivedType(typeof(FilterDescriptor), "filter")]
+    [JsonDerivedType(typeof(CompositeFilterDescriptor), "composite")]
     public interface IFilterDescriptor
     {
     }
@@ -45,6 +46,7 @@ namespace Telerik.DataSource
         }
 
         public string Member { get; set; }
+        // A Type cannot be written as JSON; the server takes the member's type from its own rows.
         [JsonIgnore] public Type MemberType { get; set; }
         public FilterOperator Operator { get; set; }
         public object Value { get; set; }
