@@ -19,9 +19,21 @@ public class ApplicantEditModel
 
     public string? FullName { get; set; }
 
+    public string? PreferredName { get; set; }
+
+    public DateTime? BirthDate { get; set; }
+
     public string? PersonalEmailAddress { get; set; }
 
     public string? PhoneNumber { get; set; }
+
+    public string? Address { get; set; }
+
+    public string? City { get; set; }
+
+    public string? State { get; set; }
+
+    public string? Zip { get; set; }
 
     public string? AuthToken { get; set; }
 

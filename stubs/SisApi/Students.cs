@@ -1,0 +1,227 @@
+// Stand-in for the SIS back-end web APIs: a new student as one record under every path that reads it.
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+
+namespace SisApi;
+
+/// <summary>
+/// A new applicant (POST Admissions/Applicants) is the student: one document in Academics/Students
+/// (id = student id) with its person in SystemConfiguration/People (id = person id) and the posted
+/// applicant in Admissions/Applicants (id = student id). The other paths that read a student answer
+/// from that one document; a person edit is copied into the students of that person.
+/// </summary>
+public partial class JsonStore
+{
+    const string StudentRecords = "Academics/Students";
+    const string PersonRecords = "SystemConfiguration/People";
+    const string ApplicantRecords = "Admissions/Applicants";
+
+    /// <summary>Student field, and the field of the posted applicant or saved person it is copied from (when sent).</summary>
+    static readonly (string Student, string From)[] StudentFromPerson =
+    [
+        ("firstName", "firstName"), ("lastName", "lastName"), ("emailAddress", "personalEmailAddress"),
+        ("phoneNumber", "phoneNumber"), ("campusId", "campusId"), ("statusId", "statusId"), ("programId", "programId"),
+        ("advisorId", "advisorId"), ("countryId", "countryId"), ("institutionId", "institutionId"),
+        ("studentIdentifier", "studentIdentifier")
+    ];
+
+    /// <summary>Person fields taken from the posted applicant.</summary>
+    static readonly string[] PersonFromApplicant = ["firstName", "lastName", "preferredName", "birthDate", "personalEmailAddress", "phoneNumber"];
+
+    /// <summary>Names the server joins into rows it sends: row collection, field, id field, settings collection, its field.</summary>
+    static readonly (string Rows, string Field, string IdField, string Source, string SourceField)[] StudentJoins =
+    [
+        (StudentRecords, "campusName", "campusId", "Campuses", "name"),
+        (StudentRecords, "programName", "programId", "Programs", "name"),
+        (StudentRecords, "statusName", "statusId", "Statuses", "name"),
+        (StudentRecords, "statusTypeId", "statusId", "Statuses", "statusTypeId"),
+        (ApplicantRecords, "campus", "campusId", "Campuses", "name"),
+        (ApplicantRecords, "program", "programId", "Programs", "name"),
+        (ApplicantRecords, "status", "statusId", "Statuses", "name")
+    ];
+
+    /// <summary>Lists whose rows carry the full name the server builds from the first and last name.</summary>
+    static readonly string[] FullNameRows = [ApplicantRecords, "Admissions/Leads"];
+
+    /// <summary>Reads of one student answered from its record, with what is stored at the path itself (the account balance).</summary>
+    static readonly Regex StudentRead = new(@"^(Academics/Students/(?<id>[0-9]+)/(summary|Details)|StudentAccounts/Students/(?<id>[0-9]+))$", RegexOptions.IgnoreCase);
+    static readonly Regex StudentList = new(@"^Academics/Students/(?<ids>[0-9,]+)/List$", RegexOptions.IgnoreCase);
+    static readonly Regex StudentTop = new(@"^Academics/Students/Top/(?<amount>[0-9]+)$", RegexOptions.IgnoreCase);
+    static readonly Regex RecentStudent = new(@"^Academics/Students/Recent/(?<id>[0-9]+)/[0-9]+$", RegexOptions.IgnoreCase);
+    static readonly Regex PersonPut = new(@"^SystemConfiguration/People(/(?<id>[0-9]+))?$", RegexOptions.IgnoreCase);
+    static readonly Regex PersonAddresses = new(@"^SystemConfiguration/People/[0-9]+/Addresses$", RegexOptions.IgnoreCase);
+
+    partial void Students(StoreRequest request, ref IResult? answer)
+    {
+        var path = request.Path;
+        var body = request.Body as JsonObject;
+        if (request.IsPost && path.Equals(ApplicantRecords, StringComparison.OrdinalIgnoreCase) && body != null)
+            answer = Json(AddStudent(body));
+        else if (request.IsPut && path.Equals(ApplicantRecords, StringComparison.OrdinalIgnoreCase) && body != null
+            && Find(StudentRecords, GetId(body) ?? 0) is { } applicantStudent)
+        {
+            // An applicant edit is the student's edit too.
+            var applicant = AddOrReplace(Collection(ApplicantRecords), (JsonObject)body.DeepClone(), GetId(body));
+            CopyInto(applicantStudent, applicant);
+            answer = Json(applicant);
+        }
+        else if (request.IsGet && StudentRead.Match(path) is { Success: true } read
+            && Find(StudentRecords, long.Parse(read.Groups["id"].Value)) is { } student)
+        {
+            var doc = (JsonObject)student.DeepClone();
+            ServerFields(StudentRecords, doc);
+            var own = _nodes.GetValueOrDefault(path) as JsonObject
+                ?? (TrySplitId(path, out var collection, out var id) ? Find(collection, id) : null);
+            foreach (var (name, value) in own ?? [])
+                doc[name] = value?.DeepClone();
+            answer = Json(doc);
+        }
+        else if (request.IsGet && StudentList.Match(path) is { Success: true } list)
+        {
+            var ids = list.Groups["ids"].Value.Split(',', StringSplitOptions.RemoveEmptyEntries).Select(long.Parse).ToHashSet();
+            answer = Json(StudentRows(s => ids.Contains(GetId(s) ?? 0)));
+        }
+        else if (request.IsGet && StudentTop.Match(path) is { Success: true } top)
+        {
+            var text = request.Query?["searchText"].ToString() ?? "";
+            var rows = StudentRows(s => string.IsNullOrWhiteSpace(text) || Matches(s, text, "firstName", "lastName", "name", "studentIdentifier", "emailAddress"));
+            answer = Json(new JsonArray(rows.Take(int.Parse(top.Groups["amount"].Value)).Select(r => r!.DeepClone()).ToArray()));
+        }
+        else if (request.IsPost && path.Equals("Academics/Students/Search", StringComparison.OrdinalIgnoreCase))
+        {
+            // Every field of the request is matched against the student's field of that name (the
+            // first and last name also against the full name).
+            var search = body ?? [];
+            answer = Json(StudentRows(s =>
+                Matches(s, Field(search, "firstName")?.ToString(), "firstName", "name")
+                || Matches(s, Field(search, "lastName")?.ToString(), "lastName", "name")
+                || Matches(s, Field(search, "studentIdentifier")?.ToString(), "studentIdentifier")
+                || Matches(s, Field(search, "emailAddress")?.ToString(), "emailAddress")));
+        }
+        else if (request.IsPut && RecentStudent.Match(path) is { Success: true } recent)
+        {
+            // The student opened last comes first in Students/Recent.
+            var recents = Collection("Academics/Students/Recent");
+            var studentId = long.Parse(recent.Groups["id"].Value);
+            foreach (var seen in recents.OfType<JsonObject>().Where(r => GetId(r) == studentId).ToList())
+                recents.Remove(seen);
+            recents.Insert(0, new JsonObject { ["id"] = studentId });
+            answer = Results.Ok();
+        }
+        else if (request.IsGet && path.Equals("Academics/Students/Recent", StringComparison.OrdinalIgnoreCase))
+        {
+            var order = Collection(path).OfType<JsonObject>().Select(r => GetId(r)).ToList();
+            answer = Json(new JsonArray(StudentRows(s => order.Contains(GetId(s))).OfType<JsonObject>()
+                .OrderBy(s => order.IndexOf(GetId(s))).Select(s => (JsonNode)s.DeepClone()).ToArray()));
+        }
+        else if (request.IsPost && path.Equals("Academics/ReportingTools/Students/Query", StringComparison.OrdinalIgnoreCase)
+            && request.Query?["summaryDataOnly"].ToString() != "true")
+        {
+            var rows = StudentRows(_ => true);
+            answer = Json(new JsonObject { ["currentPageData"] = rows, ["totalItemCount"] = rows.Count });
+        }
+        else if (request.IsPut && PersonPut.Match(path) is { Success: true } personPut && body != null)
+        {
+            // People is saved as { people: [...] }, People/5 as { model: {...}, modifiedBy }.
+            var people = Field(body, "people") as JsonArray
+                ?? (Field(body, "model") is JsonObject model ? new JsonArray(model.DeepClone()) : null);
+            if (people == null) return;
+            var saved = new JsonArray();
+            foreach (var person in people.OfType<JsonObject>())
+            {
+                var id = personPut.Groups["id"].Success ? long.Parse(personPut.Groups["id"].Value) : GetId(person);
+                var stored = SavePerson((JsonObject)person.DeepClone(), id);
+                foreach (var personStudent in Collection(StudentRecords).OfType<JsonObject>()
+                    .Where(s => Field(s, "personId")?.ToString() == GetId(stored).ToString()))
+                    CopyInto(personStudent, stored);
+                saved.Add(stored.DeepClone());
+            }
+            answer = Json(personPut.Groups["id"].Success ? saved[0]! : saved);
+        }
+        else if (request.IsPut && PersonAddresses.IsMatch(path) && body != null && Field(body, "values") is JsonArray addresses)
+        {
+            // People/5/Addresses is saved as { values: [...] }, the person's addresses at once, and read back as that list.
+            var saved = new JsonArray();
+            foreach (var address in addresses.OfType<JsonObject>())
+                AddOrReplace(saved, (JsonObject)address.DeepClone(), null);
+            _nodes[path] = saved;
+            answer = Json(saved);
+        }
+    }
+
+    partial void StudentFields(string collection, JsonObject row)
+    {
+        foreach (var join in StudentJoins.Where(j => j.Rows.Equals(collection, StringComparison.OrdinalIgnoreCase)))
+        {
+            if (Field(row, join.Field) == null && StoredById(join.Source, Field(row, join.IdField)) is { } source)
+                row[join.Field] = Field(source, join.SourceField)?.DeepClone();
+        }
+        if (FullNameRows.Contains(collection, StringComparer.OrdinalIgnoreCase) && Field(row, "fullName") == null)
+            row["fullName"] = FullName(row);
+    }
+
+    /// <summary>The new applicant's person, student and applicant; the answer names the student and the person.</summary>
+    JsonObject AddStudent(JsonObject posted)
+    {
+        var person = new JsonObject();
+        foreach (var name in PersonFromApplicant)
+            person[name] = Field(posted, name)?.DeepClone();
+        var profilePersonId = (_nodes.GetValueOrDefault("SystemConfiguration/UserProfile") as JsonObject)?["personId"]?.GetValue<long>() ?? 0;
+        var personId = Collection(PersonRecords).OfType<JsonObject>().Select(p => GetId(p) ?? 0).Append(profilePersonId).Max() + 1;
+        SavePerson(person, personId);
+
+        var student = AddOrReplace(Collection(StudentRecords), new JsonObject { ["personId"] = personId }, null);
+        var studentId = GetId(student)!.Value;
+        student["studentId"] = studentId;
+        student["leadCreationDate"] = DateTime.Now;
+        CopyInto(student, posted);
+
+        var applicant = (JsonObject)posted.DeepClone();
+        applicant["personId"] = personId;
+        applicant["studentId"] = studentId;
+        applicant["leadCreationDate"] = student["leadCreationDate"]!.DeepClone();
+        return AddOrReplace(Collection(ApplicantRecords), applicant, studentId);
+    }
+
+    /// <summary>Keeps the person sent over the stored one of its id (fields not sent are kept).</summary>
+    JsonObject SavePerson(JsonObject person, long? id)
+    {
+        var stored = Find(PersonRecords, id ?? 0) ?? new JsonObject();
+        foreach (var (name, value) in person.ToList())
+        {
+            person.Remove(name);
+            var key = stored.FirstOrDefault(p => string.Equals(p.Key, name, StringComparison.OrdinalIgnoreCase)).Key ?? name;
+            stored[key] = value;
+        }
+        return AddOrReplace(Collection(PersonRecords), stored, id);
+    }
+
+    /// <summary>The student's fields from an applicant or person (those it carries), with the name they make.</summary>
+    static void CopyInto(JsonObject student, JsonObject from)
+    {
+        foreach (var (name, source) in StudentFromPerson)
+        {
+            if (from.Any(p => string.Equals(p.Key, source, StringComparison.OrdinalIgnoreCase)))
+                student[name] = Field(from, source)?.DeepClone();
+        }
+        student["name"] = FullName(student);
+    }
+
+    static string FullName(JsonObject row) => $"{Field(row, "firstName")} {Field(row, "lastName")}".Trim();
+
+    /// <summary>The stored students that match, as rows the server sends.</summary>
+    JsonArray StudentRows(Func<JsonObject, bool> match) =>
+        Rows(StudentRecords, new JsonArray(Collection(StudentRecords).OfType<JsonObject>().Where(match).Select(s => (JsonNode)s.DeepClone()).ToArray()));
+
+    /// <summary>True when one of the fields contains the text (without case); an empty text matches nothing.</summary>
+    static bool Matches(JsonObject doc, string? text, params string[] fields) =>
+        !string.IsNullOrWhiteSpace(text)
+            && fields.Any(f => Field(doc, f)?.ToString().Contains(text.Trim(), StringComparison.OrdinalIgnoreCase) == true);
+
+    /// <summary>The document of this id in a settings collection ("SystemConfiguration/Campuses" for "Campuses").</summary>
+    JsonObject? StoredById(string name, JsonNode? id) =>
+        long.TryParse(id?.ToString(), out var n)
+            ? _nodes.Where(c => c.Key.EndsWith("/" + name, StringComparison.OrdinalIgnoreCase) && c.Key.Count(ch => ch == '/') == 1)
+                .SelectMany(c => c.Value as JsonArray ?? []).OfType<JsonObject>().FirstOrDefault(d => GetId(d) == n)
+            : null;
+}
