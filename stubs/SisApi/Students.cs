@@ -26,7 +26,7 @@ public partial class JsonStore
     ];
 
     /// <summary>Person fields taken from the posted applicant.</summary>
-    static readonly string[] PersonFromApplicant = ["firstName", "lastName", "preferredName", "birthDate", "personalEmailAddress", "phoneNumber"];
+    static readonly string[] PersonFromApplicant = ["firstName", "lastName", "preferredName", "birthDate", "personalEmailAddress", "phoneNumber", "studentIdentifier"];
 
     /// <summary>Names the server joins into rows it sends: row collection, field, id field, settings collection, its field.</summary>
     static readonly (string Rows, string Field, string IdField, string Source, string SourceField)[] StudentJoins =
@@ -60,9 +60,10 @@ public partial class JsonStore
         else if (request.IsPut && path.Equals(ApplicantRecords, StringComparison.OrdinalIgnoreCase) && body != null
             && Find(StudentRecords, GetId(body) ?? 0) is { } applicantStudent)
         {
-            // An applicant edit is the student's edit too.
+            // An applicant edit is the student's and the person's edit too.
             var applicant = AddOrReplace(Collection(ApplicantRecords), (JsonObject)body.DeepClone(), GetId(body));
             CopyInto(applicantStudent, applicant);
+            SavePerson(PersonOf(applicant), long.TryParse(Field(applicantStudent, "personId")?.ToString(), out var personId) ? personId : null);
             answer = Json(applicant);
         }
         else if (request.IsGet && StudentRead.Match(path) is { Success: true } read
@@ -131,9 +132,12 @@ public partial class JsonStore
             {
                 var id = personPut.Groups["id"].Success ? long.Parse(personPut.Groups["id"].Value) : GetId(person);
                 var stored = SavePerson((JsonObject)person.DeepClone(), id);
-                foreach (var personStudent in Collection(StudentRecords).OfType<JsonObject>()
-                    .Where(s => Field(s, "personId")?.ToString() == GetId(stored).ToString()))
+                var ofPerson = (JsonObject s) => Field(s, "personId")?.ToString() == GetId(stored).ToString();
+                foreach (var personStudent in Collection(StudentRecords).OfType<JsonObject>().Where(ofPerson))
                     CopyInto(personStudent, stored);
+                foreach (var personApplicant in Collection(ApplicantRecords).OfType<JsonObject>().Where(ofPerson))
+                    foreach (var name in PersonFromApplicant)
+                        personApplicant[name] = Field(stored, name)?.DeepClone();
                 saved.Add(stored.DeepClone());
             }
             answer = Json(personPut.Groups["id"].Success ? saved[0]! : saved);
@@ -163,9 +167,7 @@ public partial class JsonStore
     /// <summary>The new applicant's person, student and applicant; the answer names the student and the person.</summary>
     JsonObject AddStudent(JsonObject posted)
     {
-        var person = new JsonObject();
-        foreach (var name in PersonFromApplicant)
-            person[name] = Field(posted, name)?.DeepClone();
+        var person = PersonOf(posted);
         var profilePersonId = (_nodes.GetValueOrDefault("SystemConfiguration/UserProfile") as JsonObject)?["personId"]?.GetValue<long>() ?? 0;
         var personId = Collection(PersonRecords).OfType<JsonObject>().Select(p => GetId(p) ?? 0).Append(profilePersonId).Max() + 1;
         SavePerson(person, personId);
@@ -183,26 +185,40 @@ public partial class JsonStore
         return AddOrReplace(Collection(ApplicantRecords), applicant, studentId);
     }
 
+    /// <summary>The person fields of an applicant.</summary>
+    static JsonObject PersonOf(JsonObject applicant)
+    {
+        var person = new JsonObject();
+        foreach (var name in PersonFromApplicant)
+            person[name] = Field(applicant, name)?.DeepClone();
+        return person;
+    }
+
     /// <summary>Keeps the person sent over the stored one of its id (fields not sent are kept).</summary>
     JsonObject SavePerson(JsonObject person, long? id)
     {
-        var stored = Find(PersonRecords, id ?? 0) ?? new JsonObject();
+        if (Find(PersonRecords, id ?? 0) is not { } stored)
+            return AddOrReplace(Collection(PersonRecords), person, id);
         foreach (var (name, value) in person.ToList())
         {
             person.Remove(name);
             var key = stored.FirstOrDefault(p => string.Equals(p.Key, name, StringComparison.OrdinalIgnoreCase)).Key ?? name;
             stored[key] = value;
         }
-        return AddOrReplace(Collection(PersonRecords), stored, id);
+        return stored;
     }
 
-    /// <summary>The student's fields from an applicant or person (those it carries), with the name they make.</summary>
+    /// <summary>
+    /// The student's fields from an applicant or person (those it carries), with the name they make.
+    /// A null leaves the field out: the student models read a missing id as 0.
+    /// </summary>
     static void CopyInto(JsonObject student, JsonObject from)
     {
         foreach (var (name, source) in StudentFromPerson)
         {
-            if (from.Any(p => string.Equals(p.Key, source, StringComparison.OrdinalIgnoreCase)))
-                student[name] = Field(from, source)?.DeepClone();
+            if (!from.Any(p => string.Equals(p.Key, source, StringComparison.OrdinalIgnoreCase))) continue;
+            student.Remove(name);
+            if (Field(from, source) is { } value) student[name] = value.DeepClone();
         }
         student["name"] = FullName(student);
     }
