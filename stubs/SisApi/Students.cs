@@ -115,12 +115,8 @@ public partial class JsonStore
             answer = Json(new JsonArray(StudentRows(s => order.Contains(GetId(s))).OfType<JsonObject>()
                 .OrderBy(s => order.IndexOf(GetId(s))).Select(s => (JsonNode)s.DeepClone()).ToArray()));
         }
-        else if (request.IsPost && path.Equals("Academics/ReportingTools/Students/Query", StringComparison.OrdinalIgnoreCase)
-            && request.Query?["summaryDataOnly"].ToString() != "true")
-        {
-            var rows = StudentRows(_ => true);
-            answer = Json(new JsonObject { ["currentPageData"] = rows, ["totalItemCount"] = rows.Count });
-        }
+        else if (request.IsPost && path.Equals("Academics/ReportingTools/Students/Query", StringComparison.OrdinalIgnoreCase))
+            answer = GridAnswer(StudentRows(_ => true).OfType<JsonObject>().ToList(), body ?? [], request.Query?["summaryDataOnly"].ToString() == "true");
         else if (request.IsPut && PersonPut.Match(path) is { Success: true } personPut && body != null)
         {
             // People is saved as { people: [...] }, People/5 as { model: {...}, modifiedBy }.
