@@ -8,9 +8,9 @@ namespace WelreVio.Sis.WebApp.Shared.Models
     {
         public int Id { get; set; }
 
-        public string? Name { get; set; }
+        public virtual string? Name { get; set; }
 
-        public string? Code { get; set; }
+        public virtual string? Code { get; set; }
 
         public bool IsActive { get; set; }
     }

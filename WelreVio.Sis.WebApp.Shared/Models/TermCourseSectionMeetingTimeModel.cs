@@ -1,3 +1,4 @@
+using System.ComponentModel.DataAnnotations;
 using WelreVio.Sis.WebApp.Shared.Models.Academics;
 namespace WelreVio.Sis.WebApp.Shared.Models;
 
@@ -19,6 +20,7 @@ public class TermCourseSectionMeetingTimeModel : ObservableModel
 
     public bool IsOnline { get; set => Set(ref field, value); }
 
+    [Range(1, int.MaxValue)]
     public int MeetingTypeId { get; set => Set(ref field, value); }
 
     public bool OnFriday { get; set => Set(ref field, value); }

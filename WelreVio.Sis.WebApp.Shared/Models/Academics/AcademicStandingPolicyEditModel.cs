@@ -1,15 +1,20 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
 
 public class AcademicStandingPolicyEditModel
 {
+    [Required]
     public string Basis { get; set; } = string.Empty;
 
     public string? Code { get; set; }
 
+    [Required]
     public decimal? CompletionRate { get; set; }
 
     public int Id { get; set; }
 
+    [Range(1, int.MaxValue)]
     public int InstitutionGpaTypeId { get; set; }
 
     public bool IsActive { get; set; }

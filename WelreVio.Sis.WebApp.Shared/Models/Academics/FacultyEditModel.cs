@@ -1,11 +1,15 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
 
 public class FacultyEditModel
 {
+    [Required]
     public string? AdjunctOrFullTime { get; set; }
 
     public bool? AllowSms { get; set; }
 
+    [Range(1, int.MaxValue)]
     public int CampusId { get; set; }
 
     public int? FacultyTypeId { get; set; }
@@ -18,10 +22,12 @@ public class FacultyEditModel
 
     public int? SubjectAreaId { get; set; }
 
+    [Range(1, int.MaxValue)]
     public int DepartmentId { get; set; }
 
     public bool IsActive { get; set; }
 
+    [Range(1, int.MaxValue)]
     public int JobTitleId { get; set; }
 
     public decimal? BudgetHoursPerWeek { get; set; }

@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
 
 public class ProgramEditModel
@@ -14,20 +16,26 @@ public class ProgramEditModel
 
     public List<ProgramCampusModel> ProgramCampuses { get; set; } = new();
 
+    [Required]
     public string? Name { get; set; }
 
+    [Required]
     public string? Code { get; set; }
 
+    [Required]
     public int? DegreeId { get; set; }
 
+    [Required]
     public int? SchoolId { get; set; }
 
+    [Required]
     public int? NcesProgramCodeId { get; set; }
 
     public string? SpecialProgramIndicator { get; set; }
 
     public string? Description { get; set; }
 
+    [Required]
     public string? ClockOrCredit { get; set; }
 
     public bool ExternshipRequired { get; set; }
@@ -40,12 +48,16 @@ public class ProgramEditModel
 
     public string? GlMapCode { get; set; }
 
+    [Required]
     public decimal? MinimumFullTime { get; set; }
 
+    [Required]
     public decimal? MinimumHalfTime { get; set; }
 
+    [Required]
     public decimal? MinimumThreeQuarterTime { get; set; }
 
+    [Required]
     public decimal? MinimumTime { get; set; }
 
     public decimal? MonthsInProgram { get; set; }

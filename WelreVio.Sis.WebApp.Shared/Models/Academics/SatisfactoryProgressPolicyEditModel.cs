@@ -1,7 +1,10 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
 
 public class SatisfactoryProgressPolicyEditModel
 {
+    [Required]
     public string Basis { get; set; } = string.Empty;
 
     public string? Code { get; set; }

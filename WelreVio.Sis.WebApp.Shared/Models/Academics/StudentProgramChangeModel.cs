@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
 
 public class StudentProgramChangeModel
@@ -18,12 +20,15 @@ public class StudentProgramChangeModel
 
     public int? FeeScheduleId { get; set; }
 
+    [Range(1, int.MaxValue)]
     public int GradeLevelId { get; set; }
 
     public int PersonId { get; set; }
 
+    [Range(1, int.MaxValue)]
     public int ShiftId { get; set; }
 
+    [Range(1, int.MaxValue)]
     public int StartTermId { get; set; }
 
     public int StatusId { get; set; }

@@ -1,3 +1,4 @@
+using System.ComponentModel.DataAnnotations;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 
@@ -19,6 +20,7 @@ public class TermCourseSectionBookModel : INotifyPropertyChanged
 
     public bool AddToRegistrationBilling { get => _addToRegistrationBilling; set => Set(ref _addToRegistrationBilling, value); }
 
+    [Range(1, int.MaxValue)]
     public int BookId { get => _bookId; set => Set(ref _bookId, value); }
 
     public int Id { get => _id; set => Set(ref _id, value); }

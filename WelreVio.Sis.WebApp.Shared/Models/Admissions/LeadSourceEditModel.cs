@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.Admissions;
 
 /// <summary>
@@ -13,5 +15,6 @@ public class LeadSourceEditModel
 
     public bool IsActive { get; set; }
 
+    [Required]
     public int? LeadCategoryId { get; set; }
 }

@@ -1,3 +1,4 @@
+using System.ComponentModel.DataAnnotations;
 using WelreVio.Sis.WebApp.Shared.Models.Communication;
 
 namespace WelreVio.Sis.WebApp.Shared.Models.Admissions;
@@ -13,6 +14,7 @@ public class LinkLeadModel
 
     public int PersonId { get; set; }
 
+    [Range(1, int.MaxValue)]
     public int LinkMethod { get; set; }
 
     public int MergeMethod { get; set; }

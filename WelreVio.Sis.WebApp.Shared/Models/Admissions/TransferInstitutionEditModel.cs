@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.Admissions;
 
 /// <summary>
@@ -7,8 +9,10 @@ public class TransferInstitutionEditModel
 {
     public int Id { get; set; }
 
+    [Required]
     public string? Name { get; set; }
 
+    [Required]
     public string? Code { get; set; }
 
     public bool IsActive { get; set; }
@@ -21,6 +25,7 @@ public class TransferInstitutionEditModel
 
     public string? Zip { get; set; }
 
+    [Range(1, int.MaxValue)]
     public int CountryId { get; set; }
 
     public string? PhoneNumber { get; set; }

@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.CareerServices;
 
 /// <summary>
@@ -7,8 +9,10 @@ public class EmployerJobEditModel
 {
     public int Id { get; set; }
 
+    [Range(1, int.MaxValue)]
     public int EmployerId { get; set; }
 
+    [Required]
     public string? JobTitle { get; set; }
 
     public int? JobTypeId { get; set; }

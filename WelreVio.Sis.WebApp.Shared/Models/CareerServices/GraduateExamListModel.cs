@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.CareerServices;
 
 /// <summary>
@@ -13,8 +15,10 @@ public class GraduateExamListModel
 
     public string? ExamName { get; set; }
 
+    [Required]
     public DateTimeOffset? DateScheduled { get; set; }
 
+    [Required]
     public DateTimeOffset? DateTaken { get; set; }
 
     public decimal? TotalScore { get; set; }

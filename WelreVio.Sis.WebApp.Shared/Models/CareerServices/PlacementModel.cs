@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.CareerServices;
 
 /// <summary>
@@ -9,8 +11,10 @@ public class PlacementModel
 
     public int StudentId { get; set; }
 
+    [Required]
     public int? EmployerId { get; set; }
 
+    [Required]
     public int? EmployerJobId { get; set; }
 
     public string? JobTitle { get; set; }
@@ -21,6 +25,7 @@ public class PlacementModel
 
     public DateTime PlacementDate { get; set; }
 
+    [Required]
     public DateTime? StartDate { get; set; }
 
     public DateTime? ExitDate { get; set; }

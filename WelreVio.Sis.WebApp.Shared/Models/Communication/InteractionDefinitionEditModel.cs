@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.Communication
 {
     /// <summary>
@@ -6,6 +8,13 @@ namespace WelreVio.Sis.WebApp.Shared.Models.Communication
     /// </summary>
     public class InteractionDefinitionEditModel : BaseCrudModel
     {
+        [Required]
+        public override string? Name { get; set; }
+
+        [Required]
+        public override string? Code { get; set; }
+
+        [Range(1, int.MaxValue)]
         public int InteractionTypeId { get; set; }
 
         public int? EmailDefinitionId { get; set; }

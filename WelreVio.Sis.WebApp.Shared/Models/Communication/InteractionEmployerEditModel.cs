@@ -9,6 +9,7 @@ namespace WelreVio.Sis.WebApp.Shared.Models.Communication
     {
         public int Id { get; set; }
 
+        [Range(1, int.MaxValue)]
         public int InteractionDefinitionId { get; set; }
 
         public int? InteractionResultId { get; set; }
@@ -16,12 +17,15 @@ namespace WelreVio.Sis.WebApp.Shared.Models.Communication
         [Required]
         public string? Subject { get; set; }
 
+        [Range(1, int.MaxValue)]
         public int InteractionStatusId { get; set; }
 
+        [Range(1, int.MaxValue)]
         public int PersonStaffId { get; set; }
 
         public int? PersonStaffSequenceDefaultId { get; set; }
 
+        [Range(1, int.MaxValue)]
         public int EmployerId { get; set; }
 
         public int? EmployerStaffId { get; set; }

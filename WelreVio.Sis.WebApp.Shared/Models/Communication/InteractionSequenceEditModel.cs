@@ -1,3 +1,4 @@
+using System.ComponentModel.DataAnnotations;
 namespace WelreVio.Sis.WebApp.Shared.Models.Communication
 {
     /// <summary>
@@ -6,6 +7,12 @@ namespace WelreVio.Sis.WebApp.Shared.Models.Communication
     /// </summary>
     public class InteractionSequenceEditModel : BaseCrudModel
     {
+        [Required]
+        public override string? Name { get; set; }
+
+        [Required]
+        public override string? Code { get; set; }
+
         public bool IsEnabled { get; set; }
 
         public string? Notes { get; set; }

@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.Facilities;
 
 /// <summary>
@@ -15,6 +17,7 @@ public class RoomTypeModel
 
     public DateTimeOffset? DateObsolete { get; set; }
 
+    [Required]
     public string? RoomUsage { get; set; }
 
     public string? RoomUsageName { get; set; }

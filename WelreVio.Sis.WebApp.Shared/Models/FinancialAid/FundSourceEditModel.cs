@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.FinancialAid;
 
 public class FundSourceEditModel
@@ -6,16 +8,19 @@ public class FundSourceEditModel
 
     public int StudentId { get; set; }
 
+    [Range(1, int.MaxValue)]
     public int StudentAcademicYearId { get; set; }
 
     public int StudentAcademicYearSequence { get; set; }
 
+    [Range(1, int.MaxValue)]
     public int FundId { get; set; }
 
     public string? FundName { get; set; }
 
     public int FundTypeId { get; set; }
 
+    [Range(1, int.MaxValue)]
     public int AidYearId { get; set; }
 
     public string? AidYearName { get; set; }

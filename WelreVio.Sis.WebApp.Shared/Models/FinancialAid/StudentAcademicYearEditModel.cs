@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.FinancialAid;
 
 public class StudentAcademicYearEditModel
@@ -12,6 +14,7 @@ public class StudentAcademicYearEditModel
 
     public DateTime EndDate { get; set; }
 
+    [Range(1, int.MaxValue)]
     public int AidYearId { get; set; }
 
     public string? AidYearCode { get; set; }
@@ -32,6 +35,7 @@ public class StudentAcademicYearEditModel
 
     public string? AwardingMethodName { get; set; }
 
+    [Range(1, int.MaxValue)]
     public int AcademicYearAwardingStatusId { get; set; }
 
     public string? AcademicYearAwardingStatusName { get; set; }
@@ -42,6 +46,7 @@ public class StudentAcademicYearEditModel
 
     public DateTime? AwardingStatusDate2 { get; set; }
 
+    [Required]
     public int? GradeLevelId { get; set; }
 
     public bool FirstTimeBorrower { get; set; }

@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.Student;
 
 /// <summary>
@@ -5,6 +7,7 @@ namespace WelreVio.Sis.WebApp.Shared.Models.Student;
 /// </summary>
 public class BatchStudentStatusChangeModel
 {
+    [Required]
     public int? StatusId { get; set; }
     public bool IsStudentGroup { get; set; }
     public int? StudentGroupId { get; set; }

@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.StudentAccounts
 {
     /// <summary>
@@ -13,6 +15,7 @@ namespace WelreVio.Sis.WebApp.Shared.Models.StudentAccounts
 
         public bool IsActive { get; set; }
 
+        [Range(1, int.MaxValue)]
         public int BillingMethodId { get; set; }
 
         public List<FeeScheduleVersionModel> FeeScheduleVersions { get; set; } = new();

@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.StudentAccounts
 {
     /// <summary>
@@ -11,6 +13,7 @@ namespace WelreVio.Sis.WebApp.Shared.Models.StudentAccounts
 
         public int TransactionTypeId { get; set; }
 
+        [Range(1, int.MaxValue)]
         public int PaymentTransactionTypeId { get; set; }
 
         public DateTime TransactionDate { get; set; }
@@ -25,6 +28,7 @@ namespace WelreVio.Sis.WebApp.Shared.Models.StudentAccounts
 
         public int? TermId { get; set; }
 
+        [Range(1, int.MaxValue)]
         public int CampusId { get; set; }
 
         public int? BankAccountId { get; set; }

@@ -25,6 +25,6 @@ namespace WelreVio.Sis.WebApp.Shared.Models.StudentAccounts
 
         public int NumberOfPayments { get; set; }
 
-        public List<PaymentPlanTemplateDetailModel>? PaymentPlanTemplateDetails { get; set; }
+        public List<PaymentPlanTemplateDetailModel>? PaymentPlanTemplateDetails { get; set; } = new();
     }
 }

@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.StudentAccounts
 {
     /// <summary>
@@ -13,6 +15,7 @@ namespace WelreVio.Sis.WebApp.Shared.Models.StudentAccounts
 
         public string? GlMapCode { get; set; }
 
+        [Required]
         public string ChargeOrPayment { get; set; } = string.Empty;
 
         public bool IsActive { get; set; }

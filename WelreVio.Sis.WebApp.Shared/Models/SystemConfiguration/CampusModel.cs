@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
 
 /// <summary>
@@ -7,8 +9,10 @@ public class CampusModel
 {
     public int Id { get; set; }
 
+    [Required]
     public string? Name { get; set; }
 
+    [Required]
     public string? Code { get; set; }
 
     public bool IsActive { get; set; }
@@ -17,20 +21,26 @@ public class CampusModel
 
     public string? Address2 { get; set; }
 
+    [Required]
     public string? City { get; set; }
 
+    [Required]
     public string? State { get; set; }
 
+    [Required]
     public string? Zip { get; set; }
 
+    [Required]
     public int? CountryId { get; set; }
 
+    [Required]
     public string? TimeZone { get; set; }
 
     public string? TaxpayerId { get; set; }
 
     public string? TccNumber { get; set; }
 
+    [Required]
     public string? OPEID { get; set; }
 
     public string? GlMapCode { get; set; }

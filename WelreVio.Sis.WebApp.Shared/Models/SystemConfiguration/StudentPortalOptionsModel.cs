@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
 
 /// <summary>
@@ -5,6 +7,7 @@ namespace WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
 /// </summary>
 public class StudentPortalOptionsModel
 {
+    [Required]
     public string? PortalURL { get; set; }
 
     public string? StudentPortalPageHeading { get; set; }

@@ -134,6 +134,7 @@ public class SettingsDetailsTests : AcademicsTestContext
         var cut = RenderPage<SatisfactoryProgressPolicyDetails>(p => p.Add(x => x.id, 0));
 
         cut.Find("#Name").Change("Standard SAP");
+        cut.FindAll("#basis input")[0].Change(true);
         cut.Find("#IncludeTransferHours").Change(true);
         cut.Find("form").Submit();
 

@@ -11,10 +11,13 @@ public class SettingsDetailsTests : AdmissionsTestContext
     [Fact]
     public void A_new_lead_source_is_posted_and_the_page_goes_back_to_the_list()
     {
+        Api.Respond("/api/AdmissionsAPI/ReferenceTypes/LeadCategories", new[] { new { id = 2, name = "Events" } });
         Open("/settings/config/0/admissions/leadsources/0");
         var cut = RenderPage<LeadSourceDetails>(p => p.Add(x => x.id, 0));
 
         cut.Find("#Name").Change("Open house");
+        cut.WaitForAssertion(() => Assert.Contains("Events", cut.Markup));
+        cut.Find("#LeadCategoryId").Change("0");
         cut.Find("form").Submit();
 
         var post = Assert.Single(Sent(HttpMethod.Post));

@@ -89,10 +89,13 @@ public class CareerServicesTests : CareerServicesTestContext
     public void A_new_employer_job_is_posted_and_the_page_goes_back_to_the_list()
     {
         Api.Respond("/api/CareerServicesAPI/EmployerJobs", new { id = 9, jobTitle = "Welder" });
+        Api.Respond("/api/CareerServicesAPI/Employers", new[] { new { id = 3, name = "Acme" } });
         Open("/careerservices/employerjobs/0");
         var cut = RenderPage<EmployerJobDetails>(p => p.Add(x => x.id, 0));
 
         cut.Find("#JobTitle").Change("Welder");
+        cut.WaitForAssertion(() => Assert.Contains("Acme", cut.Markup));
+        cut.Find("#employer").Change("0");
         cut.Find("form").Submit();
 
         cut.WaitForAssertion(() => Assert.Single(Sent(HttpMethod.Post)));

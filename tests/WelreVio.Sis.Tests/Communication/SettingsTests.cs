@@ -58,6 +58,8 @@ public class SettingsTests : CommunicationTestContext
         var cut = RenderPage<InteractionResultDetails>(p => p.Add(x => x.id, 0));
 
         cut.Find("#Name").Change("Left voicemail");
+        cut.Find("#Code").Change("LVM");
+        cut.Find("#interactionTypeId").Change("0");
         cut.Find("form").Submit();
 
         var post = Assert.Single(Sent(HttpMethod.Post));
@@ -107,6 +109,7 @@ public class SettingsTests : CommunicationTestContext
 
         cut.WaitForAssertion(() => cut.Find("#Name"));
         cut.Find("#Name").Change("New student outreach");
+        cut.Find("#Code").Change("NSO");
         cut.Find("form").Submit();
 
         var post = Assert.Single(Sent(HttpMethod.Post));

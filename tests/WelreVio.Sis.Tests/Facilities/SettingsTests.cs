@@ -12,11 +12,15 @@ public class SettingsTests : FacilitiesTestContext
     [Fact]
     public void A_new_building_is_posted_with_the_name_the_form_holds()
     {
+        Api.Respond("/api/AcademicsAPI/ReferenceTypes/Campuses", new[] { new { id = 1, name = "Main" } });
         Open("/settings/config/0/facilities/buildings/0");
         var cut = RenderPage<BuildingDetails>(p => p.Add(x => x.id, 0));
 
-        cut.WaitForAssertion(() => cut.Find("#Name"));
+        cut.WaitForAssertion(() => Assert.Contains("Main", cut.Markup));
         cut.Find("#Name").Change("South Hall");
+        cut.Find("#Code").Change("SH");
+        cut.Find("#address").Change("1 South Rd");
+        cut.Find("#campusId").Change("0");
         cut.Find("form").Submit();
 
         cut.WaitForAssertion(() => Assert.Contains(Sent(HttpMethod.Post), r => r.Path == "/api/FacilitiesAPI/Buildings"));
@@ -40,6 +44,7 @@ public class SettingsTests : FacilitiesTestContext
         var cut = RenderPage<RoomTypeDetails>(p => p.Add(x => x.id, 0));
 
         cut.Find("#Name").Change("Suite");
+        cut.Find("#usage").Change("0");
         cut.Find("form").Submit();
 
         var post = Assert.Single(Sent(HttpMethod.Post));
@@ -51,7 +56,7 @@ public class SettingsTests : FacilitiesTestContext
     [Fact]
     public void A_disabled_room_type_is_saved_with_its_obsolete_date()
     {
-        Api.Respond("/api/FacilitiesAPI/RoomTypes/4", new { id = 4, name = "Single", code = "SGL", isActive = false });
+        Api.Respond("/api/FacilitiesAPI/RoomTypes/4", new { id = 4, name = "Single", code = "SGL", isActive = false, roomUsage = "S" });
         Open("/settings/config/0/facilities/roomtypes/4");
         var cut = RenderPage<RoomTypeDetails>(p => p.Add(x => x.id, 4));
 

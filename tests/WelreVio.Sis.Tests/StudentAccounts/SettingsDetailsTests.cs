@@ -14,6 +14,7 @@ public class SettingsDetailsTests : StudentAccountsTestContext
         var cut = RenderPage<TransactionTypeDetails>(p => p.Add(x => x.id, 0));
 
         cut.Find("input#Name").Change("Tuition");
+        cut.FindAll("#trxtype input")[0].Change(true);
         cut.Find("form").Submit();
 
         var post = Assert.Single(Sent(HttpMethod.Post));

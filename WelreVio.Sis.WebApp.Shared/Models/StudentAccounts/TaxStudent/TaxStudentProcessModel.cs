@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.StudentAccounts.TaxStudent
 {
     /// <summary>
@@ -10,6 +12,7 @@ namespace WelreVio.Sis.WebApp.Shared.Models.StudentAccounts.TaxStudent
 
         public string? TaxProcessType { get; set; }
 
+        [Required]
         public string? TaxationYear { get; set; }
 
         public string? Status { get; set; }

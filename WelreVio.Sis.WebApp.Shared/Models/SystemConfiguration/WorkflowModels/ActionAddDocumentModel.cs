@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration.WorkflowModels;
 
 /// <summary>
@@ -7,6 +9,7 @@ public class ActionAddDocumentModel : ActionModel
 {
     public int DocumentDefinitionId { get; set; }
 
+    [Range(1, int.MaxValue)]
     public int DocumentStatusId { get; set; }
 
     public string? Notes { get; set; }

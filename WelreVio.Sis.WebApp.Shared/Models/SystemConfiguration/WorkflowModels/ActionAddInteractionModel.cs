@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration.WorkflowModels;
 
 /// <summary>
@@ -5,10 +7,13 @@ namespace WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration.WorkflowModels;
 /// </summary>
 public class ActionAddInteractionModel : ActionModel
 {
+    [Range(1, int.MaxValue)]
     public int InteractionDefinitionId { get; set; }
 
+    [Range(1, int.MaxValue)]
     public int InteractionStatusId { get; set; }
 
+    [Required]
     public string? Subject { get; set; }
 
     public string? Department { get; set; }

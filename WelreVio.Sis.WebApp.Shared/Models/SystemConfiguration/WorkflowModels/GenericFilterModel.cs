@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration.WorkflowModels;
 
 /// <summary>
@@ -15,6 +17,7 @@ public class GenericFilterModel
 
     public string? AttributeDataType { get; set; }
 
+    [Range(1, int.MaxValue)]
     public int ConditionTypeId { get; set; }
 
     public List<string> PropertyValues { get; set; } = new();

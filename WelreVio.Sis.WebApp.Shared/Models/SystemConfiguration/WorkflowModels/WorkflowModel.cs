@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration.WorkflowModels;
 
 /// <summary>
@@ -9,8 +11,10 @@ public class WorkflowModel
 
     public string? WorkflowName { get; set; }
 
+    [Required]
     public string? NameDisplay { get; set; }
 
+    [Required]
     public string? ModuleNameDisplay { get; set; }
 
     public string? EntityName { get; set; }

@@ -1,9 +1,12 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.ReportingTools.Academics.ClearingHouse;
 
 public class ClearingHouseReportModel
 {
     public string? AcademicTermDH { get; set; }
 
+    [Required]
     public int? CampusId { get; set; }
 
     public string? CertificationDateFH { get; set; }
@@ -18,10 +21,12 @@ public class ClearingHouseReportModel
 
     public string? OriginalFileName { get; set; }
 
+    [Required]
     public string StandardReportFlagEH { get; set; } = string.Empty;
 
     public string? StorageIdentifier { get; set; }
 
+    [Range(1, int.MaxValue)]
     public int TermId { get; set; }
 
     public string? TotalRecordCountKT { get; set; }

@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.ReportingTools.Academics.SSCR;
 
 public class SSCRProcessModel
@@ -14,16 +16,19 @@ public class SSCRProcessModel
 
     public bool IsThisBeingProcessedDuringTheVacation { get; set; }
 
+    [Required]
     public string Name { get; set; } = string.Empty;
 
     public string? OriginalFileNameSubmitedByUser { get; set; }
 
     public string? OriginalFileNameSubmitedGeneratedBySytem { get; set; }
 
+    [Range(1, int.MaxValue)]
     public int SSCRConfigurationId { get; set; }
 
     public string? StorageIdentifierGeneratedBySytem { get; set; }
 
+    [EnumDataType(typeof(SSCRProcessTypeEnum))]
     public SSCRProcessTypeEnum ProcessType { get; set; }
 
     public DateTime? DateOfCertification { get; set; }

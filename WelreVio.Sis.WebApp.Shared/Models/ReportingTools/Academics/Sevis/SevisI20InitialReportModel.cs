@@ -1,3 +1,4 @@
+using System.ComponentModel.DataAnnotations;
 using WelreVio.Sis.WebApp.Shared.Models.Academics.International;
 
 namespace WelreVio.Sis.WebApp.Shared.Models.ReportingTools.Academics.Sevis;
@@ -27,22 +28,27 @@ public class SevisI20InitialReportModel
 
     public DateTimeOffset DateAdded { get; set; }
 
+    [Required]
     public string Name { get; set; } = string.Empty;
 
     public string? OriginalFileName { get; set; }
 
     public bool PrintForm { get; set; }
 
+    [Range(1, int.MaxValue)]
     public int SevisConfigurationId { get; set; }
 
+    [Required]
     public string SevisUserIdForEachStudentRecord { get; set; } = string.Empty;
 
+    [Required]
     public string SevisUserIdSubmittingBatch { get; set; } = string.Empty;
 
     public int? StartTermId { get; set; }
 
     public string? StorageIdentifier { get; set; }
 
+    [EnumDataType(typeof(USInternationalType))]
     public USInternationalType SevisReportType { get; set; }
 
     /// <summary>

@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.StudentAccounts.TaxStudent.T4A
 {
     /// <summary>
@@ -19,6 +21,7 @@ namespace WelreVio.Sis.WebApp.Shared.Models.StudentAccounts.TaxStudent.T4A
 
         public int? StudentIdentificationTypeId { get; set; }
 
+        [Required]
         public string? SinDefaultNumber { get; set; }
 
         public int? StudentAddressTypeId { get; set; }
@@ -26,8 +29,10 @@ namespace WelreVio.Sis.WebApp.Shared.Models.StudentAccounts.TaxStudent.T4A
         /// <summary>
         /// O original, A amendment.
         /// </summary>
+        [Required]
         public string? SlipReportTypeCode { get; set; }
 
+        [Required]
         public string? FilerAccountNumber { get; set; }
 
         /// <summary>
