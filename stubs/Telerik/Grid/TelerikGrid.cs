@@ -32,6 +32,9 @@ namespace Telerik.Blazor.Components
         private FilterMenuTemplateContext _openFilterContext;
         private string _exportLink;
         private bool _editIsNew;
+        /// <summary>Data before a toolbar button of an inline-edit grid ran; a row it adds is the row in edit mode (_addedRow).</summary>
+        private List<TItem> _dataBeforeToolbarClick;
+        private object _addedRow;
         private GridPagerSettings _pager;
         private GridExcelExport _export;
         private GridPopupEditSettings _popupSettings;
@@ -242,6 +245,13 @@ namespace Telerik.Blazor.Components
                 return;
             }
 
+            if (_dataBeforeToolbarClick != null && !ReferenceEquals(Data, _lastData))
+            {
+                // A row added to Data by a toolbar button opens in edit mode, its inputs writing to the row itself.
+                _addedRow = (Data ?? Enumerable.Empty<TItem>()).LastOrDefault(d => !_dataBeforeToolbarClick.Any(p => ReferenceEquals(p, d)));
+                _dataBeforeToolbarClick = null;
+            }
+
             _lastData = Data;
             IEnumerable<object> items = (Data ?? Enumerable.Empty<TItem>()).Cast<object>();
             DataSourceRequest request = BuildRequest(false);
@@ -385,6 +395,11 @@ namespace Telerik.Blazor.Components
         {
             object item = row?.Item;
             var args = new GridCommandEventArgs { Item = item, IsNew = row != null && _editIsNew && ReferenceEquals(item, EditItem) };
+            if (row == null && string.IsNullOrEmpty(button.Command) && EditMode == GridEditMode.Inline && !OnRead.HasDelegate)
+            {
+                _dataBeforeToolbarClick = Data?.ToList() ?? new List<TItem>();
+            }
+
             await button.OnClick.InvokeAsync(args);
             if (args.IsCancelled)
             {
@@ -889,8 +904,9 @@ namespace Telerik.Blazor.Components
                 }
                 else
                 {
-                    bool editing = EditMode != GridEditMode.Popup && EditItem != null && !_editIsNew && Equals(Key(row), Key(EditItem));
-                    RenderRow(b, editing ? EditItem : row, editing);
+                    bool added = ReferenceEquals(row, _addedRow);
+                    bool editing = added || EditMode != GridEditMode.Popup && EditItem != null && !_editIsNew && Equals(Key(row), Key(EditItem));
+                    RenderRow(b, editing && !added ? EditItem : row, editing);
                 }
             }
 
