@@ -21,6 +21,7 @@ public partial class JsonStore
     static readonly Regex MeetingTimes = new(@"^(?<m>[^/]+)/TermCourseSections/(?<id>[0-9]+)/SpecificMeetingTimes$", RegexOptions.IgnoreCase);
     static readonly Regex MeetingAttendance = new(@"^(?<m>[^/]+)/TermCourseSections/(?<id>[0-9]+)/SpecificMeetingTimes/(?<mt>[0-9]+)/Attendance$", RegexOptions.IgnoreCase);
     static readonly Regex TermWork = new(@"^(?<m>[^/]+)/Terms/(?<id>-?[0-9]+)/(?<kind>RegistrationSummaryReport|RegistrationStudentDetailReport|GenerateRandomExamCodes)$", RegexOptions.IgnoreCase);
+    static readonly Regex StudentTermsQuery = new(@"^Query/Students$", RegexOptions.IgnoreCase);
     static readonly Regex StatusReport = new(@"^(?<m>[^/]+)/Students/StatusReport/(?<kind>Summary|Detail)$", RegexOptions.IgnoreCase);
     static readonly Regex StudentCourses = new(@"^(?<m>[^/]+)/Students/(?<id>[0-9]+)/(?<kind>courses|coursesections|registrations|terms|Attendance)$", RegexOptions.IgnoreCase);
 
@@ -89,12 +90,22 @@ public partial class JsonStore
             answer = Json(MeetingAttendanceRows(m.Groups["m"].Value, long.Parse(m.Groups["id"].Value), long.Parse(m.Groups["mt"].Value)));
         else if (request.IsPost && (m = MeetingAttendance.Match(path)).Success && request.Body is JsonArray posted)
         {
-            // The whole meeting's attendance replaces what was kept for it.
+            // The whole meeting's attendance replaces what was kept for it; each row kept is a student attendance with its own id.
+            var next = AttendanceRows(m.Groups["m"].Value).Select(a => Num(a.Row, "studentAttendanceId")).DefaultIfEmpty(0).Max() + 1;
+            foreach (var row in posted.OfType<JsonObject>().Where(r => Num(r, "studentAttendanceId") == 0))
+                Set(row, "studentAttendanceId", next++);
             _nodes[path] = posted.DeepClone();
             answer = Json(_nodes[path]);
         }
         else if ((m = TermWork.Match(path)).Success)
             answer = TermWorkAnswer(request, m);
+        else if (request.IsGet && StudentTermsQuery.IsMatch(path) && (request.Query?["$Expand"].ToString() ?? "").StartsWith("StudentTerms", StringComparison.OrdinalIgnoreCase)
+            && Regex.Match(request.Query?["$Filter"].ToString() ?? "", @"^id eq (?<id>[0-9]+)$", RegexOptions.IgnoreCase) is { Success: true } byId)
+        {
+            // The student's terms (OData, as the student's terms page asks): the terms of the student's registrations.
+            var id = long.Parse(byId.Groups["id"].Value);
+            answer = Json(new JsonObject { ["value"] = new JsonArray(new JsonObject { ["id"] = id, ["studentTerms"] = StudentRows("Academics", id, "terms", path) }) });
+        }
         else if (request.IsGet && (m = StatusReport.Match(path)).Success)
         {
             // Every stored student as a report row; the summary counts them by status.
@@ -234,7 +245,8 @@ public partial class JsonStore
         row["gradeScaleId"] = scaleId;
         row["gradeScaleName"] = NameOf("/GradeScales", scaleId);
         row["lastDateAttended"] = LastAttended(module, registration);
-        foreach (var name in new[] { "statusName", "isAudit", "comment", "letterGrade", "numericGrade", "midTermLetterGrade", "midTermNumericGrade", "midTermGradeComments" })
+        row["isAudit"] = Str(registration, "isAudit") == "true";
+        foreach (var name in new[] { "statusName", "comment", "letterGrade", "numericGrade", "midTermLetterGrade", "midTermNumericGrade", "midTermGradeComments" })
             row[name] = Field(registration, name)?.DeepClone();
         row["status"] = Str(registration, "statusName");
         return row;
@@ -281,6 +293,7 @@ public partial class JsonStore
             row["id"] = meetingId;
             row["date"] = date?.Length >= 10 ? date[..10] : date;
             row["statusName"] = Str(r, "statusName");
+            row["unitsTotal"] = decimal.TryParse(Str(meeting, "attendanceUnits"), out var units) ? units : null;
             return (JsonNode)row;
         }).ToArray());
     }
