@@ -75,6 +75,11 @@ public static class ApiShapes
         "**/WebRequests/Incoming",
         "**/AccountLedger/Transactions/Enrollment");
 
+    /// <summary>Uploads whose callers read a list of upload results, one per file.</summary>
+    static readonly Regex[] UploadLists = Compile("**/UploadAttachments", "**/UploadDocument");
+
+    public static bool AnswersUploadList(string path) => UploadLists.Any(r => r.IsMatch(path));
+
     public static bool ReadsParent(string path) => ParentReads.Any(r => r.IsMatch(path));
 
     public static bool IsSingleton(string path) => Singletons.Any(r => r.IsMatch(path));

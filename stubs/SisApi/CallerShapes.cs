@@ -28,7 +28,9 @@ public partial class JsonStore
         /// <summary>A run per entry of the body's list named in Arg (before ":", then its stamps), answered {"Data":[{"Id":...}]} (read case-sensitively).</summary>
         RunEach,
         /// <summary>A new API key (Arg: "key1" is apiKey1) kept in the tenant info, answered as the key's text.</summary>
-        NewKey
+        NewKey,
+        /// <summary>The files of the ids the body lists (all, with no body) leave the list at the other path, answered as the list removed.</summary>
+        Remove
     }
 
     /// <summary>
@@ -74,6 +76,10 @@ public partial class JsonStore
         ("POST", Rx("(Academics/GraduationProcessing)/StartNew"), "$1", Does.RunEach, "items:evaluationDate=now,startedByPersonName=user"),
         ("POST", Rx("(Academics/AcademicStandingEvaluations)/StartNew"), "$1", Does.RunEach, "parameters"),
         ("PUT", Rx("SystemConfiguration/Organization/GenerateApiKey"), "SystemConfiguration/Organization/TenantInfo", Does.NewKey, null),
+        // Files kept under the record they were uploaded to.
+        ("GET", Rx("(Communications/EmailDefinitions/[0-9]+)/Attachments"), "$1/UploadAttachments", Does.Keep, null),
+        ("POST", Rx("(Communications/EmailDefinitions/[0-9]+)/RemoveAttachments"), "$1/UploadAttachments", Does.Remove, null),
+        ("POST", Rx("(DocumentManagement/DocumentDefinitions/[0-9]+)/RemoveDocument"), "$1/UploadDocument", Does.Remove, null),
     ];
 
     /// <summary>
@@ -181,6 +187,18 @@ public partial class JsonStore
                 tenant[keyId == "key2" ? "apiKey2" : "apiKey1"] = key;
                 return Results.Text(key);
             }
+            case Does.Remove:
+            {
+                var files = Collection(store);
+                var ids = (body as JsonArray)?.Select(id => id?.ToString()).ToHashSet();
+                var removed = files.OfType<JsonObject>().Where(f => ids == null || ids.Contains(GetId(f)?.ToString())).ToList();
+                foreach (var file in removed)
+                {
+                    files.Remove(file);
+                    file["uploaded"] = false;
+                }
+                return Json(new JsonArray(removed.ToArray<JsonNode?>()));
+            }
         }
         return Results.NotFound();
     }
@@ -207,6 +225,11 @@ public partial class JsonStore
         foreach (var (pattern, code, name, names) in CodeNames)
             if (pattern.IsMatch(collection) && Field(row, code)?.ToString() is { } value && names.TryGetValue(value, out var key))
                 row[name] = key;
+
+        // A document definition's download file is the file uploaded under it.
+        if (collection.Equals("DocumentManagement/DocumentDefinitions", StringComparison.OrdinalIgnoreCase)
+            && (_nodes.GetValueOrDefault($"{collection}/{GetId(row)}/UploadDocument") as JsonArray)?.OfType<JsonObject>().LastOrDefault() is { } download)
+            row["downloadStorageIdentifier"] = Field(download, "storedFileName")?.DeepClone();
 
         foreach (var (pattern, id, field, linked, from) in Links)
             if (pattern.IsMatch(collection) && Field(row, field) == null && LinkedField(linked, Field(row, id)?.ToString(), from) is { } linkedValue)

@@ -224,8 +224,18 @@ public partial class JsonStore
         {
             var list = Collection(path);
             JsonObject last = null!;
-            foreach (var doc in docs) last = AddOrReplace(list, doc, null);
-            return Json(last);
+            foreach (var doc in docs)
+            {
+                last = AddOrReplace(list, doc, null);
+                if (doc["fileName"] == null) continue;
+                // The upload result its caller reads: the file is kept under its path and id.
+                doc["uploaded"] = true;
+                doc["errorCode"] = 0;
+                doc["storedFileName"] = $"{path}/{GetId(doc)}/{doc["fileName"]}";
+                doc["storageIdentifier"] = doc["storedFileName"]!.DeepClone();
+                doc["originalName"] = doc["fileName"]!.DeepClone();
+            }
+            return ApiShapes.AnswersUploadList(path) ? Json(new JsonArray(docs.Select(d => (JsonNode)d.DeepClone()).ToArray())) : Json(last);
         }
     }
 
