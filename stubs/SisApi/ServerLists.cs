@@ -1,0 +1,144 @@
+// Stand-in for the SIS back-end web APIs: the lists that only the server owns, computed where .NET can (countries, time zones) and otherwise made of the members the app's code names.
+using System.Globalization;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+using WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
+
+namespace SisApi;
+
+public partial class JsonStore
+{
+    /// <summary>Where the countries are kept from their first read on, so that the countries settings page edits the list every module reads.</summary>
+    const string CountriesPath = "SystemConfiguration/Countries";
+
+    /// <summary>Where a saved status type (its customization, valid next types and excluded institutions) is kept by the plain store.</summary>
+    const string StatusTypesPath = "SystemConfiguration/Statuses/StatusTypes";
+
+    /// <summary>Lists answered as computed: the read's path pattern and its members.</summary>
+    static readonly (Regex Path, Func<JsonArray> Members)[] OwnedLists =
+    [
+        (Owned("[^/]+/TimeZones"), TimeZones),
+        (Owned("[^/]+/ReferenceTypes/RoleTypes"), RoleTypes),
+        (Owned("Academics/SapStatusTypes"), () => Named(false, "SAPMET", "SAPNOTMET", "SAPPROBATION", "SAPWARNING")),
+        (Owned("FinancialAid/AwardingStatusTypes"), () => Named(false, "Pending")),
+        (Owned("Communications/EmailDefinitions/EmailTypes"), () => Named(true, "NEWAPP", "NOTIFICATION", "WORKFLOW")),
+    ];
+
+    /// <summary>
+    /// Status types by the ids the pages compare StatusTypeId with (13 new prospects, 15 and 20
+    /// application defaults, 30-36 admission and enrollment, 50-65 standing, leave and withdrawal,
+    /// 70 and 80 completion). The code names no names for them: each is named by its id.
+    /// </summary>
+    static readonly int[] StatusTypeIds = [13, 15, 20, 30, 33, 35, 36, 50, 55, 60, 65, 70, 80];
+
+    /// <summary>Role type 4 is the one the role and user pages treat as advisor; the others are the members of RoleType.</summary>
+    const int AdvisorRoleTypeId = 4;
+
+    /// <summary>Rows whose type name the server joins from a list above: (list path, type id field, name field, type list path, field of the type).</summary>
+    static readonly (string List, string IdField, string NameField, string Types, string TypeField)[] TypeJoins =
+    [
+        ("FinancialAid/AcademicYearAwardingStatuses", "awardingStatusTypeId", "awardingStatusTypeName", "FinancialAid/AwardingStatusTypes", "name"),
+        ("Communications/EmailDefinitions", "emailTypeId", "emailTypeCode", "Communications/EmailDefinitions/EmailTypes", "code"),
+    ];
+
+    static readonly Regex CountriesRead = Owned("[^/]+/Countries");
+    static readonly Regex StatusTypeLists = new($"^{StatusTypesPath}/(?<id>[0-9]+)/(?<list>ValidNext|ExcludedInstitutionIds)$", RegexOptions.IgnoreCase);
+
+    partial void ServerLists(StoreRequest request, ref IResult? answer)
+    {
+        var path = request.Path;
+        if (request.IsGet && CountriesRead.IsMatch(path))
+            answer = ListResult(path, StoredCountries());
+        else if (!request.IsGet && !request.IsDelete && path.Equals(CountriesPath, StringComparison.OrdinalIgnoreCase)
+            && request.Body is JsonObject countriesBody && Field(countriesBody, "data") is JsonArray sent)
+            answer = Json(SaveCountries(sent));
+        else if (request.IsGet && OwnedLists.FirstOrDefault(l => l.Path.IsMatch(path)).Members is { } members)
+            answer = Json(members());
+        else if (request.IsGet && path.Equals(StatusTypesPath, StringComparison.OrdinalIgnoreCase))
+            answer = Json(StatusTypes());
+        else if (request.IsGet && StatusTypeLists.Match(path) is { Success: true } typeList)
+        {
+            // The lists saved with the status type (POST StatusTypes/{id} keeps them as sent).
+            var saved = Find(StatusTypesPath, long.Parse(typeList.Groups["id"].Value));
+            var ids = saved == null ? null : Field(saved, typeList.Groups["list"].Value == "ValidNext" ? "validNextStatusTypeIds" : "excludedInstitutionIds");
+            answer = Json(ids?.DeepClone() ?? new JsonArray());
+        }
+        else if (request.IsGet && TypeJoins.FirstOrDefault(j => j.List.Equals(path, StringComparison.OrdinalIgnoreCase)) is { List: not null } join)
+        {
+            // The list's rows with the name of their type.
+            var types = OwnedLists.First(l => l.Path.IsMatch(join.Types)).Members().OfType<JsonObject>().ToList();
+            var rows = Rows(path, _nodes.GetValueOrDefault(path) as JsonArray ?? []);
+            foreach (var row in rows.OfType<JsonObject>().Where(r => Field(r, join.NameField) == null))
+                row[join.NameField] = types.Where(t => GetId(t)?.ToString() == Field(row, join.IdField)?.ToString())
+                    .Select(t => Field(t, join.TypeField)?.DeepClone()).FirstOrDefault();
+            answer = Json(rows);
+        }
+    }
+
+    /// <summary>The countries of .NET's region data (ISO 3166 two-letter code, English name), kept in the store from their first read.</summary>
+    JsonArray StoredCountries()
+    {
+        if (_nodes.GetValueOrDefault(CountriesPath) is JsonArray stored) return stored;
+        var countries = CultureInfo.GetCultures(CultureTypes.SpecificCultures)
+            .Select(culture => new RegionInfo(culture.Name))
+            .Where(region => region.TwoLetterISORegionName.All(char.IsAsciiLetterUpper))
+            .DistinctBy(region => region.TwoLetterISORegionName)
+            .OrderBy(region => region.EnglishName, StringComparer.Ordinal)
+            .Select((region, index) => (JsonNode)new JsonObject { ["id"] = index + 1, ["name"] = region.EnglishName, ["code"] = region.TwoLetterISORegionName });
+        return (JsonArray)(_nodes[CountriesPath] = new JsonArray(countries.ToArray()));
+    }
+
+    /// <summary>
+    /// The countries page saves its rows as {data:[...]}: a row with a negative id is new, a
+    /// stored row flagged isDelete is taken out, any other replaces the stored row of its id.
+    /// </summary>
+    JsonArray SaveCountries(JsonArray sent)
+    {
+        var countries = StoredCountries();
+        foreach (var row in sent.OfType<JsonObject>().Select(r => (JsonObject)r.DeepClone()))
+        {
+            var id = GetId(row) ?? 0;
+            if (Field(row, "isDelete")?.ToString() == "true")
+                countries.Remove(countries.OfType<JsonObject>().FirstOrDefault(c => GetId(c) == id));
+            else
+            {
+                if (id < 0) SetId(row, 0);
+                AddOrReplace(countries, row, null);
+            }
+        }
+        return countries;
+    }
+
+    /// <summary>The machine's time zones: the display name, with the zone's id as its code (what a campus keeps).</summary>
+    static JsonArray TimeZones() => new(TimeZoneInfo.GetSystemTimeZones()
+        .Select((zone, index) => (JsonNode)new JsonObject { ["id"] = index + 1, ["name"] = zone.DisplayName, ["code"] = zone.Id })
+        .ToArray());
+
+    /// <summary>The members of RoleType and the advisor role type, each by its name.</summary>
+    static JsonArray RoleTypes() => new(Enum.GetValues<RoleType>().Select(type => ((int)type, type.ToString()))
+        .Append((AdvisorRoleTypeId, "Advisor"))
+        .Select(type => (JsonNode)new JsonObject { ["id"] = type.Item1, ["name"] = type.Item2 })
+        .ToArray());
+
+    /// <summary>The status types, with what was saved for each (whether it is customized).</summary>
+    JsonArray StatusTypes() => new(StatusTypeIds
+        .Select(id => (JsonNode)new JsonObject
+        {
+            ["id"] = id,
+            ["name"] = id.ToString(CultureInfo.InvariantCulture),
+            ["isCustomized"] = Find(StatusTypesPath, id) is { } saved && Field(saved, "isCustomized")?.ToString() == "true"
+        })
+        .ToArray());
+
+    /// <summary>Members named by the code (it compares their names or codes, not ids), numbered in the order given; withCode: the name is also the code.</summary>
+    static JsonArray Named(bool withCode, params string[] names) => new(names
+        .Select((name, index) =>
+        {
+            var member = new JsonObject { ["id"] = index + 1, ["name"] = name };
+            if (withCode) member["code"] = name;
+            return (JsonNode)member;
+        })
+        .ToArray());
+
+    static Regex Owned(string pattern) => new($"^{pattern}$", RegexOptions.IgnoreCase);
+}
