@@ -83,8 +83,8 @@ public partial class JsonStore
             .Select(culture => new RegionInfo(culture.Name))
             .Where(region => region.TwoLetterISORegionName.All(char.IsAsciiLetterUpper))
             .DistinctBy(region => region.TwoLetterISORegionName)
-            .OrderBy(region => region.EnglishName, StringComparer.Ordinal)
-            .Select((region, index) => (JsonNode)new JsonObject { ["id"] = index + 1, ["name"] = region.EnglishName, ["code"] = region.TwoLetterISORegionName });
+            .OrderBy(region => region.EnglishName, StringComparer.InvariantCulture)
+            .Select((region, index) => (JsonNode)new JsonObject { ["id"] = index + 1L, ["name"] = region.EnglishName, ["code"] = region.TwoLetterISORegionName });
         return (JsonArray)(_nodes[CountriesPath] = new JsonArray(countries.ToArray()));
     }
 
@@ -111,20 +111,20 @@ public partial class JsonStore
 
     /// <summary>The machine's time zones: the display name, with the zone's id as its code (what a campus keeps).</summary>
     static JsonArray TimeZones() => new(TimeZoneInfo.GetSystemTimeZones()
-        .Select((zone, index) => (JsonNode)new JsonObject { ["id"] = index + 1, ["name"] = zone.DisplayName, ["code"] = zone.Id })
+        .Select((zone, index) => (JsonNode)new JsonObject { ["id"] = index + 1L, ["name"] = zone.DisplayName, ["code"] = zone.Id })
         .ToArray());
 
     /// <summary>The members of RoleType and the advisor role type, each by its name.</summary>
     static JsonArray RoleTypes() => new(Enum.GetValues<RoleType>().Select(type => ((int)type, type.ToString()))
         .Append((AdvisorRoleTypeId, "Advisor"))
-        .Select(type => (JsonNode)new JsonObject { ["id"] = type.Item1, ["name"] = type.Item2 })
+        .Select(type => (JsonNode)new JsonObject { ["id"] = (long)type.Item1, ["name"] = type.Item2 })
         .ToArray());
 
     /// <summary>The status types, with what was saved for each (whether it is customized).</summary>
     JsonArray StatusTypes() => new(StatusTypeIds
         .Select(id => (JsonNode)new JsonObject
         {
-            ["id"] = id,
+            ["id"] = (long)id,
             ["name"] = id.ToString(CultureInfo.InvariantCulture),
             ["isCustomized"] = Find(StatusTypesPath, id) is { } saved && Field(saved, "isCustomized")?.ToString() == "true"
         })
@@ -134,7 +134,7 @@ public partial class JsonStore
     static JsonArray Named(bool withCode, params string[] names) => new(names
         .Select((name, index) =>
         {
-            var member = new JsonObject { ["id"] = index + 1, ["name"] = name };
+            var member = new JsonObject { ["id"] = index + 1L, ["name"] = name };
             if (withCode) member["code"] = name;
             return (JsonNode)member;
         })
