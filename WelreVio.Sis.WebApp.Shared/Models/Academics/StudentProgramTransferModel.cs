@@ -1,11 +1,15 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
 
 public class StudentProgramTransferModel
 {
     public int StudentId { get; set; }
 
+    [Range(1, int.MaxValue)]
     public int CampusId { get; set; }
 
+    [Range(1, int.MaxValue)]
     public int CatalogId { get; set; }
 
     public string? CurrentEnrollmentLevel { get; set; }
@@ -20,14 +24,18 @@ public class StudentProgramTransferModel
 
     public int? FeeScheduleId { get; set; }
 
+    [Range(1, int.MaxValue)]
     public int GradeLevelId { get; set; }
 
     public int PersonId { get; set; }
 
+    [Range(1, int.MaxValue)]
     public int ProgramId { get; set; }
 
+    [Range(1, int.MaxValue)]
     public int ShiftId { get; set; }
 
+    [Range(1, int.MaxValue)]
     public int StartTermId { get; set; }
 
     public int StatusId { get; set; }

@@ -1,3 +1,4 @@
+using System.ComponentModel.DataAnnotations;
 using WelreVio.Sis.WebApp.Shared.Models;
 namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
 
@@ -5,12 +6,14 @@ public class TermCourseSectionModel : ObservableModel
 {
     public bool AllowAudits { get; set => Set(ref field, value); }
 
+    [Range(1, int.MaxValue)]
     public int CampusId { get; set => Set(ref field, value); }
 
     public string? CampusName { get; set => Set(ref field, value); }
 
     public string? CourseCode { get; set => Set(ref field, value); }
 
+    [Range(1, int.MaxValue)]
     public int CourseId { get; set => Set(ref field, value); }
 
     public string? CourseName { get; set => Set(ref field, value); }
@@ -25,6 +28,7 @@ public class TermCourseSectionModel : ObservableModel
 
     public int Id { get; set => Set(ref field, value); }
 
+    [Range(1, int.MaxValue)]
     public int InstructionalMethodId { get; set => Set(ref field, value); }
 
     public string? InstructionalMethodName { get; set => Set(ref field, value); }
@@ -35,14 +39,18 @@ public class TermCourseSectionModel : ObservableModel
 
     public DateTime? LastDateAttendanceRecorded { get; set => Set(ref field, value); }
 
+    [Required]
     public int? MaximumStudents { get; set => Set(ref field, value); }
 
+    [Required]
     public int? MinimumStudents { get; set => Set(ref field, value); }
 
+    [Range(1, int.MaxValue)]
     public int PortalRegistrationOptionId { get; set => Set(ref field, value); }
 
     public string? PrimaryFacultyName { get; set => Set(ref field, value); }
 
+    [Required]
     public string? SectionCode { get; set => Set(ref field, value); }
 
     public List<int> SharedCampusIds { get; set => Set(ref field, value); } = new();

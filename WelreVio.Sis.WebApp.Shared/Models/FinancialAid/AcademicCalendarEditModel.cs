@@ -1,9 +1,12 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.FinancialAid;
 
 public class AcademicCalendarEditModel
 {
     public int Id { get; set; }
 
+    [Range(1, int.MaxValue)]
     public int ProgramId { get; set; }
 
     public string? ProgramName { get; set; }

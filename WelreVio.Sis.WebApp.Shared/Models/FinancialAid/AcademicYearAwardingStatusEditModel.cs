@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.FinancialAid;
 
 public class AcademicYearAwardingStatusEditModel
@@ -8,6 +10,7 @@ public class AcademicYearAwardingStatusEditModel
 
     public string? Code { get; set; }
 
+    [Range(1, int.MaxValue)]
     public int AwardingStatusTypeId { get; set; }
 
     public string? SourceSystemRecordId { get; set; }

@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.FinancialAid;
 
 public class FundEditModel
@@ -38,6 +40,7 @@ public class FundEditModel
 
     public List<int> SelectedCampuses { get; set; } = new();
 
+    [Range(1, int.MaxValue)]
     public int FundTypeId { get; set; }
 
     public int TransactionTypeId { get; set; }

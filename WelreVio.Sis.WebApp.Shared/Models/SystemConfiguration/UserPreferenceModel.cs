@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
 
 /// <summary>
@@ -5,8 +7,11 @@ namespace WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
 /// </summary>
 public class UserPreferenceModel
 {
+    [Required]
     public string? Language { get; set; }
 
+    [Required]
+    [Range(1, int.MaxValue)]
     public int? DefaultInstitutionId { get; set; }
 
     public string? DefaultInstitutionName { get; set; }

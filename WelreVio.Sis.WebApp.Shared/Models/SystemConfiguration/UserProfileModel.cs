@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
 
 /// <summary>
@@ -11,12 +13,16 @@ public class UserProfileModel
 
     public int PersonId { get; set; }
 
+    [Required]
     public string? FirstName { get; set; }
 
+    [Required]
     public string? LastName { get; set; }
 
+    [Required]
     public string? FullName { get; set; }
 
+    [Required]
     public string? EmailAddress { get; set; }
 
     public string? SmsPhoneNumber { get; set; }

@@ -204,6 +204,8 @@ public class SchedulingCoursesAttendanceTests : AcademicsTestContext
     {
         var cut = RenderSection();
         cut.WaitForAssertion(() => Assert.Contains("SEC-A", cut.Markup));
+        cut.Find("#MinimumStudents").Change("5");
+        cut.Find("#MaximumStudents").Change("30");
 
         cut.Find("form").Submit();
 

@@ -100,9 +100,12 @@ public class SettingsTests : FinancialAidTestContext
     [Fact]
     public void Saving_a_new_academic_calendar_posts_the_form_model()
     {
+        Api.Respond("/api/AcademicsAPI/Programs", new[] { new { id = 7, name = "Nursing" } });
         var cut = RenderPage<AcademicCalendarDetails>(p => p.Add(x => x.id, 0));
 
         cut.Find("#Name").Change("Clock hour calendar");
+        cut.WaitForAssertion(() => Assert.Contains("Nursing", cut.Markup));
+        cut.FindAll("select").First(s => s.TextContent.Contains("Nursing")).Change("0");
         cut.Find("form").Submit();
 
         cut.WaitForAssertion(() => Assert.Single(Sent(HttpMethod.Post)));
@@ -124,9 +127,12 @@ public class SettingsTests : FinancialAidTestContext
     [Fact]
     public void Saving_a_new_fund_posts_the_form_model()
     {
+        Api.Respond("/api/FinancialAidAPI/FundTypes", new[] { new { id = 3, name = "Grant" } });
         var cut = RenderPage<FundDetails>(p => p.Add(x => x.id, 0));
 
         cut.Find("#Name").Change("State grant");
+        cut.WaitForAssertion(() => Assert.Contains("Grant<", cut.Markup));
+        cut.FindAll("select").First(s => s.TextContent.Contains("Grant")).Change("0");
         cut.Find("form").Submit();
 
         cut.WaitForAssertion(() => Assert.Single(Sent(HttpMethod.Post)));
@@ -148,9 +154,12 @@ public class SettingsTests : FinancialAidTestContext
     [Fact]
     public void Saving_a_new_awarding_status_posts_the_form_model()
     {
+        Api.Respond("/api/FinancialAidAPI/AwardingStatusTypes", new[] { new { id = 2, name = "Pending" } });
         var cut = RenderPage<AcademicYearAwardingStatusDetails>(p => p.Add(x => x.id, 0));
 
         cut.Find("#Name").Change("Packaged");
+        cut.WaitForAssertion(() => Assert.Contains("Pending", cut.Markup));
+        cut.FindAll("select").First(s => s.TextContent.Contains("Pending")).Change("0");
         cut.Find("form").Submit();
 
         cut.WaitForAssertion(() => Assert.Single(Sent(HttpMethod.Post)));

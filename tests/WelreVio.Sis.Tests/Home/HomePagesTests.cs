@@ -115,6 +115,9 @@ public class HomePagesTests : SystemConfigurationTestContext
 
         var cut = RenderPage<UserProfile>();
         cut.WaitForAssertion(() => Assert.Contains("ann@example.edu", cut.Markup));
+        cut.Find("#FirstName").Change("Ann");
+        cut.Find("#LastName").Change("Lee");
+        cut.Find("#FullName").Change("Ann Lee");
         cut.FindAll("form")[0].Submit();
 
         var post = Assert.Single(Sent(HttpMethod.Post), r => r.Path == Config + "UserProfile");
@@ -138,9 +141,11 @@ public class HomePagesTests : SystemConfigurationTestContext
     public void User_profile_saves_the_default_institution_campus_term_and_language()
     {
         Api.Respond(Config + "UserProfile", new UserProfileModel { PersonId = 3, EmailAddress = "ann@example.edu" });
+        Api.Respond(Config + "Institutions", new[] { new InstitutionModel { Id = 1, Name = "Main College" } });
 
         var cut = RenderPage<UserProfile>();
-        cut.WaitForAssertion(() => Assert.Contains("ann@example.edu", cut.Markup));
+        cut.WaitForAssertion(() => Assert.Contains("Main College", cut.Markup));
+        cut.Find("#institutionId").Change("0");
         cut.FindAll("form").Last().Submit();
 
         var names = Sent(HttpMethod.Post).Where(r => r.Path == Config + "UserProfile/AppPreferences").Select(r => JsonDocument.Parse(r.Body!).RootElement.GetProperty("name").GetString()).ToList();

@@ -36,6 +36,10 @@ public class TaxFormsTests : StudentAccountsTestContext
         cut.WaitForAssertion(() => Button(cut, Text("START_A_NEW_PROCESS")).Click());
         cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll("form").Count));
         cut.Find("input#taxationYear").Change("2025");
+        cut.FindAll("#SinDefaultNumber")[0].Change("000000000");
+        cut.FindAll("#SlipReportTypeCode input")[0].Change(true);
+        cut.FindAll("#SinDefaultNumber")[1].Change("123456789RZ0001");
+        cut.Find("#PostSecondaryEducationalSchoolTypeCode").Change("0");
         cut.FindAll("form")[1].Submit();
 
         cut.WaitForAssertion(() =>
@@ -63,6 +67,10 @@ public class TaxFormsTests : StudentAccountsTestContext
         var cut = RenderPage<T2202Processing>();
         cut.WaitForAssertion(() => Button(cut, Text("START_A_NEW_PROCESS")).Click());
         cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll("form").Count));
+        cut.FindAll("#SinDefaultNumber")[0].Change("000000000");
+        cut.FindAll("#SlipReportTypeCode input")[0].Change(true);
+        cut.FindAll("#SinDefaultNumber")[1].Change("123456789RZ0001");
+        cut.Find("#PostSecondaryEducationalSchoolTypeCode").Change("0");
         cut.FindAll("form")[1].Submit();
 
         cut.WaitForAssertion(() =>

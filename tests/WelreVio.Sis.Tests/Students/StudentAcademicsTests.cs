@@ -44,6 +44,10 @@ public class StudentAcademicsTests : BunitTestContext
         CatalogId = 2,
         ProgramId = 7,
         ProgramName = "Nursing",
+        CampusId = 1,
+        StartTermId = 4,
+        ShiftId = 2,
+        GradeLevelId = 1,
         StatusName = "Active",
         Advisors = [new() { Id = 3, Name = "Ada Advisor", IsPrimary = true }],
         Gpas = [new() { GpaName = "Institutional", Gpa = 3.5m }]
@@ -105,12 +109,9 @@ public class StudentAcademicsTests : BunitTestContext
         cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll("form")));
         cut.Find("form").Submit();
 
-        cut.WaitForAssertion(() =>
-        {
-            var put = Api.Requests.Single(r => r.Method == HttpMethod.Put);
-            var sent = JsonSerializer.Deserialize<StudentProgramTransferModel>(put.Body!, JsonSerializerOptions.Web)!;
-            Assert.Equal(0, sent.ProgramId);
-        });
+        // The dropped program leaves the required program empty: the transfer is not sent.
+        Assert.Contains("The field ProgramId must be between", cut.Markup);
+        Assert.DoesNotContain(Api.Requests, r => r.Method == HttpMethod.Put);
     }
 
     [Fact]

@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.StudentAccounts.TaxStudent.T2202
 {
     /// <summary>
@@ -19,6 +21,7 @@ namespace WelreVio.Sis.WebApp.Shared.Models.StudentAccounts.TaxStudent.T2202
 
         public int? StudentIdentificationTypeId { get; set; }
 
+        [Required]
         public string? SinDefaultNumber { get; set; }
 
         public int? StudentAddressTypeId { get; set; }
@@ -26,13 +29,16 @@ namespace WelreVio.Sis.WebApp.Shared.Models.StudentAccounts.TaxStudent.T2202
         /// <summary>
         /// O original, A amendment.
         /// </summary>
+        [Required]
         public string? SlipReportTypeCode { get; set; }
 
+        [Required]
         public string? FilerAccountNumber { get; set; }
 
         /// <summary>
         /// 5 is a flying school or club, which also needs FlyingSchoolClubCourseTypeCode.
         /// </summary>
+        [Required]
         public int? PostSecondaryEducationalSchoolTypeCode { get; set; }
 
         public int? FlyingSchoolClubCourseTypeCode { get; set; }
