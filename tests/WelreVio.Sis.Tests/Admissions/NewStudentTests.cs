@@ -10,7 +10,6 @@ public class NewStudentTests : AdmissionsTestContext
     [Fact]
     public void New_student_form_posts_what_was_entered_and_opens_the_new_students_record()
     {
-        Api.AnswersLater = true;
         Api.Respond("/api/AdmissionsAPI/Applicants", new { id = 9, studentId = 9, personId = 4 });
         Open("/students/new");
         var cut = RenderPage<NewProspect>();
