@@ -6,8 +6,8 @@ using WelreVio.Sis.WebApp.SPA.Pages.Students.Common;
 
 namespace WelreVio.Sis.Tests.Students;
 
-/// <summary>Student pages that stopped on good input (issue 31).</summary>
-public class Issue31StudentSlipsTests : StudentRecordPagesTestContext
+/// <summary>Student pages that stopped on good input.</summary>
+public class StudentSlipsTests : StudentRecordPagesTestContext
 {
     [Fact]
     public void Student_report_links_fill_every_segment_of_the_report_selection_route()

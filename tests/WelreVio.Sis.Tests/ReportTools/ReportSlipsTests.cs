@@ -4,8 +4,8 @@ using WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.ClearingHouse;
 
 namespace WelreVio.Sis.Tests.ReportTools;
 
-/// <summary>Report pages that stopped on good input (issue 31).</summary>
-public class Issue31ReportSlipsTests : ReportToolsTestContext
+/// <summary>Report pages that stopped on good input.</summary>
+public class ReportSlipsTests : ReportToolsTestContext
 {
     [Fact]
     public void Clearing_house_value_mapping_renders_its_pickers_before_the_lists_arrive()

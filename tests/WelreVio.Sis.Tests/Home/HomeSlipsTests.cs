@@ -5,8 +5,8 @@ using WelreVio.Sis.WebApp.SPA.Pages;
 
 namespace WelreVio.Sis.Tests.Home;
 
-/// <summary>Top-row pages that stopped on good input (issue 31).</summary>
-public class Issue31HomeSlipsTests : SystemConfigurationTestContext
+/// <summary>Top-row pages that stopped on good input.</summary>
+public class HomeSlipsTests : SystemConfigurationTestContext
 {
     [Fact]
     public void User_profile_shows_the_last_name()

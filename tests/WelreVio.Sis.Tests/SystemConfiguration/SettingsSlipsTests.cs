@@ -6,8 +6,8 @@ using WelreVio.Sis.WebApp.SPA.Services.SystemConfiguration;
 
 namespace WelreVio.Sis.Tests.SystemConfiguration;
 
-/// <summary>Settings pages that stopped on good input (issue 31).</summary>
-public class Issue31SettingsSlipsTests : SystemConfigurationTestContext
+/// <summary>Settings pages that stopped on good input.</summary>
+public class SettingsSlipsTests : SystemConfigurationTestContext
 {
     [Fact]
     public void Reference_item_add_new_shows_its_form_while_the_grid_is_hidden()
