@@ -28,6 +28,9 @@ public partial class JsonStore
     /// <summary>Person fields taken from the posted applicant.</summary>
     static readonly string[] PersonFromApplicant = ["firstName", "lastName", "preferredName", "birthDate", "personalEmailAddress", "phoneNumber", "studentIdentifier"];
 
+    /// <summary>Address fields taken from the posted applicant into the person's permanent address (type 1, as the contact page reads it).</summary>
+    static readonly string[] AddressFromApplicant = ["address", "city", "state", "zip", "countryId"];
+
     /// <summary>Names the server joins into rows it sends: row collection, field, id field, settings collection, its field.</summary>
     static readonly (string Rows, string Field, string IdField, string Source, string SourceField)[] StudentJoins =
     [
@@ -85,7 +88,7 @@ public partial class JsonStore
         else if (request.IsGet && StudentTop.Match(path) is { Success: true } top)
         {
             var text = request.Query?["searchText"].ToString() ?? "";
-            var rows = StudentRows(s => string.IsNullOrWhiteSpace(text) || Matches(s, text, "firstName", "lastName", "name", "studentIdentifier", "emailAddress"));
+            var rows = StudentRows(s => string.IsNullOrWhiteSpace(text) || ContainsText(s, text, "firstName", "lastName", "name", "studentIdentifier", "emailAddress"));
             answer = Json(new JsonArray(rows.Take(int.Parse(top.Groups["amount"].Value)).Select(r => r!.DeepClone()).ToArray()));
         }
         else if (request.IsPost && path.Equals("Academics/Students/Search", StringComparison.OrdinalIgnoreCase))
@@ -94,10 +97,10 @@ public partial class JsonStore
             // first and last name also against the full name).
             var search = body ?? [];
             answer = Json(StudentRows(s =>
-                Matches(s, Field(search, "firstName")?.ToString(), "firstName", "name")
-                || Matches(s, Field(search, "lastName")?.ToString(), "lastName", "name")
-                || Matches(s, Field(search, "studentIdentifier")?.ToString(), "studentIdentifier")
-                || Matches(s, Field(search, "emailAddress")?.ToString(), "emailAddress")));
+                ContainsText(s, Field(search, "firstName")?.ToString(), "firstName", "name")
+                || ContainsText(s, Field(search, "lastName")?.ToString(), "lastName", "name")
+                || ContainsText(s, Field(search, "studentIdentifier")?.ToString(), "studentIdentifier")
+                || ContainsText(s, Field(search, "emailAddress")?.ToString(), "emailAddress")));
         }
         else if (request.IsPut && RecentStudent.Match(path) is { Success: true } recent)
         {
@@ -167,6 +170,10 @@ public partial class JsonStore
         var profilePersonId = (_nodes.GetValueOrDefault("SystemConfiguration/UserProfile") as JsonObject)?["personId"]?.GetValue<long>() ?? 0;
         var personId = Collection(PersonRecords).OfType<JsonObject>().Select(p => GetId(p) ?? 0).Append(profilePersonId).Max() + 1;
         SavePerson(person, personId);
+        var address = new JsonObject { ["id"] = 1, ["personId"] = personId, ["addressTypeId"] = 1, ["addressTypeName"] = "PERMANENT" };
+        foreach (var name in AddressFromApplicant)
+            address[name] = Field(posted, name)?.DeepClone();
+        _nodes[$"{PersonRecords}/{personId}/Addresses"] = new JsonArray(address);
 
         var student = AddOrReplace(Collection(StudentRecords), new JsonObject { ["personId"] = personId }, null);
         var studentId = GetId(student)!.Value;
@@ -226,7 +233,7 @@ public partial class JsonStore
         Rows(StudentRecords, new JsonArray(Collection(StudentRecords).OfType<JsonObject>().Where(match).Select(s => (JsonNode)s.DeepClone()).ToArray()));
 
     /// <summary>True when one of the fields contains the text (without case); an empty text matches nothing.</summary>
-    static bool Matches(JsonObject doc, string? text, params string[] fields) =>
+    static bool ContainsText(JsonObject doc, string? text, params string[] fields) =>
         !string.IsNullOrWhiteSpace(text)
             && fields.Any(f => Field(doc, f)?.ToString().Contains(text.Trim(), StringComparison.OrdinalIgnoreCase) == true);
 

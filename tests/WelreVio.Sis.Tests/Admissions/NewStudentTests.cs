@@ -12,10 +12,12 @@ public class NewStudentTests : AdmissionsTestContext
     {
         Api.AnswersLater = true;
         Api.Respond("/api/AdmissionsAPI/Applicants", new { id = 9, studentId = 9, personId = 4 });
+        // The page renders its lists once it has made the new record: type only after that.
+        Api.Respond("/api/SystemConfigurationAPI/Campuses", new[] { new { id = 5, name = "North Campus" } });
         Open("/students/new");
         var cut = RenderPage<NewProspect>();
 
-        cut.WaitForElement("#PreferredName");
+        cut.WaitForElement("#CampusId option[value='0']", TimeSpan.FromSeconds(10));
         cut.Find("#firstName").Change("Ada");
         cut.Find("#lastName").Change("Lovelace");
         cut.Find("#emailAddress").Change("ada@example.edu");
