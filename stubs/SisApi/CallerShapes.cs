@@ -60,7 +60,6 @@ public partial class JsonStore
         // One record read by another path than the one it is saved at.
         ("GET", Rx("(Admissions/LeadApplications)/Institution/[0-9]+"), "$1", Does.ByField, "institutionId"),
         ("GET", Rx("(Admissions/ProgramApplications)/0/Programs/[0-9]+"), "$1", Does.ByField, "programId"),
-        ("GET", Rx("(CareerServices/Graduates)/Student/[0-9]+"), "$1", Does.ByField, "studentId"),
         ("GET", Rx("(StudentAccounts/StatementGenerationProcess/Summaries/[0-9]+)/Details"), "$1", Does.Keep, null),
         ("GET", Rx("(SystemConfiguration)/Institutions/(Announcements|CalendarItems)"), "$1/$2", Does.Keep, null),
         ("POST", Rx("(SystemConfiguration/Institutions)/ApplicantPortalOptions"), "$1", Does.Merge, null),

@@ -50,6 +50,7 @@ public partial class JsonStore
     static readonly Regex StudentRead = new(@"^(Academics/Students/(?<id>[0-9]+)/(summary|Details)|StudentAccounts/Students/(?<id>[0-9]+))$", RegexOptions.IgnoreCase);
     static readonly Regex StudentList = new(@"^Academics/Students/(?<ids>[0-9,]+)/List$", RegexOptions.IgnoreCase);
     static readonly Regex StudentTop = new(@"^Academics/Students/Top/(?<amount>[0-9]+)$", RegexOptions.IgnoreCase);
+    static readonly Regex StudentGraduate = new(@"^CareerServices/Graduates/Student/(?<id>[0-9]+)$", RegexOptions.IgnoreCase);
     static readonly Regex RecentStudent = new(@"^Academics/Students/Recent/(?<id>[0-9]+)/[0-9]+$", RegexOptions.IgnoreCase);
     static readonly Regex PersonPut = new(@"^SystemConfiguration/People(/(?<id>[0-9]+))?$", RegexOptions.IgnoreCase);
     static readonly Regex PersonAddresses = new(@"^SystemConfiguration/People/[0-9]+/Addresses$", RegexOptions.IgnoreCase);
@@ -79,6 +80,22 @@ public partial class JsonStore
             foreach (var (name, value) in own ?? [])
                 doc[name] = value?.DeepClone();
             answer = Json(doc);
+        }
+        else if (request.IsGet && StudentGraduate.Match(path) is { Success: true } graduateRead
+            && Find(StudentRecords, long.Parse(graduateRead.Groups["id"].Value)) is { } graduateStudent)
+        {
+            // The student's graduate record: the student's name, program, campus and status, with what was saved for the student.
+            var row = (JsonObject)graduateStudent.DeepClone();
+            ServerFields(StudentRecords, row);
+            var graduate = new JsonObject
+            {
+                ["studentId"] = GetId(row), ["name"] = Field(row, "name")?.DeepClone(), ["program"] = Field(row, "programName")?.DeepClone(),
+                ["campusName"] = Field(row, "campusName")?.DeepClone(), ["studentStatusName"] = Field(row, "statusName")?.DeepClone()
+            };
+            var saved = Collection("CareerServices/Graduates").OfType<JsonObject>().LastOrDefault(g => Field(g, "studentId")?.ToString() == graduateRead.Groups["id"].Value);
+            foreach (var (name, value) in saved ?? [])
+                if (value != null) graduate[graduate.FirstOrDefault(p => string.Equals(p.Key, name, StringComparison.OrdinalIgnoreCase)).Key ?? name] = value.DeepClone();
+            answer = Json(graduate);
         }
         else if (request.IsGet && StudentList.Match(path) is { Success: true } list)
         {
