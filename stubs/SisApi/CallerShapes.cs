@@ -72,6 +72,7 @@ public partial class JsonStore
         ("POST", Rx("(StudentAccounts/(?:RevenueRecognition|GeneralLedgerExport|StatementGeneration)Process)"), "$1/Summaries", Does.Run, "statusCode=N,dateStarted=now,fullName=user"),
         ("POST", Rx("(StudentAccounts/Student9010Process)/QueueStudent9010BatchJob"), "$1", Does.Run, "batchStatusDate=now,createdByPersonName=user"),
         ("POST", Rx("(Academics/FvtGeReports)/Report"), "$1", Does.Run, "dateCreated=now,reportType=@type"),
+        ("POST", Rx("(Communications/People/[0-9]+)/Email"), "$1/CommunicationsLogs", Does.Run, "dateSent=now"),
         ("POST", Rx("(Academics/GraduationProcessing)/StartNew"), "$1", Does.RunEach, "items:evaluationDate=now,startedByPersonName=user"),
         ("POST", Rx("(Academics/AcademicStandingEvaluations)/StartNew"), "$1", Does.RunEach, "parameters"),
         ("PUT", Rx("SystemConfiguration/Organization/GenerateApiKey"), "SystemConfiguration/Organization/TenantInfo", Does.NewKey, null),
