@@ -240,6 +240,8 @@ public partial class JsonStore
               ?? 0;
         if (scaleId == 0)
             scaleId = (Field(section ?? new JsonObject(), "gradeScales") as JsonArray)?.OfType<JsonObject>().Select(g => Num(g, "gradeScaleId")).FirstOrDefault() ?? 0;
+        if (scaleId == 0) // a section without its own grade scale grades on its course's
+            scaleId = Num(Find($"{module}/Courses", Num(section, "courseId")), "gradeScaleId");
         row["studentTermCourseSectionId"] = GetId(registration);
         row["courseId"] = Num(registration, "courseId");
         row["gradeScaleId"] = scaleId;

@@ -56,18 +56,19 @@ namespace WelreVio.Sis.Academics.Components.Grades
             var _httpClient = _httpClientFactory.CreateClient("AcademicsAPI");
             // The roster is loaded first because the grade-scale loop below is driven by its
             // GradeScaleIds.
-            _data = await _httpClient.GetFromJsonAsync<StudentRosterModel[]>($"TermCourseSections/{id}/Students");
+            var data = await _httpClient.GetFromJsonAsync<StudentRosterModel[]>($"TermCourseSections/{id}/Students");
             _courseSection = await _httpClient.GetFromJsonAsync<TermCourseSectionModel>($"TermCourseSections/{id}");
             // Paging is switched on only after data arrives, so the grids first render without a
             // pager.
             _pageable = true;
             // One grade scale is fetched per distinct GradeScaleId. The letter-grade combo boxes
             // and the change handlers index _gradeScales by each row's id, so every id in _data
-            // needs an entry before those run.
-            foreach (var sched in _data.Select(s => s.GradeScaleId).Distinct())
+            // needs an entry before those run: the rows are shown only once their scales are in.
+            foreach (var sched in data.Select(s => s.GradeScaleId).Distinct())
             {
                 _gradeScales.Add(sched, await _gradeScaleService.GetAsync(sched));
             }
+            _data = data;
         }
 
         async Task SaveMidTermHandler()

@@ -1,3 +1,4 @@
+using System.ComponentModel.DataAnnotations;
 using WelreVio.Sis.WebApp.Shared.Models;
 namespace WelreVio.Sis.WebApp.Shared.Models.Academics;
 
@@ -5,12 +6,14 @@ public class TermCourseSectionModel : ObservableModel
 {
     public bool AllowAudits { get; set => Set(ref field, value); }
 
+    [Range(1, int.MaxValue)]
     public int CampusId { get; set => Set(ref field, value); }
 
     public string? CampusName { get; set => Set(ref field, value); }
 
     public string? CourseCode { get; set => Set(ref field, value); }
 
+    [Range(1, int.MaxValue)]
     public int CourseId { get; set => Set(ref field, value); }
 
     public string? CourseName { get; set => Set(ref field, value); }
@@ -43,6 +46,7 @@ public class TermCourseSectionModel : ObservableModel
 
     public string? PrimaryFacultyName { get; set => Set(ref field, value); }
 
+    [Required]
     public string? SectionCode { get; set => Set(ref field, value); }
 
     public List<int> SharedCampusIds { get; set => Set(ref field, value); } = new();
@@ -53,6 +57,7 @@ public class TermCourseSectionModel : ObservableModel
 
     public int StudentCount { get; set => Set(ref field, value); }
 
+    [Range(1, int.MaxValue)]
     public int TermId { get; set => Set(ref field, value); }
 
     public int TermCourseSectionStatusId { get; set => Set(ref field, value); }
