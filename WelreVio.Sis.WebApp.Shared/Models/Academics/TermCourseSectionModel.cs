@@ -61,7 +61,6 @@ public class TermCourseSectionModel : ObservableModel
 
     public int StudentCount { get; set => Set(ref field, value); }
 
-    [Range(1, int.MaxValue)]
     public int TermId { get; set => Set(ref field, value); }
 
     public int TermCourseSectionStatusId { get; set => Set(ref field, value); }
