@@ -21,6 +21,7 @@ public partial class JsonStore
         (Owned("[^/]+/ReferenceTypes/RoleTypes"), RoleTypes),
         (Owned("Academics/SapStatusTypes"), () => Named(false, "SAPMET", "SAPNOTMET", "SAPPROBATION", "SAPWARNING")),
         (Owned("FinancialAid/AwardingStatusTypes"), () => Named(false, "Pending")),
+        (Owned("FinancialAid/FundTypes"), () => Numbered(FundTypeIds)),
         (Owned("Communications/EmailDefinitions/EmailTypes"), () => Named(true, "NEWAPP", "NOTIFICATION", "WORKFLOW")),
     ];
 
@@ -30,6 +31,9 @@ public partial class JsonStore
     /// 70 and 80 completion). The code names no names for them: each is named by its id.
     /// </summary>
     static readonly int[] StatusTypeIds = [13, 15, 20, 30, 33, 35, 36, 50, 55, 60, 65, 70, 80];
+
+    /// <summary>Fund types by the ids the aid pages compare FundTypeId with (3 and 8 take origination fees, 8 an overpayment, 9 bank fees); the code names no names for them.</summary>
+    static readonly int[] FundTypeIds = [3, 8, 9];
 
     /// <summary>Role type 4 is the one the role and user pages treat as advisor; the others are the members of RoleType.</summary>
     const int AdvisorRoleTypeId = 4;
@@ -121,13 +125,17 @@ public partial class JsonStore
         .ToArray());
 
     /// <summary>The status types, with what was saved for each (whether it is customized).</summary>
-    JsonArray StatusTypes() => new(StatusTypeIds
-        .Select(id => (JsonNode)new JsonObject
-        {
-            ["id"] = (long)id,
-            ["name"] = id.ToString(CultureInfo.InvariantCulture),
-            ["isCustomized"] = Find(StatusTypesPath, id) is { } saved && Field(saved, "isCustomized")?.ToString() == "true"
-        })
+    JsonArray StatusTypes()
+    {
+        var types = Numbered(StatusTypeIds);
+        foreach (var type in types.OfType<JsonObject>())
+            type["isCustomized"] = Find(StatusTypesPath, GetId(type)!.Value) is { } saved && Field(saved, "isCustomized")?.ToString() == "true";
+        return types;
+    }
+
+    /// <summary>Members the code names only by their ids: each is named by its id.</summary>
+    static JsonArray Numbered(int[] ids) => new(ids
+        .Select(id => (JsonNode)new JsonObject { ["id"] = (long)id, ["name"] = id.ToString(CultureInfo.InvariantCulture) })
         .ToArray());
 
     /// <summary>Members named by the code (it compares their names or codes, not ids), numbered in the order given; withCode: the name is also the code.</summary>
