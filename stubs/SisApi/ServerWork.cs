@@ -36,7 +36,6 @@ public partial class JsonStore
     {
         StudentFields(collection, row);
         AcademicFields(collection, row);
-        AccountsAndReportsFields(collection, row);
         CallerShapesFields(collection, row);
     }
 
@@ -50,7 +49,6 @@ public partial class JsonStore
     partial void AcademicFields(string collection, JsonObject row);
     /// <summary>Student-account and report lists from what was posted (AccountsAndReports.cs).</summary>
     partial void AccountsAndReports(StoreRequest request, ref IResult? answer);
-    partial void AccountsAndReportsFields(string collection, JsonObject row);
     /// <summary>Answers in the shape their callers read, lists that show what was saved (CallerShapes.cs).</summary>
     partial void CallerShapes(StoreRequest request, ref IResult? answer);
     partial void CallerShapesFields(string collection, JsonObject row);
