@@ -30,7 +30,11 @@ public partial class JsonStore
         /// <summary>A new API key (Arg: "key1" is apiKey1) kept in the tenant info, answered as the key's text.</summary>
         NewKey,
         /// <summary>The files of the ids the body lists (all, with no body) leave the list at the other path, answered as the list removed.</summary>
-        Remove
+        Remove,
+        /// <summary>The document of the other path whose id is the user's preference Arg (the only one when none is set).</summary>
+        Preferred,
+        /// <summary>The list Item2 of the last save at the other path whose Item1 is the path's number (each save sends {Item1, Item2}: the whole list).</summary>
+        Saved
     }
 
     /// <summary>
@@ -60,9 +64,11 @@ public partial class JsonStore
         // One record read by another path than the one it is saved at.
         ("GET", Rx("(Admissions/LeadApplications)/Institution/[0-9]+"), "$1", Does.ByField, "institutionId"),
         ("GET", Rx("(Admissions/ProgramApplications)/0/Programs/[0-9]+"), "$1", Does.ByField, "programId"),
+        ("GET", Rx("(CareerServices/Graduates)/[0-9]+/Placements"), "$1/0/Placements", Does.Saved, null),
         ("GET", Rx("(StudentAccounts/StatementGenerationProcess/Summaries/[0-9]+)/Details"), "$1", Does.Keep, null),
         ("GET", Rx("(SystemConfiguration)/Institutions/(Announcements|CalendarItems)"), "$1/$2", Does.Keep, null),
         ("POST", Rx("(SystemConfiguration/Institutions)/ApplicantPortalOptions"), "$1", Does.Merge, null),
+        ("GET", Rx("(SystemConfiguration/Institutions)/DefaultInstitution"), "$1", Does.Preferred, "Institution"),
         ("PUT", Rx("(Academics/Students/[0-9]+/Holds)"), "$1", Does.Merge, null),
         // Lists saved whole: what is sent is the list kept.
         ("PUT", Rx("(StudentAccounts/BusinessProcessConfigurations/[^/]+)"), "$1", Does.Replace, null),
@@ -73,7 +79,7 @@ public partial class JsonStore
         ("POST", Rx("(StudentAccounts/Student9010Process)/QueueStudent9010BatchJob"), "$1", Does.Run, "batchStatusDate=now,createdByPersonName=user"),
         ("POST", Rx("(Academics/FvtGeReports)/Report"), "$1", Does.Run, "dateCreated=now,reportType=@type"),
         ("POST", Rx("(Communications/People/[0-9]+)/Email"), "$1/CommunicationsLogs", Does.Run, "dateSent=now"),
-        ("POST", Rx("(Academics/GraduationProcessing)/StartNew"), "$1", Does.RunEach, "items:evaluationDate=now,startedByPersonName=user"),
+        ("POST", Rx("(Academics/GraduationProcessing)/StartNew"), "$1", Does.RunEach, "items:evaluationDate=now,evaluationStatus=P,startedByPersonName=user"),
         ("POST", Rx("(Academics/AcademicStandingEvaluations)/StartNew"), "$1", Does.RunEach, "parameters"),
         ("PUT", Rx("SystemConfiguration/Organization/GenerateApiKey"), "SystemConfiguration/Organization/TenantInfo", Does.NewKey, null),
         // Files kept under the record they were uploaded to.
@@ -101,6 +107,8 @@ public partial class JsonStore
     static readonly (Regex Collection, string Id, string Field, string Linked, string From)[] Links =
     [
         (Rx("Academics/Students/[0-9]+/Holds"), "holdReasonId", "holdProcesses", "/HoldReasons", "holdProcesses"),
+        (Rx("CareerServices/Graduates/[0-9]+/Placements"), "employerJobId", "jobTitle", "/EmployerJobs", "jobTitle"),
+        (Rx("CareerServices/Graduates/[0-9]+/Placements"), "placementStatusId", "placementStatus", "/PlacementStatuses", "name"),
     ];
 
     partial void CallerShapes(StoreRequest request, ref IResult? answer)
@@ -199,6 +207,20 @@ public partial class JsonStore
                 }
                 return Json(new JsonArray(removed.ToArray<JsonNode?>()));
             }
+            case Does.Saved:
+            {
+                var number = Regex.Match(request.Path, "[0-9]+").Value;
+                var save = (_nodes.GetValueOrDefault(store) as JsonArray)?.OfType<JsonObject>().LastOrDefault(d => Field(d, "item1")?.ToString() == number);
+                return ListResult(request.Path, save == null ? [] : Field(save, "item2") as JsonArray ?? []);
+            }
+            case Does.Preferred:
+            {
+                var preference = (_nodes.GetValueOrDefault("SystemConfiguration/UserProfile/AppPreferences") as JsonArray)?.OfType<JsonObject>()
+                    .FirstOrDefault(p => Field(p, "name")?.ToString() == arg) is { } set ? Field(set, "value")?.ToString() : null;
+                var docs = (_nodes.GetValueOrDefault(store) as JsonArray)?.OfType<JsonObject>().ToList() ?? [];
+                var doc = docs.FirstOrDefault(d => GetId(d)?.ToString() == preference) ?? (docs.Count == 1 ? docs[0] : null);
+                return Json((JsonNode?)doc?.DeepClone() ?? new JsonObject());
+            }
         }
         return Results.NotFound();
     }
@@ -226,10 +248,29 @@ public partial class JsonStore
             if (pattern.IsMatch(collection) && Field(row, code)?.ToString() is { } value && names.TryGetValue(value, out var key))
                 row[name] = key;
 
-        // A document definition's download file is the file uploaded under it.
-        if (collection.Equals("DocumentManagement/DocumentDefinitions", StringComparison.OrdinalIgnoreCase)
-            && (_nodes.GetValueOrDefault($"{collection}/{GetId(row)}/UploadDocument") as JsonArray)?.OfType<JsonObject>().LastOrDefault() is { } download)
-            row["downloadStorageIdentifier"] = Field(download, "storedFileName")?.DeepClone();
+        // A document definition's download file is the file uploaded under it (the posted browser file is not kept).
+        if (collection.Equals("DocumentManagement/DocumentDefinitions", StringComparison.OrdinalIgnoreCase))
+        {
+            row.Remove("attachment");
+            if ((_nodes.GetValueOrDefault($"{collection}/{GetId(row)}/UploadDocument") as JsonArray)?.OfType<JsonObject>().LastOrDefault() is { } download)
+                row["downloadStorageIdentifier"] = Field(download, "storedFileName")?.DeepClone();
+        }
+
+        // A graduation run's programs, campuses and statuses are the ids its posted parameters list ({"Data":[...]}).
+        if (collection.Equals("Academics/GraduationProcessing", StringComparison.OrdinalIgnoreCase))
+            foreach (var kind in new[] { "program", "campus", "status" })
+                if (Field(row, kind + "IdString")?.ToString() is { } ids && JsonNode.Parse(ids) is JsonObject parameters)
+                    row[kind + "Ids"] = Field(parameters, "Data")?.DeepClone();
+
+        // A G/L export run is named (and opened) by its summary id, the id of its Summaries row.
+        if (collection.Equals("StudentAccounts/GeneralLedgerExportProcess/Summaries", StringComparison.OrdinalIgnoreCase))
+            row["generalLedgerExportResultSummaryId"] = GetId(row);
+
+        // An uploaded file is listed by its record, its bytes read at its own path; an e-mail definition's
+        // attachments are the files uploaded under it (the posted browser file is not kept).
+        if (Rx(".*/Upload(Attachments|Document)").IsMatch(collection)) row.Remove("content");
+        if (collection.Equals("Communications/EmailDefinitions", StringComparison.OrdinalIgnoreCase))
+            row["emailDefinitionAttachments"] = Rows($"{collection}/{GetId(row)}/UploadAttachments", _nodes.GetValueOrDefault($"{collection}/{GetId(row)}/UploadAttachments") as JsonArray ?? []);
 
         foreach (var (pattern, id, field, linked, from) in Links)
             if (pattern.IsMatch(collection) && Field(row, field) == null && LinkedField(linked, Field(row, id)?.ToString(), from) is { } linkedValue)

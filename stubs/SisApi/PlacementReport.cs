@@ -83,7 +83,7 @@ public partial class JsonStore
         }
         row.EmployerId = int.TryParse(Text(doc, "employerId"), out var employerId) ? employerId : null;
         row.EmployerName = NameOf("/Employers", Field(doc, "employerId"));
-        row.JobTitle = Text(doc, "jobTitle") ?? NameOf("/EmployerJobs", Field(doc, "employerJobId"));
+        row.JobTitle = Text(doc, "jobTitle") ?? LinkedField("/EmployerJobs", Field(doc, "employerJobId")?.ToString(), "jobTitle");
         row.PlacementStatus = Text(doc, "placementStatus") ?? NameOf("/PlacementStatuses", Field(doc, "placementStatusId"));
         row.PlacementDate = DateTime.TryParse(Text(doc, "placementDate"), out var placed) ? placed : null;
         row.AdvisorName = NameOf("/Advisors", Field(doc, "advisorId"));
