@@ -289,13 +289,5 @@ public partial class JsonStore
         }
     }
 
-    /// <summary>A field of the record with this id in a stored collection whose path ends so.</summary>
-    string? LinkedField(string collectionEnd, string? id, string field) =>
-        long.TryParse(id, out var n)
-            ? _nodes.Where(c => c.Key.EndsWith(collectionEnd, StringComparison.OrdinalIgnoreCase))
-                .SelectMany(c => c.Value as JsonArray ?? []).OfType<JsonObject>()
-                .Where(d => GetId(d) == n).Select(d => Field(d, field)?.ToString()).FirstOrDefault(f => f != null)
-            : null;
-
     static Regex Rx(string pattern) => new("^" + pattern + "$", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
 }

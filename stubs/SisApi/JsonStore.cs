@@ -419,11 +419,14 @@ public partial class JsonStore
         .SelectMany(n => (n.Value as JsonArray ?? []).OfType<JsonObject>().Select(r => (n.Key[..^"/Transactions".Length], r)));
 
     /// <summary>The name of the document with this id in a stored collection whose path ends so (".../Terms").</summary>
-    string? NameOf(string collectionEnd, JsonNode? id) =>
-        long.TryParse(id?.ToString(), out var n)
+    string? NameOf(string collectionEnd, JsonNode? id) => LinkedField(collectionEnd, id?.ToString(), "name");
+
+    /// <summary>A field of the record with this id in a stored collection whose path ends so.</summary>
+    string? LinkedField(string collectionEnd, string? id, string field) =>
+        long.TryParse(id, out var n)
             ? _nodes.Where(c => c.Key.EndsWith(collectionEnd, StringComparison.OrdinalIgnoreCase))
                 .SelectMany(c => c.Value as JsonArray ?? []).OfType<JsonObject>()
-                .Where(d => GetId(d) == n).Select(d => Field(d, "name")?.ToString()).FirstOrDefault()
+                .Where(d => GetId(d) == n).Select(d => Field(d, field)?.ToString()).FirstOrDefault(f => f != null)
             : null;
 
     JsonObject SaveBatch(string batches, long id, JsonObject batch, bool isPost)
