@@ -148,10 +148,7 @@ public partial class JsonStore
                 var doc = Find(store, GetId(sent) ?? 0);
                 if (doc == null) return Json(AddOrReplace(Collection(store), (JsonObject)sent.DeepClone(), null));
                 foreach (var (name, value) in sent)
-                {
-                    var key = doc.FirstOrDefault(p => string.Equals(p.Key, name, StringComparison.OrdinalIgnoreCase)).Key ?? name;
-                    doc[key] = value?.DeepClone();
-                }
+                    Set(doc, name, value?.DeepClone());
                 return Json(doc);
             }
             case Does.Replace:

@@ -94,7 +94,7 @@ public partial class JsonStore
             };
             var saved = Collection("CareerServices/Graduates").OfType<JsonObject>().LastOrDefault(g => Field(g, "studentId")?.ToString() == graduateRead.Groups["id"].Value);
             foreach (var (name, value) in saved ?? [])
-                if (value != null) graduate[graduate.FirstOrDefault(p => string.Equals(p.Key, name, StringComparison.OrdinalIgnoreCase)).Key ?? name] = value.DeepClone();
+                if (value != null) Set(graduate, name, value.DeepClone());
             answer = Json(graduate);
         }
         else if (request.IsGet && StudentList.Match(path) is { Success: true } list)
@@ -222,8 +222,7 @@ public partial class JsonStore
         foreach (var (name, value) in person.ToList())
         {
             person.Remove(name);
-            var key = stored.FirstOrDefault(p => string.Equals(p.Key, name, StringComparison.OrdinalIgnoreCase)).Key ?? name;
-            stored[key] = value;
+            Set(stored, name, value);
         }
         return stored;
     }
