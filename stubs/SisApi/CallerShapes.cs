@@ -34,14 +34,25 @@ public partial class JsonStore
         /// <summary>The document of the other path whose id is the user's preference Arg (the only one when none is set).</summary>
         Preferred,
         /// <summary>The list Item2 of the last save at the other path whose Item1 is the path's number (each save sends {Item1, Item2}: the whole list).</summary>
-        Saved
+        Saved,
+        /// <summary>One run at the other path (what was posted, stamped as Arg says), answered {"Data":[{"Id":...}]} (read case-sensitively).</summary>
+        Start,
+        /// <summary>Each entry of the body's list named in Arg kept (by its id) in the list at the other path, answered as the entries kept.</summary>
+        Each,
+        /// <summary>The rows of the list at the other path whose field is the value Arg names ("field=value").</summary>
+        Where,
+        /// <summary>A grid query (a Telerik DataSourceRequest) answered from the rows stored at the other path, by the request's filters, sorts, groups and page.</summary>
+        Grid,
+        /// <summary>The document stored at the other path, whatever the method (an action that answers the record it ran on).</summary>
+        Read
     }
 
     /// <summary>
     /// Path rules, tried in order: the methods ("POST|PUT"), the path (a regular expression on the path
     /// after "/api/", without case), the path it is kept or read at (with $1 from the match), and what
-    /// it does. Run stamps are "field=now" (the time), "field=user" (the user's full name),
-    /// "field=@name" (the body's field) or "field=text".
+    /// it does (Arg may take $1 too). Run stamps are "field=now" (the time), "field=user" (the user's
+    /// full name), "field=@name" (the body's field), "field=id" (the new document's id, as text) or
+    /// "field=text" (a number kept as a number).
     /// </summary>
     static readonly (string Method, Regex Path, string Store, Does Does, string? Arg)[] Shapes =
     [
@@ -54,7 +65,8 @@ public partial class JsonStore
         ("POST", Rx("(Admissions/Applicants/[0-9]+/Exams)"), "$1", Does.Id, null),
         ("POST", Rx("(Communications/EmailDefinitions)"), "$1", Does.Id, null),
         ("POST", Rx("(DocumentManagement/DocumentDefinitions)"), "$1", Does.Id, null),
-        ("POST", Rx("(DocumentManagement/People/[0-9]+/Documents)"), "$1", Does.Id, null),
+        ("POST", Rx("DocumentManagement/People/([0-9]+)/Documents"), "DocumentManagement/Documents", Does.Id, "personId=$1"),
+        ("POST", Rx("(SystemConfiguration/DataManagement/SourceImport)"), "$1", Does.Id, "dateAdded=now"),
         ("POST", Rx("(Academics/Programs)"), "$1", Does.Id, null),
         // Saves whose callers read a command response.
         ("POST|PUT", Rx("(Academics/CourseTemplates)"), "$1", Does.Command, null),
@@ -66,10 +78,23 @@ public partial class JsonStore
         ("GET", Rx("(Admissions/ProgramApplications)/0/Programs/[0-9]+"), "$1", Does.ByField, "programId"),
         ("GET", Rx("(CareerServices/Graduates)/[0-9]+/Placements"), "$1/0/Placements", Does.Saved, null),
         ("GET", Rx("(StudentAccounts/StatementGenerationProcess/Summaries/[0-9]+)/Details"), "$1", Does.Keep, null),
+        ("GET", Rx("(SystemConfiguration/DataManagement/SourceImport)s"), "$1", Does.Keep, null),
+        ("GET", Rx("(CareerServices/Certifications)/Student/([0-9]+)"), "$1", Does.Where, "studentId=$2"),
+        // A person's documents are kept in one list (Documents/{id} opens each), read by person and by the grids.
+        ("GET", Rx("DocumentManagement/People/([0-9]+)/Documents"), "DocumentManagement/Documents", Does.Where, "personId=$1"),
+        ("PUT", Rx("DocumentManagement/People/[0-9]+/Documents/([0-9]+)"), "DocumentManagement/Documents/$1", Does.Keep, null),
+        ("POST", Rx("DocumentManagement/Documents/Query/[^/]+"), "DocumentManagement/Documents", Does.Grid, null),
+        // Documentation requests are saved as {documentRequests:[...]}, one record each, and read per student.
+        ("POST|PUT", Rx("(DocumentManagement/DocumentationRequests)"), "$1", Does.Each, "documentRequests"),
+        ("GET", Rx("(DocumentManagement/DocumentationRequests)/Students"), "$1", Does.Keep, null),
+        ("GET", Rx("(DocumentManagement/DocumentationRequests)/Students/([0-9]+)"), "$1", Does.Where, "studentId=$2"),
+        // A state board report generated answers the report it was generated for.
+        ("PUT", Rx("(DocumentManagement/StateBoardDocuments/[0-9]+)/Generate"), "$1", Does.Read, null),
         ("GET", Rx("(SystemConfiguration)/Institutions/(Announcements|CalendarItems)"), "$1/$2", Does.Keep, null),
         ("POST", Rx("(SystemConfiguration/Institutions)/ApplicantPortalOptions"), "$1", Does.Merge, null),
         ("GET", Rx("(SystemConfiguration/Institutions)/DefaultInstitution"), "$1", Does.Preferred, "Institution"),
         ("PUT", Rx("(Academics/Students/[0-9]+/Holds)"), "$1", Does.Merge, null),
+        ("PUT", Rx("(Communications/SevisReports/Batches)"), "$1", Does.Merge, null),
         // Lists saved whole: what is sent is the list kept.
         ("PUT", Rx("(StudentAccounts/BusinessProcessConfigurations/[^/]+)"), "$1", Does.Replace, null),
         ("POST", Rx("(DocumentManagement/Institutions/DocumentExtensions)"), "$1", Does.Replace, "documentExtensions"),
@@ -81,6 +106,8 @@ public partial class JsonStore
         ("POST", Rx("(Communications/People/[0-9]+)/Email"), "$1/CommunicationsLogs", Does.Run, "dateSent=now"),
         ("POST", Rx("(Academics/GraduationProcessing)/StartNew"), "$1", Does.RunEach, "items:evaluationDate=now,evaluationStatus=P,startedByPersonName=user"),
         ("POST", Rx("(Academics/AcademicStandingEvaluations)/StartNew"), "$1", Does.RunEach, "parameters"),
+        ("POST", Rx("(Academics/SapEvaluations)/StartNew"), "$1", Does.Start, "name=id,evaluationDate=now,evaluationStatus=P,startedByPersonName=user"),
+        ("POST", Rx("(Communications/SevisReports/Batches)"), "$1", Does.Run, "transactionNumber=id,status=P,dateExported=now"),
         ("PUT", Rx("SystemConfiguration/Organization/GenerateApiKey"), "SystemConfiguration/Organization/TenantInfo", Does.NewKey, null),
         // Files kept under the record they were uploaded to.
         ("GET", Rx("(Communications/EmailDefinitions/[0-9]+)/Attachments"), "$1/UploadAttachments", Does.Keep, null),
@@ -109,6 +136,40 @@ public partial class JsonStore
         (Rx("Academics/Students/[0-9]+/Holds"), "holdReasonId", "holdProcesses", "/HoldReasons", "holdProcesses"),
         (Rx("CareerServices/Graduates/[0-9]+/Placements"), "employerJobId", "jobTitle", "/EmployerJobs", "jobTitle"),
         (Rx("CareerServices/Graduates/[0-9]+/Placements"), "placementStatusId", "placementStatus", "/PlacementStatuses", "name"),
+        (Rx("CareerServices/EmployerJobs"), "employerId", "employer", "/Employers", "name"),
+        (Rx("CareerServices/EmployerJobs"), "jobTypeId", "jobType", "/JobTypes", "name"),
+        (Rx("CareerServices/Certifications"), "certificationSubjectId", "certificationSubject", "/CertificationSubjects", "name"),
+        (Rx("CareerServices/Certifications"), "gradeId", "grade", "/Grades", "name"),
+        (Rx("SystemConfiguration/Workflows"), "workflowEntityDescriptorId", "entityName", "/Workflows/EntityDescriptors", "name"),
+        (Rx("DocumentManagement/Documents"), "documentDefinitionId", "documentName", "/DocumentDefinitions", "name"),
+    ];
+
+    /// <summary>Fields the caller reads under another name than the one saved, per collection: the field set and the row's own field.</summary>
+    static readonly (Regex Collection, string Field, string From)[] Aliases =
+    [
+        (Rx("CareerServices/EmployerJobs"), "name", "jobTitle"),
+    ];
+
+    /// <summary>
+    /// Fields the server copies from the row's student (its studentId, else the student of its personId), per
+    /// collection: the field set and the student's field as the report rows name it (StudentFacts).
+    /// </summary>
+    static readonly (Regex Collection, string Field, string From)[] StudentLinks =
+    [
+        (Rx("CareerServices/Graduates"), "name", "name"),
+        (Rx("CareerServices/Graduates"), "program", "programName"),
+        (Rx("CareerServices/Graduates"), "campusName", "campusName"),
+        (Rx("CareerServices/Graduates"), "studentStatusName", "statusName"),
+        (Rx("CareerServices/Certifications"), "student", "name"),
+        (Rx("CareerServices/Certifications"), "programName", "programName"),
+        (Rx("DocumentManagement/DocumentationRequests"), "personName", "name"),
+        (Rx("DocumentManagement/DocumentationRequests"), "studentIdentifier", "studentIdentifier"),
+        (Rx("DocumentManagement/Documents"), "personFullName", "name"),
+        (Rx("DocumentManagement/Documents"), "studentIdentifier", "studentIdentifier"),
+        (Rx("DocumentManagement/Documents"), "studentStatusName", "statusName"),
+        (Rx("DocumentManagement/Documents"), "studentCampusName", "campusName"),
+        (Rx("DocumentManagement/Documents"), "studentProgramName", "programName"),
+        (Rx("DocumentManagement/Documents"), "startTermName", "startTermName"),
     ];
 
     partial void CallerShapes(StoreRequest request, ref IResult? answer)
@@ -118,7 +179,7 @@ public partial class JsonStore
             if (!method.Split('|').Contains(request.Method, StringComparer.OrdinalIgnoreCase)) continue;
             var match = pattern.Match(request.Path);
             if (!match.Success) continue;
-            answer = Shape(request, match.Result(store), does, arg);
+            answer = Shape(request, match.Result(store), does, arg == null ? null : match.Result(arg));
             return;
         }
     }
@@ -132,7 +193,7 @@ public partial class JsonStore
                 return request.IsGet ? GetStored(store) : WriteStored(store, body, request.IsPost);
             case Does.Id:
             {
-                var doc = AddOrReplace(Collection(store), AsDocument(body), null);
+                var doc = Stamped(AddOrReplace(Collection(store), AsDocument(body), null), arg ?? "");
                 return Json(JsonValue.Create(GetId(doc))!);
             }
             case Does.Command:
@@ -173,7 +234,7 @@ public partial class JsonStore
             }
             case Does.Run:
             {
-                var run = AddOrReplace(Collection(store), Stamped(AsDocument(body), arg!), null);
+                var run = Stamped(AddOrReplace(Collection(store), AsDocument(body), null), arg!);
                 return Json(new JsonObject { ["batchId"] = GetId(run), ["isSuccess"] = true, ["status"] = Field(run, "statusCode")?.DeepClone() });
             }
             case Does.RunEach:
@@ -181,9 +242,32 @@ public partial class JsonStore
                 var runs = new JsonArray();
                 var (list, stamps) = arg!.Contains(':') ? (arg[..arg.IndexOf(':')], arg[(arg.IndexOf(':') + 1)..]) : (arg, "");
                 foreach (var item in (body is JsonObject wrapper ? Field(wrapper, list) as JsonArray : null)?.OfType<JsonObject>() ?? [])
-                    runs.Add(new JsonObject { ["Id"] = GetId(AddOrReplace(Collection(store), Stamped((JsonObject)item.DeepClone(), stamps), null)) });
+                    runs.Add(new JsonObject { ["Id"] = GetId(Stamped(AddOrReplace(Collection(store), (JsonObject)item.DeepClone(), null), stamps)) });
                 return Json(new JsonObject { ["Data"] = runs });
             }
+            case Does.Start:
+            {
+                var run = Stamped(AddOrReplace(Collection(store), AsDocument(body), null), arg!);
+                return Json(new JsonObject { ["Data"] = new JsonArray(new JsonObject { ["Id"] = GetId(run) }) });
+            }
+            case Does.Each:
+            {
+                var kept = new JsonArray();
+                foreach (var item in (body is JsonObject wrapper ? Field(wrapper, arg!) as JsonArray : null)?.OfType<JsonObject>() ?? [])
+                    kept.Add(AddOrReplace(Collection(store), (JsonObject)item.DeepClone(), null).DeepClone());
+                return Json(Rows(store, kept));
+            }
+            case Does.Where:
+            {
+                var (field, value) = (arg![..arg.IndexOf('=')], arg[(arg.IndexOf('=') + 1)..]);
+                var rows = (_nodes.GetValueOrDefault(store) as JsonArray)?.OfType<JsonObject>().Where(d => Field(d, field)?.ToString() == value) ?? [];
+                return ListResult(store, new JsonArray(rows.Select(d => (JsonNode)d.DeepClone()).ToArray()));
+            }
+            case Does.Grid:
+                return GridAnswer(Rows(store, _nodes.GetValueOrDefault(store) as JsonArray ?? []).OfType<JsonObject>().ToList(),
+                    body as JsonObject ?? [], request.Query?["summaryDataOnly"].ToString() == "true");
+            case Does.Read:
+                return GetStored(store);
             case Does.NewKey:
             {
                 var key = Convert.ToHexString(System.Security.Cryptography.RandomNumberGenerator.GetBytes(32)).ToLowerInvariant();
@@ -232,7 +316,9 @@ public partial class JsonStore
             {
                 "now" => DateTimeOffset.Now,
                 "user" => (_nodes.GetValueOrDefault("SystemConfiguration/UserProfile") as JsonObject) is { } profile ? Field(profile, "fullName")?.DeepClone() : null,
+                "id" => GetId(run)?.ToString(),
                 _ when source.StartsWith('@') => Field(run, source[1..])?.DeepClone(),
+                _ when long.TryParse(source, out var number) => number,
                 _ => source
             };
         }
@@ -273,6 +359,15 @@ public partial class JsonStore
             if (pattern.IsMatch(collection) && Field(row, field) == null && LinkedField(linked, Field(row, id)?.ToString(), from) is { } linkedValue)
                 row[field] = linkedValue;
 
+        foreach (var (pattern, field, from) in Aliases)
+            if (pattern.IsMatch(collection) && Field(row, field) == null)
+                row[field] = Field(row, from)?.DeepClone();
+
+        JsonObject? student = null;
+        foreach (var (pattern, field, from) in StudentLinks)
+            if (pattern.IsMatch(collection) && Field(row, field) == null && (student ??= StudentOf(row)) != null)
+                row[field] = Field(student, from)?.DeepClone();
+
         // A name joined from an id stored with the row: holdReasonId names a HoldReasons record.
         foreach (var (key, value) in row.ToList())
         {
@@ -284,6 +379,14 @@ public partial class JsonStore
                 .Where(p => p != null).Select(p => NameOf("/" + p, value)).FirstOrDefault(n => n != null);
             if (name != null) row[stem + "Name"] = name;
         }
+    }
+
+    /// <summary>The facts of the row's student: its studentId, or the student of its personId.</summary>
+    JsonObject? StudentOf(JsonObject row)
+    {
+        var id = long.TryParse(Field(row, "studentId")?.ToString(), out var studentId) && studentId > 0 ? studentId
+            : Docs(StudentRecords).Where(s => Field(s, "personId")?.ToString() is { } person && person == Field(row, "personId")?.ToString()).Select(GetId).FirstOrDefault();
+        return id is > 0 ? StudentFacts(id.Value) : null;
     }
 
     static Regex Rx(string pattern) => new("^" + pattern + "$", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
