@@ -409,6 +409,9 @@ namespace Telerik.Blazor.Components
             switch (button.Command)
             {
                 case "Add":
+                    // As the real grid does, the new item is made first and OnAdd gets it to set its defaults.
+                    args.Item = CreateItem();
+                    args.IsNew = true;
                     await OnAdd.InvokeAsync(args);
                     if (!args.IsCancelled && EditMode != GridEditMode.None)
                     {
