@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.Communication
 {
     /// <summary>
@@ -6,6 +8,12 @@ namespace WelreVio.Sis.WebApp.Shared.Models.Communication
     /// </summary>
     public class EmailDefinitionEditModel : BaseCrudModel
     {
+        [Required]
+        public override string? Name { get; set; }
+
+        [Required]
+        public override string? Code { get; set; }
+
         public int EmailTypeId { get; set; }
 
         public string? EmailAddress { get; set; }
