@@ -994,10 +994,10 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Students
                     {
                         var filterDescriptor = filter as CompositeFilterDescriptor;
 
-                        // The keyword search arrives as a composite whose first child is itself a
-                        // composite holding the keyword first; matching its value against the
-                        // search box picks out the search filter among the column filters.
-                        var filterDescriptorValue = (((CompositeFilterDescriptor)filterDescriptor?.FilterDescriptors[0]!)?.FilterDescriptors[0] as FilterDescriptor)?.Value?.ToString();
+                        // The keyword search arrives as a composite holding the keyword first;
+                        // matching its value against the search box picks out the search filter
+                        // among the column filters.
+                        var filterDescriptorValue = (filterDescriptor?.FilterDescriptors[0] as FilterDescriptor)?.Value?.ToString();
 
                         if (keyword == filterDescriptorValue)
                         {
