@@ -187,6 +187,9 @@ namespace Telerik.Blazor.Components
             }
 
             _searchText = SearchTextOf(state.SearchFilter);
+            // As the real grid: the state's inserted or edited item puts the grid in insert or edit mode; neither ends it.
+            _editIsNew = state.InsertedItem is not null;
+            EditItem = _editIsNew ? state.InsertedItem : state.EditItem;
             await LoadAsync();
             StateHasChanged();
         }
