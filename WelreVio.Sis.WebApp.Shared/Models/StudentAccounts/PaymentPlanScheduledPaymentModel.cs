@@ -10,7 +10,8 @@ namespace WelreVio.Sis.WebApp.Shared.Models.StudentAccounts
 
         public double PaymentNumber { get; set; }
 
-        public DateOnly ScheduledDate { get; set; }
+        /// <summary>The day of ScheduledDateTime: the page sets one and its grid and the reports read the other.</summary>
+        public DateOnly ScheduledDate { get => DateOnly.FromDateTime(ScheduledDateTime); set => ScheduledDateTime = value.ToDateTime(TimeOnly.MinValue); }
 
         public DateTime ScheduledDateTime { get; set; }
 
