@@ -1,10 +1,12 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace WelreVio.Sis.WebApp.Shared.Models.StudentAccounts
 {
     /// <summary>
     /// A student's payment plan: its terms, amounts and scheduled payments. Amounts are doubles
     /// because the schedule is worked out with the Pmt/PPmt/IPmt financial functions.
     /// </summary>
-    public class PaymentPlanModel
+    public class PaymentPlanModel : IValidatableObject
     {
         public int Id { get; set; }
 
@@ -39,5 +41,17 @@ namespace WelreVio.Sis.WebApp.Shared.Models.StudentAccounts
         public List<PaymentPlanScheduledPaymentModel>? ScheduledPayments { get; set; }
 
         public string? FundName { get; set; }
+
+        /// <summary>
+        /// The form's required fields: the total amount, and the number of payments (or, when the
+        /// plan is calculated by payments amount, that amount).
+        /// </summary>
+        public IEnumerable<ValidationResult> Validate(ValidationContext validationContext)
+        {
+            if (TotalAmount <= 0)
+                yield return new ValidationResult("The TotalAmount field is required.", [nameof(TotalAmount)]);
+            if (NumberOfPayments is null or < 1 && PaymentsAmount is null or <= 0)
+                yield return new ValidationResult("The NumberOfPayments field is required.", [nameof(NumberOfPayments)]);
+        }
     }
 }

@@ -50,7 +50,7 @@ public class PaymentPlanQueryModel
 
     public DateTime NextPaymentDueDate { get; set; }
 
-    public int NumberOfPayments { get; set; }
+    public int? NumberOfPayments { get; set; }
 
     public WelreVio.Sis.WebApp.Shared.Models.StudentAccounts.PaymentFrequencyType PaymentFrequency { get; set; }
 
