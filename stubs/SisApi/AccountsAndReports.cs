@@ -1,8 +1,9 @@
-// Stand-in for the SIS back-end web APIs: student-account and report lists built from what was posted (ledgers, students, registrations, attendance, plans, organizations, applicants).
+// Stand-in for the SIS back-end web APIs: student-account work and report lists built from what was posted (ledgers, runs, pending charges, deposits, students, registrations, attendance, plans, organizations, applicants).
 using System.Globalization;
 using System.Text;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
+using WelreVio.Sis.WebApp.Shared.Models.StudentAccounts;
 
 namespace SisApi;
 
@@ -19,7 +20,7 @@ public partial class JsonStore
         ("StudentAccounts/ReportingTools/Funding/Query", (s, _) => s.FundingRows()),
         ("Academics/ReportingTools/Attendance/Query", (s, _) => s.AttendanceRows()),
         ("Academics/ReportingTools/Grades/Query", (s, _) => s.RegistrationRows(null)),
-        ("Academics/ReportingTools/StudentOrganizations/Query", (s, _) => s.StudentKindRows("Academics", "StudentOrganizations")),
+        ("Academics/ReportingTools/StudentOrganizations/Query", (s, _) => s.StudentKindRows("Academics", "StudentOrganizations").Select(s.WithOrganization)),
         // Report cards are for the students registered in the term.
         ("SystemConfiguration/BatchReport/ReportCards/Students/Query/Terms/(?<term>#)/IsReportCard/[^/]+", (s, m) =>
             s.RegistrationRows(m.Groups["term"].Value).Select(r => Field(r, "studentId")?.ToString()).Distinct()
@@ -32,6 +33,31 @@ public partial class JsonStore
             && (Field(body, "termIds") is not JsonArray { Count: > 0 } terms || terms.Any(t => t?.ToString() == Field(r, "termId")?.ToString())))),
         ("SystemConfiguration/BatchReport/TitleIVCreditBalance", (s, id, _) => s.TransactionRows().Where(r => Field(r, "studentId")?.ToString() == id.ToString())));
 
+    /// <summary>Report documents the report viewer asks for (by report path): a plain file of the stored rows it covers, per student.</summary>
+    static readonly (Regex Path, Func<JsonStore, long, IEnumerable<JsonObject>> Rows)[] ReportDocuments = Table<Func<JsonStore, long, IEnumerable<JsonObject>>>(
+        (".*AccountStatement\\.trdp", (s, id) => s.TransactionRows().Where(r => Field(r, "studentId")?.ToString() == id.ToString())));
+
+    /// <summary>
+    /// Student-account work, by method and path: runs kept where their lists read them, the pending charges a
+    /// registration billing run makes and their posting to the ledger, payment plan batches, refund calculations,
+    /// undeposited payments and receipts of a bank account and their deposit, and report documents.
+    /// A rule that answers null leaves the request to the rules after it.
+    /// </summary>
+    static readonly (string Method, Regex Path, Func<JsonStore, StoreRequest, Match, IResult?> Answer)[] AccountWork = Work(
+        ("POST", "StudentAccounts/RegistrationBillingProcess", (s, r, _) => s.RegistrationBillingRun(r.Body as JsonObject ?? [])),
+        ("GET", "StudentAccounts/RegistrationBillingProcess/Summaries/(?<id>#)/Details", (s, _, m) => s.GetStored($"{RegistrationBillingRuns}/{m.Groups["id"].Value}")),
+        ("POST", "StudentAccounts/PendingCharges", (s, r, _) => s.PostPendingCharges(r.Body as JsonArray ?? [])),
+        ("POST", "StudentAccounts/PaymentPlanBatches", (s, r, _) => s.PaymentPlanBatch(r.Body as JsonObject ?? [])),
+        ("POST", "(?<calculations>StudentAccounts/Students/#/RefundCalculations)", (s, r, m) => s.RefundCalculation(m.Groups["calculations"].Value, r.Body as JsonObject ?? [])),
+        ("POST", "(?<ledger>StudentAccounts/Students/#/AccountLedger)/PaymentTransactions", (s, r, m) => s.PaymentWithBankAccount(m.Groups["ledger"].Value, r.Body as JsonObject ?? [])),
+        ("GET", "StudentAccounts/Transactions/BankAccount/(?<bank>#)/UndepositedTransactions", (s, r, m) => Json(new JsonArray(s.UndepositedPayments(m.Groups["bank"].Value, r.Query).ToArray<JsonNode?>()))),
+        ("GET", "StudentAccounts/MiscReceiptTransactions/(?<bank>#)/UndepositedTransactions", (s, r, m) => Json(new JsonArray(s.UndepositedReceipts(m.Groups["bank"].Value, r.Query).ToArray<JsonNode?>()))),
+        ("POST", "StudentAccounts/BankAccounts/#/Deposits", (s, r, _) => s.Deposit(r.Path, r.Body as JsonObject ?? [])),
+        ("GET", "(?<documents>Reports/PdfReports/Documents)/(?<id>#)", (s, _, m) => s.ReportDocument(m.Groups["documents"].Value, long.Parse(m.Groups["id"].Value))));
+
+    static (string, Regex, Func<JsonStore, StoreRequest, Match, IResult?>)[] Work(params (string Method, string Pattern, Func<JsonStore, StoreRequest, Match, IResult?> Answer)[] rules) =>
+        Table(rules.Select(r => (r.Pattern, r)).ToArray()).Select(t => (t.Item2.Method, t.Item1, t.Item2.Answer)).ToArray();
+
     static (Regex, T)[] Table<T>(params (string Pattern, T Rows)[] rules) => rules
         .Select(r => (new Regex("^" + r.Pattern.Replace("#", "[0-9]+") + "$", RegexOptions.IgnoreCase), r.Rows)).ToArray();
 
@@ -41,6 +67,12 @@ public partial class JsonStore
     partial void AccountsAndReports(StoreRequest request, ref IResult? answer)
     {
         var path = request.Path;
+        foreach (var (method, pattern, work) in AccountWork)
+            if (method == request.Method && pattern.Match(path) is { Success: true } match && work(this, request, match) is { } done)
+            {
+                answer = done;
+                return;
+            }
         if (request.IsPost && ReportGrids.FirstOrDefault(g => g.Path.IsMatch(path)) is { Path: not null } grid)
             answer = GridAnswer(grid.Rows(this, grid.Path.Match(path)).ToList(), request.Body as JsonObject ?? [],
                 request.Query?["summaryDataOnly"].ToString() == "true");
@@ -146,6 +178,16 @@ public partial class JsonStore
         .Where(n => n.Match.Success)
         .SelectMany(n => (n.Value as JsonArray ?? []).OfType<JsonObject>().Select(r => WithStudent(long.Parse(n.Match.Groups["id"].Value), r)))
         .ToList();
+
+    /// <summary>A student's organization row with the organization's name and its type's name.</summary>
+    JsonObject WithOrganization(JsonObject row)
+    {
+        var organization = Find("Academics/StudentOrganizations", (long)Number(row, "studentOrganizationId"));
+        row["studentOrganizationName"] ??= Text(organization, "name");
+        row["studentOrganizationTypeName"] ??= Text(organization, "studentOrganizationTypeName")
+            ?? Text(Find("Academics/StudentOrganizationTypes", (long)Number(organization ?? [], "studentOrganizationTypeId")), "name");
+        return row;
+    }
 
     /// <summary>Ledger rows (JsonStore.LedgerRows) with their student, under the names of the transactions grid.</summary>
     IEnumerable<JsonObject> TransactionRows() => LedgerRows()
@@ -332,19 +374,25 @@ public partial class JsonStore
         var files = new JsonArray();
         foreach (var id in (Field(body, "studentIds") as JsonArray ?? []).Select(s => long.Parse(s!.ToString())))
         {
-            var student = StudentFacts(id);
-            var text = new StringBuilder($"{report}: {Text(student, "name")} ({Text(student, "studentIdentifier") ?? id.ToString()})\n");
-            foreach (var row in rowsOf(id))
-                text.AppendLine(string.Join("\t", row.Where(p => p.Value is JsonValue && !student.ContainsKey(p.Key)).Select(p => $"{p.Key}: {p.Value}")));
             files.Add(new JsonObject
             {
                 ["isSuccess"] = true,
                 ["fileName"] = $"{report}-{id}",
                 ["mimeType"] = "text/plain",
-                ["dataBase64"] = Convert.ToBase64String(Encoding.UTF8.GetBytes(text.ToString()))
+                ["dataBase64"] = Convert.ToBase64String(Encoding.UTF8.GetBytes(ReportText(report, id, rowsOf(id))))
             });
         }
         return new JsonObject { ["isSuccess"] = true, ["message"] = "PDF_GENERATED", ["data"] = files };
+    }
+
+    /// <summary>A report's plain text for a student: the student's line and one line per row.</summary>
+    string ReportText(string report, long id, IEnumerable<JsonObject> rows)
+    {
+        var student = StudentFacts(id);
+        var text = new StringBuilder($"{report}: {Text(student, "name")} ({Text(student, "studentIdentifier") ?? id.ToString()})\n");
+        foreach (var row in rows)
+            text.AppendLine(string.Join("\t", row.Where(p => p.Value is JsonValue && !student.ContainsKey(p.Key)).Select(p => $"{p.Key}: {p.Value}")));
+        return text.ToString();
     }
 
     /// <summary>
@@ -380,6 +428,216 @@ public partial class JsonStore
             ["groupedData"] = groups.Count > 0 ? Groups(shown, groups, false) : null,
             ["totalItemCount"] = ordered.Count
         });
+    }
+
+    const string RegistrationBillingRuns = "StudentAccounts/RegistrationBillingProcess/Summaries";
+    const string PendingCharges = "StudentAccounts/PendingCharges";
+
+    /// <summary>The signed-in user's full name, as the server stamps it on what the user starts.</summary>
+    string? UserFullName() => _nodes.GetValueOrDefault("SystemConfiguration/UserProfile") is JsonObject profile ? Text(profile, "fullName") : null;
+
+    /// <summary>
+    /// A registration billing run: kept as a new ("N") run where its list reads it, with its start, user and
+    /// names, answered {batchId, isSuccess, status}. A run for a term bills the term's registrations (PendingCharges).
+    /// </summary>
+    IResult RegistrationBillingRun(JsonObject posted)
+    {
+        var run = AddOrReplace(Collection(RegistrationBillingRuns), (JsonObject)posted.DeepClone(), null);
+        Set(run, "statusCode", "N");
+        Set(run, "dateStarted", DateTimeOffset.Now);
+        Set(run, "fullName", UserFullName());
+        Set(run, "billingMethodName", NameOf("/BillingMethods", Field(run, "billingMethodId")));
+        Set(run, "programName", NameOf("/Programs", Field(run, "programId")));
+        Set(run, "termName", NameOf("/Terms", Field(run, "termId")));
+        if (Text(run, "termId") is { } termId)
+            BillRegistrations(run, termId);
+        return Json(new JsonObject { ["batchId"] = GetId(run), ["isSuccess"] = true, ["status"] = "N" });
+    }
+
+    /// <summary>
+    /// One pending charge per stored registration of the term and charge whose amount the stored records name:
+    /// the charges of the registration's course (its transaction types with an amount) or, for a course that names
+    /// none, the flat amounts of the fee schedules the run names. A charge already pending or posted for the
+    /// registration is not made again. Amounts by rate and units are the real server's figures: not made.
+    /// </summary>
+    void BillRegistrations(JsonObject run, string termId)
+    {
+        var scheduleCharges = (Field(run, "feeScheduleList") as JsonArray ?? [])
+            .SelectMany(id => FeeScheduleCharges(Find("StudentAccounts/FeeSchedules", long.TryParse(id?.ToString(), out var n) ? n : 0))).ToList();
+        var pending = Collection(PendingCharges);
+        foreach (var registration in Docs("Academics/Registrations").Where(r => Text(r, "termId") == termId).ToList())
+        {
+            var course = Find("Academics/Courses", (long)Number(registration, "courseId"));
+            var courseCharges = (Field(course ?? [], "courseTransactionTypes") as JsonArray ?? []).OfType<JsonObject>()
+                .Where(c => Field(c, "amount") is JsonValue).Select(c => (Type: Field(c, "transactionTypeId"), Amount: Number(c, "amount"))).ToList();
+            var studentId = (long)Number(registration, "studentId");
+            var student = StudentFacts(studentId);
+            foreach (var (type, amount) in courseCharges.Count > 0 ? courseCharges : scheduleCharges)
+            {
+                bool Billed(JsonObject c) => Text(c, "registrationId") == GetId(registration)?.ToString() && Text(c, "transactionTypeId") == type?.ToString();
+                if (pending.OfType<JsonObject>().Any(Billed) || LedgerRows().Any(r => Billed(r.Row))) continue;
+                AddOrReplace(pending, new JsonObject
+                {
+                    ["studentId"] = studentId,
+                    ["studentName"] = Text(student, "name"),
+                    ["programName"] = Text(student, "programName"),
+                    ["transactionTypeId"] = type?.DeepClone(),
+                    ["transactionTypeName"] = NameOf("/TransactionTypes", type),
+                    ["amount"] = amount,
+                    ["termId"] = Field(registration, "termId")?.DeepClone(),
+                    ["registrationId"] = GetId(registration),
+                    ["registrationBillingProcessId"] = GetId(run)
+                }, null);
+            }
+        }
+    }
+
+    /// <summary>The flat amount of each transaction type of a fee schedule's active versions (its first rate band that names one).</summary>
+    static IEnumerable<(JsonNode? Type, decimal Amount)> FeeScheduleCharges(JsonObject? schedule) =>
+        (Field(schedule ?? [], "feeScheduleVersions") as JsonArray ?? []).OfType<JsonObject>().Where(v => Text(v, "isActive") == "true")
+            .SelectMany(v => (Field(v, "feeScheduleTransactionTypes") as JsonArray ?? []).OfType<JsonObject>())
+            .Select(t => (Type: Field(t, "transactionTypeId"), Rate: (Field(t, "rates") as JsonArray ?? []).OfType<JsonObject>().FirstOrDefault(r => Field(r, "flatAmount") is JsonValue)))
+            .Where(t => t.Rate != null).Select(t => (t.Type, Number(t.Rate!, "flatAmount")));
+
+    /// <summary>
+    /// Pending charges posted ([{id, transactionDateOption, transactionDate, referenceNumber}]): each becomes a charge
+    /// on its student's ledger, dated as chosen ("D") or on its term's start, and leaves the pending list.
+    /// </summary>
+    IResult PostPendingCharges(JsonArray posted)
+    {
+        var pending = Collection(PendingCharges);
+        var rows = new JsonArray();
+        foreach (var item in posted.OfType<JsonObject>())
+        {
+            if (pending.OfType<JsonObject>().FirstOrDefault(c => GetId(c) == GetId(item)) is not { } charge) continue;
+            var date = Text(item, "transactionDateOption") == "D" ? Field(item, "transactionDate") : Field(DocOf("/Terms", Field(charge, "termId")) ?? [], "startDate");
+            var row = PostLedgerTransaction($"StudentAccounts/Students/{Text(charge, "studentId")}/AccountLedger", "Charge", new JsonObject
+            {
+                ["transactionTypeId"] = Field(charge, "transactionTypeId")?.DeepClone(),
+                ["amount"] = Field(charge, "amount")?.DeepClone(),
+                ["termId"] = Field(charge, "termId")?.DeepClone(),
+                ["transactionDateTime"] = date?.DeepClone(),
+                ["referenceNumber"] = Field(item, "referenceNumber")?.DeepClone(),
+                ["description"] = Text(charge, "transactionTypeName")
+            });
+            row["registrationId"] = Field(charge, "registrationId")?.DeepClone();
+            pending.Remove(charge);
+            rows.Add(row.DeepClone());
+        }
+        return Json(rows);
+    }
+
+    /// <summary>The page's own names of the payment frequencies (its radio labels), which the batch list shows as the batch's type.</summary>
+    static readonly Dictionary<PaymentFrequencyType, string> FrequencyNames = new()
+    {
+        [PaymentFrequencyType.Semimonthly] = "SEMI_MONTHLY", [PaymentFrequencyType.Monthly] = "MONTHLY",
+        [PaymentFrequencyType.Quarterly] = "QUARTERLY", [PaymentFrequencyType.Days] = "DAYS"
+    };
+
+    /// <summary>
+    /// A payment plan batch: kept as posted with the date it was added and, where the page sends no type, the
+    /// name of the payment frequency it sent; answered {isSuccess, batchId}.
+    /// </summary>
+    IResult PaymentPlanBatch(JsonObject posted)
+    {
+        var batch = AddOrReplace(Collection("StudentAccounts/PaymentPlanBatches"), (JsonObject)posted.DeepClone(), null);
+        if (Text(batch, "type") == null && Enum.TryParse<PaymentFrequencyType>(Text(batch, "paymentFrequency"), true, out var frequency))
+            Set(batch, "type", FrequencyNames.GetValueOrDefault(frequency));
+        Set(batch, "dateAdded", DateTime.Now);
+        return Json(new JsonObject { ["isSuccess"] = true, ["batchId"] = GetId(batch) });
+    }
+
+    /// <summary>
+    /// A refund calculation asked for ({asofdate, name, refundperiod, termId}): listed as a new ("N") calculation of
+    /// that date by the user. Its methods and amounts are the real server's figures: none are made. The status has
+    /// no name in the code: its name is blank.
+    /// </summary>
+    IResult RefundCalculation(string calculations, JsonObject posted)
+    {
+        var calculation = (JsonObject)posted.DeepClone();
+        Set(calculation, "calculationDate", Field(posted, "asofdate")?.DeepClone());
+        Set(calculation, "status", "N");
+        Set(calculation, "statusName", "");
+        Set(calculation, "calculatedByUserName", UserFullName());
+        return Json(AddOrReplace(Collection(calculations), calculation, null));
+    }
+
+    /// <summary>A payment posted to the ledger (JsonStore.PostLedgerTransaction) keeps the bank account and term it was posted to.</summary>
+    IResult PaymentWithBankAccount(string ledger, JsonObject posted)
+    {
+        var row = PostLedgerTransaction(ledger, "Payment", posted);
+        row["bankAccountId"] = Field(posted, "bankAccountId")?.DeepClone();
+        row["termId"] = Field(posted, "termId")?.DeepClone();
+        return Json(row);
+    }
+
+    /// <summary>The lowDate/highDate bounds of a query; an unset date (the minimum, or none) bounds nothing.</summary>
+    static bool InDates(JsonObject doc, string field, IQueryCollection? query)
+    {
+        static DateTime? Bound(string? text) => DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces, out var d) && d.Year > 1 ? d : null;
+        if (!DateTime.TryParse(Text(doc, field), CultureInfo.InvariantCulture, DateTimeStyles.None, out var date)) return true;
+        var (low, high) = (Bound(query?["lowDate"].ToString()), Bound(query?["highDate"].ToString()));
+        return (low == null || date >= low) && (high == null || date <= high);
+    }
+
+    /// <summary>
+    /// The ledger's payments (not refunds, not void) posted to the bank account within the dates and not yet
+    /// deposited, under the names of the ledger transaction model.
+    /// </summary>
+    IEnumerable<JsonObject> UndepositedPayments(string bankAccountId, IQueryCollection? query) => TransactionRows()
+        .Where(r => Text(r, "chargeOrPayment") == "P" && Text(r, "isRefund") != "true" && Text(r, "isVoided") != "true"
+            && Text(r, "bankAccountId") == bankAccountId && Field(r, "depositId") == null && InDates(r, "transactionDate", query))
+        .Select(r =>
+        {
+            var row = new JsonObject();
+            foreach (var name in new[] { "id", "studentId", "studentIdentifier", "transactionTypeId", "transactionTypeName", "transactionNumber", "transactionDate", "paymentAmount", "description", "referenceNumber", "termId", "termName", "bankAccountId", "campusName" })
+                if (Field(r, name) is JsonValue value) row[name] = value.DeepClone();
+            row["fullName"] = Text(r, "name");
+            row["amount"] = Number(r, "paymentAmount");
+            return row;
+        }).ToList();
+
+    /// <summary>
+    /// The stored miscellaneous receipts of the bank account within the dates and not yet deposited, their
+    /// transaction date the date and time the receipt form saves.
+    /// </summary>
+    IEnumerable<JsonObject> UndepositedReceipts(string bankAccountId, IQueryCollection? query) => Docs("StudentAccounts/MiscReceiptTransactions")
+        .Where(d => Text(d, "bankAccountId") == bankAccountId && Field(d, "depositId") == null && InDates(d, "transactionDateTime", query))
+        .Select(d =>
+        {
+            var receipt = (JsonObject)d.DeepClone();
+            if (Field(d, "transactionDateTime") is JsonValue date) Set(receipt, "transactionDate", date.DeepClone());
+            return receipt;
+        }).ToList();
+
+    /// <summary>A bank deposit: kept as posted, and the ledger payments and receipts it lists are deposited by it.</summary>
+    IResult Deposit(string deposits, JsonObject posted)
+    {
+        var deposit = AddOrReplace(Collection(deposits), (JsonObject)posted.DeepClone(), null);
+        var ids = (string name) => (Field(posted, name) as JsonArray ?? []).OfType<JsonObject>().Select(GetId).ToHashSet();
+        var (payments, receipts) = (ids("accountLedgerTransactions"), ids("miscReceiptTransactions"));
+        foreach (var (_, row) in LedgerRows().Where(r => payments.Contains(GetId(r.Row))))
+            row["depositId"] = GetId(deposit);
+        foreach (var receipt in Docs("StudentAccounts/MiscReceiptTransactions").Where(d => receipts.Contains(GetId(d))))
+            Set(receipt, "depositId", GetId(deposit));
+        return Json(deposit);
+    }
+
+    /// <summary>
+    /// A report document the viewer asked for (PdfReports/Documents/{id}, the request kept there): for a report of
+    /// ReportDocuments a plain file of the rows it covers for the student of its StudentId parameter and the
+    /// student's account balance; other reports are left to the plain store.
+    /// </summary>
+    IResult? ReportDocument(string documents, long id)
+    {
+        var asked = Find(documents, id);
+        var reportPath = Text(asked, "reportPath") ?? "";
+        if (ReportDocuments.FirstOrDefault(d => d.Path.IsMatch(reportPath)) is not { Path: not null } document) return null;
+        var parameters = Field(asked!, "parameters") as JsonObject ?? [];
+        var studentId = (long)Number(parameters, "StudentId");
+        var text = ReportText(Path.GetFileNameWithoutExtension(reportPath), studentId, document.Rows(this, studentId));
+        text += $"accountBalance: {Number(Find("StudentAccounts/Students", studentId) ?? [], "accountBalance")}\n";
+        return Results.Text(text, "text/plain; charset=utf-8");
     }
 
     /// <summary>Sort order of field values: numbers by value, other text without case.</summary>
