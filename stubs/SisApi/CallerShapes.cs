@@ -80,6 +80,7 @@ public partial class JsonStore
         ("GET", Rx("(StudentAccounts/StatementGenerationProcess/Summaries/[0-9]+)/Details"), "$1", Does.Keep, null),
         ("GET", Rx("(SystemConfiguration/DataManagement/SourceImport)s"), "$1", Does.Keep, null),
         ("GET", Rx("(CareerServices/Certifications)/Student/([0-9]+)"), "$1", Does.Where, "studentId=$2"),
+        ("GET", Rx("(CareerServices)/(JobTypes)"), "$1/ReferenceTypes/$2", Does.Keep, null),
         // A person's documents are kept in one list (Documents/{id} opens each), read by person and by the grids.
         ("GET", Rx("DocumentManagement/People/([0-9]+)/Documents"), "DocumentManagement/Documents", Does.Where, "personId=$1"),
         ("PUT", Rx("DocumentManagement/People/[0-9]+/Documents/([0-9]+)"), "DocumentManagement/Documents/$1", Does.Keep, null),
