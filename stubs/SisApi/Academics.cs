@@ -15,7 +15,7 @@ public partial class JsonStore
     static readonly Regex SectionsPath = new(@"^(?<m>[^/]+)/TermCourseSections$", RegexOptions.IgnoreCase);
     static readonly Regex SectionStudents = new(@"^(?<m>[^/]+)/TermCourseSections/(?<id>[0-9]+)/(?<kind>Students|PendingStudents)(/(?<action>Register|Unregister|ChangeSection|[0-9]+))?$", RegexOptions.IgnoreCase);
     static readonly Regex BatchRegister = new(@"^(?<m>[^/]+)/TermCourseSections/Register/Batch$", RegexOptions.IgnoreCase);
-    static readonly Regex SelectStudents = new(@"^(?<m>[^/]+)/TermCourseSections/(Template/)?Students/(?<kind>Planned|Required|Group|StudentGroup)(/(?<group>[0-9]+))?$", RegexOptions.IgnoreCase);
+    static readonly Regex SelectStudents = new(@"^(?<m>[^/]+)/TermCourseSections/(?<template>Template/)?Students/(?<kind>Planned|Required|Group|StudentGroup)(/(?<group>[0-9]+))?$", RegexOptions.IgnoreCase);
     static readonly Regex StatusChange = new(@"^(?<m>[^/]+)/TermCourseSections/BatchStatusChange$", RegexOptions.IgnoreCase);
     static readonly Regex SectionGrades = new(@"^(?<m>[^/]+)/TermCourseSections/(?<id>[0-9]+)/(?<kind>MidTermGrades|FinalGrades)$", RegexOptions.IgnoreCase);
     static readonly Regex MeetingTimes = new(@"^(?<m>[^/]+)/TermCourseSections/(?<id>[0-9]+)/SpecificMeetingTimes$", RegexOptions.IgnoreCase);
@@ -23,7 +23,21 @@ public partial class JsonStore
     static readonly Regex TermWork = new(@"^(?<m>[^/]+)/Terms/(?<id>-?[0-9]+)/(?<kind>RegistrationSummaryReport|RegistrationStudentDetailReport|GenerateRandomExamCodes)$", RegexOptions.IgnoreCase);
     static readonly Regex StudentTermsQuery = new(@"^Query/Students$", RegexOptions.IgnoreCase);
     static readonly Regex StatusReport = new(@"^(?<m>[^/]+)/Students/StatusReport/(?<kind>Summary|Detail)$", RegexOptions.IgnoreCase);
+    static readonly Regex HoldsQuery = new(@"^(?<m>[^/]+)/Holds/Query$", RegexOptions.IgnoreCase);
+    static readonly Regex StudentHolds = new(@"^(?<m>[^/]+)/Students/(?<id>[0-9]+)/Holds$", RegexOptions.IgnoreCase);
+    static readonly Regex StatusReasons = new(@"^(?<m>[^/]+)/StudentStatusChangeReasons/Status/(?<id>[0-9]+)$", RegexOptions.IgnoreCase);
     static readonly Regex StudentCourses = new(@"^(?<m>[^/]+)/Students/(?<id>[0-9]+)/(?<kind>courses|coursesections|registrations|terms|Attendance)$", RegexOptions.IgnoreCase);
+
+    /// <summary>A term detail report row's fields (besides the student's): the row field, the stored record it is read from and that record's field.</summary>
+    static readonly (string Field, string From, string SourceField)[] TermDetailFields =
+    [
+        ("courseCode", "section", "courseCode"), ("sectionCode", "section", "sectionCode"), ("courseName", "section", "courseName"),
+        ("facultyName", "section", "primaryFacultyName"), ("classStartDate", "section", "startDate"), ("classEndDate", "section", "endDate"),
+        ("termCode", "term", "code"), ("termName", "term", "name"), ("creditHours", "course", "creditHours"),
+        ("dateAdded", "registration", "dateRegistered"), ("classStatusName", "registration", "statusName"),
+        ("letterGrade", "registration", "letterGrade"), ("numericGrade", "registration", "numericGrade"),
+        ("startTermName", "startTerm", "name"), ("startTermCode", "startTerm", "code"), ("catalogName", "catalog", "name")
+    ];
 
     /// <summary>The section statuses the scheduling page names (Id, Name), read back as the section's status.</summary>
     static readonly string[] SectionStatuses = ["", "Active", "Cancelled", "Pending"];
@@ -69,7 +83,11 @@ public partial class JsonStore
         else if ((m = SectionStudents.Match(path)).Success)
             answer = SectionStudentsWork(request, m);
         else if (request.IsGet && (m = SelectStudents.Match(path)).Success)
-            answer = Json(StudentsToSelect(m.Groups["m"].Value, m.Groups["kind"].Value, m.Groups["group"].Value, request.Query?["ids"].Select(long.Parse).ToList() ?? []));
+        {
+            var ids = request.Query?["ids"].Select(long.Parse).ToList() ?? [];
+            var students = StudentsToSelect(m.Groups["m"].Value, m.Groups["kind"].Value, m.Groups["group"].Value, ids);
+            answer = Json(m.Groups["template"].Success ? TemplateSelection(m.Groups["m"].Value, students, ids) : students);
+        }
         else if (request.IsPut && (m = SectionGrades.Match(path)).Success && request.Body is JsonObject grades)
         {
             // Each student's grade on the student's registration in the section: final or mid-term.
@@ -128,7 +146,33 @@ public partial class JsonStore
         }
         else if (request.IsGet && (m = StudentCourses.Match(path)).Success)
             answer = Json(StudentRows(m.Groups["m"].Value, long.Parse(m.Groups["id"].Value), m.Groups["kind"].Value.ToLowerInvariant(), path));
+        else if (request.IsPost && (m = HoldsQuery.Match(path)).Success)
+            answer = GridAnswer(HoldRows(m.Groups["m"].Value).ToList(), request.Body as JsonObject ?? [], request.Query?["summaryDataOnly"].ToString() == "true");
+        else if (request.IsGet && (m = StatusReasons.Match(path)).Success)
+            // The change reasons saved with this status among their associated statuses.
+            answer = Json(new JsonArray(Docs($"{m.Groups["m"]}/StudentStatusChangeReasons")
+                .Where(r => (Field(r, "statuses") as JsonArray ?? []).OfType<JsonObject>().Any(st => GetId(st) == long.Parse(m.Groups["id"].Value)))
+                .Select(r => (JsonNode)r.DeepClone()).ToArray()));
     }
+
+    /// <summary>Every stored student hold as a hold list row: the student's name, status, campus and program with the hold's reason and dates.</summary>
+    IEnumerable<JsonObject> HoldRows(string module) => _nodes
+        .Select(n => (Match: StudentHolds.Match(n.Key), n.Value))
+        .Where(n => n.Match.Success && n.Match.Groups["m"].Value.Equals(module, StringComparison.OrdinalIgnoreCase))
+        .SelectMany(n => (n.Value as JsonArray ?? []).OfType<JsonObject>().Select(hold =>
+        {
+            var student = Find($"{module}/Students", long.Parse(n.Match.Groups["id"].Value));
+            var row = StudentPart(module, long.Parse(n.Match.Groups["id"].Value));
+            row["name"] = row["fullName"]?.DeepClone();
+            row["statusName"] = row["studentStatusName"]?.DeepClone();
+            row["firstName"] = Str(student, "firstName");
+            row["lastName"] = Str(student, "lastName");
+            row["startTermName"] = Str(student, "startTermName") ?? NameOf("/Terms", student == null ? null : Field(student, "startTermId"));
+            row["holdReason"] = NameOf("/HoldReasons", Field(hold, "holdReasonId"));
+            row["datePlacedOnHold"] = Field(hold, "datePlacedOnHold")?.DeepClone();
+            row["dateHoldReleased"] = Field(hold, "dateReleased")?.DeepClone();
+            return row;
+        }));
 
     partial void AcademicFields(string collection, JsonObject row)
     {
@@ -336,11 +380,19 @@ public partial class JsonStore
             var courseId = long.TryParse(request.Query?["courseId"].ToString(), out var c) ? c : 0;
             return Json(new JsonArray(inTerm.Where(r => courseId == 0 || Num(r, "courseId") == courseId).Select(r =>
             {
-                var section = Find($"{module}/TermCourseSections", Num(r, "termCourseSectionId"));
+                var student = Find($"{module}/Students", Num(r, "studentId"));
+                var from = new Dictionary<string, JsonObject?>
+                {
+                    ["registration"] = r,
+                    ["section"] = Rows($"{module}/TermCourseSections", new JsonArray(Find($"{module}/TermCourseSections", Num(r, "termCourseSectionId"))?.DeepClone()))[0] as JsonObject,
+                    ["course"] = Find($"{module}/Courses", Num(r, "courseId")),
+                    ["term"] = Find($"{module}/Terms", Num(r, "termId")),
+                    ["startTerm"] = Find($"{module}/Terms", Num(student, "startTermId")),
+                    ["catalog"] = Find($"{module}/Catalogs", Num(student, "catalogId"))
+                };
                 var row = StudentPart(module, Num(r, "studentId"));
-                row["numericGrade"] = Field(r, "numericGrade")?.DeepClone();
-                row["classStartDate"] = Field(section ?? new JsonObject(), "startDate")?.DeepClone();
-                row["classEndDate"] = Field(section ?? new JsonObject(), "endDate")?.DeepClone();
+                foreach (var (name, source, sourceField) in TermDetailFields)
+                    row[name] = from[source] is { } doc ? Field(doc, sourceField)?.DeepClone() : null;
                 return (JsonNode)row;
             }).ToArray()));
         }
@@ -382,6 +434,19 @@ public partial class JsonStore
             return (JsonNode)row;
         }).ToArray());
     }
+
+    /// <summary>A template registration's rows: each student with each chosen section, "Available" unless the student is registered in it.</summary>
+    JsonArray TemplateSelection(string module, JsonArray students, List<long> sectionIds) => new(students.OfType<JsonObject>()
+        .SelectMany(student => sectionIds.Distinct().Select(sectionId =>
+        {
+            var section = Rows($"{module}/TermCourseSections", new JsonArray(Find($"{module}/TermCourseSections", sectionId)?.DeepClone()))[0] as JsonObject;
+            var row = (JsonObject)student.DeepClone();
+            row["termCourseSectionId"] = sectionId;
+            foreach (var name in new[] { "courseId", "courseName", "sectionCode", "termId", "termName" }) row[name] = section == null ? null : Field(section, name)?.DeepClone();
+            row["courseSectionCode"] = row["sectionCode"]?.DeepClone();
+            row["availabilityStatus"] = RegistrationOf(module, sectionId, Num(student, "studentId")) == null ? "Available" : "Registered";
+            return (JsonNode)row;
+        })).ToArray());
 
     /// <summary>A student's courses (registrations and courses added to the student), terms and attendance.</summary>
     JsonArray StudentRows(string module, long studentId, string kind, string path)
