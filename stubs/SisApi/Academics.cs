@@ -26,6 +26,7 @@ public partial class JsonStore
     static readonly Regex HoldsQuery = new(@"^(?<m>[^/]+)/Holds/Query$", RegexOptions.IgnoreCase);
     static readonly Regex StudentHolds = new(@"^(?<m>[^/]+)/Students/(?<id>[0-9]+)/Holds$", RegexOptions.IgnoreCase);
     static readonly Regex StatusReasons = new(@"^(?<m>[^/]+)/StudentStatusChangeReasons/Status/(?<id>[0-9]+)$", RegexOptions.IgnoreCase);
+    static readonly Regex TemplateCourses = new(@"^(?<m>[^/]+)/CourseTemplates/(?<id>[0-9]+)(/Courses/(?<course>[0-9]+)|/(?<query>Query))?$", RegexOptions.IgnoreCase);
     static readonly Regex StudentCourses = new(@"^(?<m>[^/]+)/Students/(?<id>[0-9]+)/(?<kind>courses|coursesections|registrations|terms|Attendance)$", RegexOptions.IgnoreCase);
 
     /// <summary>A term detail report row's fields (besides the student's): the row field, the stored record it is read from and that record's field.</summary>
@@ -146,6 +147,8 @@ public partial class JsonStore
         }
         else if (request.IsGet && (m = StudentCourses.Match(path)).Success)
             answer = Json(StudentRows(m.Groups["m"].Value, long.Parse(m.Groups["id"].Value), m.Groups["kind"].Value.ToLowerInvariant(), path));
+        else if (!request.IsGet && (m = TemplateCourses.Match(path)).Success && (request.IsPost || m.Groups["course"].Success))
+            answer = TemplateCoursesWork(request, m);
         else if (request.IsPost && (m = HoldsQuery.Match(path)).Success)
             answer = GridAnswer(HoldRows(m.Groups["m"].Value).ToList(), request.Body as JsonObject ?? [], request.Query?["summaryDataOnly"].ToString() == "true");
         else if (request.IsGet && (m = StatusReasons.Match(path)).Success)
@@ -153,6 +156,33 @@ public partial class JsonStore
             answer = Json(new JsonArray(Docs($"{m.Groups["m"]}/StudentStatusChangeReasons")
                 .Where(r => (Field(r, "statuses") as JsonArray ?? []).OfType<JsonObject>().Any(st => GetId(st) == long.Parse(m.Groups["id"].Value)))
                 .Select(r => (JsonNode)r.DeepClone()).ToArray()));
+    }
+
+    /// <summary>
+    /// A course template's courses, kept in "{Module}/CourseTemplates/{id}/Courses" by course id: a course added (POST .../CourseTemplates/{id}),
+    /// its term order changed (PUT .../Courses/{courseId}?termOrder=) or removed (DELETE); the template's grid lists every stored course, those added marked selected.
+    /// </summary>
+    IResult? TemplateCoursesWork(StoreRequest request, Match m)
+    {
+        var courses = Collection($"{m.Groups["m"]}/CourseTemplates/{m.Groups["id"]}/Courses");
+        JsonObject? Added(long? courseId) => courses.OfType<JsonObject>().FirstOrDefault(c => GetId(c) == courseId);
+        if (m.Groups["query"].Success)
+            return GridAnswer(Docs($"{m.Groups["m"]}/Courses").Select(c => new JsonObject
+                {
+                    ["id"] = GetId(c), ["courseId"] = GetId(c), ["courseCode"] = Str(c, "code"), ["courseName"] = Str(c, "name"),
+                    ["isSelected"] = Added(GetId(c)) != null, ["termOrder"] = Num(Added(GetId(c)), "termOrder")
+                }).Where(r => request.Query?["selectedOnly"].ToString() != "True" || Str(r, "isSelected") == "true").ToList(),
+                request.Body as JsonObject ?? [], false);
+        if (request.IsPost && request.Body is JsonObject course)
+        {
+            var added = (JsonObject)course.DeepClone();
+            Set(added, "isSelected", true);
+            return Json(AddOrReplace(courses, added, Num(course, "courseId")));
+        }
+        if (Added(long.Parse(m.Groups["course"].Value)) is not { } stored) return Results.NotFound();
+        if (request.IsDelete) courses.Remove(stored);
+        else Set(stored, "termOrder", int.TryParse(request.Query?["termOrder"].ToString(), out var order) ? order : 0);
+        return Json(stored);
     }
 
     /// <summary>Every stored student hold as a hold list row: the student's name, status, campus and program with the hold's reason and dates.</summary>
@@ -176,6 +206,8 @@ public partial class JsonStore
 
     partial void AcademicFields(string collection, JsonObject row)
     {
+        if (collection.EndsWith("/CourseTemplates", StringComparison.OrdinalIgnoreCase))
+            Set(row, "courses", new JsonArray(Docs($"{collection}/{GetId(row)}/Courses").Select(c => (JsonNode)c.DeepClone()).ToArray())); // a template with its courses
         if (!collection.EndsWith("/TermCourseSections", StringComparison.OrdinalIgnoreCase)
             && !collection.EndsWith("/TermCourseSections/Query", StringComparison.OrdinalIgnoreCase))
             return;
