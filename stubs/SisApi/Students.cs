@@ -43,6 +43,15 @@ public partial class JsonStore
         (ApplicantRecords, "status", "statusId", "Statuses", "name")
     ];
 
+    /// <summary>The text fields of a student search, in the order they are matched below.</summary>
+    static readonly string[] SearchTexts = ["firstName", "lastName", "studentIdentifier", "emailAddress"];
+
+    /// <summary>A student search filter's property name and the student's field it narrows by (ids for the lists, a date for STARTDATE).</summary>
+    static readonly (string Property, string Field)[] SearchFilterFields =
+    [
+        ("STATUSES", "statusId"), ("CAMPUSES", "campusId"), ("PROGRAMS", "programId"), ("SHIFTS", "shiftId"), ("STARTDATE", "startDate")
+    ];
+
     /// <summary>Lists whose rows carry the full name the server builds from the first and last name.</summary>
     static readonly string[] FullNameRows = [ApplicantRecords, "Admissions/Leads"];
 
@@ -111,13 +120,18 @@ public partial class JsonStore
         else if (request.IsPost && path.Equals("Academics/Students/Search", StringComparison.OrdinalIgnoreCase))
         {
             // Every field of the request is matched against the student's field of that name (the
-            // first and last name also against the full name).
+            // first and last name also against the full name); a request without text matches every
+            // student. Each of the search filters sent narrows the students further.
             var search = body ?? [];
+            var texts = SearchTexts.Select(t => Field(search, t)?.ToString()).ToList();
+            var filters = (Field(search, "searchFilters") as JsonArray ?? []).OfType<JsonObject>().ToList();
             answer = Json(StudentRows(s =>
-                ContainsText(s, Field(search, "firstName")?.ToString(), "firstName", "name")
-                || ContainsText(s, Field(search, "lastName")?.ToString(), "lastName", "name")
-                || ContainsText(s, Field(search, "studentIdentifier")?.ToString(), "studentIdentifier")
-                || ContainsText(s, Field(search, "emailAddress")?.ToString(), "emailAddress")));
+                (texts.All(string.IsNullOrWhiteSpace)
+                    || ContainsText(s, texts[0], "firstName", "name")
+                    || ContainsText(s, texts[1], "lastName", "name")
+                    || ContainsText(s, texts[2], "studentIdentifier")
+                    || ContainsText(s, texts[3], "emailAddress"))
+                && filters.All(f => MatchesFilter(s, f))));
         }
         else if (request.IsPut && RecentStudent.Match(path) is { Success: true } recent)
         {
@@ -247,6 +261,22 @@ public partial class JsonStore
     /// <summary>The stored students that match, as rows the server sends.</summary>
     JsonArray StudentRows(Func<JsonObject, bool> match) =>
         Rows(StudentRecords, new JsonArray(Collection(StudentRecords).OfType<JsonObject>().Where(match).Select(s => (JsonNode)s.DeepClone()).ToArray()));
+
+    /// <summary>
+    /// True when the student's field (on its record, or as saved on its details) is one of the
+    /// filter's ids, or for a date falls on the filter's day; a filter of another name narrows nothing.
+    /// </summary>
+    bool MatchesFilter(JsonObject student, JsonObject filter)
+    {
+        var property = Field(filter, "propertyName")?.ToString();
+        var field = SearchFilterFields.FirstOrDefault(f => string.Equals(f.Property, property, StringComparison.OrdinalIgnoreCase)).Field;
+        if (field == null) return true;
+        var value = (Field(student, field) ?? (_nodes.GetValueOrDefault($"{StudentRecords}/{GetId(student)}/Details") is JsonObject details ? Field(details, field) : null))?.ToString();
+        if (Field(filter, "values") is JsonArray { Count: > 0 } ids)
+            return ids.Any(id => id?.ToString() == value);
+        return DateTimeOffset.TryParse(Field(filter, "textValue")?.ToString(), out var day) && DateTimeOffset.TryParse(value, out var date)
+            && date.Date == day.Date;
+    }
 
     /// <summary>True when one of the fields contains the text (without case); an empty text matches nothing.</summary>
     static bool ContainsText(JsonObject doc, string? text, params string[] fields) =>
