@@ -1,4 +1,4 @@
-// Stand-in for the SIS back-end web APIs: the lists that only the server owns, computed where .NET can (countries, time zones) and otherwise made of the members the app's code names.
+// Stand-in for the SIS back-end web APIs: the lists that only the server owns, computed where .NET can (countries, time zones, award years from today's date) and otherwise made of the members the app's code names; lists one module reads from another's records; the provisioning check.
 using System.Globalization;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
@@ -23,7 +23,20 @@ public partial class JsonStore
         (Owned("FinancialAid/AwardingStatusTypes"), () => Named(false, "Pending")),
         (Owned("FinancialAid/FundTypes"), () => Numbered(FundTypeIds)),
         (Owned("Communications/EmailDefinitions/EmailTypes"), () => Named(true, "NEWAPP", "NOTIFICATION", "WORKFLOW")),
+        (Owned("FinancialAid/AidYears"), AidYears),
     ];
+
+    /// <summary>Award years listed before the current one (and one after it).</summary>
+    const int PreviousAidYears = 3;
+
+    /// <summary>Lists one module reads from what another module stores: the read's path and the stored collection.</summary>
+    static readonly (string Read, string Stored)[] SharedLists =
+    [
+        ("Facilities/Terms", "Academics/Terms"),
+    ];
+
+    /// <summary>Checks answered as a bare boolean: true when every field sent is filled (the real check is the sign-in provider's).</summary>
+    static readonly Regex FilledCheck = Owned("SystemConfiguration/Organization/AccountProvisioning/Validate");
 
     /// <summary>
     /// Status types by the ids the pages compare StatusTypeId with (13 new prospects, 15 and 20
@@ -60,6 +73,10 @@ public partial class JsonStore
             answer = Json(members());
         else if (request.IsGet && path.Equals(StatusTypesPath, StringComparison.OrdinalIgnoreCase))
             answer = Json(StatusTypes());
+        else if (request.IsGet && SharedLists.FirstOrDefault(l => l.Read.Equals(path, StringComparison.OrdinalIgnoreCase)).Stored is { } stored)
+            answer = Json(Rows(stored, _nodes.GetValueOrDefault(stored) as JsonArray ?? []));
+        else if (request.IsPut && FilledCheck.IsMatch(path))
+            answer = Json(JsonValue.Create((request.Body as JsonObject ?? []).All(f => !string.IsNullOrWhiteSpace(f.Value?.ToString()))));
         else if (request.IsGet && StatusTypeLists.Match(path) is { Success: true } typeList)
         {
             // The lists saved with the status type (POST StatusTypes/{id} keeps them as sent).
@@ -117,6 +134,25 @@ public partial class JsonStore
     static JsonArray TimeZones() => new(TimeZoneInfo.GetSystemTimeZones()
         .Select((zone, index) => (JsonNode)new JsonObject { ["id"] = index + 1L, ["name"] = zone.DisplayName, ["code"] = zone.Id })
         .ToArray());
+
+    /// <summary>
+    /// Federal award years (1 July to 30 June) around today's: the previous few, the current one and
+    /// the next, each numbered by the year it starts and named "2026-2027" (the name is also its code).
+    /// </summary>
+    static JsonArray AidYears()
+    {
+        var today = DateTime.Today;
+        var current = today.Month >= 7 ? today.Year : today.Year - 1;
+        return new(Enumerable.Range(current - PreviousAidYears, PreviousAidYears + 2)
+            .Select(start => (JsonNode)new JsonObject
+            {
+                ["id"] = (long)start, ["name"] = $"{start}-{start + 1}", ["code"] = $"{start}-{start + 1}",
+                ["startDate"] = new DateTime(start, 7, 1).ToString("yyyy-MM-dd"), ["endDate"] = new DateTime(start + 1, 6, 30).ToString("yyyy-MM-dd"),
+                ["isActive"] = true
+            })
+            .Reverse()
+            .ToArray());
+    }
 
     /// <summary>The members of RoleType and the advisor role type, each by its name.</summary>
     static JsonArray RoleTypes() => new(Enum.GetValues<RoleType>().Select(type => ((int)type, type.ToString()))

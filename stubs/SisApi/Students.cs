@@ -1,6 +1,7 @@
-// Stand-in for the SIS back-end web APIs: a new student as one record under every path that reads it.
+// Stand-in for the SIS back-end web APIs: a new student as one record under every path that reads it, and the people records around it (users, faculty, high schools, status changes).
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
+using WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
 
 namespace SisApi;
 
@@ -15,6 +16,9 @@ public partial class JsonStore
     const string StudentRecords = "Academics/Students";
     const string PersonRecords = "SystemConfiguration/People";
     const string ApplicantRecords = "Admissions/Applicants";
+    const string UserRecords = "SystemConfiguration/Users";
+    const string FacultyRecords = "Academics/Faculties";
+    const string StatusRecords = "SystemConfiguration/Statuses";
 
     /// <summary>Student field, and the field of the posted applicant or saved person it is copied from (when sent).</summary>
     static readonly (string Student, string From)[] StudentFromPerson =
@@ -52,6 +56,16 @@ public partial class JsonStore
         ("STATUSES", "statusId"), ("CAMPUSES", "campusId"), ("PROGRAMS", "programId"), ("SHIFTS", "shiftId"), ("STARTDATE", "startDate")
     ];
 
+    /// <summary>Names joined into a row from the computed award years (ServerLists.cs): the row's field and the aid year's.</summary>
+    static readonly (string Field, string AidYearField)[] AidYearJoins = [("aidYearName", "name"), ("aidYearCode", "code")];
+
+    /// <summary>Faculty row fields named from a linked record: row field, id field, linked collection (path end), its field.</summary>
+    static readonly (string Field, string IdField, string Linked, string From)[] FacultyJoins =
+    [
+        ("jobTitle", "jobTitleId", "/JobTitles", "name"),
+        ("department", "departmentId", "/Departments", "name"),
+    ];
+
     /// <summary>Lists whose rows carry the full name the server builds from the first and last name.</summary>
     static readonly string[] FullNameRows = [ApplicantRecords, "Admissions/Leads"];
 
@@ -63,6 +77,10 @@ public partial class JsonStore
     static readonly Regex RecentStudent = new(@"^Academics/Students/Recent/(?<id>[0-9]+)/[0-9]+$", RegexOptions.IgnoreCase);
     static readonly Regex PersonPut = new(@"^SystemConfiguration/People(/(?<id>[0-9]+))?$", RegexOptions.IgnoreCase);
     static readonly Regex PersonAddresses = new(@"^SystemConfiguration/People/[0-9]+/Addresses$", RegexOptions.IgnoreCase);
+    static readonly Regex StatusTransitions = new(@"^Academics/Students/(?<id>[0-9]+)/ValidStatusTransitions$", RegexOptions.IgnoreCase);
+    static readonly Regex HighSchoolsOf = new(@"^Admissions/HighSchools/Institution/(?<id>[0-9]+)$", RegexOptions.IgnoreCase);
+    static readonly Regex FacultyRead = new(@"^Academics/Faculties(/(?<id>[0-9]+))?$", RegexOptions.IgnoreCase);
+    static readonly Regex UserRoles = new(@"^SystemConfiguration/Users/(?<id>[0-9]+)/Institutions/[0-9]+/Roles$", RegexOptions.IgnoreCase);
 
     partial void Students(StoreRequest request, ref IResult? answer)
     {
@@ -172,6 +190,58 @@ public partial class JsonStore
             }
             answer = Json(personPut.Groups["id"].Success ? saved[0]! : saved);
         }
+        else if (request.IsGet && StatusTransitions.Match(path) is { Success: true } transitions
+            && Find(StudentRecords, long.Parse(transitions.Groups["id"].Value)) is { } changing)
+        {
+            // The active statuses of the next status types stored for the student's current status
+            // type (status types settings page), or every active status where none are stored.
+            var typeId = StoredById("Statuses", Field(changing, "statusId")) is { } current ? Field(current, "statusTypeId")?.ToString() : null;
+            var next = (Find(StatusTypesPath, long.TryParse(typeId, out var type) ? type : 0) is { } saved ? Field(saved, "validNextStatusTypeIds") as JsonArray : null)
+                ?.Select(id => id?.ToString()).ToList();
+            answer = Json(Rows(StatusRecords, new JsonArray(Collection(StatusRecords).OfType<JsonObject>()
+                .Where(s => Field(s, "isActive")?.ToString() == "true" && (next is not { Count: > 0 } || next.Contains(Field(s, "statusTypeId")?.ToString())))
+                .Select(s => (JsonNode)s.DeepClone()).ToArray())));
+        }
+        else if (request.IsGet && HighSchoolsOf.Match(path) is { Success: true } highSchools)
+        {
+            // The stored high schools that list the institution.
+            var institution = highSchools.Groups["id"].Value;
+            answer = Json(Rows("Admissions/HighSchools", new JsonArray(Collection("Admissions/HighSchools").OfType<JsonObject>()
+                .Where(h => new[] { "institutionIds", "highSchoolInstitutions" }.Any(f => (Field(h, f) as JsonArray)?.Any(i => i?.ToString() == institution) == true))
+                .Select(h => (JsonNode)h.DeepClone()).ToArray())));
+        }
+        else if (request.IsPost && path.Equals(UserRecords, StringComparison.OrdinalIgnoreCase) && body != null)
+        {
+            // A new user is a person too: its person record and id; ids follow the signed-in user's.
+            var user = (JsonObject)body.DeepClone();
+            var profile = _nodes.GetValueOrDefault("SystemConfiguration/UserProfile") as JsonObject;
+            var userId = Collection(UserRecords).OfType<JsonObject>().Select(u => GetId(u) ?? 0)
+                .Append(long.TryParse(Field(profile ?? [], "userId")?.ToString(), out var profileUserId) ? profileUserId : 0).Max() + 1;
+            var personId = NewPersonId();
+            SavePerson(new JsonObject
+            {
+                ["firstName"] = Field(user, "firstName")?.DeepClone(), ["lastName"] = Field(user, "lastName")?.DeepClone(),
+                ["preferredName"] = Field(user, "preferredName")?.DeepClone(), ["emailAddress"] = Field(user, "emailAddress")?.DeepClone()
+            }, personId);
+            Set(user, "personId", personId);
+            answer = Json(AddOrReplace(Collection(UserRecords), user, userId));
+        }
+        else if (request.IsPut && path.Equals(UserRecords, StringComparison.OrdinalIgnoreCase) && body != null
+            && Find(UserRecords, GetId(body) ?? 0) is { } storedUser)
+        {
+            // An edited user keeps its person.
+            var user = (JsonObject)body.DeepClone();
+            if (Field(user, "personId") == null) Set(user, "personId", Field(storedUser, "personId")?.DeepClone());
+            answer = Json(AddOrReplace(Collection(UserRecords), user, GetId(storedUser)));
+        }
+        else if (request.IsGet && FacultyRead.Match(path) is { Success: true } facultyRead)
+        {
+            // Faculty are the users in a role of the Faculty role type, each with what was saved for it.
+            var rows = FacultyRows();
+            answer = facultyRead.Groups["id"].Success
+                ? Json((JsonNode?)rows.OfType<JsonObject>().FirstOrDefault(f => GetId(f)?.ToString() == facultyRead.Groups["id"].Value)?.DeepClone() ?? new JsonObject())
+                : Json(rows);
+        }
         else if (request.IsPut && PersonAddresses.IsMatch(path) && body != null && Field(body, "values") is JsonArray addresses)
         {
             // People/5/Addresses is saved as { values: [...] }, the person's addresses at once, and read back as that list.
@@ -192,15 +262,65 @@ public partial class JsonStore
         }
         if (FullNameRows.Contains(collection, StringComparer.OrdinalIgnoreCase) && Field(row, "fullName") == null)
             row["fullName"] = FullName(row);
+
+        // A user is listed by its first and last name, with its username as its code.
+        if (collection.Equals(UserRecords, StringComparison.OrdinalIgnoreCase))
+        {
+            if (Field(row, "name") == null) row["name"] = FullName(row);
+            if (Field(row, "code") == null) row["code"] = Field(row, "username")?.DeepClone();
+        }
+
+        if (Field(row, "aidYearId") is { } aidYearId
+            && AidYears().OfType<JsonObject>().FirstOrDefault(y => GetId(y)?.ToString() == aidYearId.ToString()) is { } aidYear)
+            foreach (var (field, from) in AidYearJoins.Where(j => Field(row, j.Field) == null))
+                row[field] = Field(aidYear, from)?.DeepClone();
+
+        if (collection.Equals(FacultyRecords, StringComparison.OrdinalIgnoreCase))
+            foreach (var (field, idField, linked, from) in FacultyJoins.Where(j => Field(row, j.Field) == null))
+                row[field] = LinkedField(linked, Field(row, idField)?.ToString(), from);
+    }
+
+    /// <summary>
+    /// One faculty row per user whose saved roles (the last save per institution) hold a role of
+    /// the Faculty role type: the user's id, person and names, with the faculty record saved under
+    /// that id laid over them; faculty records saved without such a user are listed as saved.
+    /// </summary>
+    JsonArray FacultyRows()
+    {
+        var facultyRoles = Collection("SystemConfiguration/Roles").OfType<JsonObject>()
+            .Where(r => Field(r, "roleTypeId")?.ToString() == ((int)RoleType.Faculty).ToString())
+            .Select(r => GetId(r)?.ToString()).ToHashSet();
+        var facultyUsers = _nodes.Where(n => UserRoles.IsMatch(n.Key))
+            .Where(n => (n.Value as JsonArray)?.OfType<JsonObject>().LastOrDefault() is { } saved
+                && (Field(saved, "roleIds") as JsonArray ?? []).Any(id => facultyRoles.Contains(id?.ToString())))
+            .Select(n => UserRoles.Match(n.Key).Groups["id"].Value).ToHashSet();
+        var rows = new JsonArray();
+        foreach (var user in Collection(UserRecords).OfType<JsonObject>().Where(u => facultyUsers.Contains(GetId(u)?.ToString() ?? "")))
+        {
+            var row = new JsonObject
+            {
+                ["id"] = GetId(user), ["personId"] = Field(user, "personId")?.DeepClone(), ["name"] = FullName(user),
+                ["firstName"] = Field(user, "firstName")?.DeepClone(), ["lastName"] = Field(user, "lastName")?.DeepClone(),
+                ["preferredName"] = Field(user, "preferredName")?.DeepClone(), ["isActive"] = Field(user, "isActive")?.DeepClone()
+            };
+            foreach (var (name, value) in Find(FacultyRecords, GetId(user) ?? 0) ?? [])
+                if (value != null) Set(row, name, value.DeepClone());
+            rows.Add(row);
+        }
+        foreach (var saved in Collection(FacultyRecords).OfType<JsonObject>().Where(f => !facultyUsers.Contains(GetId(f)?.ToString() ?? "")))
+            rows.Add(saved.DeepClone());
+        return Rows(FacultyRecords, rows);
     }
 
     /// <summary>The new applicant's person, student and applicant; the answer names the student and the person.</summary>
     JsonObject AddStudent(JsonObject posted)
     {
         var person = PersonOf(posted);
-        var profilePersonId = (_nodes.GetValueOrDefault("SystemConfiguration/UserProfile") as JsonObject)?["personId"]?.GetValue<long>() ?? 0;
-        var personId = Collection(PersonRecords).OfType<JsonObject>().Select(p => GetId(p) ?? 0).Append(profilePersonId).Max() + 1;
+        var personId = NewPersonId();
         SavePerson(person, personId);
+        // An applicant sent without an institution is of the user's default institution.
+        if (Field(posted, "institutionId")?.ToString() is null or "0" && DefaultInstitutionId() is { } institutionId)
+            Set(posted, "institutionId", institutionId);
         var address = new JsonObject { ["id"] = 1, ["personId"] = personId, ["addressTypeId"] = 1, ["addressTypeName"] = "PERMANENT" };
         foreach (var name in AddressFromApplicant)
             address[name] = Field(posted, name)?.DeepClone();
@@ -217,6 +337,22 @@ public partial class JsonStore
         applicant["studentId"] = studentId;
         applicant["leadCreationDate"] = student["leadCreationDate"]!.DeepClone();
         return AddOrReplace(Collection(ApplicantRecords), applicant, studentId);
+    }
+
+    /// <summary>The next person id (people are numbered after the signed-in user's person).</summary>
+    long NewPersonId()
+    {
+        var profilePersonId = (_nodes.GetValueOrDefault("SystemConfiguration/UserProfile") as JsonObject)?["personId"]?.GetValue<long>() ?? 0;
+        return Collection(PersonRecords).OfType<JsonObject>().Select(p => GetId(p) ?? 0).Append(profilePersonId).Max() + 1;
+    }
+
+    /// <summary>The user's default institution: the one its "Institution" preference names, or the only one stored.</summary>
+    long? DefaultInstitutionId()
+    {
+        var preference = (_nodes.GetValueOrDefault("SystemConfiguration/UserProfile/AppPreferences") as JsonArray)?.OfType<JsonObject>()
+            .FirstOrDefault(p => Field(p, "name")?.ToString() == "Institution") is { } set ? Field(set, "value")?.ToString() : null;
+        var institutions = Collection("SystemConfiguration/Institutions").OfType<JsonObject>().ToList();
+        return GetId(institutions.FirstOrDefault(i => GetId(i)?.ToString() == preference) ?? (institutions.Count == 1 ? institutions[0] : new JsonObject()));
     }
 
     /// <summary>The person fields of an applicant.</summary>
