@@ -27,6 +27,7 @@ public partial class JsonStore
     static readonly Regex StudentHolds = new(@"^(?<m>[^/]+)/Students/(?<id>[0-9]+)/Holds$", RegexOptions.IgnoreCase);
     static readonly Regex StatusReasons = new(@"^(?<m>[^/]+)/StudentStatusChangeReasons/Status/(?<id>[0-9]+)$", RegexOptions.IgnoreCase);
     static readonly Regex TemplateCourses = new(@"^(?<m>[^/]+)/CourseTemplates/(?<id>[0-9]+)(/Courses/(?<course>[0-9]+)|/(?<query>Query))?$", RegexOptions.IgnoreCase);
+    static readonly Regex StudentStatusPost = new(@"^((?<m>[^/]+)/Students/(?<id>[0-9]+)/Statuses|Admissions/Applicants/(?<id>[0-9]+)/Accept)$", RegexOptions.IgnoreCase);
     static readonly Regex StudentCourses = new(@"^(?<m>[^/]+)/Students/(?<id>[0-9]+)/(?<kind>courses|coursesections|registrations|terms|Attendance)$", RegexOptions.IgnoreCase);
 
     /// <summary>A term detail report row's fields (besides the student's): the row field, the stored record it is read from and that record's field.</summary>
@@ -149,6 +150,19 @@ public partial class JsonStore
             answer = Json(StudentRows(m.Groups["m"].Value, long.Parse(m.Groups["id"].Value), m.Groups["kind"].Value.ToLowerInvariant(), path));
         else if (!request.IsGet && (m = TemplateCourses.Match(path)).Success && (request.IsPost || m.Groups["course"].Success))
             answer = TemplateCoursesWork(request, m);
+        else if (request.IsPost && (m = StudentStatusPost.Match(path)).Success && request.Body is JsonObject statusChange
+            && Find($"{(m.Groups["m"].Success ? m.Groups["m"].Value : "Academics")}/Students", long.Parse(m.Groups["id"].Value)) is { } changed)
+        {
+            // A status change (or an applicant's acceptance) becomes the student's status, kept in the student's status list with both statuses' names and its reason's.
+            var row = (JsonObject)statusChange.DeepClone();
+            row["previousStatusId"] = Field(changed, "statusId")?.DeepClone();
+            row["previousStudentStatusName"] = NameOf("/Statuses", Field(changed, "statusId"));
+            row["studentStatusName"] = NameOf("/Statuses", Field(statusChange, "statusId"));
+            row["reason"] = NameOf("/StudentStatusChangeReasons", Field(statusChange, "statusChangeReasonId"));
+            foreach (var record in new[] { changed, Find("Admissions/Applicants", GetId(changed) ?? 0) }.OfType<JsonObject>())
+                Set(record, "statusId", Field(statusChange, "statusId")?.DeepClone()); // the student's and the applicant's one status
+            answer = Json(AddOrReplace(Collection($"{(m.Groups["m"].Success ? m.Groups["m"].Value : "Academics")}/Students/{m.Groups["id"]}/Statuses"), row, null));
+        }
         else if (request.IsPost && (m = HoldsQuery.Match(path)).Success)
             answer = GridAnswer(HoldRows(m.Groups["m"].Value).ToList(), request.Body as JsonObject ?? [], request.Query?["summaryDataOnly"].ToString() == "true");
         else if (request.IsGet && (m = StatusReasons.Match(path)).Success)
@@ -371,7 +385,8 @@ public partial class JsonStore
             row["id"] = meetingId;
             row["date"] = date?.Length >= 10 ? date[..10] : date;
             row["statusName"] = Str(r, "statusName");
-            row["unitsTotal"] = decimal.TryParse(Str(meeting, "attendanceUnits"), out var units) ? units : null;
+            row["unitsTotal"] = decimal.TryParse(Str(meeting, "attendanceUnits"), out var units) ? units // or the meeting's length in hours
+                : DateTime.TryParse(Str(meeting, "startTime"), out var start) && DateTime.TryParse(Str(meeting, "endTime"), out var end) ? Math.Round((decimal)(end - start).TotalHours, 2) : null;
             return (JsonNode)row;
         }).ToArray());
     }

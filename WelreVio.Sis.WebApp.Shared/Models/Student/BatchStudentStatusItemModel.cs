@@ -15,7 +15,7 @@ public class BatchStudentStatusItemModel
     public string? Program { get; set; }
     public string? Status { get; set; }
     public bool IsSelected { get; set; }
-    public bool IsApplicationReady { get; set; }
+    public bool IsApplicationReady { get; set; } = true;
     public string? Result { get; set; }
     public ApplicationStatusModel? application { get; set; }
     public ApplicantEditModel? applicant { get; set; }
