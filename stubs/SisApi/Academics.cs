@@ -1,6 +1,5 @@
 // Stand-in for the SIS back-end web APIs: course sections joined with their course, campus and term; registrations (by section or by course template),
 // rosters, attendance and grades kept once and read back by every page that lists them; students' holds listed; status changes kept as the student's status.
-// rosters, attendance and grades kept once and read back by every page that lists them.
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 
