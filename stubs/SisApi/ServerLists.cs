@@ -33,6 +33,7 @@ public partial class JsonStore
     static readonly (string Read, string Stored)[] SharedLists =
     [
         ("Facilities/Terms", "Academics/Terms"),
+        ("FinancialAid/GradeLevels", "Academics/GradeLevels"),
     ];
 
     /// <summary>Checks answered as a bare boolean: true when every field sent is filled (the real check is the sign-in provider's).</summary>

@@ -59,6 +59,20 @@ public partial class JsonStore
     /// <summary>Names joined into a row from the computed award years (ServerLists.cs): the row's field and the aid year's.</summary>
     static readonly (string Field, string AidYearField)[] AidYearJoins = [("aidYearName", "name"), ("aidYearCode", "code")];
 
+    /// <summary>
+    /// A student's aid records read from what was saved for them (rows whose studentId is the
+    /// path's): the read's path, the stored collection, and the member of the student that lists
+    /// them (none: the read is the list itself).
+    /// </summary>
+    static readonly (Regex Path, string Stored, string? Member)[] StudentAidLists =
+    [
+        (new(@"^FinancialAid/Students/(?<id>[0-9]+)$", RegexOptions.IgnoreCase), "FinancialAid/StudentAcademicYears", "studentAcademicYears"),
+        (new(@"^FinancialAid/Students/(?<id>[0-9]+)/FundSources$", RegexOptions.IgnoreCase), "FinancialAid/FundSources", null),
+    ];
+
+    /// <summary>Saves sent as {data:[...]}: each row kept in the collection of the path.</summary>
+    static readonly string[] DataSaves = ["FinancialAid/FundSources"];
+
     /// <summary>Faculty row fields named from a linked record: row field, id field, linked collection (path end), its field.</summary>
     static readonly (string Field, string IdField, string Linked, string From)[] FacultyJoins =
     [
@@ -189,6 +203,20 @@ public partial class JsonStore
                 saved.Add(stored.DeepClone());
             }
             answer = Json(personPut.Groups["id"].Success ? saved[0]! : saved);
+        }
+        else if (request.IsGet && StudentAidLists.FirstOrDefault(l => l.Path.IsMatch(path)) is { Path: not null } aidList)
+        {
+            var studentId = aidList.Path.Match(path).Groups["id"].Value;
+            var rows = Rows(aidList.Stored, new JsonArray(Collection(aidList.Stored).OfType<JsonObject>()
+                .Where(r => Field(r, "studentId")?.ToString() == studentId).Select(r => (JsonNode)r.DeepClone()).ToArray()));
+            answer = Json(aidList.Member == null ? rows : new JsonObject { ["id"] = long.Parse(studentId), [aidList.Member] = rows });
+        }
+        else if ((request.IsPost || request.IsPut) && DataSaves.Contains(path, StringComparer.OrdinalIgnoreCase) && body != null && Field(body, "data") is JsonArray dataRows)
+        {
+            var saved = new JsonArray();
+            foreach (var row in dataRows.OfType<JsonObject>())
+                saved.Add(AddOrReplace(Collection(path), (JsonObject)row.DeepClone(), null).DeepClone());
+            answer = Json(saved);
         }
         else if (request.IsGet && StatusTransitions.Match(path) is { Success: true } transitions
             && Find(StudentRecords, long.Parse(transitions.Groups["id"].Value)) is { } changing)
