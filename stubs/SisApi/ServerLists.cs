@@ -36,6 +36,14 @@ public partial class JsonStore
         ("FinancialAid/GradeLevels", "Academics/GradeLevels"),
     ];
 
+    /// <summary>Where the rooms of each building are kept (Buildings/5/Rooms) and where a room assignment is kept.</summary>
+    static readonly Regex BuildingRooms = Owned("Facilities/Buildings/(?<building>[0-9]+)/Rooms");
+    const string RoomAssignmentsPath = "Facilities/RoomAssignments";
+
+    static readonly Regex RoomsRead = Owned("Facilities/Rooms");
+    static readonly Regex RoomAssign = Owned("Facilities/Rooms/(?<room>[0-9]+)/RoomAssignments(/(?<id>[0-9]+))?");
+    static readonly Regex TermRoomAssignments = Owned("Facilities/Terms/(?<term>[0-9]+)/RoomAssignments");
+
     /// <summary>Checks answered as a bare boolean: true when every field sent is filled (the real check is the sign-in provider's).</summary>
     static readonly Regex FilledCheck = Owned("SystemConfiguration/Organization/AccountProvisioning/Validate");
 
@@ -78,6 +86,52 @@ public partial class JsonStore
             answer = Json(Rows(stored, _nodes.GetValueOrDefault(stored) as JsonArray ?? []));
         else if (request.IsPut && FilledCheck.IsMatch(path))
             answer = Json(JsonValue.Create((request.Body as JsonObject ?? []).All(f => !string.IsNullOrWhiteSpace(f.Value?.ToString()))));
+        else if (request.IsGet && RoomsRead.IsMatch(path))
+        {
+            // The rooms of the usage asked for (their room type's) in the campus's buildings, with the beds left in the term.
+            var (usage, campus, term) = (Query(request, "roomUsage"), Query(request, "campusId"), Query(request, "termId"));
+            answer = Json(new JsonArray(Rooms()
+                .Where(r => usage == "" || StoredById("RoomTypes", Field(r, "roomTypeId")) is { } type && Field(type, "roomUsage")?.ToString() == usage)
+                .Where(r => campus == "" || Find("Facilities/Buildings", GetId(r, "buildingId") ?? 0) is { } building && Field(building, "campusId")?.ToString() == campus)
+                .Select(r =>
+                {
+                    var taken = RoomAssignments().Count(a => Field(a, "roomId")?.ToString() == GetId(r)?.ToString() && Field(a, "termId")?.ToString() == term);
+                    r["vacancyCount"] = (GetId(r, "capacity") ?? 0) - taken;
+                    return (JsonNode)r;
+                }).ToArray()));
+        }
+        else if (RoomAssign.Match(path) is { Success: true } assign && (request.IsPost || request.IsDelete))
+        {
+            // A person assigned to a room for a term, answered with the assignment's id; a delete takes it out.
+            if (request.IsDelete)
+            {
+                var list = Collection(RoomAssignmentsPath);
+                list.Remove(list.OfType<JsonObject>().FirstOrDefault(a => GetId(a)?.ToString() == assign.Groups["id"].Value));
+                answer = Results.Ok();
+            }
+            else
+            {
+                var doc = (JsonObject)(request.Body as JsonObject ?? []).DeepClone();
+                doc["roomId"] = long.Parse(assign.Groups["room"].Value);
+                answer = Json(JsonValue.Create(GetId(AddOrReplace(Collection(RoomAssignmentsPath), doc, null)))!);
+            }
+        }
+        else if (request.IsGet && TermRoomAssignments.Match(path) is { Success: true } termAssignments)
+        {
+            // The term's assignments (in the campus's buildings) with their room, building and term.
+            var rooms = Rooms();
+            answer = Json(new JsonArray(RoomAssignments()
+                .Where(a => Field(a, "termId")?.ToString() == termAssignments.Groups["term"].Value)
+                .Select(a => (Assignment: (JsonObject)a.DeepClone(), Room: rooms.FirstOrDefault(r => GetId(r)?.ToString() == Field(a, "roomId")?.ToString())))
+                .Where(x => Query(request, "campusId") == "" || Find("Facilities/Buildings", GetId(x.Room ?? [], "buildingId") ?? 0) is { } building && Field(building, "campusId")?.ToString() == Query(request, "campusId"))
+                .Select(x =>
+                {
+                    foreach (var (field, from) in new[] { ("roomName", "name"), ("roomNumber", "roomNumber"), ("floorNumber", "floorNumber"), ("buildingName", "buildingName") })
+                        x.Assignment[field] = Field(x.Room ?? [], from)?.DeepClone();
+                    x.Assignment["termName"] = NameOf("Academics/Terms", Field(x.Assignment, "termId"));
+                    return (JsonNode)x.Assignment;
+                }).ToArray()));
+        }
         else if (request.IsGet && StatusTypeLists.Match(path) is { Success: true } typeList)
         {
             // The lists saved with the status type (POST StatusTypes/{id} keeps them as sent).
@@ -96,6 +150,18 @@ public partial class JsonStore
             answer = Json(rows);
         }
     }
+
+    /// <summary>Every building's rooms, as the server sends them (with building and room type names).</summary>
+    List<JsonObject> Rooms() => _nodes.Where(n => BuildingRooms.IsMatch(n.Key))
+        .SelectMany(n => Rows(n.Key, n.Value as JsonArray ?? []).OfType<JsonObject>().Select(r => (JsonObject)r.DeepClone())).ToList();
+
+    IEnumerable<JsonObject> RoomAssignments() => Collection(RoomAssignmentsPath).OfType<JsonObject>();
+
+    /// <summary>A query value of the request ("" when not sent).</summary>
+    static string Query(StoreRequest request, string name) => request.Query?[name].ToString() ?? "";
+
+    /// <summary>A number field of a document (null when it holds none).</summary>
+    static long? GetId(JsonObject doc, string field) => long.TryParse(Field(doc, field)?.ToString(), out var n) ? n : null;
 
     /// <summary>The countries of .NET's region data (ISO 3166 two-letter code, English name), kept in the store from their first read.</summary>
     JsonArray StoredCountries()
