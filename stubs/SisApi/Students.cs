@@ -73,6 +73,14 @@ public partial class JsonStore
     /// <summary>Saves sent as {data:[...]}: each row kept in the collection of the path.</summary>
     static readonly string[] DataSaves = ["FinancialAid/FundSources"];
 
+    /// <summary>Names joined into a student's status change rows: row field, id field, linked collection (path end), its field.</summary>
+    static readonly (string Field, string IdField, string Linked, string From)[] StatusChangeJoins =
+    [
+        ("studentStatusName", "statusId", "SystemConfiguration/Statuses", "name"),
+        ("previousStudentStatusName", "previousStatusId", "SystemConfiguration/Statuses", "name"),
+        ("reason", "statusChangeReasonId", "/StatusChangeReasons", "name"),
+    ];
+
     /// <summary>Faculty row fields named from a linked record: row field, id field, linked collection (path end), its field.</summary>
     static readonly (string Field, string IdField, string Linked, string From)[] FacultyJoins =
     [
@@ -91,6 +99,9 @@ public partial class JsonStore
     static readonly Regex RecentStudent = new(@"^Academics/Students/Recent/(?<id>[0-9]+)/[0-9]+$", RegexOptions.IgnoreCase);
     static readonly Regex PersonPut = new(@"^SystemConfiguration/People(/(?<id>[0-9]+))?$", RegexOptions.IgnoreCase);
     static readonly Regex PersonAddresses = new(@"^SystemConfiguration/People/[0-9]+/Addresses$", RegexOptions.IgnoreCase);
+    static readonly Regex StatusChanges = new(@"^Academics/Students/(?<id>[0-9]+)/Statuses$", RegexOptions.IgnoreCase);
+    /// <summary>An applicant accepted (admitted) is a status change of the student too.</summary>
+    static readonly Regex ApplicantAccept = new(@"^Admissions/Applicants/(?<id>[0-9]+)/Accept$", RegexOptions.IgnoreCase);
     static readonly Regex StatusTransitions = new(@"^Academics/Students/(?<id>[0-9]+)/ValidStatusTransitions$", RegexOptions.IgnoreCase);
     static readonly Regex HighSchoolsOf = new(@"^Admissions/HighSchools/Institution/(?<id>[0-9]+)$", RegexOptions.IgnoreCase);
     static readonly Regex FacultyRead = new(@"^Academics/Faculties(/(?<id>[0-9]+))?$", RegexOptions.IgnoreCase);
@@ -218,6 +229,17 @@ public partial class JsonStore
                 saved.Add(AddOrReplace(Collection(path), (JsonObject)row.DeepClone(), null).DeepClone());
             answer = Json(saved);
         }
+        else if (request.IsPost && new[] { StatusChanges.Match(path), ApplicantAccept.Match(path) }.FirstOrDefault(m => m.Success) is { } statusChange
+            && body != null && Find(StudentRecords, long.Parse(statusChange.Groups["id"].Value)) is { } changed)
+        {
+            // A status change is listed with the status it changed from, and the student takes the new status.
+            var row = (JsonObject)body.DeepClone();
+            if (Field(row, "dateEffective") == null) row["dateEffective"] = Field(body, "dateAccepted")?.DeepClone();
+            row["previousStatusId"] = Field(changed, "statusId")?.DeepClone();
+            foreach (var record in new[] { changed, Find(ApplicantRecords, GetId(changed) ?? 0) }.OfType<JsonObject>())
+                Set(record, "statusId", Field(body, "statusId")?.DeepClone());
+            answer = Json(AddOrReplace(Collection($"{StudentRecords}/{GetId(changed)}/Statuses"), row, null));
+        }
         else if (request.IsGet && StatusTransitions.Match(path) is { Success: true } transitions
             && Find(StudentRecords, long.Parse(transitions.Groups["id"].Value)) is { } changing)
         {
@@ -302,6 +324,10 @@ public partial class JsonStore
             && AidYears().OfType<JsonObject>().FirstOrDefault(y => GetId(y)?.ToString() == aidYearId.ToString()) is { } aidYear)
             foreach (var (field, from) in AidYearJoins.Where(j => Field(row, j.Field) == null))
                 row[field] = Field(aidYear, from)?.DeepClone();
+
+        if (StatusChanges.IsMatch(collection))
+            foreach (var (field, idField, linked, from) in StatusChangeJoins.Where(j => Field(row, j.Field) == null))
+                row[field] = LinkedField(linked, Field(row, idField)?.ToString(), from);
 
         if (collection.Equals(FacultyRecords, StringComparison.OrdinalIgnoreCase))
             foreach (var (field, idField, linked, from) in FacultyJoins.Where(j => Field(row, j.Field) == null))
