@@ -100,6 +100,7 @@ public partial class JsonStore
     static readonly Regex PersonPut = new(@"^SystemConfiguration/People(/(?<id>[0-9]+))?$", RegexOptions.IgnoreCase);
     static readonly Regex PersonAddresses = new(@"^SystemConfiguration/People/[0-9]+/Addresses$", RegexOptions.IgnoreCase);
     static readonly Regex StatusChanges = new(@"^Academics/Students/(?<id>[0-9]+)/Statuses$", RegexOptions.IgnoreCase);
+    static readonly Regex ApplicantEducation = new(@"^Admissions/Applicants/[0-9]+/Education$", RegexOptions.IgnoreCase);
     /// <summary>An applicant accepted (admitted) is a status change of the student too.</summary>
     static readonly Regex ApplicantAccept = new(@"^Admissions/Applicants/(?<id>[0-9]+)/Accept$", RegexOptions.IgnoreCase);
     static readonly Regex StatusTransitions = new(@"^Academics/Students/(?<id>[0-9]+)/ValidStatusTransitions$", RegexOptions.IgnoreCase);
@@ -113,10 +114,10 @@ public partial class JsonStore
         var body = request.Body as JsonObject;
         if (request.IsPost && path.Equals(ApplicantRecords, StringComparison.OrdinalIgnoreCase) && body != null)
             answer = Json(AddStudent(body));
-        else if (request.IsPut && path.Equals(ApplicantRecords, StringComparison.OrdinalIgnoreCase) && body != null
+        else if (request.IsPut && (path.Equals(ApplicantRecords, StringComparison.OrdinalIgnoreCase) || ApplicantEducation.IsMatch(path)) && body != null
             && Find(StudentRecords, GetId(body) ?? 0) is { } applicantStudent)
         {
-            // An applicant edit is the student's and the person's edit too.
+            // An applicant edit (or its education, sent as the whole applicant) is the student's and the person's edit too.
             var applicant = AddOrReplace(Collection(ApplicantRecords), (JsonObject)body.DeepClone(), GetId(body));
             CopyInto(applicantStudent, applicant);
             SavePerson(PersonOf(applicant), long.TryParse(Field(applicantStudent, "personId")?.ToString(), out var personId) ? personId : null);
