@@ -337,7 +337,7 @@ public partial class JsonStore
 
     /// <summary>
     /// One faculty row per user whose saved roles (the last save per institution) hold a role of
-    /// the Faculty role type: the user's id, person and names, with the faculty record saved under
+    /// the Faculty role type: the user's id, person, names, job title and department, with the faculty record saved under
     /// that id laid over them; faculty records saved without such a user are listed as saved.
     /// </summary>
     JsonArray FacultyRows()
@@ -356,7 +356,8 @@ public partial class JsonStore
             {
                 ["id"] = GetId(user), ["personId"] = Field(user, "personId")?.DeepClone(), ["name"] = FullName(user),
                 ["firstName"] = Field(user, "firstName")?.DeepClone(), ["lastName"] = Field(user, "lastName")?.DeepClone(),
-                ["preferredName"] = Field(user, "preferredName")?.DeepClone(), ["isActive"] = Field(user, "isActive")?.DeepClone()
+                ["preferredName"] = Field(user, "preferredName")?.DeepClone(), ["isActive"] = Field(user, "isActive")?.DeepClone(),
+                ["jobTitleId"] = Field(user, "jobTitleId")?.DeepClone(), ["departmentId"] = Field(user, "departmentId")?.DeepClone()
             };
             foreach (var (name, value) in Find(FacultyRecords, GetId(user) ?? 0) ?? [])
                 if (value != null) Set(row, name, value.DeepClone());
