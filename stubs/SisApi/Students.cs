@@ -59,6 +59,28 @@ public partial class JsonStore
     /// <summary>Names joined into a row from the computed award years (ServerLists.cs): the row's field and the aid year's.</summary>
     static readonly (string Field, string AidYearField)[] AidYearJoins = [("aidYearName", "name"), ("aidYearCode", "code")];
 
+    /// <summary>
+    /// A student's aid records read from what was saved for them (rows whose studentId is the
+    /// path's): the read's path, the stored collection, and the member of the student that lists
+    /// them (none: the read is the list itself).
+    /// </summary>
+    static readonly (Regex Path, string Stored, string? Member)[] StudentAidLists =
+    [
+        (new(@"^FinancialAid/Students/(?<id>[0-9]+)$", RegexOptions.IgnoreCase), "FinancialAid/StudentAcademicYears", "studentAcademicYears"),
+        (new(@"^FinancialAid/Students/(?<id>[0-9]+)/FundSources$", RegexOptions.IgnoreCase), "FinancialAid/FundSources", null),
+    ];
+
+    /// <summary>Saves sent as {data:[...]}: each row kept in the collection of the path.</summary>
+    static readonly string[] DataSaves = ["FinancialAid/FundSources"];
+
+    /// <summary>Names joined into a student's status change rows: row field, id field, linked collection (path end), its field.</summary>
+    static readonly (string Field, string IdField, string Linked, string From)[] StatusChangeJoins =
+    [
+        ("studentStatusName", "statusId", "SystemConfiguration/Statuses", "name"),
+        ("previousStudentStatusName", "previousStatusId", "SystemConfiguration/Statuses", "name"),
+        ("reason", "statusChangeReasonId", "/StatusChangeReasons", "name"),
+    ];
+
     /// <summary>Faculty row fields named from a linked record: row field, id field, linked collection (path end), its field.</summary>
     static readonly (string Field, string IdField, string Linked, string From)[] FacultyJoins =
     [
@@ -77,6 +99,10 @@ public partial class JsonStore
     static readonly Regex RecentStudent = new(@"^Academics/Students/Recent/(?<id>[0-9]+)/[0-9]+$", RegexOptions.IgnoreCase);
     static readonly Regex PersonPut = new(@"^SystemConfiguration/People(/(?<id>[0-9]+))?$", RegexOptions.IgnoreCase);
     static readonly Regex PersonAddresses = new(@"^SystemConfiguration/People/[0-9]+/Addresses$", RegexOptions.IgnoreCase);
+    static readonly Regex StatusChanges = new(@"^Academics/Students/(?<id>[0-9]+)/Statuses$", RegexOptions.IgnoreCase);
+    static readonly Regex ApplicantEducation = new(@"^Admissions/Applicants/[0-9]+/Education$", RegexOptions.IgnoreCase);
+    /// <summary>An applicant accepted (admitted) is a status change of the student too.</summary>
+    static readonly Regex ApplicantAccept = new(@"^Admissions/Applicants/(?<id>[0-9]+)/Accept$", RegexOptions.IgnoreCase);
     static readonly Regex StatusTransitions = new(@"^Academics/Students/(?<id>[0-9]+)/ValidStatusTransitions$", RegexOptions.IgnoreCase);
     static readonly Regex HighSchoolsOf = new(@"^Admissions/HighSchools/Institution/(?<id>[0-9]+)$", RegexOptions.IgnoreCase);
     static readonly Regex FacultyRead = new(@"^Academics/Faculties(/(?<id>[0-9]+))?$", RegexOptions.IgnoreCase);
@@ -88,10 +114,10 @@ public partial class JsonStore
         var body = request.Body as JsonObject;
         if (request.IsPost && path.Equals(ApplicantRecords, StringComparison.OrdinalIgnoreCase) && body != null)
             answer = Json(AddStudent(body));
-        else if (request.IsPut && path.Equals(ApplicantRecords, StringComparison.OrdinalIgnoreCase) && body != null
+        else if (request.IsPut && (path.Equals(ApplicantRecords, StringComparison.OrdinalIgnoreCase) || ApplicantEducation.IsMatch(path)) && body != null
             && Find(StudentRecords, GetId(body) ?? 0) is { } applicantStudent)
         {
-            // An applicant edit is the student's and the person's edit too.
+            // An applicant edit (or its education, sent as the whole applicant) is the student's and the person's edit too.
             var applicant = AddOrReplace(Collection(ApplicantRecords), (JsonObject)body.DeepClone(), GetId(body));
             CopyInto(applicantStudent, applicant);
             SavePerson(PersonOf(applicant), long.TryParse(Field(applicantStudent, "personId")?.ToString(), out var personId) ? personId : null);
@@ -190,6 +216,31 @@ public partial class JsonStore
             }
             answer = Json(personPut.Groups["id"].Success ? saved[0]! : saved);
         }
+        else if (request.IsGet && StudentAidLists.FirstOrDefault(l => l.Path.IsMatch(path)) is { Path: not null } aidList)
+        {
+            var studentId = aidList.Path.Match(path).Groups["id"].Value;
+            var rows = Rows(aidList.Stored, new JsonArray(Collection(aidList.Stored).OfType<JsonObject>()
+                .Where(r => Field(r, "studentId")?.ToString() == studentId).Select(r => (JsonNode)r.DeepClone()).ToArray()));
+            answer = Json(aidList.Member == null ? rows : new JsonObject { ["id"] = long.Parse(studentId), [aidList.Member] = rows });
+        }
+        else if ((request.IsPost || request.IsPut) && DataSaves.Contains(path, StringComparer.OrdinalIgnoreCase) && body != null && Field(body, "data") is JsonArray dataRows)
+        {
+            var saved = new JsonArray();
+            foreach (var row in dataRows.OfType<JsonObject>())
+                saved.Add(AddOrReplace(Collection(path), (JsonObject)row.DeepClone(), null).DeepClone());
+            answer = Json(saved);
+        }
+        else if (request.IsPost && new[] { StatusChanges.Match(path), ApplicantAccept.Match(path) }.FirstOrDefault(m => m.Success) is { } statusChange
+            && body != null && Find(StudentRecords, long.Parse(statusChange.Groups["id"].Value)) is { } changed)
+        {
+            // A status change is listed with the status it changed from, and the student takes the new status.
+            var row = (JsonObject)body.DeepClone();
+            if (Field(row, "dateEffective") == null) row["dateEffective"] = Field(body, "dateAccepted")?.DeepClone();
+            row["previousStatusId"] = Field(changed, "statusId")?.DeepClone();
+            foreach (var record in new[] { changed, Find(ApplicantRecords, GetId(changed) ?? 0) }.OfType<JsonObject>())
+                Set(record, "statusId", Field(body, "statusId")?.DeepClone());
+            answer = Json(AddOrReplace(Collection($"{StudentRecords}/{GetId(changed)}/Statuses"), row, null));
+        }
         else if (request.IsGet && StatusTransitions.Match(path) is { Success: true } transitions
             && Find(StudentRecords, long.Parse(transitions.Groups["id"].Value)) is { } changing)
         {
@@ -275,6 +326,10 @@ public partial class JsonStore
             foreach (var (field, from) in AidYearJoins.Where(j => Field(row, j.Field) == null))
                 row[field] = Field(aidYear, from)?.DeepClone();
 
+        if (StatusChanges.IsMatch(collection))
+            foreach (var (field, idField, linked, from) in StatusChangeJoins.Where(j => Field(row, j.Field) == null))
+                row[field] = LinkedField(linked, Field(row, idField)?.ToString(), from);
+
         if (collection.Equals(FacultyRecords, StringComparison.OrdinalIgnoreCase))
             foreach (var (field, idField, linked, from) in FacultyJoins.Where(j => Field(row, j.Field) == null))
                 row[field] = LinkedField(linked, Field(row, idField)?.ToString(), from);
@@ -282,7 +337,7 @@ public partial class JsonStore
 
     /// <summary>
     /// One faculty row per user whose saved roles (the last save per institution) hold a role of
-    /// the Faculty role type: the user's id, person and names, with the faculty record saved under
+    /// the Faculty role type: the user's id, person, names, job title and department, with the faculty record saved under
     /// that id laid over them; faculty records saved without such a user are listed as saved.
     /// </summary>
     JsonArray FacultyRows()
@@ -301,7 +356,8 @@ public partial class JsonStore
             {
                 ["id"] = GetId(user), ["personId"] = Field(user, "personId")?.DeepClone(), ["name"] = FullName(user),
                 ["firstName"] = Field(user, "firstName")?.DeepClone(), ["lastName"] = Field(user, "lastName")?.DeepClone(),
-                ["preferredName"] = Field(user, "preferredName")?.DeepClone(), ["isActive"] = Field(user, "isActive")?.DeepClone()
+                ["preferredName"] = Field(user, "preferredName")?.DeepClone(), ["isActive"] = Field(user, "isActive")?.DeepClone(),
+                ["jobTitleId"] = Field(user, "jobTitleId")?.DeepClone(), ["departmentId"] = Field(user, "departmentId")?.DeepClone()
             };
             foreach (var (name, value) in Find(FacultyRecords, GetId(user) ?? 0) ?? [])
                 if (value != null) Set(row, name, value.DeepClone());
