@@ -1,5 +1,5 @@
 // Stand-in for the SIS back-end web APIs: course sections joined with their course, campus and term; registrations (by section or by course template),
-// rosters, attendance and grades kept once and read back by every page that lists them; students' holds listed; status changes kept as the student's status.
+// rosters, attendance and grades kept once and read back by every page that lists them; students' holds listed.
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 
@@ -27,7 +27,6 @@ public partial class JsonStore
     static readonly Regex StudentHolds = new(@"^(?<m>[^/]+)/Students/(?<id>[0-9]+)/Holds$", RegexOptions.IgnoreCase);
     static readonly Regex StatusReasons = new(@"^(?<m>[^/]+)/StudentStatusChangeReasons/Status/(?<id>[0-9]+)$", RegexOptions.IgnoreCase);
     static readonly Regex TemplateCourses = new(@"^(?<m>[^/]+)/CourseTemplates/(?<id>[0-9]+)(/Courses/(?<course>[0-9]+)|/(?<query>Query))?$", RegexOptions.IgnoreCase);
-    static readonly Regex StudentStatusPost = new(@"^((?<m>[^/]+)/Students/(?<id>[0-9]+)/Statuses|Admissions/Applicants/(?<id>[0-9]+)/Accept)$", RegexOptions.IgnoreCase);
     static readonly Regex StudentCourses = new(@"^(?<m>[^/]+)/Students/(?<id>[0-9]+)/(?<kind>courses|coursesections|registrations|terms|Attendance)$", RegexOptions.IgnoreCase);
 
     /// <summary>A term detail report row's fields (besides the student's): the row field, the stored record it is read from and that record's field.</summary>
@@ -136,6 +135,7 @@ public partial class JsonStore
                 row["statusName"] = row["studentStatusName"]?.DeepClone();
                 row["startTermName"] = Str(s, "startTermName") ?? NameOf("/Terms", Field(s, "startTermId"));
                 row["enrollmentLevelName"] = Str(s, "currentEnrollmentLevel") ?? Str(s, "enrollmentLevelName");
+                row["personId"] = Field(s, "personId")?.DeepClone();
                 return row;
             }).ToList();
             answer = Json(m.Groups["kind"].Value.Equals("Detail", StringComparison.OrdinalIgnoreCase)
@@ -150,19 +150,6 @@ public partial class JsonStore
             answer = Json(StudentRows(m.Groups["m"].Value, long.Parse(m.Groups["id"].Value), m.Groups["kind"].Value.ToLowerInvariant(), path));
         else if (!request.IsGet && (m = TemplateCourses.Match(path)).Success && (request.IsPost || m.Groups["course"].Success))
             answer = TemplateCoursesWork(request, m);
-        else if (request.IsPost && (m = StudentStatusPost.Match(path)).Success && request.Body is JsonObject statusChange
-            && Find($"{(m.Groups["m"].Success ? m.Groups["m"].Value : "Academics")}/Students", long.Parse(m.Groups["id"].Value)) is { } changed)
-        {
-            // A status change (or an applicant's acceptance) becomes the student's status, kept in the student's status list with both statuses' names and its reason's.
-            var row = (JsonObject)statusChange.DeepClone();
-            row["previousStatusId"] = Field(changed, "statusId")?.DeepClone();
-            row["previousStudentStatusName"] = NameOf("/Statuses", Field(changed, "statusId"));
-            row["studentStatusName"] = NameOf("/Statuses", Field(statusChange, "statusId"));
-            row["reason"] = NameOf("/StudentStatusChangeReasons", Field(statusChange, "statusChangeReasonId"));
-            foreach (var record in new[] { changed, Find("Admissions/Applicants", GetId(changed) ?? 0) }.OfType<JsonObject>())
-                Set(record, "statusId", Field(statusChange, "statusId")?.DeepClone()); // the student's and the applicant's one status
-            answer = Json(AddOrReplace(Collection($"{(m.Groups["m"].Success ? m.Groups["m"].Value : "Academics")}/Students/{m.Groups["id"]}/Statuses"), row, null));
-        }
         else if (request.IsPost && (m = HoldsQuery.Match(path)).Success)
             answer = GridAnswer(HoldRows(m.Groups["m"].Value).ToList(), request.Body as JsonObject ?? [], request.Query?["summaryDataOnly"].ToString() == "true");
         else if (request.IsGet && (m = StatusReasons.Match(path)).Success)

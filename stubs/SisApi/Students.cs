@@ -78,7 +78,7 @@ public partial class JsonStore
     [
         ("studentStatusName", "statusId", "SystemConfiguration/Statuses", "name"),
         ("previousStudentStatusName", "previousStatusId", "SystemConfiguration/Statuses", "name"),
-        ("reason", "statusChangeReasonId", "/StatusChangeReasons", "name"),
+        ("reason", "statusChangeReasonId", "/StudentStatusChangeReasons", "name"),
     ];
 
     /// <summary>Faculty row fields named from a linked record: row field, id field, linked collection (path end), its field.</summary>
