@@ -73,21 +73,6 @@ public partial class JsonStore
     /// <summary>Saves sent as {data:[...]}: each row kept in the collection of the path.</summary>
     static readonly string[] DataSaves = ["FinancialAid/FundSources"];
 
-    /// <summary>Names joined into a student's status change rows: row field, id field, linked collection (path end), its field.</summary>
-    static readonly (string Field, string IdField, string Linked, string From)[] StatusChangeJoins =
-    [
-        ("studentStatusName", "statusId", "SystemConfiguration/Statuses", "name"),
-        ("previousStudentStatusName", "previousStatusId", "SystemConfiguration/Statuses", "name"),
-        ("reason", "statusChangeReasonId", "/StudentStatusChangeReasons", "name"),
-    ];
-
-    /// <summary>Faculty row fields named from a linked record: row field, id field, linked collection (path end), its field.</summary>
-    static readonly (string Field, string IdField, string Linked, string From)[] FacultyJoins =
-    [
-        ("jobTitle", "jobTitleId", "/JobTitles", "name"),
-        ("department", "departmentId", "/Departments", "name"),
-    ];
-
     /// <summary>Lists whose rows carry the full name the server builds from the first and last name.</summary>
     static readonly string[] FullNameRows = [ApplicantRecords, "Admissions/Leads"];
 
@@ -326,13 +311,6 @@ public partial class JsonStore
             foreach (var (field, from) in AidYearJoins.Where(j => Field(row, j.Field) == null))
                 row[field] = Field(aidYear, from)?.DeepClone();
 
-        if (StatusChanges.IsMatch(collection))
-            foreach (var (field, idField, linked, from) in StatusChangeJoins.Where(j => Field(row, j.Field) == null))
-                row[field] = LinkedField(linked, Field(row, idField)?.ToString(), from);
-
-        if (collection.Equals(FacultyRecords, StringComparison.OrdinalIgnoreCase))
-            foreach (var (field, idField, linked, from) in FacultyJoins.Where(j => Field(row, j.Field) == null))
-                row[field] = LinkedField(linked, Field(row, idField)?.ToString(), from);
     }
 
     /// <summary>
