@@ -348,11 +348,8 @@ public partial class JsonStore
         var section = Find($"{module}/TermCourseSections", sectionId);
         var students = RegistrationsOf(module).Count(r => Num(r, "termCourseSectionId") == sectionId);
         var meetings = (JsonArray)(Field(section ?? new JsonObject(), "specificMeetingTimes")?.DeepClone() ?? new JsonArray());
-        var index = 0;
-        foreach (var meeting in meetings.OfType<JsonObject>())
+        foreach (var meeting in meetings.OfType<JsonObject>()) // each with the id it was given when the section was saved
         {
-            index++;
-            if (Num(meeting, "id") == 0) SetId(meeting, index); // the calendar's own numbering when the section was saved without ids
             meeting["nbOfStudents"] = students;
             meeting["nbOfPostedAttendances"] = (_nodes.GetValueOrDefault($"{module}/TermCourseSections/{sectionId}/SpecificMeetingTimes/{GetId(meeting)}/Attendance") as JsonArray)?.Count ?? 0;
         }

@@ -173,6 +173,7 @@ public partial class JsonStore
             }
             if (ApiShapes.IsSingleton(path) || _nodes.GetValueOrDefault(path) is JsonObject)
             {
+                NumberNewRows(body, _nodes.GetValueOrDefault(path));
                 _nodes[path] = body ?? new JsonObject();
                 return Json(_nodes[path]);
             }
@@ -513,11 +514,31 @@ public partial class JsonStore
         SetId(doc, id.Value);
 
         var existing = list.OfType<JsonObject>().FirstOrDefault(d => GetId(d) == id);
+        NumberNewRows(doc, existing);
         if (existing != null)
             list[list.IndexOf(existing)] = doc;
         else
             list.Add(doc);
         return doc;
+    }
+
+    /// <summary>
+    /// Rows of a saved document's lists (at any depth) sent with an id of 0 or below (a new row, or a grid's
+    /// temporary -100, -101, ...) get the next id of their list, above every id the list holds or held when last saved.
+    /// </summary>
+    static void NumberNewRows(JsonNode? node, JsonNode? before)
+    {
+        if (node is JsonObject doc)
+            foreach (var (name, value) in doc.ToList())
+                NumberNewRows(value, before is JsonObject old ? Field(old, name) : null);
+        if (node is not JsonArray rows) return;
+        var oldRows = (before as JsonArray)?.OfType<JsonObject>().ToList() ?? [];
+        var next = rows.OfType<JsonObject>().Concat(oldRows).Select(r => GetId(r) ?? 0).Append(0).Max();
+        foreach (var row in rows.OfType<JsonObject>())
+        {
+            if (GetId(row) <= 0) SetId(row, ++next);
+            NumberNewRows(row, oldRows.FirstOrDefault(r => GetId(r) == GetId(row)));
+        }
     }
 
     JsonObject? LastUploadUnder(string prefix) => _nodes

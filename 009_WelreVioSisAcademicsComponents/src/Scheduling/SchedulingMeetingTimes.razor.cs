@@ -168,16 +168,16 @@ public class SchedulingMeetingTimes : ComponentBase
         selectedItem = args.Item as TermCourseSectionSpecificMeetingTimeModel;
     }
     
-    private void HandleCreateMeetingTimeClick(GridCommandEventArgs args)
+    private async Task HandleCreateMeetingTimeClick(GridCommandEventArgs args)
     {
         selectedItem = args.Item as TermCourseSectionSpecificMeetingTimeModel;
         selectedItem.SetFacultyNames(_facultyList);
         Model.Add(selectedItem);
         
-        // A create adds the edited item itself to Model; unlike update and delete, the parent is
-        // not notified here.
+        // A create adds the edited item itself to Model and, like update and delete, notifies the parent.
         var meetingTimes = Model.ToArray();
         Model = meetingTimes.ToList();
+        await ModelChanged.InvokeAsync(Model);
     }
     
     private void HandleAddMeetingTimeClick(GridCommandEventArgs args)
