@@ -39,8 +39,9 @@ public partial class JsonStore
 
     /// <summary>
     /// Student-account work, by method and path: runs kept where their lists read them, the pending charges a
-    /// registration billing run makes and their posting to the ledger, payment plan batches, refund calculations,
-    /// undeposited payments and receipts of a bank account and their deposit, and report documents.
+    /// registration billing run makes and their posting to the ledger, new charge, payment and payment plan batches,
+    /// refund calculations, undeposited payments and receipts of a bank account, their deposit and a deposit's rows,
+    /// payment plan types, the aid cash flow report and report documents.
     /// A rule that answers null leaves the request to the rules after it.
     /// </summary>
     static readonly (string Method, Regex Path, Func<JsonStore, StoreRequest, Match, IResult?> Answer)[] AccountWork = Work(
@@ -48,11 +49,18 @@ public partial class JsonStore
         ("GET", "StudentAccounts/RegistrationBillingProcess/Summaries/(?<id>#)/Details", (s, _, m) => s.GetStored($"{RegistrationBillingRuns}/{m.Groups["id"].Value}")),
         ("POST", "StudentAccounts/PendingCharges", (s, r, _) => s.PostPendingCharges(r.Body as JsonArray ?? [])),
         ("POST", "StudentAccounts/PaymentPlanBatches", (s, r, _) => s.PaymentPlanBatch(r.Body as JsonObject ?? [])),
+        ("POST", "(?<batches>StudentAccounts/(Charge|Payment)Batches)", (s, r, m) => s.NewBatch(m.Groups["batches"].Value, (JsonObject)(r.Body as JsonObject ?? []).DeepClone())),
         ("POST", "(?<calculations>StudentAccounts/Students/#/RefundCalculations)", (s, r, m) => s.RefundCalculation(m.Groups["calculations"].Value, r.Body as JsonObject ?? [])),
         ("POST", "(?<ledger>StudentAccounts/Students/#/AccountLedger)/PaymentTransactions", (s, r, m) => s.PaymentWithBankAccount(m.Groups["ledger"].Value, r.Body as JsonObject ?? [])),
         ("GET", "StudentAccounts/Transactions/BankAccount/(?<bank>#)/UndepositedTransactions", (s, r, m) => Json(new JsonArray(s.UndepositedPayments(m.Groups["bank"].Value, r.Query).ToArray<JsonNode?>()))),
         ("GET", "StudentAccounts/MiscReceiptTransactions/(?<bank>#)/UndepositedTransactions", (s, r, m) => Json(new JsonArray(s.UndepositedReceipts(m.Groups["bank"].Value, r.Query).ToArray<JsonNode?>()))),
         ("POST", "StudentAccounts/BankAccounts/#/Deposits", (s, r, _) => s.Deposit(r.Path, r.Body as JsonObject ?? [])),
+        ("GET", "StudentAccounts/BankAccounts/(?<bank>#)/Deposits/(?<deposit>#)/Transactions", (s, _, m) => Json(new JsonArray(s.UndepositedPayments(m.Groups["bank"].Value, null, m.Groups["deposit"].Value)
+            .Concat(s.UndepositedReceipts(m.Groups["bank"].Value, null, m.Groups["deposit"].Value)).ToArray<JsonNode?>()))),
+        // A payment plan type is a fund.
+        ("GET", "StudentAccounts/Students/PaymentPlanTypes", (s, _, _) => Json(new JsonArray(s.Docs("FinancialAid/Funds")
+            .Select(f => (JsonNode)new JsonObject { ["id"] = GetId(f), ["name"] = Text(f, "name") }).ToArray()))),
+        ("POST", "FinancialAid/ReportingTools/ProjectedCashFlowByFund", (s, r, _) => Json(new JsonArray(s.CashFlowRows(r.Body as JsonObject ?? []).ToArray<JsonNode?>()))),
         ("GET", "(?<documents>Reports/PdfReports/Documents)/(?<id>#)", (s, _, m) => s.ReportDocument(m.Groups["documents"].Value, long.Parse(m.Groups["id"].Value))));
 
     static (string, Regex, Func<JsonStore, StoreRequest, Match, IResult?>)[] Work(params (string Method, string Pattern, Func<JsonStore, StoreRequest, Match, IResult?> Answer)[] rules) =>
@@ -243,9 +251,7 @@ public partial class JsonStore
     /// </summary>
     IEnumerable<JsonObject> FundingRows()
     {
-        var fundSources = Docs("FinancialAid/FundSources").SelectMany(d => Field(d, "data") is JsonArray data ? data.OfType<JsonObject>() : new[] { d })
-            .Concat(StudentKindRows("FinancialAid", "FundSources"));
-        foreach (var source in fundSources)
+        foreach (var source in StoredAwards())
         {
             var studentId = (long)Number(source, "studentId");
             var disbursements = (Field(source, "scheduledDisbursements") as JsonArray)?.OfType<JsonObject>().ToList() ?? [];
@@ -274,6 +280,56 @@ public partial class JsonStore
                 row["scheduledDate"] = Field(payment, "scheduledDateTime")?.DeepClone();
                 row["termName"] = NameOf("/Terms", Field(payment, "termId"));
                 yield return row;
+            }
+        }
+    }
+
+    /// <summary>The stored awards (fund sources), also those kept per student.</summary>
+    IEnumerable<JsonObject> StoredAwards() => Docs("FinancialAid/FundSources")
+        .SelectMany(d => Field(d, "data") is JsonArray data ? data.OfType<JsonObject>() : new[] { d })
+        .Concat(StudentKindRows("FinancialAid", "FundSources"));
+
+    /// <summary>
+    /// Projected cash flow by fund (and scheduled funds overdue): each scheduled disbursement of a stored award with
+    /// its student, the student's status and the award's fund, where it matches each selection the request makes
+    /// (institutions, aid years, student statuses, funds, disbursement statuses, the disbursement dates and, for a
+    /// student with a start date, the start dates). A disbursement stores one amount: it is the gross and the net.
+    /// </summary>
+    IEnumerable<JsonObject> CashFlowRows(JsonObject selections)
+    {
+        bool Picked(string selection, JsonNode? value) =>
+            Field(selections, selection) is not JsonArray { Count: > 0 } picked || picked.Any(p => p?.ToString() == value?.ToString());
+        foreach (var source in StoredAwards())
+        {
+            var studentId = (long)Number(source, "studentId");
+            var student = Find("Academics/Students", studentId) ?? [];
+            var institutionId = Field(student, "institutionId") ?? Field(DocOf("/Campuses", Field(student, "campusId")) ?? [], "institutionId");
+            if (!Picked("institutionIds", institutionId) || !Picked("aidYears", Field(source, "aidYearId")) || !Picked("studentStatuses", Field(student, "statusId"))
+                || !Picked("funds", Field(source, "fundId"))
+                || !Between(Text(student, "startDate"), Text(selections, "studentStartEDateLow"), Text(selections, "studentStartDateHigh")))
+                continue;
+            var facts = StudentFacts(studentId);
+            var institution = Find("SystemConfiguration/Institutions", long.TryParse(institutionId?.ToString(), out var id) ? id : 0);
+            foreach (var scheduled in (Field(source, "scheduledDisbursements") as JsonArray)?.OfType<JsonObject>() ?? [])
+            {
+                if (!Picked("disbursementStatusIds", Field(scheduled, "scheduledDisbursementStatusId"))
+                    || !Between(Text(scheduled, "scheduledDate"), Text(selections, "disbursementScheduleDateLow"), Text(selections, "disbursementScheduleDateHigh")))
+                    continue;
+                yield return new JsonObject
+                {
+                    ["institutionCode"] = Text(institution, "code"),
+                    ["institutionName"] = Text(institution, "name"),
+                    ["personLastName"] = Text(facts, "lastName"),
+                    ["personFirstName"] = Text(facts, "firstName"),
+                    ["studentIdentifier"] = Text(facts, "studentIdentifier"),
+                    ["studentId"] = studentId,
+                    ["statusCode"] = Text(facts, "statusCode"),
+                    ["statusName"] = Text(facts, "statusName"),
+                    ["fundCode"] = Text(Find("FinancialAid/Funds", (long)Number(source, "fundId")), "code"),
+                    ["grossAmount"] = Number(scheduled, "scheduledAmount"),
+                    ["netAmount"] = Number(scheduled, "scheduledAmount"),
+                    ["scheduledDate"] = Field(scheduled, "scheduledDate")?.DeepClone()
+                };
             }
         }
     }
@@ -535,14 +591,20 @@ public partial class JsonStore
     };
 
     /// <summary>
-    /// A payment plan batch: kept as posted with the date it was added and, where the page sends no type, the
-    /// name of the payment frequency it sent; answered {isSuccess, batchId}.
+    /// A payment plan batch (NewBatch): where the page sends no type, with the name of the payment frequency it sent.
     /// </summary>
     IResult PaymentPlanBatch(JsonObject posted)
     {
-        var batch = AddOrReplace(Collection("StudentAccounts/PaymentPlanBatches"), (JsonObject)posted.DeepClone(), null);
+        var batch = (JsonObject)posted.DeepClone();
         if (Text(batch, "type") == null && Enum.TryParse<PaymentFrequencyType>(Text(batch, "paymentFrequency"), true, out var frequency))
             Set(batch, "type", FrequencyNames.GetValueOrDefault(frequency));
+        return NewBatch("StudentAccounts/PaymentPlanBatches", batch);
+    }
+
+    /// <summary>A new batch (charges, payments, payment plans): kept as posted with the date it was added, answered {isSuccess, batchId}.</summary>
+    IResult NewBatch(string batches, JsonObject batch)
+    {
+        AddOrReplace(Collection(batches), batch, null);
         Set(batch, "dateAdded", DateTime.Now);
         return Json(new JsonObject { ["isSuccess"] = true, ["batchId"] = GetId(batch) });
     }
@@ -571,22 +633,26 @@ public partial class JsonStore
         return Json(row);
     }
 
-    /// <summary>The lowDate/highDate bounds of a query; an unset date (the minimum, or none) bounds nothing.</summary>
-    static bool InDates(JsonObject doc, string field, IQueryCollection? query)
+    /// <summary>The lowDate/highDate bounds of a query (Between).</summary>
+    static bool InDates(JsonObject doc, string field, IQueryCollection? query) =>
+        Between(Text(doc, field), query?["lowDate"].ToString(), query?["highDate"].ToString());
+
+    /// <summary>A date within the bounds; an unset bound (the minimum, or none) bounds nothing, nor does a row without a date.</summary>
+    static bool Between(string? text, string? lowText, string? highText)
     {
         static DateTime? Bound(string? text) => DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces, out var d) && d.Year > 1 ? d : null;
-        if (!DateTime.TryParse(Text(doc, field), CultureInfo.InvariantCulture, DateTimeStyles.None, out var date)) return true;
-        var (low, high) = (Bound(query?["lowDate"].ToString()), Bound(query?["highDate"].ToString()));
+        if (!DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date)) return true;
+        var (low, high) = (Bound(lowText), Bound(highText));
         return (low == null || date >= low) && (high == null || date <= high);
     }
 
     /// <summary>
     /// The ledger's payments (not refunds, not void) posted to the bank account within the dates and not yet
-    /// deposited, under the names of the ledger transaction model.
+    /// deposited (or, with a deposit's id, taken by that deposit), under the names of the ledger transaction model.
     /// </summary>
-    IEnumerable<JsonObject> UndepositedPayments(string bankAccountId, IQueryCollection? query) => TransactionRows()
+    IEnumerable<JsonObject> UndepositedPayments(string bankAccountId, IQueryCollection? query, string? depositId = null) => TransactionRows()
         .Where(r => Text(r, "chargeOrPayment") == "P" && Text(r, "isRefund") != "true" && Text(r, "isVoided") != "true"
-            && Text(r, "bankAccountId") == bankAccountId && Field(r, "depositId") == null && InDates(r, "transactionDate", query))
+            && Text(r, "bankAccountId") == bankAccountId && Text(r, "depositId") == depositId && InDates(r, "transactionDate", query))
         .Select(r =>
         {
             var row = new JsonObject();
@@ -598,11 +664,11 @@ public partial class JsonStore
         }).ToList();
 
     /// <summary>
-    /// The stored miscellaneous receipts of the bank account within the dates and not yet deposited, their
-    /// transaction date the date and time the receipt form saves.
+    /// The stored miscellaneous receipts of the bank account within the dates and not yet deposited (or, with a
+    /// deposit's id, taken by that deposit), their transaction date the date and time the receipt form saves.
     /// </summary>
-    IEnumerable<JsonObject> UndepositedReceipts(string bankAccountId, IQueryCollection? query) => Docs("StudentAccounts/MiscReceiptTransactions")
-        .Where(d => Text(d, "bankAccountId") == bankAccountId && Field(d, "depositId") == null && InDates(d, "transactionDateTime", query))
+    IEnumerable<JsonObject> UndepositedReceipts(string bankAccountId, IQueryCollection? query, string? depositId = null) => Docs("StudentAccounts/MiscReceiptTransactions")
+        .Where(d => Text(d, "bankAccountId") == bankAccountId && Text(d, "depositId") == depositId && InDates(d, "transactionDateTime", query))
         .Select(d =>
         {
             var receipt = (JsonObject)d.DeepClone();
