@@ -34,7 +34,25 @@ namespace Telerik.Blazor.Components
         [Parameter] public bool Visible { get; set; } = true;
         [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> AdditionalAttributes { get; set; }
 
-        protected override void OnInitialized() => Owner?.AddColumn(this);
+        /// <summary>This column's plain parameters (not its templates) as it last reported them to the grid.</summary>
+        private string _reported;
+
+        /// <summary>
+        /// The grid draws its rows before its columns take their parameters, so a column reports
+        /// itself when it comes and again when a plain parameter changes (Visible, Title, ...),
+        /// and the grid draws once more.
+        /// </summary>
+        protected override void OnParametersSet()
+        {
+            string now = string.Join("|", GetType().GetProperties()
+                .Where(p => p.IsDefined(typeof(ParameterAttribute), true) && !typeof(Delegate).IsAssignableFrom(p.PropertyType))
+                .Select(p => p.GetValue(this)));
+            if (now != _reported)
+            {
+                _reported = now;
+                Owner?.AddColumn(this);
+            }
+        }
 
         public void Dispose() => Owner?.RemoveColumn(this);
 

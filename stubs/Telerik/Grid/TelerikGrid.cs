@@ -292,8 +292,9 @@ namespace Telerik.Blazor.Components
             if (!_columns.Contains(column))
             {
                 _columns.Add(column);
-                _columnsChanged = true;
             }
+
+            _columnsChanged = true;
         }
 
         void IGridOwner.RemoveColumn(GridColumnBase column)
@@ -1297,11 +1298,20 @@ namespace Telerik.Blazor.Components
                 b.AddEventStopPropagationAttribute(0, "onclick", true);
                 if (column.EditorTemplate != null)
                 {
-                    b.AddContent(1, column.EditorTemplate(item));
+                    // The template's editors write to the row being edited; in in-cell editing, as a field
+                    // editor's change does, the cell losing focus (focusout bubbles from them) or a click in
+                    // it (a pick from an editor's popup list, which takes no focus) hands the row to OnUpdate.
+                    if (EditMode == GridEditMode.Incell)
+                    {
+                        b.AddAttribute(1, "onfocusout", EventCallback.Factory.Create<FocusEventArgs>(this, () => CellChangedAsync(column, item)));
+                        b.AddAttribute(2, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => CellChangedAsync(column, item)));
+                    }
+
+                    b.AddContent(3, column.EditorTemplate(item));
                 }
                 else
                 {
-                    PropertyEditor.Render(b, 2, item, column.Field, true, () => CellChangedAsync(column, item), null);
+                    PropertyEditor.Render(b, 4, item, column.Field, true, () => CellChangedAsync(column, item), null);
                 }
 
                 return;
@@ -1309,11 +1319,11 @@ namespace Telerik.Blazor.Components
 
             if (column.Template != null)
             {
-                b.AddContent(3, column.Template(item));
+                b.AddContent(5, column.Template(item));
             }
             else if (!string.IsNullOrEmpty(column.Field))
             {
-                b.AddContent(4, Format(DataSourceEngine.GetValue(item, column.Field), column.DisplayFormat));
+                b.AddContent(6, Format(DataSourceEngine.GetValue(item, column.Field), column.DisplayFormat));
             }
         }
 
