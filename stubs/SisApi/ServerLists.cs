@@ -1,4 +1,4 @@
-// Stand-in for the SIS back-end web APIs: the lists that only the server owns, computed where .NET can (countries, time zones, award years from today's date) and otherwise made of the members the app's code names; lists one module reads from another's records; the provisioning check.
+// Stand-in for the SIS back-end web APIs: the lists that only the server owns, computed where .NET can (countries, time zones, award years from today's date) and otherwise made of the members the app's code names; the states and counties kept under their country; lists one module reads from another's records; the provisioning check.
 using System.Globalization;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
@@ -68,6 +68,16 @@ public partial class JsonStore
     ];
 
     static readonly Regex CountriesRead = Owned("[^/]+/Countries");
+
+    /// <summary>
+    /// Places kept under a country, read and saved ({data:[...]}) by every module at the path of their parents:
+    /// the path (each parent's id in a group named as the row's field that holds it) and where the rows are kept.
+    /// </summary>
+    static readonly (Regex Path, string Stored)[] Places =
+    [
+        (Owned("[^/]+/Countries/(?<countryId>[0-9]+)/States"), "SystemConfiguration/States"),
+        (Owned("[^/]+/Countries/(?<countryId>[0-9]+)/States/(?<stateId>[0-9]+)/Counties"), "SystemConfiguration/Counties"),
+    ];
     static readonly Regex StatusTypeLists = new($"^{StatusTypesPath}/(?<id>[0-9]+)/(?<list>ValidNext|ExcludedInstitutionIds)$", RegexOptions.IgnoreCase);
 
     partial void ServerLists(StoreRequest request, ref IResult? answer)
@@ -77,7 +87,18 @@ public partial class JsonStore
             answer = ListResult(path, StoredCountries());
         else if (!request.IsGet && !request.IsDelete && path.Equals(CountriesPath, StringComparison.OrdinalIgnoreCase)
             && request.Body is JsonObject countriesBody && Field(countriesBody, "data") is JsonArray sent)
-            answer = Json(SaveCountries(sent));
+            answer = Json(SaveRows(StoredCountries(), sent));
+        else if (Places.FirstOrDefault(p => p.Path.IsMatch(path)) is { Path: { } placePath, Stored: { } keptAt })
+        {
+            // A read lists the rows whose parents are the path's; a save keeps each row sent under its own parents.
+            var parents = placePath.Match(path).Groups.Values.Where(g => g.Name != "0").ToList();
+            if (request.IsGet)
+                answer = ListResult(path, new JsonArray(Collection(keptAt).OfType<JsonObject>()
+                    .Where(row => parents.All(parent => (GetId(row, parent.Name) ?? 0).ToString() == parent.Value))
+                    .Select(row => row.DeepClone()).ToArray()));
+            else if (request.Body is JsonObject placesBody && Field(placesBody, "data") is JsonArray placeRows)
+                answer = Json(SaveRows(Collection(keptAt), placeRows));
+        }
         else if (request.IsGet && OwnedLists.FirstOrDefault(l => l.Path.IsMatch(path)).Members is { } members)
             answer = Json(members());
         else if (request.IsGet && path.Equals(StatusTypesPath, StringComparison.OrdinalIgnoreCase))
@@ -177,24 +198,24 @@ public partial class JsonStore
     }
 
     /// <summary>
-    /// The countries page saves its rows as {data:[...]}: a row with a negative id is new, a
-    /// stored row flagged isDelete is taken out, any other replaces the stored row of its id.
+    /// The geographic locations pages save their rows as {data:[...]}: a row with an id of 0 or
+    /// below is new (it gets the next id of the list), a stored row flagged isDelete is taken out,
+    /// any other replaces the stored row of its id.
     /// </summary>
-    JsonArray SaveCountries(JsonArray sent)
+    static JsonArray SaveRows(JsonArray list, JsonArray sent)
     {
-        var countries = StoredCountries();
         foreach (var row in sent.OfType<JsonObject>().Select(r => (JsonObject)r.DeepClone()))
         {
             var id = GetId(row) ?? 0;
             if (Field(row, "isDelete")?.ToString() == "true")
-                countries.Remove(countries.OfType<JsonObject>().FirstOrDefault(c => GetId(c) == id));
+                list.Remove(list.OfType<JsonObject>().FirstOrDefault(c => GetId(c) == id));
             else
             {
                 if (id < 0) SetId(row, 0);
-                AddOrReplace(countries, row, null);
+                AddOrReplace(list, row, null);
             }
         }
-        return countries;
+        return list;
     }
 
     /// <summary>The machine's time zones: the display name, with the zone's id as its code (what a campus keeps).</summary>
