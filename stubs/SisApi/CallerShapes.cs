@@ -1,6 +1,7 @@
 // Stand-in for the SIS back-end web APIs: answers in the shape their callers read, and lists that show what another call saved.
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
+using Microsoft.AspNetCore.Http.HttpResults;
 
 namespace SisApi;
 
@@ -178,6 +179,12 @@ public partial class JsonStore
         (Rx("DocumentManagement/Documents"), "startTermName", "startTermName"),
     ];
 
+    /// <summary>Fields only a form keeps, left out of the record answered, per collection: a program's campuses are read as programCampuses (the form adds their ids to programCampusIds).</summary>
+    static readonly (Regex Collection, string Field)[] FormOnlyFields =
+    [
+        (Rx("Academics/Programs"), "programCampusIds"),
+    ];
+
     partial void CallerShapes(StoreRequest request, ref IResult? answer)
     {
         foreach (var (method, pattern, store, does, arg) in Shapes)
@@ -186,9 +193,21 @@ public partial class JsonStore
             var match = pattern.Match(request.Path);
             if (!match.Success) continue;
             answer = Shape(request, match.Result(store), does, arg == null ? null : match.Result(arg));
-            return;
+            break;
         }
+        if (request.IsGet && string.Equals(request.Query?["activeOnly"].ToString(), "true", StringComparison.OrdinalIgnoreCase))
+            answer = ActiveOnly(answer ?? GetStored(request.Path), request.Query?["id"].ToString());
     }
+
+    /// <summary>
+    /// A list read with activeOnly=true: the records whose isActive is false are left out, except the one of
+    /// the query's id (the caller's current pick, which it sends so that it stays listed).
+    /// </summary>
+    static IResult ActiveOnly(IResult answer, string? keepId) =>
+        answer is ContentHttpResult { ResponseContent: { } text } && JsonNode.Parse(text) is JsonArray list
+            ? Json(new JsonArray(list.Where(r => r is not JsonObject row || Field(row, "isActive")?.ToString() != "false" || GetId(row)?.ToString() == keepId)
+                .Select(r => r?.DeepClone()).ToArray()))
+            : answer;
 
     IResult Shape(StoreRequest request, string store, Does does, string? arg)
     {
@@ -364,6 +383,10 @@ public partial class JsonStore
         foreach (var (pattern, id, field, linked, from) in Links)
             if (pattern.IsMatch(collection) && Field(row, field) == null && LinkedField(linked, Field(row, id)?.ToString(), from) is { } linkedValue)
                 row[field] = linkedValue;
+
+        foreach (var (pattern, field) in FormOnlyFields)
+            if (pattern.IsMatch(collection))
+                row.Remove(row.FirstOrDefault(p => string.Equals(p.Key, field, StringComparison.OrdinalIgnoreCase)).Key ?? field);
 
         foreach (var (pattern, field, from) in Aliases)
             if (pattern.IsMatch(collection) && Field(row, field) == null)

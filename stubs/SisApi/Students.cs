@@ -35,7 +35,7 @@ public partial class JsonStore
     /// <summary>Address fields taken from the posted applicant into the person's permanent address (type 1, as the contact page reads it).</summary>
     static readonly string[] AddressFromApplicant = ["address", "city", "state", "zip", "countryId"];
 
-    /// <summary>Names the server joins into rows it sends: row collection, field, id field, settings collection, its field.</summary>
+    /// <summary>Names (and types) the server joins into rows it sends: row collection, field, id field, settings collection, its field.</summary>
     static readonly (string Rows, string Field, string IdField, string Source, string SourceField)[] StudentJoins =
     [
         (StudentRecords, "campusName", "campusId", "Campuses", "name"),
@@ -44,8 +44,24 @@ public partial class JsonStore
         (StudentRecords, "statusTypeId", "statusId", "Statuses", "statusTypeId"),
         (ApplicantRecords, "campus", "campusId", "Campuses", "name"),
         (ApplicantRecords, "program", "programId", "Programs", "name"),
-        (ApplicantRecords, "status", "statusId", "Statuses", "name")
+        (ApplicantRecords, "status", "statusId", "Statuses", "name"),
+        (ApplicantRecords, "statusTypeId", "statusId", "Statuses", "statusTypeId"),
+        (AwardRecords, "fundTypeId", "fundId", "Funds", "fundTypeId")
     ];
+
+    const string AwardRecords = "FinancialAid/FundSources";
+    const string AidAcademicYearRecords = "FinancialAid/StudentAcademicYears";
+
+    /// <summary>An award's status name by its id: the names the award form lists for the ids (FundSourceDetails.razor.cs), 1 first.</summary>
+    static readonly string[] AwardStatusNames =
+    [
+        "PENDING_REVIEW", "ACCEPTED", "REJECTED", "CANCELED", "APPROVED", "SCHOOL_REVIEW", "STUDENT_REVIEW", "STUDENT_REVIEW_COMPLETED",
+        "APPROVED_READY_TO_BE_ORIGINATED", "APPROVED_PRIOR_TO_DAYS", "APPROVED_PRIOR_TO_AWARD_YEAR_UPDATES", "SEND_TO_COD", "BATCHED",
+        "ORIGINATED_ACCEPTED", "ORIGINATED_REJECTED", "READY_TO_CROSSCHECK", "APPROVED_PENDING_NEW_START", "PENDING_EXCESS_CASH", "PENDING_ACCOUNT_REFUND"
+    ];
+
+    /// <summary>The fees the award form takes (bank fees for fund type 9, origination fees for 3 and 8): the net amount is the gross amount less them.</summary>
+    static readonly string[] AwardFees = ["bankFees", "originationFees"];
 
     /// <summary>The text fields of a student search, in the order they are matched below.</summary>
     static readonly string[] SearchTexts = ["firstName", "lastName", "studentIdentifier", "emailAddress"];
@@ -66,12 +82,12 @@ public partial class JsonStore
     /// </summary>
     static readonly (Regex Path, string Stored, string? Member)[] StudentAidLists =
     [
-        (new(@"^FinancialAid/Students/(?<id>[0-9]+)$", RegexOptions.IgnoreCase), "FinancialAid/StudentAcademicYears", "studentAcademicYears"),
-        (new(@"^FinancialAid/Students/(?<id>[0-9]+)/FundSources$", RegexOptions.IgnoreCase), "FinancialAid/FundSources", null),
+        (new(@"^FinancialAid/Students/(?<id>[0-9]+)$", RegexOptions.IgnoreCase), AidAcademicYearRecords, "studentAcademicYears"),
+        (new(@"^FinancialAid/Students/(?<id>[0-9]+)/FundSources$", RegexOptions.IgnoreCase), AwardRecords, null),
     ];
 
     /// <summary>Saves sent as {data:[...]}: each row kept in the collection of the path.</summary>
-    static readonly string[] DataSaves = ["FinancialAid/FundSources"];
+    static readonly string[] DataSaves = [AwardRecords];
 
     /// <summary>Lists whose rows carry the full name the server builds from the first and last name.</summary>
     static readonly string[] FullNameRows = [ApplicantRecords, "Admissions/Leads"];
@@ -291,11 +307,22 @@ public partial class JsonStore
 
     partial void StudentFields(string collection, JsonObject row)
     {
+        // Joined on every read (a form sends back what it read, and the id may have changed since).
         foreach (var join in StudentJoins.Where(j => j.Rows.Equals(collection, StringComparison.OrdinalIgnoreCase)))
         {
-            if (Field(row, join.Field) == null && StoredById(join.Source, Field(row, join.IdField)) is { } source)
-                row[join.Field] = Field(source, join.SourceField)?.DeepClone();
+            if (StoredById(join.Source, Field(row, join.IdField)) is { } source)
+                Set(row, join.Field, Field(source, join.SourceField)?.DeepClone());
         }
+        if (collection.Equals(AwardRecords, StringComparison.OrdinalIgnoreCase))
+        {
+            // An award with its status's name, its net amount and the sequence of its aid academic year.
+            Set(row, "fundSourceStatusName", int.TryParse(Field(row, "fundSourceStatusId")?.ToString(), out var status) && status >= 1 && status <= AwardStatusNames.Length
+                ? AwardStatusNames[status - 1] : null);
+            Set(row, "netAmount", Number(row, "grossAmount") - AwardFees.Sum(fee => Number(row, fee)));
+            Set(row, "studentAcademicYearSequence", AidAcademicYearSequence(Field(row, "studentAcademicYearId")));
+        }
+        if (collection.Equals(AidAcademicYearRecords, StringComparison.OrdinalIgnoreCase))
+            Set(row, "studentAcademicYearSequence", AidAcademicYearSequence(GetId(row)));
         if (FullNameRows.Contains(collection, StringComparer.OrdinalIgnoreCase) && Field(row, "fullName") == null)
             row["fullName"] = FullName(row);
 
@@ -311,6 +338,15 @@ public partial class JsonStore
             foreach (var (field, from) in AidYearJoins.Where(j => Field(row, j.Field) == null))
                 row[field] = Field(aidYear, from)?.DeepClone();
 
+    }
+
+    /// <summary>The place (1, 2, ...) of the aid academic year among its student's, in start-date order; 0 for none stored.</summary>
+    int AidAcademicYearSequence(JsonNode? id)
+    {
+        var year = Find(AidAcademicYearRecords, long.TryParse(id?.ToString(), out var n) ? n : 0);
+        return year == null ? 0 : Docs(AidAcademicYearRecords).Where(y => Field(y, "studentId")?.ToString() == Field(year, "studentId")?.ToString())
+            .OrderBy(y => DateTimeOffset.TryParse(Field(y, "startDate")?.ToString(), out var start) ? start : DateTimeOffset.MaxValue).ThenBy(y => GetId(y))
+            .ToList().IndexOf(year) + 1;
     }
 
     /// <summary>
