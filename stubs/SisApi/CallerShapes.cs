@@ -73,7 +73,6 @@ public partial class JsonStore
         ("POST|PUT", Rx("(Academics/CourseTemplates)"), "$1", Does.Command, null),
         // Reports whose callers read a list of rows: only what is stored for them.
         ("POST", Rx("(Academics/Students/IPEDSData)"), "$1", Does.Rows, null),
-        ("POST", Rx("(FinancialAid/ReportingTools/ProjectedCashFlowByFund)"), "$1", Does.Rows, null),
         // One record read by another path than the one it is saved at.
         ("GET", Rx("(Admissions/LeadApplications)/Institution/[0-9]+"), "$1", Does.ByField, "institutionId"),
         ("GET", Rx("(Admissions/ProgramApplications)/0/Programs/[0-9]+"), "$1", Does.ByField, "programId"),
