@@ -1,4 +1,4 @@
-// Stand-in for the SIS back-end web APIs: the lists that only the server owns, computed where .NET can (countries, time zones, award years from today's date) and otherwise made of the members the app's code names; the states and counties kept under their country; lists one module reads from another's records; the provisioning check.
+// Stand-in for the SIS back-end web APIs: the lists that only the server owns, computed where .NET can (countries, time zones, award years from today's date) and otherwise made of the members the app's code names; the states and counties kept under their country, the municipalities and zip codes under their counties; lists one module reads from another's records; the provisioning check.
 using System.Globalization;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
@@ -76,8 +76,33 @@ public partial class JsonStore
     static readonly (Regex Path, string Stored)[] Places =
     [
         (Owned("[^/]+/Countries/(?<countryId>[0-9]+)/States"), "SystemConfiguration/States"),
-        (Owned("[^/]+/Countries/(?<countryId>[0-9]+)/States/(?<stateId>[0-9]+)/Counties"), "SystemConfiguration/Counties"),
+        (Owned("[^/]+/Countries/(?<countryId>[0-9]+)/States/(?<stateId>[0-9]+)/Counties"), CountiesKept),
+        (Owned("[^/]+/Countries/Municipalities"), MunicipalitiesKept),
+        (Owned("[^/]+/Countries/Zipcodes"), ZipcodesKept),
     ];
+    const string CountiesKept = "SystemConfiguration/Counties";
+    const string MunicipalitiesKept = "SystemConfiguration/Municipalities";
+    const string ZipcodesKept = "SystemConfiguration/Zipcodes";
+
+    /// <summary>Where the links between counties and municipalities are kept (county, municipality and the county's state).</summary>
+    const string CountyMunicipalitiesPath = "SystemConfiguration/CountyMunicipalities";
+
+    /// <summary>The two sides that save county-municipality links inside their rows: where the side is kept, its rows' field of links and the link's field that names the row.</summary>
+    static readonly (string Stored, string Links, string Own)[] LinkSides =
+    [
+        (CountiesKept, "municipalities", "countyId"),
+        (MunicipalitiesKept, "counties", "municipalityId"),
+    ];
+
+    /// <summary>The links of one county or of one municipality.</summary>
+    static readonly Regex LinksRead = Owned("[^/]+/Countries/(?:Counties/(?<countyId>[0-9]+)/Municipalities|Municipalities/(?<municipalityId>[0-9]+)/Counties)");
+
+    /// <summary>A country's or a county's municipalities: those linked to a county of that country (and state and county id).</summary>
+    static readonly Regex MunicipalitiesRead = Owned("[^/]+/Countries/(?<countryId>[0-9]+)(?:/States/(?<stateId>[0-9]+)/Counties/(?<countyId>[0-9]+))?/Municipalities");
+
+    /// <summary>Zip codes read by the locations (county and municipality) saved in each: the zip codes of a municipality, or the locations of a zip code.</summary>
+    static readonly Regex ZipcodesRead = Owned("[^/]+/Countries/[0-9]+/States/[0-9]+/Counties/(?<countyId>[0-9]+)/Municipalities/(?<municipalityId>[0-9]+)/Zipcodes");
+    static readonly Regex ZipcodeLocations = Owned("[^/]+/Countries/Zipcodes/(?<code>[^/]+)/Locations");
     static readonly Regex StatusTypeLists = new($"^{StatusTypesPath}/(?<id>[0-9]+)/(?<list>ValidNext|ExcludedInstitutionIds)$", RegexOptions.IgnoreCase);
 
     partial void ServerLists(StoreRequest request, ref IResult? answer)
@@ -97,8 +122,28 @@ public partial class JsonStore
                     .Where(row => parents.All(parent => (GetId(row, parent.Name) ?? 0).ToString() == parent.Value))
                     .Select(row => row.DeepClone()).ToArray()));
             else if (request.Body is JsonObject placesBody && Field(placesBody, "data") is JsonArray placeRows)
-                answer = Json(SaveRows(Collection(keptAt), placeRows));
+                answer = Json(SaveRows(Collection(keptAt), placeRows, row => KeepLinks(keptAt, row)));
         }
+        else if (request.IsGet && LinksRead.Match(path) is { Success: true } linksOf)
+            answer = ListResult(path, Copies(Collection(CountyMunicipalitiesPath).OfType<JsonObject>().Where(link => Names(link, linksOf))));
+        else if (request.IsGet && MunicipalitiesRead.Match(path) is { Success: true } municipalitiesOf)
+        {
+            // The municipalities linked to a county (its row, with its id as countyId) that lies where the path says.
+            var linked = Collection(CountyMunicipalitiesPath).OfType<JsonObject>()
+                .Where(link => Find(CountiesKept, GetId(link, "countyId") ?? 0) is { } county && Names(new JsonObject
+                {
+                    ["countryId"] = Field(county, "countryId")?.DeepClone(), ["stateId"] = Field(county, "stateId")?.DeepClone(), ["countyId"] = GetId(county)
+                }, municipalitiesOf))
+                .Select(link => GetId(link, "municipalityId")).ToHashSet();
+            answer = ListResult(path, Copies(Collection(MunicipalitiesKept).OfType<JsonObject>().Where(m => linked.Contains(GetId(m)))));
+        }
+        else if (request.IsGet && ZipcodesRead.Match(path) is { Success: true } zipcodesOf)
+            answer = ListResult(path, Copies(Collection(ZipcodesKept).OfType<JsonObject>()
+                .Where(zip => Kept(Field(zip, "countiesMunicipalities")).Any(location => Names(location, zipcodesOf)))));
+        else if (request.IsGet && ZipcodeLocations.Match(path) is { Success: true } locationsOf)
+            answer = ListResult(path, new JsonArray(Collection(ZipcodesKept).OfType<JsonObject>()
+                .Where(zip => Names(zip, locationsOf)).SelectMany(zip => Kept(Field(zip, "countiesMunicipalities")))
+                .Select(location => (JsonNode)WithCountyState((JsonObject)location.DeepClone())).ToArray()));
         else if (request.IsGet && OwnedLists.FirstOrDefault(l => l.Path.IsMatch(path)).Members is { } members)
             answer = Json(members());
         else if (request.IsGet && path.Equals(StatusTypesPath, StringComparison.OrdinalIgnoreCase))
@@ -200,9 +245,9 @@ public partial class JsonStore
     /// <summary>
     /// The geographic locations pages save their rows as {data:[...]}: a row with an id of 0 or
     /// below is new (it gets the next id of the list), a stored row flagged isDelete is taken out,
-    /// any other replaces the stored row of its id.
+    /// any other replaces the stored row of its id; kept is told of each row (with its id) saved or taken out.
     /// </summary>
-    static JsonArray SaveRows(JsonArray list, JsonArray sent)
+    static JsonArray SaveRows(JsonArray list, JsonArray sent, Action<JsonObject>? kept = null)
     {
         foreach (var row in sent.OfType<JsonObject>().Select(r => (JsonObject)r.DeepClone()))
         {
@@ -214,9 +259,46 @@ public partial class JsonStore
                 if (id < 0) SetId(row, 0);
                 AddOrReplace(list, row, null);
             }
+            kept?.Invoke(row);
         }
         return list;
     }
+
+    /// <summary>
+    /// A saved county's or municipality's links replace the ones it had (a row taken out keeps none); each link
+    /// names the row, and the state of its county. Links whose county or municipality is not picked yet are not kept.
+    /// </summary>
+    void KeepLinks(string keptAt, JsonObject row)
+    {
+        if (LinkSides.FirstOrDefault(side => side.Stored == keptAt) is not { Links: { } links, Own: { } own }) return;
+        var table = Collection(CountyMunicipalitiesPath);
+        foreach (var old in table.OfType<JsonObject>().Where(link => GetId(link, own) == GetId(row)).ToList())
+            table.Remove(old);
+        if (Field(row, "isDelete")?.ToString() == "true") return;
+        foreach (var link in Kept(Field(row, links)).Select(l => (JsonObject)l.DeepClone()))
+        {
+            link[own] = GetId(row);
+            if (GetId(link, "countyId") > 0 && GetId(link, "municipalityId") > 0)
+                AddOrReplace(table, WithCountyState(link), 0);
+        }
+    }
+
+    /// <summary>A link (or a zip code's location) given the state of its county.</summary>
+    JsonObject WithCountyState(JsonObject link)
+    {
+        link["stateId"] = Field(Find(CountiesKept, GetId(link, "countyId") ?? 0) ?? [], "stateId")?.DeepClone();
+        return link;
+    }
+
+    /// <summary>The rows of a saved list of links not flagged isDelete.</summary>
+    static IEnumerable<JsonObject> Kept(JsonNode? links) =>
+        (links as JsonArray ?? []).OfType<JsonObject>().Where(link => Field(link, "isDelete")?.ToString() != "true");
+
+    /// <summary>Whether a row holds every id (or code) the path names, each in the field its group is named after.</summary>
+    static bool Names(JsonObject row, Match path) =>
+        path.Groups.Values.Where(g => g.Success && g.Name != "0").All(g => Field(row, g.Name)?.ToString() == g.Value);
+
+    static JsonArray Copies(IEnumerable<JsonObject> rows) => new(rows.Select(row => row.DeepClone()).ToArray());
 
     /// <summary>The machine's time zones: the display name, with the zone's id as its code (what a campus keeps).</summary>
     static JsonArray TimeZones() => new(TimeZoneInfo.GetSystemTimeZones()
