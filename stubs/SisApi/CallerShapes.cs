@@ -194,8 +194,6 @@ public partial class JsonStore
             answer = Shape(request, match.Result(store), does, arg == null ? null : match.Result(arg));
             break;
         }
-        if (request.IsGet && string.Equals(request.Query?["activeOnly"].ToString(), "true", StringComparison.OrdinalIgnoreCase))
-            answer = ActiveOnly(answer ?? GetStored(request.Path), request.Query?["id"].ToString());
     }
 
     /// <summary>

@@ -28,6 +28,8 @@ public partial class JsonStore
         if (answer == null) AccountsAndReports(request, ref answer);
         if (answer == null) CallerShapes(request, ref answer);
         if (answer == null) PlacementReport(request, ref answer);
+        if (request.IsGet && string.Equals(request.Query?["activeOnly"].ToString(), "true", StringComparison.OrdinalIgnoreCase))
+            answer = ActiveOnly(answer ?? GetStored(request.Path), request.Query?["id"].ToString()); // whichever rule answered the list (CallerShapes.cs)
         return answer;
     }
 
