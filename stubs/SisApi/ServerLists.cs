@@ -118,9 +118,8 @@ public partial class JsonStore
             // A read lists the rows whose parents are the path's; a save keeps each row sent under its own parents.
             var parents = placePath.Match(path).Groups.Values.Where(g => g.Name != "0").ToList();
             if (request.IsGet)
-                answer = ListResult(path, new JsonArray(Collection(keptAt).OfType<JsonObject>()
-                    .Where(row => parents.All(parent => (GetId(row, parent.Name) ?? 0).ToString() == parent.Value))
-                    .Select(row => row.DeepClone()).ToArray()));
+                answer = ListResult(path, Copies(Collection(keptAt).OfType<JsonObject>()
+                    .Where(row => parents.All(parent => (GetId(row, parent.Name) ?? 0).ToString() == parent.Value))));
             else if (request.Body is JsonObject placesBody && Field(placesBody, "data") is JsonArray placeRows)
                 answer = Json(SaveRows(Collection(keptAt), placeRows, row => KeepLinks(keptAt, row)));
         }
