@@ -280,7 +280,12 @@ public partial class AccountBalances
             // Appending or replacing looks up the existing group by the display name picked in the
             // combo box, which binds Name rather than Id, so two groups with the same name resolve
             // to the first match.
-            groupId = _groupsList.FirstOrDefault(w => w.Name == _studentGroupModel.Name)!.Id;
+            var existingGroup = _groupsList.FirstOrDefault(w => w.Name == _studentGroupModel.Name);
+            if (existingGroup == null)
+            {
+                return;
+            }
+            groupId = existingGroup.Id;
             _studentGroupModel.Id = groupId;
             _studentGroupModel.StudentQuery = JsonSerializer.Serialize(_lastSearchRequest);
             if (_groupMustBeStatic)
@@ -290,9 +295,12 @@ public partial class AccountBalances
             }
             await _studentGroupService.UpdateStudentGroup(groupId, _studentGroupModel);
         }
+        if (groupId == 0)
+        {
+            return;
+        }
         // Membership is sent after the group is created or updated so the group id is known; if
-        // creation fails or returns no body, groupId stays 0 and the members are still posted
-        // against it.
+        // creation fails or returns no body, groupId stays 0 and nothing further is sent.
         var studentGroup = new StudentGroupMembersModel()
         {
             Id = groupId,
