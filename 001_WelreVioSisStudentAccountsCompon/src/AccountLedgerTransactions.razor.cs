@@ -368,10 +368,21 @@ namespace WelreVio.Sis.StudentAccounts.Components
                         }
                     }
                 }
+                else
+                {
+                    notifier.ShowError($"{_loc["STUDENT_GROUP"]} {_studentGroupModel.Name}: {response.ReasonPhrase}");
+                    return;
+                }
             }
             else
             {
-                groupId = _groupsList.FirstOrDefault(w => w.Name == _studentGroupModel.Name).Id;
+                var existingGroup = _groupsList.FirstOrDefault(w => w.Name == _studentGroupModel.Name);
+                if (existingGroup == null)
+                {
+                    notifier.ShowWarning($"{_loc["STUDENT_GROUP"]} {_studentGroupModel.Name}?");
+                    return;
+                }
+                groupId = existingGroup.Id;
                 _studentGroupModel.Id = groupId;
                 _studentGroupModel.StudentQuery = System.Text.Json.JsonSerializer.Serialize(_lastSearchRequest);
                 if (_groupMustBeStatic)
