@@ -551,7 +551,7 @@ public class AccountBatchChargeDetail : ComponentBase
         var invoices = await client.GetFromJsonAsync<List<AccountLedgerTransactionModel>>(url);
 
         // At most ten ledger rows are kept, and they are shown newest first.
-        chargeData = invoices.Take(10).OrderByDescending(o => o.TransactionDate).ToList();
+        chargeData = invoices.OrderByDescending(o => o.TransactionDate).Take(10).ToList();
     }
 
     /// <summary>
