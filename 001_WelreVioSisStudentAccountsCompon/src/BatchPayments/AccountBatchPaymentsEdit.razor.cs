@@ -68,7 +68,7 @@ namespace WelreVio.Sis.StudentAccounts.Components.BatchPayments
             bankAccountsList = bankAccounts.OrderBy(o => o.Name).ToList();
             // Rebind makes the grid read batchPaymentDetails again, because this method has just
             // replaced that list with a new instance.
-            gridRef.Rebind();
+            gridRef?.Rebind();
         }
 
         private async Task HandleStudentLinkClick(int studentId)

@@ -1,6 +1,7 @@
 using Bunit;
 using WelreVio.Sis.StudentAccounts.Components;
 using WelreVio.Sis.StudentAccounts.Components.BatchCharges;
+using WelreVio.Sis.StudentAccounts.Components.BatchPayments;
 using WelreVio.Sis.WebApp.Shared.Models.StudentAccounts;
 
 namespace WelreVio.Sis.Tests.StudentAccounts;
@@ -16,6 +17,21 @@ public class PageTests : StudentAccountsTestContext
         var cut = RenderPage<AccountBatchCharges>();
 
         cut.WaitForAssertion(() => Assert.Contains("Fall lab fees", cut.Markup));
+    }
+
+    [Fact]
+    public void A_payment_batch_lists_its_payments()
+    {
+        Api.Respond("/api/StudentAccountsAPI/PaymentBatches/5", new BatchPaymentSummaryModel
+        {
+            Id = 5,
+            BatchName = "Spring deposits",
+            BatchPaymentDetails = [new BatchPaymentDetailModel { Id = 1, FullName = "Ana Diaz", Amount = 75m }]
+        });
+
+        var cut = RenderPage<AccountBatchPaymentsEdit>(p => p.Add(x => x.id, 5));
+
+        cut.WaitForAssertion(() => Assert.Contains("Ana Diaz", cut.Markup));
     }
 
     [Fact]
