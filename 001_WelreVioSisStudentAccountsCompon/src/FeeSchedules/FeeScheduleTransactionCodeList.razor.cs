@@ -34,6 +34,7 @@ public partial class FeeScheduleTransactionCodeList
 
     private bool _showAdd { get; set; }
     private int _id { get; set; }
+    private bool _loaded;
     private TransactionTypeListModel[] _trxTypes { get; set; } = [];
     private List<TransactionTypeListModel> _availableTrxTypes { get; set; } = [];
 
@@ -43,8 +44,9 @@ public partial class FeeScheduleTransactionCodeList
     /// </summary>
     protected override async Task OnParametersSetAsync()
     {
-        if (Model.Id != _id)
+        if (!_loaded || Model.Id != _id)
         {
+            _loaded = true;
             _id = Model.Id;
 
             // Get transaction types
