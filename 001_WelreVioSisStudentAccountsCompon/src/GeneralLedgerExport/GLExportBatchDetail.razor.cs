@@ -660,7 +660,7 @@ public class GLExportBatchDetail : ComponentBase
 
 		// Rebind makes the grid pick up the replaced _detailData list instead of keeping its
 		// earlier data.
-		gridRef.Rebind();
+		gridRef?.Rebind();
 	}
 
 	private async Task RefreshStudentDetails()
@@ -669,7 +669,7 @@ public class GLExportBatchDetail : ComponentBase
 			.GetFromJsonAsync<List<GeneralLedgerExportStudentDetailModel>>($"GeneralLedgerExportProcess/Summaries/{_selectedBatch.Id}/StudentDetails");
 
 		_studentDetailData = result;
-		pageable = _detailData.Count > 10;
+		pageable = _studentDetailData.Count > 10;
 		gridEditMode = (_selectedBatch.StatusCode == "O") ? GridEditMode.Incell : GridEditMode.None;
 	}
 
