@@ -148,7 +148,17 @@ public class GLExportNewBatch : ComponentBase
         var newBatchId = 0;
         // The whole model is serialised, so the request carries AsOfDateTime, AsOfDate and
         // BatchId. BatchId is still 0 at this point.
-        var response = await httpClient.PostAsJsonAsync("GeneralLedgerExportProcess", batchModel);
+        HttpResponseMessage response;
+        try
+        {
+            response = await httpClient.PostAsJsonAsync("GeneralLedgerExportProcess", batchModel);
+        }
+        catch (Exception ex)
+        {
+            notifier.ShowError(_loc["NEW_BATCH_REQUEST_FAILED"], ex.Message);
+            _saveClicked = false;
+            return;
+        }
 
         if (response.IsSuccessStatusCode)
         {
