@@ -405,7 +405,7 @@ namespace WelreVio.Sis.StudentAccounts.Components.RegistrationBilling
         {
             columns.OpenComponent<GridColumn>(153);
             columns.AddComponentParameter(154, "Editable", false);
-            columns.AddComponentParameter(155, "Field", "fullname");
+            columns.AddComponentParameter(155, "Field", "Fullname");
             columns.AddComponentParameter(156, "Title", _loc["STUDENT_NAME"].Value);
             columns.AddAttribute(157, "Template", (RenderFragment<object>)(context => cell =>
             {
@@ -1042,6 +1042,7 @@ namespace WelreVio.Sis.StudentAccounts.Components.RegistrationBilling
             {
                 item.ExceptionOverride = setValue;
                 item.IsOkToPost = setValue;
+                item.OkToPostAmount = item.IsOkToPost ? item.TrxAmount : decimal.Zero;
 
                 itemList.Add(item);
             }
