@@ -151,7 +151,8 @@ public partial class RegistrationBillingNewBatch : ComponentBase
         // nor "Y" and the term and payment period inputs stay disabled.
         selectedBillingMethod = billingMethodList.FirstOrDefault(w => w.Id == id) ?? new();
         // The fee schedule choices depend on the method, so they are reloaded on every change; ids
-        // already picked in FeeScheduleList are kept as they are.
+        // already picked in FeeScheduleList are cleared.
+        batchModel.FeeScheduleList = [];
         await RefreshFeeScheduleList();
         StateHasChanged();
     }
