@@ -131,13 +131,15 @@ namespace WelreVio.Sis.StudentAccounts.Components.RevenueRecognition
         {
             // This flag swaps the Save and Cancel buttons for a loader, so a second click cannot
             // post a second batch while the first request is pending. It is reset only on the
-            // failure branch; on success the page navigates away instead.
+            // failure paths; on success the page navigates away instead.
             _saveClicked = true;
             var httpClient = _httpClientFactory.CreateClient("StudentAccountsAPI");
             var newBatchId = 0;
 
             // Both AsOfDateTime and AsOfDate are public, so the request body carries the date
             // twice; BatchId goes out as well, 0 on a first submit.
+            try
+            {
             var response = await httpClient.PostAsJsonAsync("RevenueRecognitionProcess", batchModel);
 
             if (response.IsSuccessStatusCode)
@@ -171,8 +173,14 @@ namespace WelreVio.Sis.StudentAccounts.Components.RevenueRecognition
                 var content = await response.Content.ReadAsStringAsync();
                 notifier.ShowError(_loc["NEW_BATCH_REQUEST_FAILED"], content);
                 // Clearing the flag here brings the buttons back so the user can retry after the
-                // error. An exception thrown by the post or by reading the response skips this
-                // line and leaves the loader showing.
+                // error. An exception thrown by the post or by reading the response is handled
+                // by the catch below, which clears the flag as well.
+                _saveClicked = false;
+            }
+            }
+            catch (Exception ex) when (ex is not NavigationException)
+            {
+                notifier.ShowError(_loc["NEW_BATCH_REQUEST_FAILED"], ex.Message);
                 _saveClicked = false;
             }
         }
