@@ -20,9 +20,17 @@ public partial class RevenueRecognitionReport
     protected override async Task OnInitializedAsync()
     {
         var httpClient = _httpClientFactory.CreateClient("StudentAccountsAPI");
-        // GetFromJsonAsync throws on a non-success status, and a JSON null body would leave entity
-        // null.
-        entity = await httpClient.GetFromJsonAsync<RevenueRecognitionSummaryModel>($"RevenueRecognitionProcess/Summaries/{BatchId}");
+        // GetFromJsonAsync throws on a non-success status, and a JSON null body returns null; in
+        // either case the empty model is kept.
+        try
+        {
+            entity = await httpClient.GetFromJsonAsync<RevenueRecognitionSummaryModel>($"RevenueRecognitionProcess/Summaries/{BatchId}")
+                ?? new RevenueRecognitionSummaryModel();
+        }
+        catch (HttpRequestException)
+        {
+            entity = new RevenueRecognitionSummaryModel();
+        }
     }
 
     private void HandleCloseClick()
