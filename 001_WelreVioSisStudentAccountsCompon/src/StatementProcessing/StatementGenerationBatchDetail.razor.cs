@@ -987,11 +987,12 @@ public class StatementGenerationBatchDetail : ComponentBase
         }
 
         // A fresh model carries only the fields the post needs, with status "P". Other fields of
-        // selectedBatch, such as the late-fee type, are not part of this request.
+        // selectedBatch are not part of this request.
         var batchPosting = new StatementProcessingSummaryModel()
         {
             Id = selectedBatch.Id,
             ReferenceNumber = selectedBatch.ReferenceNumber,
+            LateFeeTransactionTypeId = selectedBatch.LateFeeTransactionTypeId,
             StatusCode = "P",
             TransactionDate = selectedBatch.TransactionDate,
             DateCompleted = DateTimeOffset.Now,

@@ -77,6 +77,23 @@ public class StatementProcessingTests : StudentAccountsTestContext
     }
 
     [Fact]
+    public void Posting_a_batch_sends_the_late_fee_type_chosen_on_the_post_form()
+    {
+        Api.Respond("/api/StudentAccountsAPI/TransactionTypes?activeOnly=True", new[] { new TransactionTypeListModel { Id = 6, Name = "Late fee", ChargeOrPayment = "C" } });
+        var cut = RenderBatch("O");
+
+        Click(cut, Text("POST_BATCH"));
+        cut.WaitForAssertion(() => cut.Find("#lateFeeTransactionTypeId").Change("0"));
+        cut.Find("form").Submit();
+
+        cut.WaitForAssertion(() =>
+        {
+            var (_, body) = Assert.Single(Sent(HttpMethod.Put), r => r.Path == Batch);
+            Assert.Equal(6, JsonSerializer.Deserialize<StatementProcessingSummaryModel>(body!, JsonSerializerOptions.Web)!.LateFeeTransactionTypeId);
+        });
+    }
+
+    [Fact]
     public void Only_an_open_batch_can_be_posted()
     {
         var cut = RenderBatch("N");
