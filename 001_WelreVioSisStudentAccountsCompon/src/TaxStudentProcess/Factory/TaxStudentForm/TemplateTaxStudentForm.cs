@@ -51,7 +51,7 @@ namespace WelreVio.Sis.StudentAccounts.Components.TaxStudentProcess.Factory.TaxS
                 validation.CloseComponent();
             }));
             // No items are declared, so TelerikForm generates the fields from the model.
-            builder.AddAttribute(7, "FormItems", (RenderFragment)(items => { }));
+            builder.AddAttribute(7, "FormItems", (RenderFragment)null);
             builder.AddAttribute(8, "FormButtons", (RenderFragment)(buttons => { }));
             builder.CloseComponent();
 
@@ -66,7 +66,7 @@ namespace WelreVio.Sis.StudentAccounts.Components.TaxStudentProcess.Factory.TaxS
                 validation.OpenComponent<TelerikValidationSummary>(15);
                 validation.CloseComponent();
             }));
-            builder.AddAttribute(16, "FormItems", (RenderFragment)(items => { }));
+            builder.AddAttribute(16, "FormItems", (RenderFragment)null);
             builder.AddAttribute(17, "FormButtons", (RenderFragment)(buttons => { }));
             builder.CloseComponent();
 
