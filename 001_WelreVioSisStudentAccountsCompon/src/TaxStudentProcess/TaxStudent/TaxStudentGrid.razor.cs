@@ -161,6 +161,7 @@ public class TaxStudentGrid : ComponentBase
         if (item == _selectedItem)
         {
             // Close the drawer pane
+            _selectedItem = new TaxStudentModel();
             showStudentData = false;
             StateHasChanged();
             return;
@@ -492,7 +493,7 @@ public class TaxStudentGrid : ComponentBase
                 foreach (var filter in args.Request.Filters)
                 {
                     var compositeFilter = filter as CompositeFilterDescriptor;
-                    var filterValue = ((compositeFilter.FilterDescriptors[0] as FilterDescriptor).Value).ToString();
+                    var filterValue = ((compositeFilter.FilterDescriptors[0] as FilterDescriptor).Value)?.ToString();
                     // Only the first composite whose leading value equals the search text is
                     // extended. The break stops a second match from doubling the name filters.
                     if (_gridCurrentSearch == filterValue)
@@ -523,7 +524,7 @@ public class TaxStudentGrid : ComponentBase
     /// </summary>
     private void OnResultsGridStateChangedHandler(GridStateEventArgs<TaxStudentModel> args)
     {
-        if (args.PropertyName == "FilterDescriptors")
+        if (args.PropertyName == "FilterDescriptors" || args.PropertyName == "SearchFilter")
         {
             gridSelectedItems = new List<TaxStudentModel>();
         }
@@ -569,6 +570,7 @@ public class TaxStudentGrid : ComponentBase
             settings.CloseComponent();
         }));
         builder.AddAttribute(28, "GridToolBarTemplate", (RenderFragment)BuildToolBar);
+        builder.AddAttribute(29, "OnStateChanged", EventCallback.Factory.Create<GridStateEventArgs<TaxStudentModel>>(this, OnResultsGridStateChangedHandler));
         // Starts at 100 so the column sequences, which run up to the 190s, do not overlap the
         // toolbar range.
         builder.AddAttribute(100, "GridColumns", (RenderFragment)BuildColumns);
