@@ -148,6 +148,7 @@ namespace WelreVio.Sis.StudentAccounts.Components
             builder.AddComponentParameter(1, "Model", (object)Model);
             builder.AddAttribute(2, "FormItems", (RenderFragment)RenderFormItems);
             builder.AddAttribute(3, "FormButtons", (RenderFragment)RenderFormButtons);
+            builder.AddComponentParameter(4, "OnValidSubmit", EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Forms.EditContext>(this, GenerateIndividualReports));
             builder.CloseComponent();
         }
 
