@@ -36,6 +36,8 @@ namespace WelreVio.Sis.StudentAccounts.Components
 
         private Dictionary<string, object> reportParameters { get; set; } = new Dictionary<string, object>();
 
+        private object institutionId;
+
         /// <summary>
         /// The report parameters are built only after the user's preferences load, so the viewer is
         /// given an empty dictionary until this completes.
@@ -44,10 +46,14 @@ namespace WelreVio.Sis.StudentAccounts.Components
         {
             var userPreferences = await UserProfileService.GetPreferencesAsync();
 
+            institutionId = userPreferences.DefaultInstitutionId.GetValueOrDefault();
+        }
 
+        protected override void OnParametersSet()
+        {
             reportParameters = new Dictionary<string, object>
             {
-                { "InstitutionId", userPreferences.DefaultInstitutionId.GetValueOrDefault() } ,
+                { "InstitutionId", institutionId } ,
                 { "TenantId",1 },
                 { "TaxpayerId",TaxpayerId },
                 { "TccNumber",TccNumber },
