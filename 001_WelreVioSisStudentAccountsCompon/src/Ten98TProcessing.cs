@@ -283,6 +283,9 @@ namespace WelreVio.Sis.StudentAccounts.Components
                 .Select(s => s.TaxpayerId)
                 .Distinct()
                 .ToList();
+
+            if (!taxIds.Contains(Model.TaxpayerId))
+                Model.TaxpayerId = null;
         }
     }
 }
