@@ -117,6 +117,7 @@ public partial class TransactionTypeDetails
             _selectedTransType = _transTypes.FirstOrDefault(w => w.Code == _entity.ChargeOrPayment)?.Name;
             _projects = await _projectsService.GetListAsync(true,_entity.ProjectId);
             _grants = await _grantsService.GetListAsync(true, _entity.GrantId);
+            _bankAccountList = await _bankAccountService.GetListAsync(true, _entity.DefaultBankAccountId).ConfigureAwait(true);
         }
 
     }
