@@ -77,6 +77,18 @@ public class DataManagementBatchesTests : DataManagementTestContext
     }
 
     [Fact]
+    public void Batch_detail_of_a_batch_the_server_does_not_return_shows_the_page_without_the_loader()
+    {
+        Api.Respond(Api_ + "BatchImport/9", null!);
+        Api.Respond(Api_ + "BatchImport/9/Details", null!);
+
+        var cut = RenderPage<DataManagementDetail>(p => p.Add(x => x.BatchId, 9));
+
+        cut.WaitForAssertion(() => Assert.Contains("BACK_TO_LIST", cut.Markup));
+        Assert.Empty(cut.FindAll(".k-loader-container"));
+    }
+
+    [Fact]
     public void High_school_batch_shows_the_high_school_columns()
     {
         Api.Respond(Api_ + "BatchImport/7", new BatchProcessModel { Id = 7, BatchStatusId = 3, BatchStatus = "Posted", EntityType = "HighSchool" });

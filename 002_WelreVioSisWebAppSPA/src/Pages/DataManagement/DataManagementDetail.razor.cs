@@ -256,28 +256,38 @@ public class DataManagementDetail : ComponentBase
     }
 
     /// <summary>
-    /// Both requests go out in sequence on one client, and the loader flag is cleared only at the
-    /// end, so a failed request or a null body leaves the spinner visible.
+    /// Both requests go out in sequence on one client, and the loader flag is cleared at the end
+    /// whether or not the requests succeed.
     /// </summary>
     private async Task ShowSummaryItem(int id)
     {
         loaderText = _loc["LOADING"];
         loaderVisible = true;
-        using var client = _httpClientFactory.CreateClient("SystemConfigurationAPI");
+        try
+        {
+            using var client = _httpClientFactory.CreateClient("SystemConfigurationAPI");
 
-        var batch = await client.GetFromJsonAsync<BatchProcessModel>($"BatchImport/{id}");
-        selectedBatch = batch;
-        var data = await client.GetFromJsonAsync<List<BatchProcessDetailModel>>($"BatchImport/{id}/Details");
-        _detailData = data;
+            var batch = await client.GetFromJsonAsync<BatchProcessModel>($"BatchImport/{id}");
+            selectedBatch = batch ?? new();
+            var data = await client.GetFromJsonAsync<List<BatchProcessDetailModel>>($"BatchImport/{id}/Details");
+            _detailData = data ?? [];
 
-        // Only a "HighSchool" entity type picks the high-school shape; any other value, including
-        // "TransferCredits" or an unknown type, yields the transfer-credit columns, so a new batch
-        // type must be added to the switch in GetColumns.
-        _columns = GetColumns(selectedBatch.EntityType);
-        // Paging turns on only when there are more than 15 rows, matching the default page size;
-        // with 15 or fewer everything fits on one page.
-        pageable = _detailData.Count > 15;
-        loaderVisible = false;
+            // Only a "HighSchool" entity type picks the high-school shape; any other value, including
+            // "TransferCredits" or an unknown type, yields the transfer-credit columns, so a new batch
+            // type must be added to the switch in GetColumns.
+            _columns = GetColumns(selectedBatch.EntityType);
+            // Paging turns on only when there are more than 15 rows, matching the default page size;
+            // with 15 or fewer everything fits on one page.
+            pageable = _detailData.Count > 15;
+        }
+        catch (Exception ex)
+        {
+            notifier?.ShowWarning(ex.Message);
+        }
+        finally
+        {
+            loaderVisible = false;
+        }
     }
 
     private Dictionary<string, string> GetColumns(string type)
