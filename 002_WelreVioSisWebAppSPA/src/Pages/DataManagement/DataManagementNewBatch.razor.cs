@@ -72,6 +72,11 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.DataManagement
             // success.
             uploadComplete = false;
             uploadResult = null;
+            if (_file == null)
+            {
+                notifier.ShowError(_loc["FILE_FAILED_TO_UPLOAD"], "No file selected.");
+                return;
+            }
             // 15728640 bytes is 15 × 1024 × 1024. OpenReadStream throws once a read passes this
             // size, so larger files fail while the upload is being sent.
             var maxAllowedBytes = 15728640; // 15MB
