@@ -74,7 +74,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages
                 await _userProfileService!.GetProfileAsync().ContinueWith(async antecendent =>
                 {
                     await ContinuePageSetup();
-                }, TaskContinuationOptions.OnlyOnRanToCompletion);
+                }, TaskContinuationOptions.OnlyOnRanToCompletion).Unwrap();
             }
             catch (Exception e)
             {
