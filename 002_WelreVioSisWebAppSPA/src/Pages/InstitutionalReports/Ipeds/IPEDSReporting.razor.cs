@@ -136,7 +136,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.InstitutionalReports.Ipeds
         /// Min and Max bound both date pickers. Dates outside them cannot be picked.
         /// </summary>
         public DateTime Min = new DateTime(1990, 1, 1, 8, 15, 0);
-        public DateTime Max = new DateTime(2025, 1, 1, 19, 30, 45);
+        public DateTime Max = new DateTime(Math.Max(DateTime.Now.Year, 2025), 12, 31, 19, 30, 45);
         private List<StatusModel> _statusList = new List<StatusModel>();
         private List<SelectOptionModel> DistanceEdOptions = new List<SelectOptionModel>();
         private List<InstitutionModel> institutions { get; set; } = new List<InstitutionModel>();
@@ -167,12 +167,12 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.InstitutionalReports.Ipeds
         private string loaderText { get; set; } // The text displayed as loader
         public List<int> _selectedStatuses { get; set; }
 
-        TelerikGrid<AwardLevelDetailItem> gridRefGender { get; set; } = new TelerikGrid<AwardLevelDetailItem>();
-        TelerikGrid<AwardLevelDetailItem> gridRefRace { get; set; } = new TelerikGrid<AwardLevelDetailItem>();
+        TelerikGrid<AwardLevelDetailItem> gridRefGender { get; set; }
+        TelerikGrid<AwardLevelDetailItem> gridRefRace { get; set; }
 
-        TelerikGrid<AwardLevelDetailItem> gridRefAge { get; set; } = new TelerikGrid<AwardLevelDetailItem>();
+        TelerikGrid<AwardLevelDetailItem> gridRefAge { get; set; }
 
-        TelerikGrid<AwardCompletionModel> gridRefAward { get; set; } = new TelerikGrid<AwardCompletionModel>();
+        TelerikGrid<AwardCompletionModel> gridRefAward { get; set; }
 
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
@@ -361,7 +361,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.InstitutionalReports.Ipeds
                 item.AddComponentParameter(4, "TextField", "Name");
                 item.AddComponentParameter(5, "ValueField", "Id");
                 item.AddComponentParameter(6, "Value", selectedInstitutionId);
-                // Only the local field is updated. selectedInstitutionId is not copied into
+                // Only the local field is updated. selectedInstitutionId is copied into
                 // IPEDSHeaderModel.InstitutionId before posting.
                 item.AddComponentParameter(7, "ValueChanged", EventCallback.Factory.Create<int>(this, value => selectedInstitutionId = value));
                 item.AddComponentParameter(8, "ValueExpression", (Expression<Func<int>>)(() => selectedInstitutionId));
@@ -820,33 +820,44 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.InstitutionalReports.Ipeds
             IPEDSHeaderModel.StartDate = startDate;
             IPEDSHeaderModel.EndDate = endDate;
             IPEDSHeaderModel.StudentStatuses = _selectedStatuses;
+            IPEDSHeaderModel.InstitutionId = selectedInstitutionId;
             List<CipCodeSummaryItem> DetailGridDataDetails;
 
-            // The header is serialized as JSON. StudentStatuses stays null if no status was ever
-            // chosen.
-            var response = await _httpClientFactory.CreateClient("AcademicsAPI").PostAsJsonAsync<IPEDSHeader>("Students/IPEDSData", IPEDSHeaderModel);
+            try
+            {
+                // The header is serialized as JSON. StudentStatuses stays null if no status was ever
+                // chosen.
+                var response = await _httpClientFactory.CreateClient("AcademicsAPI").PostAsJsonAsync<IPEDSHeader>("Students/IPEDSData", IPEDSHeaderModel);
+                response.EnsureSuccessStatusCode();
 
-            var responseSummary = await response.Content.ReadFromJsonAsync<List<IPEDSDetailDataModel>>();
-            DetailGridData = responseSummary;
+                var responseSummary = await response.Content.ReadFromJsonAsync<List<IPEDSDetailDataModel>>();
+                DetailGridData = responseSummary;
 
 
 
-            DetailGridDataDetails = new List<CipCodeSummaryItem>();
+                DetailGridDataDetails = new List<CipCodeSummaryItem>();
 
-            AwardLevelGridData = new List<AwardLevelItem>();
+                AwardLevelGridData = new List<AwardLevelItem>();
 
-            // The summary data is reset to empty lists on every preview, so the CIP grid and the
-            // export text built from it start empty.
-            CipGridData = DetailGridDataDetails;
-            gridRefGender.Rebind();
-            gridRefRace.Rebind();
-            gridRefAge.Rebind();
-            gridRefAward.Rebind();
-            // loaderVisible is cleared after this render request. The EventCallback re-renders
-            // once the handler finishes, and that render hides the loader.
-            StateHasChanged();
-
-            loaderVisible = false;
+                // The summary data is reset to empty lists on every preview, so the CIP grid and the
+                // export text built from it start empty.
+                CipGridData = DetailGridDataDetails;
+                gridRefGender?.Rebind();
+                gridRefRace?.Rebind();
+                gridRefAge?.Rebind();
+                gridRefAward?.Rebind();
+                // loaderVisible is cleared after this render request. The EventCallback re-renders
+                // once the handler finishes, and that render hides the loader.
+                StateHasChanged();
+            }
+            catch (Exception ex)
+            {
+                notifier.ShowError(ex.Message);
+            }
+            finally
+            {
+                loaderVisible = false;
+            }
 
         }
 
