@@ -359,19 +359,25 @@ public class SevisReportingBatchList : ComponentBase
         }
         // A fresh source for each call, because a cancelled source cannot be reused for the next
         // request.
-        cts = new CancellationTokenSource();
+        CancellationTokenSource source = new CancellationTokenSource();
+        cts = source;
 
-        HttpResponseMessage? getResponse = await _httpClientFactory.CreateClient("CommunicationsAPI").GetAsync($"SevisReports/Batches", cts.Token);
-
-        if (getResponse.StatusCode == System.Net.HttpStatusCode.OK)
+        try
         {
-            // A body of JSON null deserializes to null, which leaves Data null and the grid empty.
-            List<SevisBatchModel>? data = await getResponse.Content.ReadFromJsonAsync<List<SevisBatchModel>>();
-            Data = data;
+            HttpResponseMessage? getResponse = await _httpClientFactory.CreateClient("CommunicationsAPI").GetAsync($"SevisReports/Batches", source.Token);
+
+            if (getResponse.StatusCode == System.Net.HttpStatusCode.OK)
+            {
+                // A body of JSON null deserializes to null, which leaves Data null and the grid empty.
+                List<SevisBatchModel>? data = await getResponse.Content.ReadFromJsonAsync<List<SevisBatchModel>>();
+                Data = data;
+            }
         }
+        catch (OperationCanceledException) { }
+        catch (HttpRequestException) { }
 
         // Cleared even when the status was not OK, so the toolbar comes back after a failed load.
-        cts = null;
+        if (cts == source) { cts = null; }
     }
 
     void HandleNewBatchClick()
