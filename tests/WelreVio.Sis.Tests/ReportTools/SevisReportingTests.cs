@@ -64,4 +64,30 @@ public class SevisReportingTests : ReportToolsTestContext
             Assert.Contains("\"status\":\"X\"", put.Body);
         });
     }
+
+    [Fact]
+    public void Item_preview_posts_the_terms_picked_in_the_selection_form()
+    {
+        Api.Respond("/api/AcademicsAPI/Terms", new[]
+        {
+            new { id = 5, name = "Fall 2026", code = "F26", isActive = true },
+            new { id = 7, name = "Spring 2027", code = "S27", isActive = true }
+        });
+        Api.Respond("/api/CommunicationsAPI/SevisReports/Batches", new { transactionNumber = "TX-0010" });
+        var cut = RenderPage<SevisReportingItemDetail>(p => p.Add(x => x.BatchId, 9).Add(x => x.ItemId, 1));
+        cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll("select").Count(s => s.TextContent.Contains("Spring 2027"))));
+
+        var termBoxes = cut.FindAll("select").Where(s => s.TextContent.Contains("Spring 2027")).ToList();
+        termBoxes[0].Change(termBoxes[0].QuerySelectorAll("option").First(o => o.TextContent == "Fall 2026").GetAttribute("value"));
+        termBoxes = cut.FindAll("select").Where(s => s.TextContent.Contains("Spring 2027")).ToList();
+        termBoxes[1].Change(termBoxes[1].QuerySelectorAll("option").First(o => o.TextContent == "Spring 2027").GetAttribute("value"));
+        cut.Find("form").Submit();
+
+        cut.WaitForAssertion(() =>
+        {
+            var post = Assert.Single(Sent(HttpMethod.Post), r => r.Path == "/api/CommunicationsAPI/SevisReports/Batches");
+            Assert.Contains("\"termId\":5", post.Body);
+            Assert.Contains("\"nextTermId\":7", post.Body);
+        });
+    }
 }

@@ -432,12 +432,14 @@ public class SevisReportingItemDetail : ComponentBase
                 {
                     editor.OpenComponent<TermRequiredComboBox>(0);
                     editor.AddAttribute(1, "SelectedValue", model.TermId);
+                    editor.AddAttribute(2, "SelectedValueChanged", EventCallback.Factory.Create<int>(this, value => model.TermId = value));
                     editor.CloseComponent();
                 });
                 AddFormItem(group, 15, "NEXT_TERM_FOR_ACADEMIC_INFO_SELECTION", editor =>
                 {
                     editor.OpenComponent<TermRequiredComboBox>(0);
                     editor.AddAttribute(1, "SelectedValue", model.NextTermId);
+                    editor.AddAttribute(2, "SelectedValueChanged", EventCallback.Factory.Create<int>(this, value => model.NextTermId = value));
                     editor.CloseComponent();
                 });
                 AddFormItem(group, 18, "REPORT_AS_OF_DATE", editor =>
