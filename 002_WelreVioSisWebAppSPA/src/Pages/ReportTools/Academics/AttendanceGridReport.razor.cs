@@ -158,11 +158,25 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics
                 cts.Cancel();
             }
             cts = new CancellationTokenSource();
+            CancellationTokenSource currentCts = cts;
             HttpClient httpClient = _httpClientFactory.CreateClient("AcademicsAPI");
-            HttpResponseMessage response =
-                await httpClient
-                     .PostAsJsonAsync("ReportingTools/Attendance/Query",
-                                      args.Request, cts.Token);
+            HttpResponseMessage response;
+            try
+            {
+                response =
+                    await httpClient
+                         .PostAsJsonAsync("ReportingTools/Attendance/Query",
+                                          args.Request, currentCts.Token);
+            }
+            catch (OperationCanceledException)
+            {
+                // A cancelled read leaves the grid data as it was.
+                if (cts == currentCts)
+                {
+                    cts = null;
+                }
+                return;
+            }
 
             // With any status other than OK, args.Data and args.Total are left unset for this
             // read.
