@@ -642,17 +642,33 @@ _loc["YOUR_ACCOUNT_HAS_READ_ONLY_ACCESS_ASK_AN_ADMINISTRATOR_TO_GIVE_YOU_WRITE_P
             };
 
             using var client = _httpClientFactory.CreateClient("SystemConfigurationAPI");
-            var response = await client.PostAsJsonAsync("BatchReport/AttendanceRoster", request);
+            HttpResponseMessage response;
+            try
+            {
+                response = await client.PostAsJsonAsync("BatchReport/AttendanceRoster", request);
+            }
+            catch (Exception ex)
+            {
+                notifier.ShowError(ex.Message);
+                return;
+            }
+            finally
+            {
+                // The loader is hidden as soon as the POST returns or fails and before the body
+                // is read.
+                IsLoaderVisible = false;
+                StateHasChanged();
+            }
 
-            // The loader is hidden as soon as the POST returns and before the body is read. If
-            // PostAsJsonAsync throws, this line never runs and the loader stays visible.
-            IsLoaderVisible = false;
-            StateHasChanged();
-
-            // The body is read whatever the status code. Each entry in Data stands for one
+            // The body is read only for a success status. Each entry in Data stands for one
             // generated report, so one click can give several success or error messages and
             // several downloads.
-            var result = await response.Content.ReadFromJsonAsync<BatchReportResponse>();
+            var result = response.IsSuccessStatusCode ? await response.Content.ReadFromJsonAsync<BatchReportResponse>() : null;
+            if (result?.Data == null)
+            {
+                notifier.ShowError($"{(int)response.StatusCode} {response.ReasonPhrase}");
+                return;
+            }
             foreach (var report in result.Data)
             {
                 if (!report.IsSuccess)
