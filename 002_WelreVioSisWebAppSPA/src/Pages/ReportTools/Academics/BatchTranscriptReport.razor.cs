@@ -107,13 +107,23 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics
             HttpResponseMessage response;
             // Id 1 is the official option set in OnInitialized; any other value, including 2,
             // posts to the unofficial endpoint.
-            if (_transcriptTypeSelected == 1)
+            try
             {
-                response = await client.PostAsJsonAsync($"BatchReport/OfficialTranscripts", request);
+                if (_transcriptTypeSelected == 1)
+                {
+                    response = await client.PostAsJsonAsync($"BatchReport/OfficialTranscripts", request);
+                }
+                else
+                {
+                    response = await client.PostAsJsonAsync($"BatchReport/UnofficialTranscripts", request);
+                }
             }
-            else
+            catch (Exception ex)
             {
-                response = await client.PostAsJsonAsync($"BatchReport/UnofficialTranscripts", request);
+                IsLoaderVisible = false;
+                notifier.ShowError(ex.Message);
+                StateHasChanged();
+                return;
             }
 
             // The loader is hidden before the body is read, so it stays visible only for the POST
@@ -122,20 +132,31 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics
             StateHasChanged();
 
 
-            // A failed POST still reaches this read; a body that isn't JSON throws here, and a
-            // null result throws at the next line, so the loader is already hidden before either
-            // can happen.
+            // An error status or a null result is shown as an error; the loader is already
+            // hidden before the body is read.
+            if (!response.IsSuccessStatusCode)
+            {
+                notifier.ShowError(response.ReasonPhrase ?? response.StatusCode.ToString());
+                StateHasChanged();
+                return;
+            }
             BatchReportResponse? responseBatch = await response.Content.ReadFromJsonAsync<BatchReportResponse?>();
+            if (responseBatch == null)
+            {
+                notifier.ShowError(response.StatusCode.ToString());
+                StateHasChanged();
+                return;
+            }
             if (!responseBatch!.IsSuccess)
             {
                 // The server message is used as a localization key; an unknown key shows the key
                 // text itself.
-                notifier.ShowError(_loc[responseBatch!.Message]);
+                notifier.ShowError(_loc[responseBatch!.Message ?? string.Empty]);
                 StateHasChanged();
             }
             else
             {
-                notifier.ShowSuccess(_loc[responseBatch!.Message]);
+                notifier.ShowSuccess(_loc[responseBatch!.Message ?? string.Empty]);
                 // Each file is reported on its own: one student's failure shows an error and does
                 // not stop downloads for the others.
                 foreach (var data in responseBatch.Data!)
