@@ -433,8 +433,18 @@ public class GradesGridReport : ComponentBase
         cts = new CancellationTokenSource();
         // The grid's whole DataSourceRequest (page, sort, filters, groups, search) is posted
         // as-is, and the server applies it.
-        HttpResponseMessage response = await _httpClientFactory.CreateClient("AcademicsAPI")
-            .PostAsJsonAsync("ReportingTools/Grades/Query", args.Request, cts.Token);
+        HttpResponseMessage response;
+        try
+        {
+            response = await _httpClientFactory.CreateClient("AcademicsAPI")
+                .PostAsJsonAsync("ReportingTools/Grades/Query", args.Request, cts.Token);
+        }
+        catch (OperationCanceledException)
+        {
+            // A cancelled read leaves cts to whoever cancelled it: the Cancel button has already
+            // cleared it, and a newer read owns the current one.
+            return;
+        }
 
         if (response.StatusCode == HttpStatusCode.OK)
         {
