@@ -145,7 +145,15 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics
             var client = _httpClientFactory.CreateClient("AcademicsAPI");
             // summaryDataOnly asks for grouped counts rather than rows, sent with the last grid
             // request.
-            var responseMessage = await client.PostAsJsonAsync($"Students/Query?summaryDataOnly=true", _lastSearchRequest, token);
+            System.Net.Http.HttpResponseMessage responseMessage;
+            try
+            {
+                responseMessage = await client.PostAsJsonAsync($"Students/Query?summaryDataOnly=true", _lastSearchRequest, token);
+            }
+            catch (OperationCanceledException)
+            {
+                return;
+            }
 
             if (responseMessage.IsSuccessStatusCode)
             {
@@ -353,7 +361,15 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics
             // The bool is formatted into the route as "True" or "False", so the server route has
             // to accept that form. The request carries the grid's paging, sorting, filtering and
             // grouping.
-            var response = await sysClient.PostAsJsonAsync($"BatchReport/ReportCards/Students/Query/Terms/{TermId}/IsReportCard/{isReportCard}", args.Request, token);
+            System.Net.Http.HttpResponseMessage response;
+            try
+            {
+                response = await sysClient.PostAsJsonAsync($"BatchReport/ReportCards/Students/Query/Terms/{TermId}/IsReportCard/{isReportCard}", args.Request, token);
+            }
+            catch (OperationCanceledException)
+            {
+                return;
+            }
             // This is stored even when the call fails. The chart query reuses this exact request,
             // so the chart always summarises the grid's latest filters.
             _lastSearchRequest = args.Request;
@@ -383,7 +399,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics
 
             // Setting cts to null hides the loader and the Cancel button in the toolbar, which
             // render only while cts is set.
-            cts = null;
+            if (cts?.Token == token) cts = null;
 
             // Charts are reloaded after every grid read while they are open, so they keep matching
             // the grid's current filters.
@@ -413,7 +429,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics
                         foreach (CompositeFilterDescriptor descriptor in args.Request.Filters)
                         {
                             var ff = (FilterDescriptor)descriptor.FilterDescriptors[0];
-                            var filterVal = ff.Value.ToString();
+                            var filterVal = ff.Value?.ToString();
 
                             if (searchText == filterVal)
                             {
