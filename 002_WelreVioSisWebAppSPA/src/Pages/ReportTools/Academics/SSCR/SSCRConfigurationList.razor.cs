@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using WelreVio.Sis.WebApp.Shared;
@@ -16,8 +17,8 @@ using Telerik.FontIcons;
 namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.SSCR
 {
     /// <summary>
-    /// The route ends in a slash, and the add and edit links append "/{id}" to the current URI, so
-    /// the target path depends on how this page was reached.
+    /// The route ends in a slash; the add and edit links append "/{id}" to the current URI path
+    /// with any trailing slash and query string removed.
     /// </summary>
     [Route("/settings/config/0/sscr/")]
     public class SSCRConfigurationList : ComponentBase
@@ -215,15 +216,15 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.SSCR
         void AddNewHandler()
         {
             // Id 0 stands for a new configuration; the detail page is reached by appending it to
-            // the current URI, which includes any trailing slash or query string.
-            _navigationManager.NavigateTo($"{_navigationManager.Uri}/0");
+            // the current URI path, without any trailing slash or query string.
+            _navigationManager.NavigateTo($"{new Uri(_navigationManager.Uri).GetLeftPart(UriPartial.Path).TrimEnd('/')}/0");
         }
 
         void HandleDetailItemEditClick(SSCRConfigurationModel model)
         {
             // Opens the detail page for this configuration's Id, built the same way as the add
             // link.
-            _navigationManager.NavigateTo($"{_navigationManager.Uri}/{model.Id}");
+            _navigationManager.NavigateTo($"{new Uri(_navigationManager.Uri).GetLeftPart(UriPartial.Path).TrimEnd('/')}/{model.Id}");
         }
     }
 }
