@@ -53,11 +53,10 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.SSCR
             }
         }
         /// <summary>
-        /// This starts as an unrendered instance so that the Rebind call in the first RefreshData,
-        /// which runs from OnInitializedAsync before the reference capture assigns the rendered
-        /// grid, has a non-null target.
+        /// This stays null until the reference capture assigns the rendered grid, so the first
+        /// RefreshData, which runs from OnInitializedAsync before that, skips the Rebind call.
         /// </summary>
-        private TelerikGrid<SSCRErrorCorrectionModel> _gridRef { get; set; } = new TelerikGrid<SSCRErrorCorrectionModel>();
+        private TelerikGrid<SSCRErrorCorrectionModel> _gridRef { get; set; }
 
         public SSCRErrorCorrectionModel _selectedItem { get; set; } = new SSCRErrorCorrectionModel();
         public bool showStudentData { get; set; }
@@ -312,7 +311,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.SSCR
         public async Task RefreshData()
         {
             _data = await _service.GetErrorCorrectionsByProcessIdAsync(Id);
-            _gridRef.Rebind();
+            _gridRef?.Rebind();
             this.StateHasChanged();
         }
         private void HandleEditItemGrid(GridCommandEventArgs args)
