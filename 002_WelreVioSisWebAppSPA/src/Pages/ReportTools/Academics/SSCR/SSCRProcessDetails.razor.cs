@@ -637,6 +637,11 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.SSCR
 
                     var requestUploadResponse = await _service.PostSSCRFileAsync(result.Id, content);
 
+                    if(!requestUploadResponse.IsSuccessStatusCode)
+                    {
+                        notifier.ShowError(_loc["FAILED_TO_PROCESS_FILE"]);
+                    }
+
                     if(requestUploadResponse.IsSuccessStatusCode)
                     {
                         _entity.Id = sscrProcessId;
