@@ -66,7 +66,24 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics
             StateHasChanged();
             // Read only after the loader is hidden, so the spinner is gone while results are shown
             // and files are saved one by one.
-            var response = await responseMessage.Content.ReadFromJsonAsync<BatchReportResponse>();
+            if (!responseMessage.IsSuccessStatusCode)
+            {
+                notifier.ShowError(responseMessage.ReasonPhrase ?? responseMessage.StatusCode.ToString());
+                return;
+            }
+            BatchReportResponse? response = null;
+            try
+            {
+                response = await responseMessage.Content.ReadFromJsonAsync<BatchReportResponse>();
+            }
+            catch (System.Text.Json.JsonException)
+            {
+            }
+            if (response?.Data == null)
+            {
+                notifier.ShowError(responseMessage.StatusCode.ToString());
+                return;
+            }
             // Each entry is reported on its own: one failed student shows an error without
             // stopping downloads for the others.
             foreach (var data in response.Data)
