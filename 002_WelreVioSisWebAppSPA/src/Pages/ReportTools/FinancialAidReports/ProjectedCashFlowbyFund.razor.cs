@@ -67,14 +67,14 @@ public class ProjectedCashFlowbyFund : ComponentBase
     /// disbursement date pickers.
     /// </summary>
     public DateTime Min = new DateTime(1990, 1, 1, 8, 15, 0);
-    public DateTime Max = new DateTime(2025, 1, 1, 19, 30, 45);
+    public DateTime Max = DateTime.MaxValue;
 
     /// <summary>
     /// This is computed once when the component is created: the moment of creation minus one day.
     /// Both disbursement date pickers use it as their lower limit.
     /// </summary>
     public DateTime DisbDateMin = DateTime.Now.AddDays(-1);
-    public DateTime DisbDateMax = new DateTime(2025, 1, 1, 19, 30, 45);
+    public DateTime DisbDateMax = DateTime.MaxValue;
     
     FinancialAidCashFlowSelections projectedCashFlowSelection { get; set; } = new();
     List<FinancialAidStudentDetails> projectedCashFlowDetails { get; set; } = new();
