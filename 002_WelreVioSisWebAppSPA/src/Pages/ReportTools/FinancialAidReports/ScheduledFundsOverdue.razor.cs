@@ -39,7 +39,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.FinancialAidReports
 
         // Date Filters
         public DateTime Min = new DateTime(1990, 1, 1, 8, 15, 0);
-        public DateTime Max = new DateTime(2025, 1, 1, 19, 30, 45);
+        public DateTime Max = DateTime.MaxValue;
         public DateTime DisbDateMin = new DateTime(1990, 1, 1, 8, 15, 0);
         /// <summary>
         /// Yesterday, taken once when the component is created. Scheduled disbursement dates can
