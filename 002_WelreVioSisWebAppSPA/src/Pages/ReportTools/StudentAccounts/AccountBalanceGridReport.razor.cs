@@ -191,9 +191,10 @@ public class AccountBalanceGridReport : ComponentBase
 			detailBuilder.CloseComponent();
 		}));
 		builder.AddAttribute(38, "GridColumns", (RenderFragment)BuildGridColumns);
+		builder.AddAttribute(39, "OnStateChanged", EventCallback.Factory.Create<GridStateEventArgs<AccountBalanceModel>>(this, HandleGridStateChanged));
 		// This reference is assigned only after the grid renders. On the first render the header
 		// tools receive null and get the grid on a later render.
-		builder.AddComponentReferenceCapture(39, reference => accountBalanceGridRef = (TelerikGrid<AccountBalanceModel>)reference);
+		builder.AddComponentReferenceCapture(40, reference => accountBalanceGridRef = (TelerikGrid<AccountBalanceModel>)reference);
 		builder.CloseComponent();
 		builder.CloseElement();
 	}
