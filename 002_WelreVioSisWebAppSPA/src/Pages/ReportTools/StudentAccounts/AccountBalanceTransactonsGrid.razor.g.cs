@@ -899,6 +899,8 @@ if (item.ChargeOrPayment == "P")
 
     List<AccountTransactionModel> _data = new List<AccountTransactionModel>();
 
+    List<int> _termIds = new List<int>();
+
     protected override async Task OnParametersSetAsync()
     {
         await RefreshData();
@@ -908,12 +910,13 @@ if (item.ChargeOrPayment == "P")
     {
         try
         {
-            if (StudentId == _studentId)
+            if (StudentId == _studentId && (termIds ?? new List<int>()).SequenceEqual(_termIds))
             {
                 return;
             }
 
             _studentId = StudentId;
+            _termIds = termIds == null ? new List<int>() : new List<int>(termIds);
 
             using (var httpClient = _httpClientFactory.CreateClient("StudentAccountsAPI"))
             {
