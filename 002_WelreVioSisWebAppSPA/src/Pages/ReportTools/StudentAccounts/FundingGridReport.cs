@@ -417,7 +417,15 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.StudentAccounts
             cts = new CancellationTokenSource();
             // The whole DataSourceRequest (page, sort, filters, groups, search) is posted, so the
             // service does the paging and filtering and returns only one page.
-            var result = await _httpClientFactory.CreateClient("StudentAccountsAPI").PostAsJsonAsync("ReportingTools/Funding/Query", args.Request, cts.Token);
+            HttpResponseMessage result;
+            try
+            {
+                result = await _httpClientFactory.CreateClient("StudentAccountsAPI").PostAsJsonAsync("ReportingTools/Funding/Query", args.Request, cts.Token);
+            }
+            catch (OperationCanceledException)
+            {
+                return;
+            }
 
             if (result.StatusCode == System.Net.HttpStatusCode.OK)
             {
