@@ -150,34 +150,48 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.StudentAccounts
                 // button, and the toolbar shows the loading state while cts is not null.
                 return;
             }
-
-            // Any other status leaves args.Data unset, so the grid keeps its current rows, and
-            // only cts is cleared.
-            if (response.StatusCode == HttpStatusCode.OK)
+            catch (Exception)
             {
-                DataEnvelope<PaymentPlanQueryModel> items = await response.Content.ReadFromJsonAsync<DataEnvelope<PaymentPlanQueryModel>>();
-
-                // With grouping the server fills GroupedData instead of CurrentPageData, and the
-                // grid expects group objects in Data rather than rows.
-                if (args.Request.Groups.Count > 0)
-                {
-                    var groups = GroupDataHelpers.DeserializeGroups<PaymentPlanQueryModel>(items.GroupedData);
-                    args.Data = groups.Cast<object>().ToList();
-                }
-                else
-                {
-                    args.Data = items.CurrentPageData.Cast<object>().ToList();
-                }
-
-                // Total counts items across all pages, e.g. 230 matches at page size 15 give 16
-                // pages. The same number feeds the row count in the card header.
-                args.Total = items.TotalItemCount;
-                gridTotalRows = args.Total;
+                cts = null;
+                return;
             }
 
-            // Clearing cts switches the toolbar from the loading state back to search, export and
-            // refresh.
-            cts = null;
+            try
+            {
+                // Any other status leaves args.Data unset, so the grid keeps its current rows, and
+                // only cts is cleared.
+                if (response.StatusCode == HttpStatusCode.OK)
+                {
+                    DataEnvelope<PaymentPlanQueryModel> items = await response.Content.ReadFromJsonAsync<DataEnvelope<PaymentPlanQueryModel>>();
+
+                    // With grouping the server fills GroupedData instead of CurrentPageData, and the
+                    // grid expects group objects in Data rather than rows.
+                    if (args.Request.Groups.Count > 0)
+                    {
+                        var groups = GroupDataHelpers.DeserializeGroups<PaymentPlanQueryModel>(items.GroupedData);
+                        args.Data = groups.Cast<object>().ToList();
+                    }
+                    else
+                    {
+                        args.Data = items.CurrentPageData.Cast<object>().ToList();
+                    }
+
+                    // Total counts items across all pages, e.g. 230 matches at page size 15 give 16
+                    // pages. The same number feeds the row count in the card header.
+                    args.Total = items.TotalItemCount;
+                    gridTotalRows = args.Total;
+                }
+            }
+            catch (Exception)
+            {
+                // An unreadable body leaves the grid's rows as they were, like any other status.
+            }
+            finally
+            {
+                // Clearing cts switches the toolbar from the loading state back to search, export and
+                // refresh.
+                cts = null;
+            }
         }
 
         CancellationTokenSource cts;
