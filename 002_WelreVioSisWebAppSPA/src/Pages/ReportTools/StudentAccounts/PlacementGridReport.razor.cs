@@ -152,7 +152,15 @@ public partial class PlacementGridReport
         cts = new CancellationTokenSource();
 
         var client = _httpClientFactory.CreateClient("CareerServicesAPI");
-        var response = await client.PostAsJsonAsync($"Reports/Query", args.Request, cts.Token);
+        HttpResponseMessage response;
+        try
+        {
+            response = await client.PostAsJsonAsync($"Reports/Query", args.Request, cts.Token);
+        }
+        catch (OperationCanceledException)
+        {
+            return;
+        }
 
         _lastSearchRequest = args.Request;
 
@@ -297,7 +305,7 @@ public partial class PlacementGridReport
                     {
                         formatProvider.Export(workbook, destinationStream);
                         // The grid reads the replaced stream once this handler returns.
-                        args.Stream = destinationStream;
+                        args.Stream = new MemoryStream(destinationStream.ToArray());
 
                         notifier.ShowSuccess("Export complete");
                     }
