@@ -28,7 +28,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.StudentAccounts.Report9010
 {
     /// <summary>
     /// Form page that queues a batch run of the 9010 report. Input lives in separate fields bound
-    /// to the pickers, and is copied onto _entity only when a valid submit happens.
+    /// to the pickers, and is copied onto _entity whenever it changes and again on submit.
     /// </summary>
     [Layout(typeof(ReportLayout))]
     [Route("/reportingtools/9010/new")]
@@ -44,11 +44,11 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.StudentAccounts.Report9010
         public DateTime startDate { get; set; } = DateTime.Now;
         public DateTime endDate { get; set; } = DateTime.Now;
         /// <summary>
-        /// Both date pickers share these bounds, so a date outside 1990-01-01 to 2025-01-01 cannot
-        /// be chosen through the UI.
+        /// Both date pickers share these bounds, so a date before 1990-01-01 cannot be chosen
+        /// through the UI.
         /// </summary>
         public DateTime Min = new DateTime(1990, 1, 1, 8, 15, 0);
-        public DateTime Max = new DateTime(2025, 1, 1, 19, 30, 45);
+        public DateTime Max = DateTime.MaxValue;
         private List<InstitutionModel> institutions { get; set; } = new List<InstitutionModel>();
         private List<StatusModel> _statusList = new();
 
@@ -60,8 +60,8 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.StudentAccounts.Report9010
         private int selectedInstitutionId { get; set; }
         /// <summary>
         /// The form validates this model, but the pickers bind to the page fields instead.
-        /// Data-annotation checks therefore see the values copied by the previous submit, not what
-        /// is on screen now.
+        /// Each picker change is copied onto this model so data-annotation checks see what is on
+        /// screen now.
         /// </summary>
         private Report9010SelectionCriteriaModel _entity { get; set; } = new();
         /// <summary>
@@ -134,7 +134,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.StudentAccounts.Report9010
                 // ValueExpression lets the edit context name the field, and it refers to the page
                 // property, not to _entity.
                 item.AddComponentParameter(28, "Value", selectedInstitutionId);
-                item.AddComponentParameter(29, "ValueChanged", EventCallback.Factory.Create<int>(this, value => selectedInstitutionId = value));
+                item.AddComponentParameter(29, "ValueChanged", EventCallback.Factory.Create<int>(this, value => { selectedInstitutionId = value; _entity.InstitutionId = value; }));
                 item.AddComponentParameter(30, "ValueExpression", (Expression<Func<int>>)(() => selectedInstitutionId));
                 item.CloseComponent();
             }));
@@ -156,7 +156,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.StudentAccounts.Report9010
                 item.AddComponentParameter(42, "Min", Min);
                 item.AddComponentParameter(43, "Max", Max);
                 item.AddComponentParameter(44, "Value", startDate);
-                item.AddComponentParameter(45, "ValueChanged", EventCallback.Factory.Create<DateTime>(this, value => startDate = value));
+                item.AddComponentParameter(45, "ValueChanged", EventCallback.Factory.Create<DateTime>(this, value => { startDate = value; _entity.StartDate = value; }));
                 item.AddComponentParameter(46, "ValueExpression", (Expression<Func<DateTime>>)(() => startDate));
                 item.CloseComponent();
             }));
@@ -178,7 +178,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.StudentAccounts.Report9010
                 item.AddComponentParameter(58, "Min", Min);
                 item.AddComponentParameter(59, "Max", Max);
                 item.AddComponentParameter(60, "Value", endDate);
-                item.AddComponentParameter(61, "ValueChanged", EventCallback.Factory.Create<DateTime>(this, value => endDate = value));
+                item.AddComponentParameter(61, "ValueChanged", EventCallback.Factory.Create<DateTime>(this, value => { endDate = value; _entity.EndDate = value; }));
                 item.AddComponentParameter(62, "ValueExpression", (Expression<Func<DateTime>>)(() => endDate));
                 item.CloseComponent();
             }));
@@ -202,7 +202,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.StudentAccounts.Report9010
                 // Keeps the dropdown open so several statuses can be picked in one go.
                 item.AddComponentParameter(76, "AutoClose", false);
                 item.AddComponentParameter(77, "Value", _selectedStatuses);
-                item.AddComponentParameter(78, "ValueChanged", EventCallback.Factory.Create<List<int>>(this, value => _selectedStatuses = value));
+                item.AddComponentParameter(78, "ValueChanged", EventCallback.Factory.Create<List<int>>(this, value => { _selectedStatuses = value; _entity.StudentStatuses = value; }));
                 // The null-forgiving operator only satisfies the expression type. The bound list
                 // can still be null at runtime.
                 item.AddComponentParameter(79, "ValueExpression", (Expression<Func<List<int>>>)(() => _selectedStatuses!));
@@ -247,6 +247,10 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.StudentAccounts.Report9010
             institutions = await institutionService.GetListAsync();
             
             selectedInstitutionId = institutionPreference.GetIntValue().GetValueOrDefault();
+            _entity.InstitutionId = selectedInstitutionId;
+            _entity.StartDate = startDate;
+            _entity.EndDate = endDate;
+            _entity.StudentStatuses = _selectedStatuses;
 
             var statusList = await _statusService.GetListAsync();
             // Sorted by Name so the multi-select shows statuses alphabetically, whatever order the
