@@ -84,10 +84,27 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.StudentAccounts
             _entity.StudentIds = studentIds;
 
             using var client = _httpClientFactory.CreateClient("SystemConfigurationAPI");
-            var response = await client.PostAsJsonAsync($"BatchReport/TitleIVCreditBalance", _entity);
+            HttpResponseMessage response;
+            try
+            {
+                response = await client.PostAsJsonAsync($"BatchReport/TitleIVCreditBalance", _entity);
+            }
+            catch (Exception ex)
+            {
+                IsLoaderVisible = false;
+                StateHasChanged();
+                notifier.ShowError(ex.Message);
+                return;
+            }
 
             IsLoaderVisible = false;
             StateHasChanged();
+
+            if (!response.IsSuccessStatusCode)
+            {
+                notifier.ShowError(await response.Content.ReadAsStringAsync());
+                return;
+            }
 
             // Read only after the loader is hidden, so a failing read or a null result still
             // leaves the loader off. result.Data is assumed non-null; an empty list shows no
