@@ -134,12 +134,20 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Students
 			// Posts the same request the grid last sent, with summaryDataOnly=true, so the chart
 			// counts match the current filters, sorting and grouping. Before the first grid read,
 			// _lastSearchRequest is still null.
-			var response = await client.PostAsJsonAsync($"ReportingTools/StudentOrganizations/Query?summaryDataOnly=true", _lastSearchRequest, cts.Token);
+			HttpResponseMessage response;
+			try
+			{
+				response = await client.PostAsJsonAsync($"ReportingTools/StudentOrganizations/Query?summaryDataOnly=true", _lastSearchRequest, cts.Token);
+			}
+			catch (OperationCanceledException)
+			{
+				return;
+			}
 			if (response.IsSuccessStatusCode)
 			{
 				ChartDisplay.ChartDataWrapper data = await response.Content.ReadFromJsonAsync<ChartDisplay.ChartDataWrapper>();
-				// When the reply has no rows, _chartData keeps its previous contents and only the
-				// title changes.
+				// When the reply has no rows, _chartData is left empty.
+				_chartData = new();
 				var modelData = data.CurrentPageData;
 				var chartMember = "";
 				if (modelData.Any())
@@ -369,7 +377,15 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Students
 
 			var client = _httpClientFactory.CreateClient("AcademicsAPI");
 
-			var response = await client.PostAsJsonAsync($"ReportingTools/StudentOrganizations/Query", args.Request, cts.Token);
+			HttpResponseMessage response;
+			try
+			{
+				response = await client.PostAsJsonAsync($"ReportingTools/StudentOrganizations/Query", args.Request, cts.Token);
+			}
+			catch (OperationCanceledException)
+			{
+				return;
+			}
 			// The request is saved even when the response fails, so the charts always use the most
 			// recent request.
 			_lastSearchRequest = args.Request;
@@ -414,7 +430,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Students
 			{
 				foreach (CompositeFilterDescriptor filter in args.Request.Filters)
 				{
-					if (searchValue == ((FilterDescriptor)filter.FilterDescriptors[0]).Value.ToString())
+					if (searchValue == ((FilterDescriptor)filter.FilterDescriptors[0]).Value?.ToString())
 					{
 						// These are added to the search composite, so they should share its
 						// logical operator.
