@@ -118,6 +118,16 @@ namespace WelreVio.Sis.WebApp.SPA.Pages
         /// </summary>
         private const string TileLayoutSettingKey = "ReportPageTileLayout";
 
+        /// <summary>
+        ///     Set once the custom reports have loaded, so their tiles exist in the rendered layout
+        /// </summary>
+        private bool _reportsLoaded { get; set; }
+
+        /// <summary>
+        ///     Set once the saved tile layout has been applied
+        /// </summary>
+        private bool _tileStateRestored { get; set; }
+
         #endregion Properties and Variables
 
         #region Rendering
@@ -935,6 +945,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages
             // excluded even if flagged. The explicit comparisons to false and true also work if
             // the flags are nullable: null is excluded in both cases.
             reportsData = allCustomReports.Where(w => w.IsStandard == false && w.AddToHomePage == true).ToArray();
+            _reportsLoaded = true;
         }
 
         /// <summary>
@@ -964,8 +975,10 @@ namespace WelreVio.Sis.WebApp.SPA.Pages
             // The component reference to the tile layout is captured only during rendering.
             // Restoring therefore has to wait until after the first render, when _tileLayoutRef
             // points at the real component and not the placeholder created by the initializer.
-            if (firstRender)
+            // It also waits until the custom reports have loaded and their tiles were rendered.
+            if (_reportsLoaded && !_tileStateRestored)
             {
+                _tileStateRestored = true;
                 await RestoreSavedTileState();
             }
         }
@@ -1100,6 +1113,11 @@ namespace WelreVio.Sis.WebApp.SPA.Pages
         {
             // The field must be set before BuildSecondaryReportData runs, because that method
             // reads it to pick the key. value is expected to be one of the option codes.
+            if (value == null)
+            {
+                return;
+            }
+
             secondaryChartGroupBy = value;
 
             // The display name comes from the matching option. If no option has this code, the
