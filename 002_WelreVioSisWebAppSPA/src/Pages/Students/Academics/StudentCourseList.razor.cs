@@ -281,6 +281,13 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Academics
             // move by adding the course to the target enrollment and deleting it here.
             if (_studentCourseSelected.TermCourseSectionId.HasValue || !string.IsNullOrEmpty(_studentCourseSelected.Status))
             {
+                if (!_studentCourseSelected.TermCourseSectionId.HasValue)
+                {
+                    notifier.ShowError(_loc["FAILED_TO_REASSIGN_COURSE"]);
+                    isLoading = false;
+                    StateHasChanged();
+                    return;
+                }
                 // Registration under the target enrollment comes first, so a failure leaves the
                 // course untouched on the current enrollment.
                 var response = await _termCourseSectionService.RegisterStudent(_studentCourseSelected.TermCourseSectionId.Value, NewStudentEnrollmentForCourseSelectedId, false, "", false, false, _studentCourseSelected.GradeScaleId);
