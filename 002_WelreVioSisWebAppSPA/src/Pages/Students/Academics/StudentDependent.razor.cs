@@ -4,6 +4,7 @@ using WelreVio.Sis.WebApp.Shared.Models.Academics.International;
 using WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
 using WelreVio.Sis.WebApp.Shared.Services.Academics;
 using WelreVio.Sis.WebApp.Shared.Services.Admissions;
+using WelreVio.Web.Shared.Common;
 using WelreVio.Web.Shared.Framework;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
@@ -394,9 +395,9 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Academics
             builder.AddAttribute(2, "class", "k-label k-form-label");
             if (setupRoute != null)
             {
-                builder.OpenElement(3, "SetupLabel");
-                builder.AddAttribute(4, "Route", setupRoute);
-                builder.CloseElement();
+                builder.OpenComponent<SetupLabel>(3);
+                builder.AddComponentParameter(4, "Route", setupRoute);
+                builder.CloseComponent();
             }
             builder.AddContent(5, text);
             if (required)
