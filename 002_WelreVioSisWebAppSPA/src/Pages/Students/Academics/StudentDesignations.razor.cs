@@ -230,7 +230,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Academics
         private async Task HandleSaveDetail()
         {
             var selectedItem = designationList.FirstOrDefault(w => w.Id == _studentDesignation.DesignationId);
-            if (selectedItem.IsDegreeDesignation)
+            if (selectedItem?.IsDegreeDesignation == true)
             {
                 if (_studentDesignation.DegreeId == null)
                 {
