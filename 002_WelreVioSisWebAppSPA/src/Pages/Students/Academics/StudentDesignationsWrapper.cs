@@ -69,7 +69,7 @@ public class StudentDesignationsWrapper : ComponentBase
                     bodyBuilder.CloseElement();
                 }
                 bodyBuilder.OpenComponent<StudentDesignations>(18);
-                bodyBuilder.AddComponentParameter(19, "AllowEdit", true);
+                bodyBuilder.AddComponentParameter(19, "AllowEdit", !_isReadonly && !(student.StatusTypeId < 30 && student.StatusTypeId > 0));
                 // Passes _id rather than id, so the child gets the number whose student is
                 // currently loaded.
                 bodyBuilder.AddComponentParameter(20, "id", _id);
