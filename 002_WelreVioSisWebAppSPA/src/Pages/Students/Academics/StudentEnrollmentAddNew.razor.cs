@@ -597,6 +597,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Academics
                 if (selectedProgram == null)
                 {
                     newEnrollmentEntity.ProgramId = 0;
+                    newEnrollmentEntity.CampusId = 0;
                 }
             }
             else
@@ -650,6 +651,10 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Academics
                     using var client = _httpClientFactory.CreateClient("AdmissionsAPI");
                     var campuses = await client.GetFromJsonAsync<List<ReferenceItemModel>>($"Programs/{selectedCatalogProgram.ProgramId}/Campuses");
                     _campusesData = campuses.Where(w => w.IsActive).OrderBy(o => o.Name).ToList();
+                    if (!_campusesData.Any(c => c.Id == newEnrollmentEntity.CampusId))
+                    {
+                        newEnrollmentEntity.CampusId = 0;
+                    }
                 }
             }
         }
