@@ -59,7 +59,7 @@ public class StudentAcademicsTests : BunitTestContext
         Api.Respond("/api/AcademicsAPI/Students/5/Details", Student());
         // The enrollment page shows the student's terms, read from the query API.
         const string termsQuery = "Students?$Filter=id eq 5&$Select=Id"
-            + "&$Expand=StudentTerms($Expand=Term($Select=Name,Code,StartDate,EndDate),StudentTermGpas($Select=Id,Gpa,CumulativeGpa;$Expand=GpaType($Select=Name;$Filter=IsOverallGpa eq true)),AcademicStandingStatus($Select=Name))";
+            + "&$Expand=StudentTerms($Expand=Term($Select=Name,Code,StartDate,EndDate),StudentTermGpas($Select=Id,Gpa,CumulativeGpa;$Filter=GpaType/IsOverallGpa eq true;$Expand=GpaType($Select=Name)),AcademicStandingStatus($Select=Name))";
         Api.Respond(new System.Uri(new System.Uri("http://localhost/api/QueryAPI/"), termsQuery).PathAndQuery, new StudentTermODataResponse());
 
         var cut = RenderPage<StudentEnrollment>(p => p.Add(x => x.id, 5));

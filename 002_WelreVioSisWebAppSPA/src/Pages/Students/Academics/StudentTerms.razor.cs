@@ -53,7 +53,7 @@ public partial class StudentTerms
         // so renaming an expanded field breaks its column.
         string query = $"Students?$Filter=id eq {_id}" +                     
                    $"&$Select=Id" +
-                   $"&$Expand=StudentTerms($Expand=Term($Select=Name,Code,StartDate,EndDate),StudentTermGpas($Select=Id,Gpa,CumulativeGpa;$Expand=GpaType($Select=Name;$Filter=IsOverallGpa eq true)),AcademicStandingStatus($Select=Name))";
+                   $"&$Expand=StudentTerms($Expand=Term($Select=Name,Code,StartDate,EndDate),StudentTermGpas($Select=Id,Gpa,CumulativeGpa;$Filter=GpaType/IsOverallGpa eq true;$Expand=GpaType($Select=Name)),AcademicStandingStatus($Select=Name))";
 
         var httpClient = _httpClientFactory.CreateClient("QueryAPI");
 
