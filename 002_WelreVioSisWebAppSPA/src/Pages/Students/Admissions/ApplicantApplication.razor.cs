@@ -168,9 +168,9 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Admissions
         }
 
         /// <summary>
-        /// Every failure during loading is swallowed, so a failed call leaves earlier lists and
-        /// entity values in place; _loading is still cleared in finally so the spinner always goes
-        /// away.
+        /// Any failure during loading is reported through the notifier; a failed call leaves earlier
+        /// lists and entity values in place, and _loading is still cleared in finally so the spinner
+        /// always goes away.
         /// </summary>
         private async Task ReloadEntity()
         {
@@ -268,7 +268,8 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Admissions
                         {
                             Code = leadPrograms.Code,
                             Name = leadPrograms.Name,
-                            Id = leadPrograms.Id
+                            Id = leadPrograms.Id,
+                            ProgramId = leadPrograms.Id
                         });
                         entity.CatalogProgramId = entity.ProgramId;
                     }
@@ -302,7 +303,10 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Admissions
                     _leadSourcesData = LeadSources;
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                notifier?.ShowError(ex.Message);
+            }
             finally
             {
                 _loading = false;
