@@ -623,10 +623,9 @@ public class ApplicantEducation : ComponentBase
         // stops entries from being appended twice when it matches.
         foreach (var item in _applicantInstitutions)
         {
-            // This check compares the list's Id against the institution's TransferInstitutionId. A
-            // row is added only when no existing entry has an Id equal to that
-            // TransferInstitutionId.
-            if (!entity.ApplicantInstitutions.Any(x => x.Id == item.TransferInstitutionId))
+            // This check compares the list's Id against the row's Id. A row is added only when no
+            // existing entry has an Id equal to that Id.
+            if (!entity.ApplicantInstitutions.Any(x => x.Id == item.Id))
             {
                 entity.ApplicantInstitutions.Add(new ApplicantTransferInstitutionModel()
                 {
@@ -638,10 +637,10 @@ public class ApplicantEducation : ComponentBase
 
         foreach (var item in _aplicantTransferCoursesData)
         {
-            // The courses follow the same pattern, matching Id against TransferCourseId. These
+            // The courses follow the same pattern, matching Id against Id. These
             // courses are loaded in RefreshPage but are not shown on this page. They are sent back
             // so the update request carries them.
-            if (!entity.ApplicantCourses.Any(x => x.Id == item.TransferCourseId))
+            if (!entity.ApplicantCourses.Any(x => x.Id == item.Id))
             {
                 entity.ApplicantCourses.Add(new ApplicantTransferCourseModel()
                 {
@@ -708,11 +707,10 @@ public class ApplicantEducation : ComponentBase
     private void SaveHighSchool()
     {
         // A HighSchoolId of 0 means no school was picked, so the name is left as it stands. A
-        // nonzero id that is not in _highSchools makes FirstOrDefault return null, and reading
-        // .Name then throws.
+        // nonzero id that is not in _highSchools also leaves the name as it stands.
         if (_studentHighSchool.HighSchoolId != 0)
         {
-            _studentHighSchool.HighSchoolName = _highSchools.FirstOrDefault(x => x.Id == _studentHighSchool.HighSchoolId).Name;
+            _studentHighSchool.HighSchoolName = _highSchools.FirstOrDefault(x => x.Id == _studentHighSchool.HighSchoolId)?.Name ?? _studentHighSchool.HighSchoolName;
         }
 
         if (!_isEdit)
