@@ -179,9 +179,22 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Admissions
 
         protected override async Task OnInitializedAsync()
         {
-            // Runs once per component instance. A change to StudentId alone does not reload the
-            // notes.
+            // Runs once per component instance. A later change to StudentId is handled in
+            // OnParametersSetAsync.
+            _loadedStudentId = StudentId;
             _panelItems = await RefreshData();
+        }
+
+        private int? _loadedStudentId;
+
+        protected override async Task OnParametersSetAsync()
+        {
+            if (_loadedStudentId != StudentId)
+            {
+                _loadedStudentId = StudentId;
+                _deleteItemVisible = false;
+                _panelItems = await RefreshData();
+            }
         }
 
         private void HandleAddNewClick()
