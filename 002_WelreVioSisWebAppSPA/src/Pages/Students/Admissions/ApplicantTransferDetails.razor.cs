@@ -406,8 +406,8 @@ public class ApplicantTransferDetails : ComponentBase
             // The course box stays disabled when the institution has no courses, so an empty
             // drop-down is never offered.
             isCourseDdlEnabled = _transferCoursesList.Count() > 0;
-            var courseItem = _transferCoursesList.FirstOrDefault(x => x.CourseId == entity.CourseId);
-            _equivalentTransferCourse = courseItem.EquivalentCourseCode + " - " + courseItem.EquivalentCourseName;
+            var courseItem = _transferCoursesList.FirstOrDefault(x => x.Id == entity.TransferCourseId);
+            if (courseItem is not null) _equivalentTransferCourse = courseItem.CourseId is not null ? $"({courseItem.EquivalentCourseCode}) - {courseItem.EquivalentCourseName}" : $"{_loc["THIS_COURSE_HAS_NO_EQUIVALENCY"]}";
         }
     }
 
@@ -425,6 +425,7 @@ public class ApplicantTransferDetails : ComponentBase
         // picked course. They are cleared here so nothing from the former institution survives
         // into the save.
         entity.TransferInstitutionId = transferInstitutionId;
+        entity.TransferCourseId = 0;
         entity.TransferClockHours = 0;
         entity.TransferCreditHours = 0;
         _equivalentTransferCourse = string.Empty;
