@@ -21,6 +21,7 @@ using System.Linq.Expressions;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
+using System.Text.Json;
 using WelreVio.Web.Shared.Common;
 using WelreVio.Sis.WebApp.Shared.Extensions;
 
@@ -386,7 +387,7 @@ public class GraduateExams : ComponentBase
     private void OnClear()
     {
         // Closing the form does not reset _exam. The next Add New replaces it, and the next row
-        // click points it at the clicked row.
+        // click replaces it with a copy of the clicked row.
         _examFormVisible = false;
     }
 
@@ -470,14 +471,15 @@ public class GraduateExams : ComponentBase
 
     private void HandleExamClick(GraduateExamListModel item)
     {
-        // The form binds to the very object the grid displays. Edits typed into the form therefore
-        // show in the list before saving. A successful save reloads the list from the service.
-        _exam = _exams.FirstOrDefault(x => x.Id == item.Id);
+        // The form binds to a copy of the object the grid displays. Edits typed into the form
+        // therefore do not show in the list before saving. A successful save reloads the list from the service.
+        _exam = JsonSerializer.Deserialize<GraduateExamListModel>(JsonSerializer.Serialize(_exams.FirstOrDefault(x => x.Id == item.Id)));
         _examFormVisible = true;
     }
 
     private void RemoveRange(GraduateExamListModel item)
     {
+        if (isReadonly) return;
         _idToDelete = item.Id;
         // This only opens the confirmation dialog. The row leaves the list in RemoveItemFromList,
         // once DeleteItem raises OnSaveEvent.
