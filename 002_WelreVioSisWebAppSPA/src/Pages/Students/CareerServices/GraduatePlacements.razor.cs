@@ -216,6 +216,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.CareerServices
             if (_newEmployerJobId != 0)
             {
                 _placement.EmployerJobId = _newEmployerJobId;
+                _newEmployerJobId = 0;
             }
         }
 
