@@ -30,6 +30,7 @@ public class StudentActivityLogs : ComponentBase
 
     private int _pageSize { get; set; } = 10;
     private bool _pageable { get; set; }
+    private int? _loadedStudentId;
 
     private List<StudentActivityLogDetailModel> _data = new();
     private IEnumerable<StudentActivityLogDetailModel> _selectedRows = Enumerable.Empty<StudentActivityLogDetailModel>();
@@ -173,10 +174,19 @@ public class StudentActivityLogs : ComponentBase
         await RefreshList();
     }
 
+    protected override async Task OnParametersSetAsync()
+    {
+        if (_loadedStudentId != StudentId)
+        {
+            await RefreshList();
+        }
+    }
+
     private async Task RefreshList()
     {
         // The activity log is keyed by the person id, not the student id, so the student must be
         // fetched first to get its PersonId.
+        _loadedStudentId = StudentId;
         var student = await _studentService.GetAsync(StudentId);
 
         // This replaces the whole list on every load. It is used both for the first load and for
