@@ -501,6 +501,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Common
             var client = _httpClientFactory.CreateClient("SystemConfigurationAPI");
 
             var returnValues = await client.GetFromJsonAsync<List<SystemConfiguration.PersonAddressModel>>($"People/{personId}/Addresses");
+            addresses = new EntityAddressesModel();
 
             var inst = returnValues.FirstOrDefault(w => w.AddressTypeId == 1) ?? new SystemConfiguration.PersonAddressModel
             {
