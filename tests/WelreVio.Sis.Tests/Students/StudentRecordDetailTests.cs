@@ -6,6 +6,7 @@ using WelreVio.Sis.WebApp.Shared.Models.Admissions;
 using WelreVio.Sis.WebApp.Shared.Models.Student;
 using WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
 using WelreVio.Sis.WebApp.SPA.Pages.Students.Common;
+using WelreVio.Web.Shared.Framework;
 
 namespace WelreVio.Sis.Tests.Students;
 
@@ -73,5 +74,24 @@ public class StudentRecordDetailTests : StudentRecordPagesTestContext
             Assert.Contains("\"hasConfirmedDisclosureAndConsent\":true", put.Body);
             Assert.Contains("Lord Byron", put.Body);
         });
+    }
+
+    [Fact]
+    public void Student_detail_save_without_a_new_picture_keeps_the_stored_picture()
+    {
+        Api.Respond("/api/SystemConfigurationAPI/IntegrationSections/3", new { id = 3, integrationPreferences = Array.Empty<object>() });
+        Api.AnswersLater = true;
+        var header = Render<StudentHeader>(p => p.Add(x => x.StudentId, 5)).Instance;
+        var notifier = Render<NotificationComponent>().Instance;
+
+        var cut = Render<StudentDetail>(p => p.Add(x => x.id, 5).AddCascadingValue(header).AddCascadingValue(notifier));
+        cut.WaitForAssertion(() => cut.FindAll("button").First(b => b.TextContent.Contains("Edit Student Info")));
+        cut.FindAll("button").First(b => b.TextContent.Contains("Edit Student Info")).Click();
+        cut.WaitForAssertion(() => Assert.Empty(cut.FindAll("button").Where(b => b.TextContent.Contains("Edit Student Info"))));
+        cut.Find("form").Submit();
+
+        cut.WaitForAssertion(() => Assert.Equal("STUDENT_PROFILE_SAVED", notifier.GetNotificationText()));
+        Assert.Single(Sent(HttpMethod.Put), r => r.Path == "/api/SystemConfigurationAPI/People");
+        Assert.Empty(Sent(HttpMethod.Delete));
     }
 }

@@ -193,9 +193,8 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Common
                         }
                     }
                 }
-                // This runs on every successful save with no file, even when the picture was not
-                // changed.
-                if (_file == null)
+                // This runs on a successful save with no file only when the picture was changed.
+                if (_imageChanged && _file == null)
                 {
                     using var client = _httpClientFactory.CreateClient("StudentPortalAPI");
 
