@@ -886,6 +886,8 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Common
 
         private void HandleAddStudentClick()
         {
+            if (_selectedStudentId == 0 || _selectedStudent.Id == 0)
+                return;
             // The duplicate check uses the bound _selectedStudentId, but the new row is built from
             // _selectedStudent, which HandleStudentChange loads asynchronously. Both refer to the
             // same student only once that load has finished.
