@@ -177,6 +177,8 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Common
             // enables Release.
             await _studentService.ReleaseHold(StudentId, _releaseStudentHoldModel);
             await RefreshList();
+            _selectedRows = Enumerable.Empty<StudentHoldListModel>();
+            _releaseEnabled = false;
             // The add pane is hidden as well as the release pane, so the grid is the only pane
             // left visible after a release.
             _showGridPane = true;
