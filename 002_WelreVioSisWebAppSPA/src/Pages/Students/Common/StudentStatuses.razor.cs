@@ -185,10 +185,11 @@ public partial class StudentStatuses
 
     private async Task HandleStatusIdValueChanged(int value)
     {
-        // Clears everything the previously picked status may have set: messages, dates, the hold
-        // and the error flags. Without this, values from the earlier choice would carry over into
-        // the new one.
+        // Clears everything the previously picked status may have set: messages, dates, the reason,
+        // the hold and the error flags. Without this, values from the earlier choice would carry
+        // over into the new one.
         enrollValidationMessages = new List<string>();
+        _postStatusChangeModel.StatusChangeReasonId = default;
         _postStatusChangeModel.LastDateAttended = null;
         _postStatusChangeModel.DateOfDetermination = null;
         _selectedHold = new StudentHoldListModel();
