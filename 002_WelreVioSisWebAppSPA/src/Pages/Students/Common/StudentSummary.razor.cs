@@ -53,6 +53,11 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Common
         /// </summary>
         protected override async Task OnParametersSetAsync()
         {
+            if (id != _routeCheckedId)
+            {
+                _routeCheckedId = id;
+                RedirectIfRouteNotAllowed();
+            }
 
             if (id > 0)
             {
@@ -64,11 +69,18 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Common
             }
         }
         private int _studentId { get; set; }
+        private int _routeCheckedId;
         /// <summary>
         /// Redirects when the user may not open the requested student page, sending them to the
         /// first student route RoutingAuthRef allows instead.
         /// </summary>
         protected override void OnInitialized()
+        {
+            _routeCheckedId = id;
+            RedirectIfRouteNotAllowed();
+        }
+
+        private void RedirectIfRouteNotAllowed()
         {
             // Compares a base-relative path, so allowedFirstUrl must come back in the same form or
             // every visit redirects.
