@@ -23,6 +23,8 @@ public class StudentDocumentDetailsWrapper : ComponentBase
 
     private StudentQueryResponseModel _entity { get; set; } = new StudentQueryResponseModel();
 
+    private int _loadedStudentId;
+
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
         builder.OpenComponent<DocumentDetails>(0);
@@ -39,13 +41,26 @@ public class StudentDocumentDetailsWrapper : ComponentBase
     }
 
     /// <summary>
-    /// This runs only once per component instance. If StudentId or ItemId changes on the same
-    /// instance, the summary is not fetched again.
+    /// This runs only once per component instance. If StudentId changes on the same
+    /// instance, the summary is fetched again in OnParametersSetAsync.
     /// </summary>
     protected override async Task OnInitializedAsync()
     {
+        _loadedStudentId = StudentId;
         using var _client = _httpClientFactory.CreateClient("AcademicsAPI");
         var data = await _client.GetFromJsonAsync<StudentQueryResponseModel>("Students/" + StudentId + "/summary");
         _entity = data;
+    }
+
+    protected override async Task OnParametersSetAsync()
+    {
+        if (StudentId != _loadedStudentId)
+        {
+            _loadedStudentId = StudentId;
+            _entity = new StudentQueryResponseModel();
+            using var _client = _httpClientFactory.CreateClient("AcademicsAPI");
+            var data = await _client.GetFromJsonAsync<StudentQueryResponseModel>("Students/" + StudentId + "/summary");
+            _entity = data;
+        }
     }
 }
