@@ -191,6 +191,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.FinancialAid
             else
             {
                 errorMessages.Add("Error loading Students CFP");
+                shoppingSheet = new StudentShoppingSheetEditModel();
             }
             // The sheet is tied to the applicant's person. This requires the applicant to have a
             // PersonId, because .Value is read directly.
@@ -239,6 +240,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.FinancialAid
                     if (newLeafAcademicCalendarsData == null)
                     {
                         errorMessages.Add(_loc["NEW_LEAF_ACADEMIC_CALENDAR"]);
+                        newLeafAcademicCalendarsData = new List<NewLeafAcademicCalendar>();
                     }
                     shoppingSheetData = await _newLeafService.GetStudentShoppingSheets(StudentId);
                     if (shoppingSheetData == null)
@@ -272,7 +274,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.FinancialAid
                     requiredClass = "div-visible";
                     // Pace and cost options are only fetched when a calendar was saved earlier.
                     // Both calls also need NewLeafEcarId to have a value.
-                    if (shoppingSheet.NewLeafAcademicCalendar.HasValue)
+                    if (shoppingSheet.NewLeafAcademicCalendar.HasValue && shoppingSheet.NewLeafEcarId.HasValue)
                     {
                         callingNewLeafService = true;
                         pacesData = await _newLeafService.GetBudgetPaceManagers(shoppingSheet.NewLeafEcarId.Value, shoppingSheet.NewLeafAcademicCalendar.Value, entity.CampusId.GetValueOrDefault());
