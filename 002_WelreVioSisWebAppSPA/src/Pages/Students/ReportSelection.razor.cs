@@ -108,9 +108,8 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students
         }
         protected override void OnParametersSet()
         {
-            // Only a change of title triggers a rebuild; a new route that keeps the same title but
-            // changes module or report name keeps the old fullReportName.
-            if (_reportTitle != HttpUtility.UrlDecode(ReportTitle))
+            // A change of title, report type, module or report name triggers a rebuild.
+            if (_reportTitle != HttpUtility.UrlDecode(ReportTitle) || fullReportName != $"{ReportType}/{ModuleName}/{ReportName}")
             {
                 _reportTitle = HttpUtility.UrlDecode(ReportTitle);
                 fullReportName = $"{ReportType}/{ModuleName}/{ReportName}";
