@@ -51,4 +51,23 @@ public class PaymentPlanTests : StudentAccountsTestContext
             Assert.Equal([new DateTime(2025, 10, 15), new DateTime(2025, 11, 15), new DateTime(2025, 12, 15)], dates);
         });
     }
+
+    [Fact]
+    public void A_schedule_by_payment_amount_repays_the_total_with_the_instalments_and_a_last_remainder()
+    {
+        var cut = RenderNewPlan(1000m);
+        cut.FindAll("#calculatebylist input")[1].Change(true);
+        cut.Find("#paymentsamount").Change("300");
+
+        cut.FindAll("button").First(b => b.TextContent.Contains("CALCULATE_PAYMENTS")).Click();
+
+        cut.WaitForAssertion(() =>
+        {
+            var plan = JsonDocument.Parse(Assert.Single(Sent(HttpMethod.Post)).Body!).RootElement;
+            var rows = plan.GetProperty("scheduledPayments").EnumerateArray().ToList();
+            Assert.Equal([300d, 300d, 300d, 100d], rows.Select(r => Math.Round(r.GetProperty("paymentAmount").GetDouble(), 2)));
+            Assert.Equal([300d, 300d, 300d], rows.Take(3).Select(r => Math.Round(r.GetProperty("principalAmount").GetDouble(), 2)));
+            Assert.Equal(100d, Math.Round(rows[3].GetProperty("beginningBalance").GetDouble(), 2));
+        });
+    }
 }

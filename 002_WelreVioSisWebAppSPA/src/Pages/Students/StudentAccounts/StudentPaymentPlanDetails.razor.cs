@@ -391,7 +391,8 @@ public partial class StudentPaymentPlanDetails
             amountIfRoundOff = (decimalValue * _entity.PaymentsAmount.GetValueOrDefault());
             numberOfPayments = Convert.ToInt32(wholeNumber);
             // Interest here is a flat percent of each instalment, e.g. 5% of 300 gives a shown
-            // payment of 315. The principal and interest columns still come from PPmt/IPmt below.
+            // payment of 315. The principal column is the instalment and the interest column is
+            // this flat amount.
             var interestAmount = (_entity.InterestRate * _entity.PaymentsAmount.GetValueOrDefault()) / 100;
             paymentAmount = _entity.PaymentsAmount.GetValueOrDefault() + interestAmount; 
 
@@ -410,11 +411,16 @@ public partial class StudentPaymentPlanDetails
         // + 1. That value numbers the remainder row added after the loop.
         for (c = 1; c <= numberOfPayments; c++)
         {
-            // PPmt and IPmt amortize the full TotalAmount over numberOfPayments. Over all rows,
-            // principal sums to the total, and each row's principal plus interest equals the Pmt
-            // amount.
+            // In number-of-payments mode, PPmt and IPmt amortize the full TotalAmount over
+            // numberOfPayments. Over all rows, principal sums to the total, and each row's
+            // principal plus interest equals the Pmt amount.
             double princ = Microsoft.VisualBasic.Financial.PPmt((_entity.InterestRate / 100) / divisor, c, numberOfPayments,- _entity.TotalAmount);
             double intr =  Microsoft.VisualBasic.Financial.IPmt((_entity.InterestRate / 100) / divisor, c,numberOfPayments,- _entity.TotalAmount); 
+            if(_selectedCalculateBy == PaymentsAmountCode)
+            {
+                princ = _entity.PaymentsAmount.GetValueOrDefault();
+                intr = paymentAmount - princ;
+            }
 
             _entity.ScheduledPayments.Add(new PaymentPlanScheduledPaymentModel(){
                 BeginningBalance = total,
