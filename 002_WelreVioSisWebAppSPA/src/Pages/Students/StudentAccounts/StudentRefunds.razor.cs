@@ -111,6 +111,10 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.StudentAccounts
         private void HandleCalculationRowClick(GridRowClickEventArgs args)
         {
             var p = args.Item as StudentRefundCalculationModel;
+            if (p != selectedItem)
+            {
+                selectedMethodItem = null;
+            }
             selectedItem = p;
             SelectMethodItem();
 
