@@ -51,4 +51,26 @@ public class SmsPreferenceTests : SystemConfigurationTestContext
         var phone = JsonSerializer.Deserialize<PhoneDataModel>(field)!;
         Assert.Equal(("admissions", "+15551234567", 7), (phone.AdvisementArea, phone.Phone, phone.DefaultAdvisor));
     }
+
+    [Fact]
+    public void A_new_sms_phone_saved_twice_is_stored_once()
+    {
+        Api.Respond(Api_ + "IntegrationSections/Code/azurecommunicationservices", new IntegrationSectionModel
+        {
+            Id = 15,
+            IntegrationPreferences = [new IntegrationPreferenceModel { Id = 151, Code = "azurecommunicationservices", Name = "Azure", CustomFields = [] }]
+        });
+        Api.Respond("/api/AcademicsAPI/Advisors", new[] { new AdvisorListModel { Id = 7, AdvisementArea = "admissions", Name = "Grace Hopper" } });
+
+        var cut = RenderPage<AzureSmsPreference>(p => p.Add(x => x.InstitutionId, 1));
+        cut.WaitForAssertion(() => Assert.Contains("Grace Hopper", cut.Markup));
+        cut.FindAll("input.k-maskedtextbox")[0].Change("5551234567");
+        cut.Find("select#advisorAdmissions").Change("0");
+        cut.Find("form").Submit();
+        cut.Find("form").Submit();
+
+        var put = Sent(HttpMethod.Put).Last();
+        var fields = JsonNode.Parse(put.Body!)!["preferences"]![0]!["customFields"]!.AsArray();
+        Assert.Single(fields, f => f!["fieldName"]!.GetValue<string>() == "SMSPhone");
+    }
 }

@@ -494,9 +494,9 @@ public class AzureSmsPreference : ComponentBase {
 			});
 		}
 
-		// Only records with FieldId <= 0 are appended. Records loaded from storage are already in
-		// CustomFields, so appending them again would duplicate them.
-		_preferences.FirstOrDefault(x => x.Code == code).CustomFields.AddRange(_smsPhones.Where(x => x.FieldId <= 0).ToList());
+		// Only records with FieldId <= 0 that are not yet in CustomFields are appended. Records loaded
+		// from storage are already in CustomFields, so appending them again would duplicate them.
+		_preferences.FirstOrDefault(x => x.Code == code).CustomFields.AddRange(_smsPhones.Where(x => x.FieldId <= 0 && !_preferences.FirstOrDefault(p => p.Code == code).CustomFields.Contains(x)).ToList());
 		// Saving always marks the first preference enabled.
 		_preferences.FirstOrDefault().IsEnabled = true;
 
