@@ -74,4 +74,17 @@ public class EmailSmtpPreferenceTests : SystemConfigurationTestContext
 
         Assert.Empty(Sent(HttpMethod.Post));
     }
+
+    [Fact]
+    public void Smtp_settings_with_a_username_but_no_authenticate_field_show_the_form()
+    {
+        var section = Section("mail.example.edu");
+        section.IntegrationPreferences[0].CustomFields.RemoveAll(f => f.FieldCode == "authenticate");
+        section.IntegrationPreferences[0].CustomFields.Add(new() { Id = 6, FieldCode = "username", FieldName = "USERNAME", FieldValue = "mailer" });
+        Api.Respond(Api_ + "IntegrationSections/Code/smtp", section);
+
+        var cut = RenderPage<EmailSmtpPreference>(p => p.Add(x => x.InstitutionId, 1));
+
+        cut.WaitForAssertion(() => Assert.Contains("mail.example.edu", cut.Markup));
+    }
 }

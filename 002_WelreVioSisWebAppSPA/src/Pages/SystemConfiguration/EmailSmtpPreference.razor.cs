@@ -237,7 +237,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.SystemConfiguration
 				builder.OpenComponent<FormItem>(12);
 				// Username and password stay in the form but are hidden with CSS while
 				// authentication is off. Their values are kept and still saved.
-				builder.AddAttribute(13, "Class", authenticateField.FieldValue == "true" ? "" : "hidden");
+				builder.AddAttribute(13, "Class", authenticateField?.FieldValue == "true" ? "" : "hidden");
 				builder.AddAttribute(14, "Template", TextFieldTemplate(usernameField));
 				builder.CloseComponent();
 			}
@@ -246,7 +246,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.SystemConfiguration
 			if (passwordField is not null)
 			{
 				builder.OpenComponent<FormItem>(15);
-				builder.AddAttribute(16, "Class", authenticateField.FieldValue == "true" ? "" : "hidden");
+				builder.AddAttribute(16, "Class", authenticateField?.FieldValue == "true" ? "" : "hidden");
 				builder.AddAttribute(17, "Template", TextFieldTemplate(passwordField, true));
 				builder.CloseComponent();
 			}
@@ -421,10 +421,10 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.SystemConfiguration
 			_selectedFields = _preferences.FirstOrDefault(x => x.Code == code).CustomFields.Where(x => x.IsUserDefined == false).ToList();
 			_userDefinedFields = _preferences.FirstOrDefault(x => x.Code == code).CustomFields.Where(x => x.IsUserDefined == true).ToList();
 
-			// The first preference's id decides whether the add button shows and which preference
+			// The matching preference's id decides whether the add button shows and which preference
 			// user-defined fields attach to. A value of 0 hides the button and skips the merge on
 			// save.
-			_configId = _section.IntegrationPreferences.FirstOrDefault().Id;
+			_configId = _section.IntegrationPreferences.FirstOrDefault(x => x.Code == code).Id;
 		}
 
 		private async Task HandlePreferencesFormCommit()
