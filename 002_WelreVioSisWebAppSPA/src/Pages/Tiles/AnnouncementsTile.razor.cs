@@ -28,7 +28,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Tiles
     /// Tile listing the current institution's announcements, reloaded when the institution changes
     /// or a user signs in.
     /// </summary>
-    public class AnnouncementsTile : ComponentBase
+    public class AnnouncementsTile : ComponentBase, IDisposable
     {
         [CascadingParameter] private Task<AuthenticationState> authenticationStateTask { get; set; }
         [Inject] private AuthenticationStateProvider _authenticationStateProvider { get; set; }
@@ -125,7 +125,23 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Tiles
         /// </summary>
         private async void OnInstitutionChanged()
         {
-            await GetAnnouncements();
+            try
+            {
+                await GetAnnouncements();
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
+        }
+
+        public void Dispose()
+        {
+            _authenticationStateProvider.AuthenticationStateChanged -= OnAuthenticationStateChanged;
+            if (notifier != null)
+            {
+                notifier.InstitutionChanged -= OnInstitutionChanged;
+            }
         }
 
         private async Task GetAnnouncements() 
