@@ -19,7 +19,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Tiles
     /// Tile showing the signed-in user's name and default institution, campus, term and language.
     /// It reloads on institution change or sign-in.
     /// </summary>
-    public class ProfileTile : ComponentBase
+    public class ProfileTile : ComponentBase, IDisposable
     {
         [CascadingParameter] private Task<AuthenticationState> authenticationStateTask { get; set; }
         [Inject] private AuthenticationStateProvider _authenticationStateProvider { get; set; }
@@ -113,7 +113,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Tiles
 
             await GetProfileAndPreferences();
 
-            // Subscribed after the first load; these handlers are never removed in the code shown.
+            // Subscribed after the first load; these handlers are removed in Dispose.
             notifier.InstitutionChanged += OnInstitutionChanged;
         }
         private async void OnInstitutionChanged()
@@ -139,23 +139,38 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Tiles
         }
 
         /// <summary>
-        /// This handler has no try, so a failing service call here is lost with the async void
-        /// method rather than logged.
+        /// A failing service call here is caught and logged, as in GetProfileAndPreferences.
         /// </summary>
         private async void OnAuthenticationStateChanged(Task<AuthenticationState> task)
         {
-            if (task.IsCompletedSuccessfully)
+            try
             {
-                // The task has already completed successfully here, so the await does not wait.
-                var state = await task;
-                if (state?.User?.Identity is not null && state.User.Identity.IsAuthenticated)
+                if (task.IsCompletedSuccessfully)
                 {
-                    // Get profile model
-                    _userProfile = await _userProfileService.GetProfileAsync();
-                    _userPreference = await _userProfileService.GetPreferencesAsync();
+                    // The task has already completed successfully here, so the await does not wait.
+                    var state = await task;
+                    if (state?.User?.Identity is not null && state.User.Identity.IsAuthenticated)
+                    {
+                        // Get profile model
+                        _userProfile = await _userProfileService.GetProfileAsync();
+                        _userPreference = await _userProfileService.GetPreferencesAsync();
 
-                    StateHasChanged();
-                } 
+                        StateHasChanged();
+                    } 
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
+        }
+
+        public void Dispose()
+        {
+            _authenticationStateProvider.AuthenticationStateChanged -= OnAuthenticationStateChanged;
+            if (notifier != null)
+            {
+                notifier.InstitutionChanged -= OnInstitutionChanged;
             }
         }
     }
