@@ -291,7 +291,14 @@ namespace WelreVio.Sis.WebApp.SPA.Pages
                                 template.AddComponentParameter(183, "ValueField", "Id");
                                 template.AddComponentParameter(184, "TextField", "Name");
                                 template.AddComponentParameter(185, "Value", _userPreference.DefaultInstitutionId);
-                                template.AddComponentParameter(186, "ValueChanged", EventCallback.Factory.Create<int?>(this, value => _userPreference.DefaultInstitutionId = value));
+                                template.AddComponentParameter(186, "ValueChanged", EventCallback.Factory.Create<int?>(this, value =>
+                                {
+                                    if (value != _userPreference.DefaultInstitutionId)
+                                    {
+                                        _userPreference.DefaultCampusId = null;
+                                    }
+                                    _userPreference.DefaultInstitutionId = value;
+                                }));
                                 template.AddComponentParameter(187, "ValueExpression", (Expression<Func<int?>>)(() => _userPreference.DefaultInstitutionId));
                                 template.CloseComponent();
                                 template.OpenComponent<TelerikValidationMessage<int?>>(189);
@@ -310,9 +317,8 @@ namespace WelreVio.Sis.WebApp.SPA.Pages
                                 template.AddComponentParameter(203, "Id", "campusId");
                                 // The campus list is filtered again on every render to the
                                 // currently chosen institution. Changing the institution narrows
-                                // the choices straight away, but DefaultCampusId is not cleared. A
-                                // campus from another institution can stay selected without
-                                // appearing in the list.
+                                // the choices straight away, and DefaultCampusId is cleared, so a
+                                // campus from another institution does not stay selected.
                                 template.AddComponentParameter(204, "Data", _fullCampusList.Where(w => w.InstitutionId == _userPreference.DefaultInstitutionId).ToList());
                                 template.AddComponentParameter(205, "ValueField", "Id");
                                 template.AddComponentParameter(206, "TextField", "Name");
