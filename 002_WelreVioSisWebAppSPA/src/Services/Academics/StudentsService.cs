@@ -328,9 +328,9 @@ namespace WelreVio.Sis.WebApp.SPA.Services.Academics
 
         public async Task<HttpResponseMessage> UpdateAsync(StudentDetailModel model)
         {
-            // The route is only the model id, relative to the client's base address. It does not
-            // include the Students prefix used everywhere else.
-            var response = await _httpClient.PostAsJsonAsync($"{model.Id}", model);
+            // The route is the Students prefix followed by the model id, relative to the client's
+            // base address.
+            var response = await _httpClient.PostAsJsonAsync($"{StudentsControllerName}/{model.Id}", model);
 
             return response;
         }
