@@ -26,11 +26,11 @@ namespace WelreVio.Sis.WebApp.SPA.Services.Academics
 
         /// <summary>
         /// Dates are sent in round-trip "O" format, e.g. 2024-01-15T00:00:00.0000000. The + of a
-        /// UTC offset is not URL-escaped here.
+        /// UTC offset is URL-escaped here.
         /// </summary>
         public async Task<List<TermEditModel>> GetChildrenAsync(int id, DateTime lowDate, DateTime highDate)
         {
-            return (await HttpClient.GetFromJsonAsync<TermEditModel[]>($"Terms/{id}/children?lowDate={lowDate.ToString("O")}&highDate={highDate.ToString("O")}"))!.ToList();
+            return (await HttpClient.GetFromJsonAsync<TermEditModel[]>($"Terms/{id}/children?lowDate={Uri.EscapeDataString(lowDate.ToString("O"))}&highDate={Uri.EscapeDataString(highDate.ToString("O"))}"))!.ToList();
         }
 
         /// <summary>
