@@ -22,13 +22,13 @@ public class DevAuthorizationPolicyProvider : IAuthorizationPolicyProvider
 
     public async Task<AuthorizationPolicy> GetFallbackPolicyAsync()
     {
-        // This policy has no requirements.
-        return await Task.FromResult(new AuthorizationPolicy(new List<IAuthorizationRequirement>(), new List<string>()));
+        // No fallback policy is used.
+        return await Task.FromResult<AuthorizationPolicy>(null!);
     }
 
     public async Task<AuthorizationPolicy> GetPolicyAsync(string policyName)
     {
-        // Every policy name resolves to the same policy with no requirements.
-        return await Task.FromResult(new AuthorizationPolicy(new List<IAuthorizationRequirement>(), new List<string>()));
+        // Every policy name resolves to the same policy, whose only requirement always succeeds.
+        return await Task.FromResult(new AuthorizationPolicy(new List<IAuthorizationRequirement>() { new AssertionRequirement(_ => true) }, new List<string>()));
     }
 }
