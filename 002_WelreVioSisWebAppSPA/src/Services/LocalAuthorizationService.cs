@@ -12,11 +12,17 @@ public class LocalAuthorizationService : IAuthorizationService
 
         foreach (var requirement in requirements)
         {
-            // Only the anonymous-deny requirement is actually evaluated; every other requirement,
-            // including claim requirements, is marked as succeeded.
+            // Anonymous-deny and claim requirements are evaluated; every other requirement
+            // is marked as succeeded.
             if (requirement is DenyAnonymousAuthorizationRequirement && !user.Identity!.IsAuthenticated)
             {
                 // Fail() makes HasSucceeded false even if other requirements succeed.
+                context.Fail();
+            }
+            else if (requirement is ClaimsAuthorizationRequirement claimRequirement
+                && !user.Claims.Any(c => string.Equals(c.Type, claimRequirement.ClaimType, StringComparison.OrdinalIgnoreCase)
+                    && (claimRequirement.AllowedValues == null || !claimRequirement.AllowedValues.Any() || claimRequirement.AllowedValues.Contains(c.Value))))
+            {
                 context.Fail();
             }
             else
@@ -30,9 +36,9 @@ public class LocalAuthorizationService : IAuthorizationService
 
     public Task<AuthorizationResult> AuthorizeAsync(ClaimsPrincipal user, object? resource, string policyName)
     {
-        // This builds the same claim-per-name policy as LocalAuthorizationPolicyProvider, but it
-        // still passes because claim requirements are not checked.
-        var policy = new AuthorizationPolicyBuilder().RequireClaim(policyName).Build();
+        // This builds the same claim-per-name policy as LocalAuthorizationPolicyProvider, and it
+        // also requires an authenticated user.
+        var policy = new AuthorizationPolicyBuilder().RequireAuthenticatedUser().RequireClaim(policyName).Build();
         return AuthorizeAsync(user, resource, policy.Requirements);
     }
 }
