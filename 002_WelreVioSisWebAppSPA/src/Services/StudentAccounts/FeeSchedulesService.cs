@@ -49,8 +49,9 @@ public class FeeSchedulesService : IFeeSchedulesService
 
     public async Task<List<FeeScheduleListModel>?> GetListAsync(bool activeOnly, int? id = null)
     {
-        // Only activeOnly reaches the query string; the id argument is never sent.
-        return [.. await _httpClient.GetFromJsonAsync<IEnumerable<FeeScheduleListModel>>($"FeeSchedules?activeOnly={activeOnly}")];
+        // An id that is null, zero or negative adds no filter.
+        string q = id == null || id <= 0 ? string.Empty : $"&id={id}";
+        return [.. await _httpClient.GetFromJsonAsync<IEnumerable<FeeScheduleListModel>>($"FeeSchedules?activeOnly={activeOnly}{q}")];
 
     }
 
