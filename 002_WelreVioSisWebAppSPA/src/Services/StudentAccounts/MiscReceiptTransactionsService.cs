@@ -47,8 +47,8 @@ namespace WelreVio.Sis.WebApp.SPA.Services.StudentAccounts
 
         public async Task<IEnumerable<MiscReceiptTransactionEditModel>?> GetUndepositedTransactionsAsync(int bankAccountId, DateTimeOffset lowDate, DateTimeOffset highDate)
         {
-            // The dates are interpolated with their default string form and are not URL-encoded.
-            return await _httpClient.GetFromJsonAsync<IEnumerable<MiscReceiptTransactionEditModel>>($"{ControllerName}/{bankAccountId}/UndepositedTransactions?lowDate={lowDate}&highDate={highDate}");
+            // The dates are sent in round-trip form and are URL-encoded.
+            return await _httpClient.GetFromJsonAsync<IEnumerable<MiscReceiptTransactionEditModel>>($"{ControllerName}/{bankAccountId}/UndepositedTransactions?lowDate={Uri.EscapeDataString(lowDate.ToString("o"))}&highDate={Uri.EscapeDataString(highDate.ToString("o"))}");
         }
 
         public async Task<HttpResponseMessage> GenerateReportAsync(List<MiscReceiptTransactionListModel> records)
