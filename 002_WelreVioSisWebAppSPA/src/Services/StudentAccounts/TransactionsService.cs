@@ -2,6 +2,7 @@ using WelreVio.Sis.WebApp.Shared.Models.StudentAccounts;
 using WelreVio.Sis.WebApp.Shared.Services;
 using WelreVio.Sis.WebApp.Shared.Services.StudentAccounts;
 using System.Text.Json;
+using System.Globalization;
 
 namespace WelreVio.Sis.WebApp.SPA.Services.StudentAccounts;
 
@@ -22,9 +23,9 @@ public class TransactionsService : ITransactionsService
 
     public async Task<IEnumerable<AccountLedgerTransactionModel>> GetUndepositedTransactionsAsync(int bankAccountId, DateTimeOffset lowDate, DateTimeOffset highDate)
     {
-        // DateTimeOffset is formatted with the current culture's ToString and is not URL-escaped,
-        // so '+' and spaces in the offset reach the query string as they are.
-        return await _httpClient.GetFromJsonAsync<IEnumerable<AccountLedgerTransactionModel>>($"{TransactionsControllerName}/BankAccount/{bankAccountId}/UndepositedTransactions?lowDate={lowDate}&highDate={highDate}");
+        // DateTimeOffset is formatted as invariant round-trip text and URL-escaped,
+        // so '+' in the offset reaches the query string intact.
+        return await _httpClient.GetFromJsonAsync<IEnumerable<AccountLedgerTransactionModel>>($"{TransactionsControllerName}/BankAccount/{bankAccountId}/UndepositedTransactions?lowDate={Uri.EscapeDataString(lowDate.ToString("o", CultureInfo.InvariantCulture))}&highDate={Uri.EscapeDataString(highDate.ToString("o", CultureInfo.InvariantCulture))}");
     }
 
     public Task<IEnumerable<StudentPaymentMethodModel>> GetStudentPaymentMethods(int studentId, int paymentProviderId)
