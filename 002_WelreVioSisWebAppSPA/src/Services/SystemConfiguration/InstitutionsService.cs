@@ -119,6 +119,7 @@ public partial class InstitutionsService(IHttpClientFactory httpClientFactory) :
     {
         // Only bodies with format "H" are HTML-encoded before sending; other formats go out as
         // entered.
+        var originalBody = item.Body;
         if (item.BodyFormat == "H")
         {
             item.Body = HttpUtility.HtmlEncode(item.Body);
@@ -128,7 +129,14 @@ public partial class InstitutionsService(IHttpClientFactory httpClientFactory) :
         // StatusList are overwritten.
         item.StatusList = new JsonDataValues { Data = item.SelectedStatuses.ToArray() }.ToString();
 
-        return await HttpClient.PostAsJsonAsync("Institutions/StudentPortalContentElements", item);
+        try
+        {
+            return await HttpClient.PostAsJsonAsync("Institutions/StudentPortalContentElements", item);
+        }
+        finally
+        {
+            item.Body = originalBody;
+        }
     }
 
     /// <summary>
@@ -139,8 +147,9 @@ public partial class InstitutionsService(IHttpClientFactory httpClientFactory) :
     public async Task<HttpResponseMessage> UpdateStudentPortalContactElementAsync(
         StudentPortalContentElementEditModel item)
     {
-        // Same encoding rule as on add, applied to the item in place, so calling this twice on one
-        // item encodes the body twice.
+        // Same encoding rule as on add; the body is encoded only for the request and restored
+        // afterwards.
+        var originalBody = item.Body;
         if (item.BodyFormat == "H")
         {
             item.Body = HttpUtility.HtmlEncode(item.Body);
@@ -148,7 +157,14 @@ public partial class InstitutionsService(IHttpClientFactory httpClientFactory) :
 
         item.StatusList = new JsonDataValues { Data = item.SelectedStatuses.ToArray() }.ToString();
 
-        return await HttpClient.PutAsJsonAsync("Institutions/StudentPortalContentElements", item);
+        try
+        {
+            return await HttpClient.PutAsJsonAsync("Institutions/StudentPortalContentElements", item);
+        }
+        finally
+        {
+            item.Body = originalBody;
+        }
     }
 
     /// <summary>
