@@ -17,9 +17,9 @@ namespace WelreVio.Sis.WebApp.SPA.Services.SystemConfiguration
 
         public async Task<WorkflowModel> AddWorkflowAsync(WorkflowModel workflowModel)
         {
-            // The response status is not checked, so an error body is deserialized like a success
-            // body.
+            // A non-success response status throws before the body is read.
             var theResult = await HttpClient.PostAsJsonAsync("Workflows", workflowModel);
+            theResult.EnsureSuccessStatusCode();
             // This blocks on .Result instead of awaiting, the only read in this file that does.
             var data = theResult.Content.ReadAsStringAsync().Result;
             // Case-insensitive matching lets camelCase JSON from the API bind to the PascalCase
