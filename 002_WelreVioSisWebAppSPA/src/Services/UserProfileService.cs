@@ -95,7 +95,7 @@ class UserProfileService(
 		// A child action matches when its display name, with spaces turned into underscores and
 		// upper-cased, equals "PARENT_=>_CHILD". For example, "Reports => Grades" becomes
 		// "REPORTS_=>_GRADES" and matches parent "Reports" with child "Grades".
-		return _applicationActions.Any(w => w.DisplayName.Replace(" ", "_").ToUpper() == parentMenuItem.Text.ToUpper() + "_=>_" + childMenuItem.Text.ToUpper());
+		return _applicationActions.Any(w => w.DisplayName.Replace(" ", "_").ToUpper() == parentMenuItem.Text.Replace(" ", "_").ToUpper() + "_=>_" + childMenuItem.Text.Replace(" ", "_").ToUpper());
 	}
 
 	public async Task<bool> GetPreferenceSwitchAsync(string name)
