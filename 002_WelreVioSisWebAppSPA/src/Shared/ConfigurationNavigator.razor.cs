@@ -335,8 +335,8 @@ namespace WelreVio.Sis.WebApp.SPA.Shared
                             SupportsSubArea = item.SupportsSubArea
                         });
 
-                        // Child rows reuse the parent's ListTypeParameters, unlike the
-                        // organization children below, which use their own.
+                        // Child rows use their own ListTypeParameters, like the
+                        // organization children below.
                         foreach (var childItem in item.Children)
                         {
                             configItems.Add(new ConfigMenuItem
@@ -346,7 +346,7 @@ namespace WelreVio.Sis.WebApp.SPA.Shared
                                 ItemName = childItem.Text,
                                 ListType = childItem.ListType,
                                 DetailType = childItem.DetailType,
-                                ListTypeParameters = item.ListTypeParameters!,
+                                ListTypeParameters = childItem.ListTypeParameters!,
                                 SupportsSubArea = childItem.SupportsSubArea
                             });
                         }
