@@ -262,6 +262,8 @@ public class MainLayout : LayoutComponentBase, IAsyncDisposable
     {
         // Get a notification of any incoming messages from students
         var profile = await _userProfileService.GetProfileAsync();
+        if (profile == null)
+            return;
         var requests = await _personService.GetIncomingWebRequestsAsync(profile.Id);
 
         if (requests.Any())
