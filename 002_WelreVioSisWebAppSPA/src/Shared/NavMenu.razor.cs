@@ -193,8 +193,9 @@ namespace WelreVio.Sis.WebApp.SPA.Shared
                 {
                     //load the menu
                     var items = await menuService.GetAuthorizedMenuItems(MenuType.Side);
-                    // Items are appended to NavMenuData without clearing it, so every call adds
-                    // another full copy of the authorized items.
+                    // NavMenuData is cleared first, so every call replaces the menu with the
+                    // current authorized items.
+                    NavMenuData.Clear();
                     foreach (var item in items)
                     {
                         Console.WriteLine(item.Text);
