@@ -394,8 +394,12 @@ public class ApplicantEducation : ComponentBase
     {
         // Merges the grid rows into the entity before saving. Only institutions whose
         // TransferInstitutionId is not already on the entity are added, so saving twice does not
-        // duplicate them. Rows removed from the grid are not taken off
+        // duplicate them. Rows removed from the grid are also taken off
         // entity.ApplicantInstitutions here.
+        foreach (var stale in entity.ApplicantInstitutions.Where(x => !_applicantInstitutions.Any(i => i.TransferInstitutionId == x.TransferInstitutionId)).ToList())
+        {
+            entity.ApplicantInstitutions.Remove(stale);
+        }
         foreach (var item in _applicantInstitutions)
         {
             if (!entity.ApplicantInstitutions.Any(x => x.TransferInstitutionId == item.TransferInstitutionId))

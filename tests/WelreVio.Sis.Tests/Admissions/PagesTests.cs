@@ -61,4 +61,27 @@ public class PagesTests : AdmissionsTestContext
 
         cut.WaitForAssertion(() => Assert.Contains("Ada Lovelace", cut.Markup));
     }
+
+    [Fact]
+    public void An_institution_removed_from_the_education_grid_is_not_sent_again_on_the_next_save()
+    {
+        Api.Respond("/api/AdmissionsAPI/Applicants/7", new { id = 7, firstName = "Ada", lastName = "Lovelace", collegeLevelId = 2 });
+        Api.Respond("/api/AdmissionsAPI/Applicants/7/Institutions", new[]
+        {
+            new { id = 1, transferInstitutionId = 11, name = "North College" },
+            new { id = 2, transferInstitutionId = 12, name = "South College" }
+        });
+        var cut = RenderPage<ApplicantEducation>(p => p.Add(x => x.id, 7));
+
+        cut.WaitForAssertion(() => Assert.Contains("North College", cut.Markup));
+        cut.Find("form").Submit();
+        cut.FindAll("i.fa-trash")[0].ParentElement!.Click();
+        cut.Find("form").Submit();
+
+        var puts = Sent(HttpMethod.Put);
+        Assert.Equal(2, puts.Count);
+        Assert.Contains("\"transferInstitutionId\":11", puts[0].Body);
+        Assert.DoesNotContain("\"transferInstitutionId\":11", puts[1].Body);
+        Assert.Contains("\"transferInstitutionId\":12", puts[1].Body);
+    }
 }
