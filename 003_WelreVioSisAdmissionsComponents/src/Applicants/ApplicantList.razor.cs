@@ -333,7 +333,11 @@ namespace WelreVio.Sis.Admissions.Components.Applicants
                     foreach (var filter in args.Request.Filters)
                     {
                         var compFilter = filter as CompositeFilterDescriptor;
-                        string? descriptorText = (compFilter.FilterDescriptors[0] as FilterDescriptor).Value.ToString();
+                        if (compFilter == null || !compFilter.FilterDescriptors.Any())
+                        {
+                            continue;
+                        }
+                        string? descriptorText = (compFilter.FilterDescriptors[0] as FilterDescriptor)?.Value?.ToString();
                         if (searchText == descriptorText)
                         {
                             compFilter.FilterDescriptors.Add(new FilterDescriptor()
@@ -593,6 +597,11 @@ namespace WelreVio.Sis.Admissions.Components.Applicants
                             await _studentGroupService.UpdateSharedRolesToGroupAsync(groupId, studentGroupSharedRolesModel);
                         }
                     }
+                }
+                if (groupId == 0)
+                {
+                    this.notifier.ShowWarning(_loc["ADD_STUDENT_GROUP_FAILED"]);
+                    return;
                 }
                 // Members are taken from the current selection, not from the saved query.
                 StudentGroupMembersModel studentGroupMembersModel = new StudentGroupMembersModel()
