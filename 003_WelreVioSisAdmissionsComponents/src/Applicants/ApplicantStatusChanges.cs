@@ -136,7 +136,8 @@ namespace WelreVio.Sis.Admissions.Components.Applicants
             {
                 newStatusChange.StatusId = item.Id;
                 // Reasons depend on the chosen status, so the list is reloaded on every status
-                // pick; the reason already chosen is not cleared.
+                // pick and the reason already chosen is cleared.
+                newStatusChange.StatusChangeReasonId = 0;
                 reasonList = await _httpClientFactory.CreateClient("AdmissionsAPI").GetFromJsonAsync<List<ApplicantStatusChangeReasonModel>>($"ApplicantStatusChangeReasons/Status/{item.Id}");
             }
         }
