@@ -517,11 +517,11 @@ namespace WelreVio.Sis.Admissions.Components.Applicants
 
             if (response.StatusCode == System.Net.HttpStatusCode.OK)
             {
-                int newId = 0;
+                int newId = id;
                 notifier.ShowSuccess(_loc["STUDENT_SAVED"]);
 
-                // Only an add returns the new StudentId. For an update, newId keeps its initial
-                // value of 0.
+                // Only an add returns the new StudentId. For an update, newId keeps the edited
+                // applicant's id.
                 if (id == 0)
                 {
                     var result = await response.Content.ReadFromJsonAsync<AddApplicantResponse>();
