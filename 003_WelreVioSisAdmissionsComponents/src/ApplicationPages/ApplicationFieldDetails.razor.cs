@@ -226,9 +226,9 @@ public class ApplicationFieldDetails : ComponentBase
         }
         else if (fieldId == 0)
         {
-            // The new field takes the lowest unused sequence taken from the Fields parameter, not
-            // from the _fieldsList loaded above.
-            _entity.PropertySequence = GetNextSequenceNumber(Fields);
+            // The new field takes the lowest unused sequence taken from the Fields parameter, or
+            // from the _fieldsList loaded above when no parent supplies it.
+            _entity.PropertySequence = GetNextSequenceNumber(Fields ?? _fieldsList);
         }
     }
 
