@@ -356,7 +356,7 @@ public class ApplicationPageDetails : ComponentBase
 
         // Definitions must load before RefreshData, because EnabledForAdmissions is derived from
         // this list.
-        _customFieldDefList = await _customFieldDefinitionService.GetListAsync("Admissions", instid);
+        _customFieldDefList = await _customFieldDefinitionService.GetListAsync("Admissions", instid != 0 ? instid : InstitutionId);
         // Definitions of validation type "L" keep their choices one per line in ValidationText.
         // Each line becomes one option; for "A\nB" the result is two options named A and B.
         foreach (var z in _customFieldDefList.Where(w => w.ValidationType == "L"))
