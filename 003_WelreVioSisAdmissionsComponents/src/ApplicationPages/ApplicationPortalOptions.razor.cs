@@ -39,6 +39,7 @@ public partial class ApplicationPortalOptions : ComponentBase
     private string _fileLabel { get; set; }
     private string _applicantPortalLogoSource { get; set; } = string.Empty;
     private bool _imageChanged { get; set; } = false;
+    private bool _loadFailed { get; set; } = false;
 
     protected override async Task OnParametersSetAsync()
     {
@@ -55,9 +56,11 @@ public partial class ApplicationPortalOptions : ComponentBase
             var statusData = await _statusService.GetListAsync(true);
             // Only statuses of type 15 or 20 are offered as a default status.
             _statusLists = statusData.Where(x => x.StatusTypeId == 15 || x.StatusTypeId == 20).ToList();
+            _loadFailed = false;
         }
         catch
         {
+            _loadFailed = true;
         }
 
         // Falls back to the bundled logo when the institution has no logo URL, including when
@@ -106,6 +109,12 @@ public partial class ApplicationPortalOptions : ComponentBase
             return;
         }
 
+        if (_loadFailed)
+        {
+            notifier.Show(_loc["SAVE_FAILED"], "error");
+            return;
+        }
+
         using var httpClient = _httpClientFactory.CreateClient("SystemConfigurationAPI");
 
         var response = await httpClient.PostAsJsonAsync($"Institutions/ApplicantPortalOptions", _entity);
@@ -113,6 +122,10 @@ public partial class ApplicationPortalOptions : ComponentBase
         if (response.IsSuccessStatusCode)
         {
             notifier.Show(_loc["APPLICANT_PORTAL_SETTINGS_SAVED"], "success");
+        }
+        else
+        {
+            notifier.Show(_loc["SAVE_FAILED"], "error");
         }
 
         // The logo upload runs even when saving the settings failed, and reuses the same client.
