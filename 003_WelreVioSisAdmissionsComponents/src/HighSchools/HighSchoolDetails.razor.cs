@@ -90,8 +90,15 @@ namespace WelreVio.Sis.Admissions.Components.HighSchools
            if (value != null)
             {
                 // Assigned before the lookup so the state list filter and the enabled state use
-                // the new country. The stored StateId and CountyId are left as they were.
-                _entity.CountryId = Convert.ToInt32(value);
+                // the new country. A different country clears the stored StateId, CountyId and counties.
+                var newCountryId = Convert.ToInt32(value);
+                if (_entity.CountryId != newCountryId)
+                {
+                    _entity.StateId = null;
+                    _entity.CountyId = null;
+                    _countyList = [];
+                }
+                _entity.CountryId = newCountryId;
 
                 // Trigger the state list loading
                 var result = await _countriesService.GetStatesListAsync((int)_entity.CountryId);
