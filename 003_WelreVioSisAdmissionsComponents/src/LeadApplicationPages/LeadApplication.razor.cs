@@ -93,6 +93,8 @@ namespace WelreVio.Sis.Admissions.Components.LeadApplicationPages
 
         private bool IsLoading { get; set; } = true;
 
+        private bool _loadFailed;
+
         private string ApplicantPortalUrl
         {
             get
@@ -507,16 +509,19 @@ namespace WelreVio.Sis.Admissions.Components.LeadApplicationPages
 
         private async Task RefreshData()
         {
+            _loadFailed = false;
             try
             {
-                // If either call throws, the entity resets to an empty model, so the page falls
-                // back to create mode. _institution keeps whatever value it had before.
+                // If either call throws, the entity resets to an empty model and saving is blocked
+                // until a later load succeeds. _institution keeps whatever value it had before.
                 _entity = await _leadApplicationService.GetApplicationByInstitutionIdAsync(InstitutionId);
                 _institution = await _institutionService.GetAsync(InstitutionId);
             }
             catch (Exception ex)
             {
                 _entity = new LeadApplicationEditModel();
+                _loadFailed = true;
+                notifier.ShowError("Load failed.", ex.Message);
             }
 
             // An Id of 0 means no application exists for the institution yet. The pages grid stays
@@ -550,6 +555,12 @@ namespace WelreVio.Sis.Admissions.Components.LeadApplicationPages
 
         private async Task SaveItem()
         {
+            if (_loadFailed)
+            {
+                notifier.ShowError("Save failed.", "The application definition could not be loaded. Refresh and try again.");
+                return;
+            }
+
             HttpResponseMessage response;
             if (_entity.Id > 0)
             {
