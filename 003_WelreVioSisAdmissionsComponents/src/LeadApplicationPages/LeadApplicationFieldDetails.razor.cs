@@ -72,9 +72,9 @@ namespace WelreVio.Sis.Admissions.Components.LeadApplicationPages
             }
             else if (fieldId == 0)
             {
-                // A new field takes the first free slot among the fields the parent passed in, not
-                // among the _fieldsList loaded from the service.
-                _entity.PropertySequence = GetNextSequenceNumber(Fields);
+                // A new field takes the first free slot among the fields the parent passed in, or
+                // among the _fieldsList loaded from the service when no parent supplies them.
+                _entity.PropertySequence = GetNextSequenceNumber(Fields ?? _fieldsList);
               
             }
         }
