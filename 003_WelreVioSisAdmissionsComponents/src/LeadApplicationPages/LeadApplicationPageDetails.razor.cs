@@ -127,10 +127,10 @@ public class LeadApplicationPageDetails : ComponentBase
             _entity.PageSequence = GetNextSequenceNumber(Pages);
         }
 
-        // Custom field definitions are loaded for the instid parameter, not for InstitutionId from
-        // the session. RefreshData needs this list to be loaded first, so this step has to come
-        // before it.
-        _customFieldDefList = await _customFieldDefinitionService.GetListAsync("Admissions", instid);
+        // Custom field definitions are loaded for the instid parameter, or for InstitutionId from
+        // the session when instid is not supplied. RefreshData needs this list to be loaded first,
+        // so this step has to come before it.
+        _customFieldDefList = await _customFieldDefinitionService.GetListAsync("Admissions", instid > 0 ? instid : InstitutionId);
         // For list-type definitions ("L"), each line of ValidationText becomes one select option.
         // For example, "Yes\nNo" gives the options Yes and No. An empty line still becomes an
         // option with an empty name.
