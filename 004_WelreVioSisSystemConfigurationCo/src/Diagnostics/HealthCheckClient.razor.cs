@@ -67,7 +67,7 @@ public class HealthCheckClient : ComponentBase
     /// <summary>
     /// HealthCheck Results
     /// </summary>
-    private string _hcResults { get; set; }
+    private string _hcResults { get; set; } = "";
 
     /// <summary>
     /// Access Token
