@@ -325,10 +325,9 @@ namespace WelreVio.Sis.SystemConfiguration.Components.IntegrationPreferences
             // page cannot load.
             _selectedFields = _preferences.FirstOrDefault(x => x.Code == code).CustomFields.Where(x => !x.IsUserDefined).ToList();
             _userDefinedFields = _preferences.FirstOrDefault(x => x.Code == code).CustomFields.Where(x => x.IsUserDefined).ToList();
-            // _configId is the Id of the first preference in the section, not necessarily the one
-            // matched by code. Saving and removal look the preference up by this Id, while the
-            // field lists above come from the code match.
-            _configId = _section.IntegrationPreferences.FirstOrDefault().Id;
+            // _configId is the Id of the preference matched by code, the same one the field lists
+            // above come from. Saving and removal look the preference up by this Id.
+            _configId = _preferences.FirstOrDefault(x => x.Code == code).Id;
             // The checkbox state is derived from the stored string value, which must equal "True"
             // exactly; "true" or "1" loads as unchecked. HandleShowStudentPortalChange writes
             // bool.ToString(), which produces "True" or "False", so values saved from this page
@@ -355,9 +354,9 @@ namespace WelreVio.Sis.SystemConfiguration.Components.IntegrationPreferences
                 selectedSystem.CustomFields.AddRange(_userDefinedFields.Where(x => !selectedSystem.CustomFields.Contains(x)));
             }            
            
-            // The first preference in the section is always marked enabled before sending,
-            // whichever preference the fields were edited on.
-            _preferences.FirstOrDefault().IsEnabled = true; 
+            // The preference matched by code, the one whose fields were edited, is marked
+            // enabled before sending.
+            _preferences.FirstOrDefault(x => x.Code == code).IsEnabled = true; 
                
             var result = await _service.UpdatePreferencesAsync(_section.Id, _defaultPreferenceId, _preferences);
             // Both 200 and 201 count as success; any other status shows the response body as the
@@ -409,7 +408,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components.IntegrationPreferences
         private async void OnClearConfig()
         {
             // Resetting _configId before Refresh hides the add button until Refresh sets it again
-            // from the first preference.
+            // from the preference matched by code.
             _configId = 0;
             _columns = 4;
             await Refresh();

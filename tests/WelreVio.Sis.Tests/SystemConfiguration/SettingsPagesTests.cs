@@ -94,6 +94,28 @@ public class SettingsPagesTests : SystemConfigurationTestContext
     }
 
     [Fact]
+    public void Integration_fields_save_enables_the_provider_of_the_page_code()
+    {
+        Api.Respond("/api/SystemConfigurationAPI/IntegrationSections/Code/azure", new IntegrationSectionModel
+        {
+            Id = 14,
+            IntegrationPreferences =
+            [
+                new IntegrationPreferenceModel { Id = 1, Code = "smtp", Name = "SMTP" },
+                new IntegrationPreferenceModel { Id = 2, Code = "azure", Name = "Azure" }
+            ]
+        });
+        var cut = RenderPage<IntegrationPreferenceFields>(p => p.Add(x => x.code, "azure"));
+        cut.WaitForAssertion(() => Assert.Contains("SMTP", cut.Markup));
+
+        cut.Find("form").Submit();
+
+        var put = Assert.Single(Sent(HttpMethod.Put));
+        Assert.Contains("\"code\":\"smtp\",\"name\":\"SMTP\",\"isDefault\":false,\"isEnabled\":false", put.Body);
+        Assert.Contains("\"code\":\"azure\",\"name\":\"Azure\",\"isDefault\":false,\"isEnabled\":true", put.Body);
+    }
+
+    [Fact]
     public void Workflow_list_shows_the_workflows()
     {
         Api.Respond("/api/SystemConfigurationAPI/Workflows", new[] { new WebApp.Shared.Models.SystemConfiguration.WorkflowModels.WorkflowModel { Id = 7, WorkflowName = "Welcome email" } });
