@@ -105,8 +105,15 @@ namespace WelreVio.Sis.SystemConfiguration.Components.IntegrationPreferences
                     WeeksGiven = item.WeeksGiven
                 };
                 // Academic calendars are cached per ECAR ID for the whole run, so only the first
-                // student with a given ECAR triggers a service call. NewLeafEcarId.Value throws if
-                // the ID is null.
+                // student with a given ECAR triggers a service call. Enrollments without an ECAR
+                // ID are skipped with a reason.
+                if (!shoppingSheet.NewLeafEcarId.HasValue)
+                {
+                    var message = "Student Program didn't have an ECAR ID. Processing Next! Student example:" + item.StudentId.ToString();
+                    Console.WriteLine(message);
+                    item.Reason = message;
+                    continue;
+                }
                 if (!newLeafAcademicCalendarsData.Where(x => x.EcarId == shoppingSheet.NewLeafEcarId.Value).Any())
                 {
                     var academicCalendars = await _newLeafService.GetBudgetAcademicCalendars(item.CampusId, shoppingSheet.NewLeafEcarId.GetValueOrDefault());
@@ -236,10 +243,15 @@ namespace WelreVio.Sis.SystemConfiguration.Components.IntegrationPreferences
                //Create shopping sheet
                 if (string.IsNullOrEmpty(item.Reason))
                 {
-                    // Each student is posted as a one-element list, so one call per student. The
-                    // response is not checked, so a failed post leaves Reason empty like a
-                    // success.
-                    await client.PostAsJsonAsync($"Students/{StudentId}/ShoppingSheet", new List<StudentShoppingSheetEditModel> { shoppingSheet });
+                    // Each student is posted as a one-element list, so one call per student. A
+                    // failed post records the status in Reason.
+                    var response = await client.PostAsJsonAsync($"Students/{StudentId}/ShoppingSheet", new List<StudentShoppingSheetEditModel> { shoppingSheet });
+                    if (!response.IsSuccessStatusCode)
+                    {
+                        var message = "Shopping Sheet could not be created. Status: " + response.StatusCode.ToString() + ". Student example:" + item.StudentId.ToString();
+                        Console.WriteLine(message);
+                        item.Reason = message;
+                    }
 
 
                 }
