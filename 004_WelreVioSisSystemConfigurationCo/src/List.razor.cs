@@ -186,6 +186,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components
         /// </summary>
         void HandleAddNewClick()
         {
+            _selectedId = 0;
             _showDetailForm = true;
         }
 
