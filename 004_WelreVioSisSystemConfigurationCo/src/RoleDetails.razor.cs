@@ -121,10 +121,12 @@ public class RoleDetails : ComponentBase
             }
 
             // The first non-"student" type in list order is taken as the reference. Only when the
-            // role's type differs from it is "student" removed, so an existing role whose type
-            // equals that reference keeps "student" among the choices.
+            // role's type differs from it and is not "student" itself is "student" removed, so an
+            // existing role whose type equals that reference, or is "student", keeps "student"
+            // among the choices.
             var adminRole = _roleTypeList.FirstOrDefault(x => x.Name.ToLowerInvariant() != "student");
-            if (adminRole != null && _entity.RoleTypeId != adminRole.Id)
+            if (adminRole != null && _entity.RoleTypeId != adminRole.Id
+                && !_roleTypeList.Any(x => x.Id == _entity.RoleTypeId && x.Name.ToLowerInvariant() == "student"))
             {
                 _roleTypeList = _roleTypeList.Where(x => x.Name.ToLowerInvariant() != "student").ToList();
             }
