@@ -51,8 +51,8 @@ namespace WelreVio.Sis.SystemConfiguration.Components
         private string _saveItem { get; set; } = string.Empty;
 
         /// <summary>
-        /// New unsaved rows get negative ids, counting up from here: the first is -100, the next
-        /// -99. A negative id marks a row as not yet stored; RemoveRange and SaveHandler both rely
+        /// New unsaved rows get negative ids, counting down from here: the first is -100, the next
+        /// -101. A negative id marks a row as not yet stored; RemoveRange and SaveHandler both rely
         /// on this.
         /// </summary>
         private int _nextStateId { get; set; } = -100;
@@ -339,7 +339,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components
 
         private void AddNewHandler()
         {
-            int id = _nextStateId++;
+            int id = _nextStateId--;
             StateModel state = new StateModel
             {
                 Id = id,
@@ -423,9 +423,9 @@ namespace WelreVio.Sis.SystemConfiguration.Components
                 response = await _countriesService.UpdateStatesAsync(items, _selectedCountryId);
             }
 
-            // When both calls run, the add response replaces the update response. Only the add
-            // result then decides which message is shown.
-            if (newItems.Count() > 0)
+            // The add call runs only when the update call, if any, succeeded, so a failed update
+            // decides which message is shown.
+            if (newItems.Count() > 0 && response.IsSuccessStatusCode)
             {
                 response = await _countriesService.AddStatesAsync(newItems, _selectedCountryId);
             }
