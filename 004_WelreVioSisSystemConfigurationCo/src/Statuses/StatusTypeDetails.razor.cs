@@ -256,9 +256,9 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Statuses
             else
             {
                 // Find returns null when no status type in the loaded list has this id. In that
-                // case _entity is null when the form and the switch read it.
+                // case an empty model is used so the form and the switch still have an entity.
                 _entity = statusTypes
-                    .Find(x => x.Id == id);
+                    .Find(x => x.Id == id) ?? new StatusTypeModel();
 
                 // These two requests run one after the other, and only when editing an existing
                 // id. A new entity starts with both lists empty.

@@ -3,6 +3,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
 using WelreVio.Sis.SystemConfiguration.Components;
 using WelreVio.Sis.SystemConfiguration.Components.RelationshipTypes;
+using WelreVio.Sis.SystemConfiguration.Components.Statuses;
 
 namespace WelreVio.Sis.Tests.SystemConfiguration;
 
@@ -54,5 +55,13 @@ public class SettingsDetailsTests : SystemConfigurationTestContext
         Assert.Equal("/api/SystemConfigurationAPI/RelationshipTypes", put.Path);
         Assert.Contains("\"id\":3", put.Body);
         Assert.Contains("\"name\":\"Legal guardian\"", put.Body);
+    }
+
+    [Fact]
+    public void A_status_type_id_missing_from_the_list_opens_an_empty_form()
+    {
+        var cut = RenderPage<StatusTypeDetails>(p => p.Add(x => x.id, 5));
+
+        cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll("form")));
     }
 }
