@@ -366,11 +366,17 @@ namespace WelreVio.Sis.SystemConfiguration.Components
             try
             {
                 //save basic changes
-                await client.PostAsJsonAsync($"Institutions/StudentPortalOptions", _data);
+                var optionsResponse = await client.PostAsJsonAsync($"Institutions/StudentPortalOptions", _data);
+                if (!optionsResponse.IsSuccessStatusCode)
+                {
+                    var optionsError = await optionsResponse.Content.ReadAsStringAsync();
+                    notifier.ShowError("Saving Student Portal Options failed", optionsError);
+                    return;
+                }
 
                 // The logo is only posted when a new file was picked since the last save. The
-                // options are posted first, and that response is not checked, so the success
-                // notice shows even if that post failed.
+                // options are posted first, and if that post fails the save stops with an
+                // error notice.
                 if(_imageChanged) {
 
                     //send upload of file
