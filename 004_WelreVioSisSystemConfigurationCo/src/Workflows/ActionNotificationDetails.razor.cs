@@ -255,9 +255,9 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
                     if (_entity.SenderRoleTypeId !=null)
                     {
                         // The stored role id must be reverted before the lookup, because _roles
-                        // holds list ids, not stored ids. If nothing matches, FirstOrDefault gives
-                        // null and the next line's _roleSelected.Id throws.
-                        _roleSelected = _roles.FirstOrDefault(r => r.Id == RevertRole(_entity.SenderRoleTypeId));
+                        // holds list ids, not stored ids. If nothing matches, an empty role with
+                        // Id 0 is selected.
+                        _roleSelected = _roles.FirstOrDefault(r => r.Id == RevertRole(_entity.SenderRoleTypeId)) ?? new GenericTypeModel();
                         isSenderDefined = true;
                         // Loads the users for the restored role so the sender combo box can show
                         // the saved SenderId by name.
@@ -324,11 +324,11 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
 
         /// <summary>
         /// The role combo box binds to an int. A value with no match in _roles makes _roleSelected
-        /// null, and the next line throws.
+        /// an empty role with Id 0.
         /// </summary>
         private async Task HandleRoleValueChanged(int id)
         {
-            _roleSelected = _roles.FirstOrDefault(r => r.Id == id);
+            _roleSelected = _roles.FirstOrDefault(r => r.Id == id) ?? new GenericTypeModel();
 
             // Each role change reloads the user list. The SenderId chosen earlier is kept even if
             // that person is not in the new list.
