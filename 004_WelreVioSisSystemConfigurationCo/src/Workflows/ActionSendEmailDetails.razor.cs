@@ -210,6 +210,7 @@ public class ActionSendEmailDetails : ComponentBase
             previewBuilder.OpenElement(75, "iframe");
             previewBuilder.AddAttribute(76, "frameborder", "1");
             previewBuilder.AddAttribute(77, "class", "preview-text");
+            previewBuilder.AddAttribute(62, "sandbox", "");
             // srcdoc shows the merged HTML inside an iframe, so its styles stay separate from the
             // admin page styles.
             previewBuilder.AddAttribute(78, "srcdoc", EmailTextPreviewValue);
