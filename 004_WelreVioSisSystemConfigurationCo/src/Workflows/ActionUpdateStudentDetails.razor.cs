@@ -138,7 +138,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
         {
             // No value editor is shown until an attribute is chosen. Below this point
             // _attributeSelected is expected to match _entity.AttributeName.
-            if (_entity.AttributeName == null)
+            if (_entity.AttributeName == null || _attributeSelected == null)
             {
                 return;
             }
@@ -273,23 +273,27 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
 
         /// <summary>
         /// Syncs the descriptor, the editors and the FK option list with _entity.AttributeName. The
-        /// name is read first because SetUpPropertyValues runs before the comparison.
+        /// name is read first and compared with the current descriptor.
         /// </summary>
         public async Task HandleAttributeSelected(bool isFirstRender = false)
         {
             var attributeName = _entity.AttributeName;
-            // Editors are reset on every call, including when the attribute has not changed and
-            // the method returns early below.
-            SetUpPropertyValues();
 
             if (_attributeSelected != null && attributeName == _attributeSelected.AttributeName)
             {
                 return;
             }
 
-            // Null when no loaded attribute has this name, for example when the name is null. The
-            // lines below read its members without a check.
+            // Editors are reset whenever the attribute has changed.
+            SetUpPropertyValues();
+
+            // Null when no loaded attribute has this name, for example when the name is null, and
+            // then nothing further is set up.
             _attributeSelected = _attributes.FirstOrDefault(a => a.AttributeName == attributeName);
+            if (_attributeSelected == null)
+            {
+                return;
+            }
 
             // The stored value is restored only on the first load of a saved step (Id non-zero).
             // Every later selection clears AttributeValue, so the reset editor values are what
@@ -447,15 +451,15 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
                     _entity.AttributeValue = _fkValue.ToString();
                     // Stores the display name next to the Id, taken from the option list loaded
                     // for the selected attribute.
-                    _entity.AttributeFkValueName = _availableFkTypes.FirstOrDefault(x => x.Id == _fkValue).Name;
+                    _entity.AttributeFkValueName = _availableFkTypes.FirstOrDefault(x => x.Id == _fkValue)?.Name;
                     break;
                 case "FK_INST":
                     _entity.AttributeValue = _fkValue.ToString();
-                    _entity.AttributeFkValueName = _availableFkTypes.FirstOrDefault(x => x.Id == _fkValue).Name;
+                    _entity.AttributeFkValueName = _availableFkTypes.FirstOrDefault(x => x.Id == _fkValue)?.Name;
                     break;
                 case "FK_TENANT":
                     _entity.AttributeValue = _fkValue.ToString();
-                    _entity.AttributeFkValueName = _availableFkTypes.FirstOrDefault(x => x.Id == _fkValue).Name;
+                    _entity.AttributeFkValueName = _availableFkTypes.FirstOrDefault(x => x.Id == _fkValue)?.Name;
                     break;
             }
 
