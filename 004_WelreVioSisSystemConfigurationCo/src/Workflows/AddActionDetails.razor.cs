@@ -2,6 +2,7 @@ using WelreVio.Sis.WebApp.Shared;
 using WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration.WorkflowModels;
 using WelreVio.Sis.WebApp.Shared.Services.SystemConfiguration.WorkflowService;
 using Microsoft.AspNetCore.Components;
+using WelreVio.Web.Shared.Framework;
 using Microsoft.JSInterop;
 using Microsoft.Extensions.Localization;
 using System.Net.Http.Json;
@@ -24,6 +25,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
         [Inject] IStringLocalizer<SharedResourceStrings> _loc { get; set; }
         [Inject] private IHttpClientFactory _httpClientFactory { get; set; }
         [Inject] private NavigationManager _navigationManager { get; set; }
+        [CascadingParameter] public NotificationComponent notifier { get; set; }
 
 
         public int? _selectedActionType { get; set; }
@@ -42,6 +44,11 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
                 Data = action
             };
             var response = await _workflowService.AddAction(WorkflowId, actionTypeModel);
+            if (!response.IsSuccessStatusCode)
+            {
+                notifier?.ShowError(_loc["SAVE_FAILED"], await response.Content.ReadAsStringAsync());
+                return;
+            }
             string responseData = response.Content.ReadAsStringAsync().Result;
 
             // The response body is expected to be just the new action's id; any other text makes
