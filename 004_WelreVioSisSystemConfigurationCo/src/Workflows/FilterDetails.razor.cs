@@ -138,8 +138,8 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
             builder.CloseComponent();
 
             builder.OpenComponent<FormItem>(50);
-            // Enabled is set on the FormItem wrappers here, while the first two pickers get
-            // Enabled directly. The condition radio group itself receives no Enabled attribute.
+            // Enabled is set on the FormItem wrappers here, and the pickers and editors also get
+            // Enabled directly.
             builder.AddAttribute(51, "Enabled", isFormEnabled);
             builder.AddAttribute(52, "Field", "ConditionTypeId");
             builder.AddAttribute(53, "Template", (RenderFragment)(itemBuilder =>
@@ -159,6 +159,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
                 itemBuilder.AddAttribute(65, "Value", _filter.ConditionTypeId);
                 itemBuilder.AddAttribute(66, "ValueChanged", EventCallback.Factory.Create<int>(this, value => { _filter.ConditionTypeId = value; }));
                 itemBuilder.AddAttribute(67, "ValueExpression", (Expression<Func<int>>)(() => _filter.ConditionTypeId));
+                itemBuilder.AddAttribute(68, "Enabled", isFormEnabled);
                 itemBuilder.CloseComponent();
             }));
             builder.CloseComponent();
@@ -194,6 +195,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
                 builder.AddAttribute(106, "Value", _fkValues);
                 builder.AddAttribute(107, "ValueChanged", EventCallback.Factory.Create<List<int>>(this, value => { _fkValues = value; }));
                 builder.AddAttribute(108, "ValueExpression", (Expression<Func<List<int>>>)(() => _fkValues));
+                builder.AddAttribute(109, "Enabled", isFormEnabled);
                 builder.CloseComponent();
             }
             else if (_conditionTypeSelected.Condition == "==" || _conditionTypeSelected.Condition == "!=")
@@ -207,6 +209,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
                     builder.AddAttribute(111, "Class", "setUpPropertyValues");
                     builder.AddAttribute(112, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, SetUpPropertyValues));
                     builder.AddAttribute(113, "ChildContent", (RenderFragment)(buttonBuilder => buttonBuilder.AddContent(114, "+")));
+                    builder.AddAttribute(115, "Enabled", isFormEnabled);
                     builder.CloseComponent();
                 }
             }
@@ -224,6 +227,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
                 builder.AddAttribute(126, "Value", _listValues);
                 builder.AddAttribute(127, "ValueChanged", EventCallback.Factory.Create<List<string>>(this, value => { _listValues = value; }));
                 builder.AddAttribute(128, "ValueExpression", (Expression<Func<List<string>>>)(() => _listValues));
+                builder.AddAttribute(129, "Enabled", isFormEnabled);
                 builder.CloseComponent();
             }
 
@@ -243,6 +247,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
                     builder.AddAttribute(133, "Value", val.Value);
                     builder.AddAttribute(134, "ValueChanged", EventCallback.Factory.Create<int>(this, value => { val.Value = value; }));
                     builder.AddAttribute(135, "ValueExpression", (Expression<Func<int>>)(() => val.Value));
+                    builder.AddAttribute(137, "Enabled", isFormEnabled);
                     builder.CloseComponent();
                     // The trash button appears only when there are two or more entries, so at
                     // least one value always remains.
@@ -261,6 +266,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
                 builder.AddAttribute(141, "Value", _boolValues[0].Value);
                 builder.AddAttribute(142, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => { _boolValues[0].Value = value; }));
                 builder.AddAttribute(143, "ValueExpression", (Expression<Func<bool>>)(() => _boolValues[0].Value));
+                builder.AddAttribute(144, "Enabled", isFormEnabled);
                 builder.CloseComponent();
             }
             else if (dataType == "NUMBER_DECIMAL" && _decimalValues.Count > 0)
@@ -278,6 +284,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
                     builder.AddAttribute(154, "Value", val.Value);
                     builder.AddAttribute(155, "ValueChanged", EventCallback.Factory.Create<decimal>(this, value => { val.Value = value; }));
                     builder.AddAttribute(156, "ValueExpression", (Expression<Func<decimal>>)(() => val.Value));
+                    builder.AddAttribute(158, "Enabled", isFormEnabled);
                     builder.CloseComponent();
                     if (_decimalValues.Count > 1)
                     {
@@ -300,6 +307,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
                     builder.AddAttribute(163, "Value", val.Value);
                     builder.AddAttribute(164, "ValueChanged", EventCallback.Factory.Create<DateTime>(this, value => { val.Value = value; }));
                     builder.AddAttribute(165, "ValueExpression", (Expression<Func<DateTime>>)(() => val.Value));
+                    builder.AddAttribute(167, "Enabled", isFormEnabled);
                     builder.CloseComponent();
                     if (_dateValues.Count > 1)
                     {
@@ -320,6 +328,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
                     builder.AddAttribute(173, "Value", val.Value);
                     builder.AddAttribute(174, "ValueChanged", EventCallback.Factory.Create<string>(this, value => { val.Value = value; }));
                     builder.AddAttribute(175, "ValueExpression", (Expression<Func<string>>)(() => val.Value));
+                    builder.AddAttribute(177, "Enabled", isFormEnabled);
                     builder.CloseComponent();
                     if (_stringValues.Count > 1)
                     {
@@ -341,6 +350,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
             builder.AddAttribute(1, "Class", "buttomTrash");
             builder.AddAttribute(2, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => RemovePropertyValues(index)));
             builder.AddAttribute(3, "ChildContent", (RenderFragment)(buttonBuilder => buttonBuilder.AddMarkupContent(4, "<i class=\"fa fa-trash\"></i>")));
+            builder.AddAttribute(5, "Enabled", isFormEnabled);
             builder.CloseComponent();
             builder.CloseRegion();
         }
@@ -414,7 +424,18 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
         {
             // Re-reads the selection from the bound value. OnChange fires after ValueChanged has
             // stored the new id.
+            WorkflowEntityDescriptorModel previousEntity = _entitySelected;
             _entitySelected = _entityDescriptorModels.FirstOrDefault(x => { return x.Id == _filter.WorkflowEntityDescriptorId; });
+            if (previousEntity?.Id != _entitySelected?.Id)
+            {
+                _filter.AttributeName = null;
+                _filter.AttributeDataType = null;
+                _filter.AttributeNameDisplay = null;
+                _filter.ConditionTypeId = 0;
+                _attributeSelected = null;
+                _availableConditionTypes = new List<ConditionTypeModel>();
+                ClearDataForAttributeConditionSelected();
+            }
             if (_entitySelected != null)
             {
                 _attributes = await _service.GetGenericAttributes(_entitySelected.TableName, _entitySelected.TableSchema);
@@ -437,6 +458,13 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
                 return;
             }
             _attributeSelected = _attributes.FirstOrDefault((WorkflowAttributeDescriptorModel a) => { return a.AttributeName == attributeName; });
+            if (_attributeSelected == null)
+            {
+                _availableConditionTypes = new List<ConditionTypeModel>();
+                ClearDataForAttributeConditionSelected();
+                StateHasChanged();
+                return;
+            }
             // This is a substring match. A condition type with AttributeType "FK" also matches
             // "FK_INST" and "FK_TENANT", because both contain "FK".
             _availableConditionTypes = _conditionTypes.Where(c => { return _attributeSelected.AttributeDataType.Contains(c.AttributeType); }).ToList();
