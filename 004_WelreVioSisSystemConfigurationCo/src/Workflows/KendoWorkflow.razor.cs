@@ -190,7 +190,9 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
             {
                 var holdReason = await _holdReasonService.GetAsync(actionAddUpdateHold.HoldReasonId);
                 // IsRelease false means the hold is applied. Any other value means it is released.
-                if (actionAddUpdateHold.IsRelease == false)
+                if (holdReason == null)
+                    description = "The Hold Reason has been Deleted. Update this action.";
+                else if (actionAddUpdateHold.IsRelease == false)
                     description = $"Apply \"{holdReason.Name}\" hold";
                 else
                     description = $"Release \"{holdReason.Name}\" hold";
