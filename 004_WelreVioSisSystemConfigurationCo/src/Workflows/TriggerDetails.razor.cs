@@ -423,10 +423,12 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
             _workflowFilters = await _service.GetWorkflowFiltersAsync(workflowId);
 
             // Filter down the Trigger Attribute Model based on the Workflow Entity selected and then Create Multiple Choices
-            jsonData = jsonData.EnumerateArray().FirstOrDefault(t => t.GetProperty("id").GetInt32() == _workflowModel.WorkflowEntityDescriptorId);
+            JsonElement descriptor = jsonData.EnumerateArray().FirstOrDefault(t => t.GetProperty("id").GetInt32() == _workflowModel.WorkflowEntityDescriptorId);
 
             var _triggerTypesGeneric = new List<GenericTypeModel>();
-            _triggerAttributes = JsonSerializer.Deserialize<List<WorkflowAttributeDescriptorModel>>(jsonData.GetProperty("triggerAttributeUpdate"));
+            _triggerAttributes = descriptor.ValueKind == JsonValueKind.Object
+                ? JsonSerializer.Deserialize<List<WorkflowAttributeDescriptorModel>>(descriptor.GetProperty("triggerAttributeUpdate"))
+                : new List<WorkflowAttributeDescriptorModel>();
 
             // The property-change option (Id 2) is offered only when the descriptor lists at least
             // one attribute. It is added before the object-creation option, so it appears first in
@@ -436,8 +438,9 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
                 _triggerTypesGeneric.Add(new GenericTypeModel { Id = 2, Name = "When a property value is changed" });
             }
 
-            JsonElement hasObjectCreation = jsonData;
-            hasObjectCreation = hasObjectCreation.GetProperty("triggerObjectCreation");
+            JsonElement hasObjectCreation = descriptor;
+            if (hasObjectCreation.ValueKind == JsonValueKind.Object)
+                hasObjectCreation = hasObjectCreation.GetProperty("triggerObjectCreation");
             // JsonElement.ToString gives "True" for a JSON true literal, and also for a JSON
             // string whose text is "True". Any other value, including false, leaves type 1 out of
             // the choices.
