@@ -23,6 +23,10 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
         {
             // DynamicComponent renders whatever editor type SelectedType names, so the editor is
             // chosen at runtime from the action's type rather than fixed in markup.
+            if (SelectedType is null)
+            {
+                return;
+            }
             builder.OpenComponent<DynamicComponent>(0);
             builder.AddComponentParameter(1, "Type", SelectedType);
             builder.AddComponentParameter(2, "Parameters", Parameters);
