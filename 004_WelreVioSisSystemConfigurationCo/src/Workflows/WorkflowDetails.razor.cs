@@ -113,7 +113,13 @@ public class WorkflowDetails : ComponentBase
     {
         // A descriptor is identified by its module display name and its object display name
         // together. The same object name can appear under more than one module.
-        _entity.WorkflowEntityDescriptorId = _entityDescriptorModels.Where(e => e.NameDisplay == _entity.NameDisplay && e.ModuleNameDisplay==_entity.ModuleNameDisplay).FirstOrDefault().Id;
+        var descriptor = _entityDescriptorModels.Where(e => e.NameDisplay == _entity.NameDisplay && e.ModuleNameDisplay==_entity.ModuleNameDisplay).FirstOrDefault();
+        if (descriptor == null)
+        {
+            notifier.ShowError(_loc["SAVE_FAILED"], string.Empty);
+            return;
+        }
+        _entity.WorkflowEntityDescriptorId = descriptor.Id;
         LoaderVisible = true;
         var IsSave = false;
         HttpResponseMessage response;
@@ -337,7 +343,7 @@ public class WorkflowDetails : ComponentBase
         {
             // Reads the module value that ValueChanged has already written, and swaps in that
             // module's object list. A module with no descriptors gives null.
-            _workflowEntities = descriptorDictionary.GetValueOrDefault(_entity.ModuleNameDisplay);
+            _workflowEntities = _entity.ModuleNameDisplay == null ? null : descriptorDictionary.GetValueOrDefault(_entity.ModuleNameDisplay);
         }));
         // Bound to ModuleNameDisplay rather than the form item's WorkflowTypeId field. The type id
         // is derived from the descriptor at save time.
