@@ -209,6 +209,11 @@ public partial class ZipcodesList : ComponentBase
             // Each filter level loads the options for the next level. The zipcode list reloads
             // only once a municipality is chosen.
             _selectedCountry = _countriesList.FirstOrDefault(x => x.Id == Convert.ToInt32(value));
+            _selectedState = new();
+            _selectedCounty = new();
+            _selectedMunicipality = new();
+            _countiesList = new();
+            _municipalitiesList = new();
             _statesList = await _countriesService.GetStatesListAsync(_selectedCountry.Id);
         }
     }
@@ -217,6 +222,9 @@ public partial class ZipcodesList : ComponentBase
         if (value is not null)
         {
             _selectedState = _statesList.FirstOrDefault(x => x.Id == Convert.ToInt32(value));
+            _selectedCounty = new();
+            _selectedMunicipality = new();
+            _municipalitiesList = new();
             _countiesList = await _countriesService.GetCountiesListAsync(_selectedCountry.Id, _selectedState.Id);
         }
     }
@@ -225,6 +233,7 @@ public partial class ZipcodesList : ComponentBase
         if (value is not null)
         {
             _selectedCounty = _countiesList.FirstOrDefault(x => x.Id == Convert.ToInt32(value));
+            _selectedMunicipality = new();
             _municipalitiesList = await _countriesService.GetMunicipalitiesListAsync(_selectedCountry.Id, _selectedState.Id, _selectedCounty.Id);
         }
     }
