@@ -19,7 +19,7 @@ public partial class CountriesList
     private bool _activeOnly { get; set; } = true;
     private object _inactiveButtonIcon { get; set; } = FontIcon.NoteAdd;
     /// <summary>
-    /// New rows get negative ids counting up from -100, so they never clash with saved ids; Save
+    /// New rows get negative ids counting down from -100, so they never clash with saved ids; Save
     /// and Remove tell new from stored rows by the sign alone.
     /// </summary>
     private int _nextCountryId = -100; // Negative for new rows
@@ -80,7 +80,7 @@ public partial class CountriesList
 
     private void AddNewHandler()
     {
-        int id = _nextCountryId++;
+        int id = _nextCountryId--;
         CountryModel newItem = new() { Id = id };
         _items.Add(newItem);
         // Copying into a new list changes the Data reference so the grid picks up the added row.
@@ -125,8 +125,8 @@ public partial class CountriesList
     {
         var response = new HttpResponseMessage();
 
-        // Rows with id zero fall into neither list and are never sent; new rows only reach -1
-        // after 100 additions, but the counter keeps rising past zero after that.
+        // Rows with id zero fall into neither list and are never sent; new rows count down from
+        // -100, so they never reach zero.
         List<CountryModel> newItems = _items.Where(x => x.Id < 0).ToList();
         List<CountryModel> items = _items.Where(x => x.Id > 0).ToList();
 
@@ -135,13 +135,13 @@ public partial class CountriesList
             response = await _countriesService.UpdateCountriesAsync(items);
 		}
 
-        if (newItems.Count() > 0)
+        if (newItems.Count() > 0 && response.IsSuccessStatusCode)
         {
 			response = await _countriesService.AddCountriesAsync(newItems);
 		}
 
-        // When both lists are non-empty, only the add call's response is checked, so a failed
-        // update followed by a successful add still shows success. With nothing to send, the
+        // When both lists are non-empty, the add call is made only if the update succeeded, so a
+        // failed update is reported. With nothing to send, the
         // default response counts as success and the list reloads.
         if (response.IsSuccessStatusCode)
         {
