@@ -198,7 +198,7 @@ namespace WelreVio.Sis.Communication.Components.DataEntityCustomFieldDefinitions
 
             builder.OpenComponent<FormItem>(48);
             // The length editor is active only for strings. The other types get a fixed length
-            // when saved, except "Date", whose length is left as stored.
+            // when saved.
             builder.AddAttribute(49, "Enabled", _entity.FieldType == "String");
             builder.AddAttribute(50, "Field", "FieldLength");
             builder.AddAttribute(51, "LabelText", _loc["FIELD_LENGTH"].Value);
@@ -529,8 +529,7 @@ namespace WelreVio.Sis.Communication.Components.DataEntityCustomFieldDefinitions
             }
 
             // The length is fixed here for some field types and overwrites any typed value. For
-            // "String" the typed value is kept, and "Date" falls through to no case, so its length
-            // is left unchanged. The FieldLength editor is enabled only for "String".
+            // "String" the typed value is kept. The FieldLength editor is enabled only for "String".
             switch(_entity.FieldType)
             {
                 case "Decimal":
@@ -540,6 +539,7 @@ namespace WelreVio.Sis.Communication.Components.DataEntityCustomFieldDefinitions
                 case "Boolean":
                     _entity.FieldLength = 1;
                     break; 
+                case "Date":
                 case "DateTime":
                     _entity.FieldLength = 12;
                     break;
