@@ -399,7 +399,8 @@ public partial class EmailDefinitionDetails
         else
         {
             response = await _service.AddAsync(_entity);
-            if (response.StatusCode == System.Net.HttpStatusCode.OK)
+            if (response.StatusCode == System.Net.HttpStatusCode.OK ||
+                response.StatusCode == System.Net.HttpStatusCode.Created)
             {
                 // On create, the response body holds the new id. It is needed to build the
                 // attachment URLs below.
