@@ -129,8 +129,7 @@ public partial class InteractionSequenceDetails
     private async Task HandleStepNameClick(InteractionSequenceStepModel item)
     {
         _stepId = item.Id;
-        _removalAlert = false;
-        await RefreshData();
+        await Task.CompletedTask;
     }
 
     private async Task HandleRefreshClick() => _entity = await _service.GetAsync(id);
