@@ -599,9 +599,8 @@ namespace WelreVio.Sis.Communication.Components.InteractionSequences
 
         private void RemoveRange(InteractionSequenceNextStepModel item)
         {
-            // The row is found by Id, not by reference. The first row with a matching Id is
-            // removed.
-            var record = _selectedStep.NextSteps.FirstOrDefault(w => w.Id == item.Id);
+            // The row is found by reference, so only the clicked row is removed.
+            var record = _selectedStep.NextSteps.FirstOrDefault(w => ReferenceEquals(w, item));
             _selectedStep.NextSteps.Remove(record);
             var res = _selectedStep.NextSteps.ToArray();
             // Reassigned for the same reason as when adding, so the grid re-renders.
