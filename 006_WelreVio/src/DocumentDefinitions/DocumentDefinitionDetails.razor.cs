@@ -381,7 +381,7 @@ namespace WelreVio.Sis.DocumentManagement.Components.DocumentDefinitions
             // _rubricMatrix is set through @ref only while the rubric editor is rendered. That
             // happens only when the document is uploadable and its method is Rubric. Every other
             // case saves an empty rubric.
-            entity.Rubric = entity.AcceptanceMethod == Rubric ? _rubricMatrix.Serialize() : string.Empty;
+            entity.Rubric = entity.IsUploadable && entity.AcceptanceMethod == Rubric && _rubricMatrix != null ? _rubricMatrix.Serialize() : string.Empty;
             HttpResponseMessage httpResponseMessage;
             if (id == 0)
             {
@@ -414,8 +414,8 @@ namespace WelreVio.Sis.DocumentManagement.Components.DocumentDefinitions
                 if (entity.Attachment.Any())
                 {
                     using var addContent = new MultipartFormDataContent();
-                    var addedFile = entity.Attachment.FirstOrDefault(x => x.IsRemoved == false);
-                    if (!addedFile.IsAlreadyUploaded || addedFile.IsUpdate)
+                    var addedFile = entity.Attachment.FirstOrDefault(x => x.IsRemoved == false) ?? entity.Attachment.First();
+                    if (!addedFile.IsRemoved && (!addedFile.IsAlreadyUploaded || addedFile.IsUpdate))
                     {
                         // The stream limit is in bytes: 10 × 1,000,000 = 10,000,000. A larger file
                         // makes the read fail instead of being cut short.
@@ -442,7 +442,7 @@ namespace WelreVio.Sis.DocumentManagement.Components.DocumentDefinitions
                         var response = await client.PostAsync($"DocumentDefinitions/{entity.Id}/UploadDocument", addContent);
                         var uploadResult = await response.Content.ReadFromJsonAsync<IList<UploadResultModel>>();
                         // Each file the server reports as not uploaded is listed with its error
-                        // code. The success notice and navigation still follow.
+                        // code. Any such file stops the success notice and navigation.
                         foreach (var result in uploadResult)
                         {
                             if (!result.Uploaded)
@@ -451,6 +451,11 @@ namespace WelreVio.Sis.DocumentManagement.Components.DocumentDefinitions
                             }
                         }
                     }
+                }
+                if (_attachmentsErrorMessages.Any())
+                {
+                    this.notifier.ShowError(_loc["SAVE_FAILED"], string.Join(", ", _attachmentsErrorMessages));
+                    return;
                 }
                 this.notifier.ShowSuccess(_loc["DOCUMENT_DEFINITION_SAVED"]);
                 NavigationManager.NavigateUpOneLevel();

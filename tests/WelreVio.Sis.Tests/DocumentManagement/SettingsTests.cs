@@ -112,4 +112,18 @@ public class SettingsTests : DocumentManagementTestContext
         Assert.Contains("\"name\":\"Enrollment verification\"", post.Body);
         Assert.EndsWith("/settings/config/0/documentmanagement/documentationdefinitions", Uri);
     }
+
+    [Fact]
+    public void A_download_only_definition_with_rubric_acceptance_is_saved()
+    {
+        Api.Respond("/api/DocumentManagementAPI/DocumentDefinitions/5", new { id = 5, name = "Campus map", code = "MAP", isActive = true, isUploadable = false, isDownloadable = true, acceptanceMethod = "R" });
+        Open("/settings/config/0/documentmanagement/definitions/5");
+        var cut = RenderPage<DocumentDefinitionDetails>(p => p.Add(x => x.id, 5));
+
+        cut.WaitForAssertion(() => Assert.Equal("Campus map", cut.Find("#Name").GetAttribute("value")));
+        cut.Find("form").Submit();
+
+        cut.WaitForAssertion(() => Assert.Contains(Sent(HttpMethod.Put), r => r.Path == "/api/DocumentManagementAPI/DocumentDefinitions"));
+        Assert.Contains("\"name\":\"Campus map\"", Sent(HttpMethod.Put).First(r => r.Path == "/api/DocumentManagementAPI/DocumentDefinitions").Body);
+    }
 }
