@@ -1134,8 +1134,13 @@ namespace WelreVio.Sis.DocumentManagement.Components.DocumentationRequests
             _inputFileId = Guid.NewGuid();
             _fileLabel = string.Empty;
             _showNewRequest = false;
-            _showDocumentEdit = true;
+            _showDocumentEdit = _documentId > 0;
             _showUploadFile = false;
+            if (!_showDocumentEdit)
+            {
+                editClass = "div-hidden";
+                gridClass = "div-visible";
+            }
         }
 
         private void HandleViewCommentsClick(MouseEventArgs args)
@@ -1370,7 +1375,7 @@ namespace WelreVio.Sis.DocumentManagement.Components.DocumentationRequests
         private void HandleInputFileChange(InputFileChangeEventArgs e)
         {
             _file = e.File;
-            _jsImageStream = _file.OpenReadStream(10240000L);
+            _jsImageStream = _file.OpenReadStream(15728640L);
             _fileLabel = _file.Name + " (" + _file.ContentType + ")";
         }
 
@@ -1481,6 +1486,10 @@ namespace WelreVio.Sis.DocumentManagement.Components.DocumentationRequests
 
         private async Task OnUploadFileHandler()
         {
+            if (_file == null)
+            {
+                return;
+            }
             int maxFileSize = 15728640;
             var fileContent = new StreamContent(_file.OpenReadStream(maxFileSize));
             fileContent.Headers.ContentType = new MediaTypeHeaderValue(_file.ContentType);
@@ -1555,7 +1564,7 @@ namespace WelreVio.Sis.DocumentManagement.Components.DocumentationRequests
                     Console.WriteLine("Student Hold : This document request is not valid for a new hold");
                     return;
                 }
-                List<StudentHoldListModel> holds = await _studentsService.GetHoldListAsync(StudentId, 0);
+                List<StudentHoldListModel> holds = await _studentsService.GetHoldListAsync(_model.StudentId, 0);
                 if (holds == null)
                 {
                     return;
