@@ -253,6 +253,7 @@ namespace WelreVio.Sis.DocumentManagement.Components.Documents
                 if (documentId == 0)
                 {
                     documentId = Convert.ToInt32(await response.Content.ReadAsStringAsync());
+                    entity.Id = documentId;
                 }
 
                 // Only reviews added on this screen are posted. They carry negative ids from
@@ -266,6 +267,10 @@ namespace WelreVio.Sis.DocumentManagement.Components.Documents
                         var responseStr = await reviewResponse.Content.ReadAsStringAsync();
                         notifier.ShowError(_loc["ERROR_SAVING_REVIEW"], responseStr);
                         allOk = false;
+                    }
+                    else
+                    {
+                        newItem.Id = 0;
                     }
                 }
 
@@ -367,6 +372,9 @@ namespace WelreVio.Sis.DocumentManagement.Components.Documents
         {
             entity.StorageIdentifier = null;
             _fileLabel = string.Empty;
+            _imageChanged = false;
+            _imageChangedSigner = false;
+            _documentSelectedSigner = default!;
             // Removing the file also clears the status to 0, so the required marker reappears.
             entity.DocumentStatusId = 0;
 
@@ -389,9 +397,8 @@ namespace WelreVio.Sis.DocumentManagement.Components.Documents
         private void HandleInputFileChange(InputFileChangeEventArgs e)
         {
             _file = e.File;
-            // 10,240,000 bytes is the read limit for this stream, separate from the 15 MB limit
-            // used when saving.
-            _jsImageStream = _file.OpenReadStream(10240000);
+            // The read limit for this stream matches the 15 MB limit used when saving.
+            _jsImageStream = _file.OpenReadStream(1024 * 1024 * 15);
 
             _fileLabel = _file.Name + " (" + _file.ContentType + ")";
             _imageChanged = true;
