@@ -32,6 +32,8 @@ public class FundCriteriaComponent : ComponentBase
     /// </summary>
     private int _newId = -100;
 
+    private TelerikGrid<AwardingMethodFundCriterionEditModel> _grid;
+
     /// <summary>
     /// Switches the component from the grid to the detail card for a blank item; no shown code sets
     /// _showItemDetail back to false.
@@ -45,11 +47,15 @@ public class FundCriteriaComponent : ComponentBase
 
     private void HandleGridCreate(GridCommandEventArgs args)
     {
-        // The new row takes only its id from the counter; the values typed into the grid are not
-        // copied from args.Item.
+        // The new row takes its id from the counter and the values typed into the grid from
+        // args.Item.
+        var item = (AwardingMethodFundCriterionEditModel)args.Item;
         Data.Add(new AwardingMethodFundCriterionEditModel
         {
-            Id = _newId
+            Id = _newId,
+            PropertyName = item.PropertyName,
+            MatchingOperator = item.MatchingOperator,
+            PropertyValue = item.PropertyValue
         });
         _newId++;
         ResetData();
@@ -79,14 +85,12 @@ public class FundCriteriaComponent : ComponentBase
     }
 
     /// <summary>
-    /// Swaps Data for a new list with the same items so the grid receives a new reference and
-    /// redraws. Data then no longer points at the list the parent passed in, so later edits do not
-    /// reach the parent's list.
+    /// Asks the grid to rebind so it redraws. Data keeps pointing at the list the parent passed in,
+    /// so later edits reach the parent's list.
     /// </summary>
     private void ResetData()
     {
-        var array =  Data.ToArray();
-        Data = array.ToList();
+        _grid?.Rebind();
     }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
@@ -233,6 +237,7 @@ public class FundCriteriaComponent : ComponentBase
                 }));
                 columnsBuilder.CloseComponent();
             }));
+            builder.AddComponentReferenceCapture(75, component => _grid = (TelerikGrid<AwardingMethodFundCriterionEditModel>)component);
             builder.CloseComponent();
         }
     }
