@@ -221,8 +221,8 @@ namespace WelreVio.Sis.FinancialAid.Components.Budgets
         }
 
         /// <summary>
-        /// async void: the grid cannot await this handler, and any exception escapes to the
-        /// synchronization context instead of the caller.
+        /// async void: the grid cannot await this handler, so failures of the save call are caught
+        /// and shown here; any other exception escapes to the synchronization context.
         /// </summary>
         async void HandleMappingUpdate(GridCommandEventArgs args)
         {
@@ -237,23 +237,32 @@ namespace WelreVio.Sis.FinancialAid.Components.Budgets
 
             // Uses origmodel, so a row id not found in AcademicCalendarData throws here instead of
             // saving.
-            var response = await _newLeafService.SaveAcademicCalendarMapping(new AcademicCalendarMappingModel()
+            var mapping = new AcademicCalendarMappingModel()
             {
                 AcademicCalendarId = origmodel.Id,
                 NewLeafId = origmodel.NewLeafId
-            });
+            };
 
-
-            // On failure the local row keeps the new mapping even though the server rejected it;
-            // the response body is shown as detail.
-            if (response.IsSuccessStatusCode)
+            try
             {
-                notifier.ShowSuccess(_loc["MAPPING_SAVED"]);
+                var response = await _newLeafService.SaveAcademicCalendarMapping(mapping);
+
+
+                // On failure the local row keeps the new mapping even though the server rejected it;
+                // the response body is shown as detail.
+                if (response.IsSuccessStatusCode)
+                {
+                    notifier.ShowSuccess(_loc["MAPPING_SAVED"]);
+                }
+                else
+                {
+                    string message = await response.Content.ReadAsStringAsync();
+                    notifier.ShowError(_loc["ERROR_SAVING_ACADEMIC_CALENDAR_MAPPING"], message);
+                }
             }
-            else
+            catch (Exception ex)
             {
-                string message = await response.Content.ReadAsStringAsync();
-                notifier.ShowError(_loc["ERROR_SAVING_ACADEMIC_CALENDAR_MAPPING"], message);
+                notifier.ShowError(_loc["ERROR_SAVING_ACADEMIC_CALENDAR_MAPPING"], ex.Message);
             }
         }
 
