@@ -139,7 +139,12 @@ namespace WelreVio.Sis.FinancialAid.Components.Students
 
             // The link is built as the "Front End URL" custom field value followed by the ISIR's
             // relative URL.
-            await jsRuntime.InvokeVoidAsync("open", _faSettings.CustomFields.FirstOrDefault(w => w.FieldName == "Front End URL").FieldValue + url, "_blank");
+            var frontEndUrl = _faSettings.CustomFields?.FirstOrDefault(w => w.FieldName == "Front End URL")?.FieldValue;
+            if (frontEndUrl == null)
+            {
+                return;
+            }
+            await jsRuntime.InvokeVoidAsync("open", frontEndUrl + url, "_blank");
         }
     }
 }
