@@ -92,7 +92,17 @@ public partial class FileUpload : ComponentBase
         // starts as EXCEL, the only format offered.
         var response = await client.PostAsync($"DataManagement/Upload/{dataImportModel.SelectedFileType}/{dataImportModel.SelectedEntity}", content);
 
-        var result = await response.Content.ReadFromJsonAsync<UploadResultModel>();
+        UploadResultModel? result;
+        try
+        {
+            result = await response.Content.ReadFromJsonAsync<UploadResultModel>();
+        }
+        catch (Exception) when (!response.IsSuccessStatusCode)
+        {
+            notifier.ShowError(_loc["THE_FILE_FAILED_TO_UPLOAD"] + $" (status code:{(int)response.StatusCode})");
+            allOk = false;
+            return;
+        }
         // An ErrorCode of 0 means success; any other code is shown to staff in the error message.
         if(result!.ErrorCode == 0)
         {
