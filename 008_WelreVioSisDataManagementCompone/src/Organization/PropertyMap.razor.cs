@@ -443,6 +443,9 @@ public class PropertyMap : ComponentBase
 
     private async Task HandleApplyButtonClick()
     {
+        if (fileDetails == null)
+            return;
+
         var client = httpClientFactory.CreateClient("SystemConfigurationAPI");
 
         // The entity type is set on the outer model and again on every row.
