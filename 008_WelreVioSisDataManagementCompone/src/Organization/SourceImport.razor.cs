@@ -94,6 +94,7 @@ namespace WelreVio.Sis.DataManagement.Components.Organization
             var nextList = _connectionList.ToArray();
             _connectionList = nextList.ToList();
             _connectionModel = new SourceDatabaseConnectionModel();
+            _isEdit = false;
         }
         private void HandleCancelAddConnectionClick()
         {
