@@ -324,6 +324,7 @@ public partial class SourceMappingDetails
                     var newId = await response.Content.ReadFromJsonAsync<int>();
 
                     _entity.Id = newId;
+                    id = newId;
                 }
             }
 
