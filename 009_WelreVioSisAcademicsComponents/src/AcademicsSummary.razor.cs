@@ -354,6 +354,8 @@ namespace WelreVio.Sis.Academics.Components
 
     private async Task HandleGroupByChange(string value)
     {
+      // A cleared combo box gives null. The current grouping is kept.
+      if (value == null) return;
       secondaryChartGroupBy = value;
       // The display name is null when value matches no option. String interpolation then turns it
       // into an empty string, and the chart title shows only the localized prefix.
