@@ -66,7 +66,7 @@ public partial class AttendanceCourseList : ComponentBase
             await _userProfileService.SetPreferenceAsync("Term", _selectedTermId);
 
             // Refresh the grid
-            await RefreshCourseSections();
+            await RefreshCourseSections(_selectedViewOption != 1);
         }
     }
 
@@ -126,14 +126,14 @@ public partial class AttendanceCourseList : ComponentBase
         // Get the courseSectionList for selectedTermId, assign it to grid's dataSource and then pass toggle flag
         var courseSectionList = (await client.GetFromJsonAsync<TermCourseSectionModel[]>($"TermCourseSections?filterByFacultyId=true&termId={_selectedTermId}"))!;
 
-        // "Action needed" keeps sections never recorded (null) or last recorded before this
-        // moment. DateTime.Now includes the time of day, so a date recorded as today at midnight
-        // still counts as overdue.
+        // "Action needed" keeps sections never recorded (null) or last recorded before today's
+        // date. DateTime.Today has no time of day, so a date recorded as today at midnight
+        // does not count as overdue.
         if (actionItemsOnly)
         {
             // Get sections where LastDateAttendanceRecorded[Nullable] is null or otherwise < today's date
             _courseSectionList = [.. courseSectionList.Where(w => w.StudentCount > 0 &&
-                (w.LastDateAttendanceRecorded == null || w.LastDateAttendanceRecorded < DateTime.Now)).OrderBy(o => o.LastDateAttendanceRecorded).ThenBy(o => o.CourseCode).ThenBy(o => o.SectionCode)];
+                (w.LastDateAttendanceRecorded == null || w.LastDateAttendanceRecorded < DateTime.Today)).OrderBy(o => o.LastDateAttendanceRecorded).ThenBy(o => o.CourseCode).ThenBy(o => o.SectionCode)];
         }
         else
         {
