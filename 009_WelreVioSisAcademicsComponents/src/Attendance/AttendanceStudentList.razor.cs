@@ -88,8 +88,8 @@ namespace WelreVio.Sis.Academics.Components.Attendance;
         CalendarMin = _meetingTimes.First().Date;
         CalendarMax = _meetingTimes.Last().Date;
         // Today is picked when it lies inside the meeting range, otherwise the first meeting date.
-        if (DateTime.Now >= CalendarMin && DateTime.Now <= CalendarMax)
-            CalendarDateSelected = DateTime.Now;
+        if (DateTime.Today >= CalendarMin && DateTime.Today <= CalendarMax)
+            CalendarDateSelected = DateTime.Today;
         else
             CalendarDateSelected = CalendarMin;
         StateHasChanged();
@@ -278,10 +278,18 @@ namespace WelreVio.Sis.Academics.Components.Attendance;
         // edits. The rows are copied so that grid edits never touch the cache.
         _attendancesFromSelectedDate[_currentListIndexFromAttendanceDate].ToList().ForEach(item =>
         {
-            _currentGridAttendances.Add(new SpecificMeetingTimesStudentAttendancesModel(item));
+            if (_currentListIndexFromAttendanceDate != 0 || KeepStudentInRoster(item))
+                _currentGridAttendances.Add(new SpecificMeetingTimesStudentAttendancesModel(item));
         });
         _inEditMode = false;
         StateHasChanged();
+    }
+
+    private static bool KeepStudentInRoster(SpecificMeetingTimesStudentAttendancesModel item)
+    {
+        if (item.Status != "IW" && item.Status != "ID")
+            return true;
+        return item.StatusDate != null && DateOnly.FromDateTime(item.StatusDate.Value.DateTime).CompareTo(item.Date) == 1;
     }
 
     private async Task SaveHandler()

@@ -132,6 +132,21 @@ public class SchedulingCoursesAttendanceTests : AcademicsTestContext
     }
 
     [Fact]
+    public void Attendance_cancelled_and_saved_again_leaves_out_students_dropped_on_the_class_day()
+    {
+        var cut = RenderAttendance();
+        cut.WaitForAssertion(() => Assert.Contains("Ada Lovelace", cut.Markup));
+
+        cut.FindAll("button").First(b => b.TextContent.Contains("ADD_EDIT_ATTENDANCE")).Click();
+        cut.FindAll("button").First(b => b.TextContent.Trim() == "CANCEL").Click();
+        cut.FindAll("button").First(b => b.TextContent.Contains("ADD_EDIT_ATTENDANCE")).Click();
+        cut.FindAll("button").First(b => b.TextContent.Trim() == "SAVE").Click();
+
+        cut.WaitForAssertion(() => Assert.Single(Sent(HttpMethod.Post)));
+        Assert.DoesNotContain("\"studentId\":101", Sent(HttpMethod.Post)[0].Body);
+    }
+
+    [Fact]
     public void Saving_attendance_posts_every_student_as_fully_attended_when_nothing_was_recorded()
     {
         var cut = RenderAttendance();
