@@ -33,7 +33,7 @@ namespace WelreVio.Sis.Academics.Components.Books
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenComponent<TelerikGrid<TermCourseSectionBookModel>>(0);
-            builder.AddAttribute(1, "Data", Model);
+            builder.AddAttribute(1, "Data", Model.ToList());
             builder.AddAttribute(2, "SelectionMode", GridSelectionMode.Single);
             builder.AddAttribute(3, "EditMode", GridEditMode.Inline);
             builder.AddAttribute(4, "Pageable", false);
@@ -178,7 +178,7 @@ namespace WelreVio.Sis.Academics.Components.Books
         {
             var books = await _service.GetListAsync();
             // only show active books and inactive books that are already in the model
-            _booksData = books.Where(w => w.IsActive || Model.Any(i => i.BookId == w.BookId)).ToList();
+            _booksData = books.Where(w => w.IsActive || Model.Any(i => i.BookId == w.Id)).ToList();
 
             // Every field change on a row adds its property name to DirtyFields once, while the
             // parent is notified on every change, repeats included.
@@ -214,10 +214,8 @@ namespace WelreVio.Sis.Academics.Components.Books
             Model.Add(item);
 
             // force re-draw
-            var tmp = Model.ToArray();
-            // Assigning a new list instance instead of only mutating the old one makes the grid
-            // see a changed Data reference and redraw with the added row.
-            Model = tmp.ToList();
+            // The grid is given a new list instance on every render, so it sees a changed Data
+            // reference and redraws with the added row while Model stays the parent's collection.
         }
 
         /// <summary>
@@ -247,10 +245,8 @@ namespace WelreVio.Sis.Academics.Components.Books
             Model.Remove(section);
 
             // force re-draw
-            var tmp = Model.ToArray();
-            // As when adding, a new list instance is assigned so the grid redraws without the
-            // removed row.
-            Model = tmp.ToList();
+            // As when adding, the grid gets a new list instance on render so it redraws without
+            // the removed row.
         }
 
         /// <summary>
