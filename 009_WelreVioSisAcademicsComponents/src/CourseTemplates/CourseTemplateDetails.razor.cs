@@ -10,6 +10,7 @@ using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Localization;
+using System.Collections;
 using System.Linq.Expressions;
 using System.Net.Http.Json;
 using System.Net;
@@ -466,6 +467,7 @@ namespace WelreVio.Sis.Academics.Components.CourseTemplates
                 // what moves the page out of create mode.
                 GenericCommandResponse newResourceResponse = await response?.Content.ReadFromJsonAsync<GenericCommandResponse>();
                 this.id = newResourceResponse.Id;
+                _entity.Id = newResourceResponse.Id;
 
                 // Update the url with the new id
                 var n = _navigationManager.Uri.LastIndexOf("/");
@@ -565,8 +567,10 @@ namespace WelreVio.Sis.Academics.Components.CourseTemplates
                 // Stored in a field so the toolbar can show the loading state and the cancel
                 // button while the request runs; the toolbar tests cts for null to choose between
                 // the loading view and the normal buttons.
-                cts = new CancellationTokenSource();
+                var readCts = new CancellationTokenSource();
+                cts = readCts;
 
+                try
                 {
                     // selectedOnly mirrors the "show only selected" toggle, so the server returns
                     // either all courses or only the ones already in this template.
@@ -588,7 +592,7 @@ namespace WelreVio.Sis.Academics.Components.CourseTemplates
 
                             var desGroup = GroupDataHelpers.DeserializeGroups<CourseTemplateCourseModel>(result.GroupedData);
                                 args.Data = desGroup.Cast<object>().ToList();
-                                desGroup.ForEach(x => _data.AddRange(x.Items as List<CourseTemplateCourseModel>));
+                                desGroup.ForEach(x => AddGroupItems(x.Items));
                         }
                         else
                         {
@@ -607,7 +611,19 @@ namespace WelreVio.Sis.Academics.Components.CourseTemplates
                         this._previousData = args.Data.Cast<object>()?.ToList();
                     }
 
-                    cts = null;
+                }
+                catch (OperationCanceledException)
+                {
+                }
+                catch (HttpRequestException)
+                {
+                }
+                finally
+                {
+                    if (cts == readCts)
+                    {
+                        cts = null;
+                    }
                 }
             }
 
@@ -617,6 +633,21 @@ namespace WelreVio.Sis.Academics.Components.CourseTemplates
         private void RefreshGrid()
         {
             _resultsGridRef?.Rebind();
+        }
+
+        private void AddGroupItems(IEnumerable items)
+        {
+            foreach (var item in items)
+            {
+                if (item is CourseTemplateCourseModel course)
+                {
+                    _data.Add(course);
+                }
+                else if (item is AggregateFunctionsGroup group)
+                {
+                    AddGroupItems(group.Items);
+                }
+            }
         }
 
         CancellationTokenSource cts = default!;
