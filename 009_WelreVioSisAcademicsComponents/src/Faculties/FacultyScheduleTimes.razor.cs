@@ -45,7 +45,7 @@ namespace WelreVio.Sis.Academics.Components.Faculties
                     // matched to schedules by position, not by identity.
                     builder.OpenComponent<FacultyScheduleTime>(2);
                     builder.AddComponentParameter(3, "Model", schedule);
-                    builder.AddComponentParameter(4, "OnRemove", EventCallback.Factory.Create<int>(this, HandleRemoveScheduleTime));
+                    builder.AddComponentParameter(4, "OnRemove", EventCallback.Factory.Create<int>(this, _ => RemoveSchedule(schedule)));
                     builder.AddComponentReferenceCapture(5, value => _forms[formKey] = (FacultyScheduleTime)value);
                     builder.CloseComponent();
                     builder.CloseElement();
@@ -94,10 +94,10 @@ namespace WelreVio.Sis.Academics.Components.Faculties
             {
                 return true;
             }
-            foreach (var element in _forms)
+            for (int i = 0; i < Model.Count; i++)
             {
                 // Stops at the first invalid card; with no cards this returns true.
-                if (!element.Value.IsValid())
+                if (_forms.TryGetValue($"form:{i}", out var form) && !form.IsValid())
                 {
                     return false;
                 }
@@ -120,6 +120,12 @@ namespace WelreVio.Sis.Academics.Components.Faculties
             {
                 Model.Remove(toRemove);
             }
+            StateHasChanged();
+        }
+
+        private void RemoveSchedule(FacultyScheduleModel schedule)
+        {
+            Model.Remove(schedule);
             StateHasChanged();
         }
     }
