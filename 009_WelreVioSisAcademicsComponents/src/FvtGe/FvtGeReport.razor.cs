@@ -76,11 +76,11 @@ namespace WelreVio.Sis.Academics.Components.FvtGe
         private async Task DownloadReport(FvtGeReportModel item)
         {
             var httpResponse = await _service.DownloadReportAsync(item.Id);
-            // The body is parsed before the status is checked, so a failed response must still be
-            // readable as the download model.
-            var result = await httpResponse?.Content.ReadFromJsonAsync<GenericDownloadFileResponseModel>();
+            // The body is parsed only after the status is checked, so a failed response need not
+            // be readable as the download model.
             if (httpResponse?.IsSuccessStatusCode ?? false)
             {
+                var result = await httpResponse.Content.ReadFromJsonAsync<GenericDownloadFileResponseModel>();
                 notifier.ShowSuccess(_loc[result?.Message ?? "FILE_DOWNLOADED"]);
                 // OutputDocument is sent as base64 and saved as text/csv under the report's
                 // OriginalFileName.
