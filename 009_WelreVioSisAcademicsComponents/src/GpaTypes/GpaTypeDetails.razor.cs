@@ -365,10 +365,14 @@ namespace WelreVio.Sis.Academics.Components.GpaTypes
                 // rather than an error.
                 CourseRuleItem attList = _entity.CourseAttributeList == null ? new CourseRuleItem() : JsonSerializer.Deserialize<CourseRuleItem>(_entity.CourseAttributeList)!;
                 CourseRuleItem subAreaList = _entity.CourseSubjectAreaList == null ? new CourseRuleItem() : JsonSerializer.Deserialize<CourseRuleItem>(_entity.CourseSubjectAreaList)!;
+                CourseRuleItem exAttList = _entity.ExcludeCourseAttributeList == null ? new CourseRuleItem() : JsonSerializer.Deserialize<CourseRuleItem>(_entity.ExcludeCourseAttributeList)!;
+                CourseRuleItem exSubAreaList = _entity.ExcludeCourseSubjectAreaList == null ? new CourseRuleItem() : JsonSerializer.Deserialize<CourseRuleItem>(_entity.ExcludeCourseSubjectAreaList)!;
                 // ToList copies the array into a new list, so later edits in the multiselect do
                 // not change the deserialized object.
                 selectedAttributes = attList.Data.ToList();
                 selectedSubjectAreas = subAreaList.Data.ToList();
+                selectedExcludeAttributes = exAttList.Data.ToList();
+                selectedExcludeSubjectAreas = exSubAreaList.Data.ToList();
             }
         }
 
@@ -389,6 +393,8 @@ namespace WelreVio.Sis.Academics.Components.GpaTypes
             _entity.CourseAttributeList = JsonSerializer.Serialize(_ruleItem); 
             var _subRuleItem = new CourseRuleItem() { Data = selectedSubjectAreas.ToArray() };
             _entity.CourseSubjectAreaList = JsonSerializer.Serialize(_subRuleItem); 
+            _entity.ExcludeCourseAttributeList = JsonSerializer.Serialize(new CourseRuleItem() { Data = selectedExcludeAttributes.ToArray() });
+            _entity.ExcludeCourseSubjectAreaList = JsonSerializer.Serialize(new CourseRuleItem() { Data = selectedExcludeSubjectAreas.ToArray() });
 
             HttpResponseMessage? response = null;
             // A positive Id means the record already exists and is updated; 0 or less creates a

@@ -8,6 +8,10 @@ public class GpaTypeEditModel
 
     public string? CourseSubjectAreaList { get; set; }
 
+    public string? ExcludeCourseAttributeList { get; set; }
+
+    public string? ExcludeCourseSubjectAreaList { get; set; }
+
     public int Id { get; set; }
 
     public bool IncludeTransferCourses { get; set; }

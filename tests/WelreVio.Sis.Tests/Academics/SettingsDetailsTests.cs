@@ -129,6 +129,21 @@ public class SettingsDetailsTests : AcademicsTestContext
     }
 
     [Fact]
+    public void A_new_gpa_type_is_posted_with_the_exclude_attributes_picked()
+    {
+        Api.Respond("/api/AcademicsAPI/Attributes", new[] { new { id = 3, name = "Lab", isActive = true } });
+        var cut = RenderPage<GpaTypeDetails>(p => p.Add(x => x.id, 0));
+
+        cut.Find("#Name").Change("Major GPA");
+        cut.WaitForAssertion(() => cut.Find("#exattributesList input[type=checkbox]").Change(true));
+        cut.Find("form").Submit();
+        cut.FindAll("button").First(b => b.TextContent.Trim() == "YES").Click();
+
+        var post = Assert.Single(Sent(HttpMethod.Post));
+        Assert.Equal("{\"Data\":[3]}", System.Text.Json.JsonDocument.Parse(post.Body!).RootElement.GetProperty("excludeCourseAttributeList").GetString());
+    }
+
+    [Fact]
     public void A_new_sap_policy_is_posted_with_its_transfer_hours_flag()
     {
         var cut = RenderPage<SatisfactoryProgressPolicyDetails>(p => p.Add(x => x.id, 0));
