@@ -360,7 +360,7 @@ namespace WelreVio.Sis.Academics.Components.Grades
 
             // This sends the change for one student. The student id appears both in the route and
             // in the body.
-            var data = new { courseSectionId = id, allStudents = true, isApproved = isApproved, studentId = studentId };
+            var data = new { courseSectionId = id, allStudents = false, isApproved = isApproved, studentId = studentId };
             var response = await _httpClient.PostAsJsonAsync($"TermCourseSections/{id}/{type}/PostChanges/{studentId}", data);
             if (response.StatusCode == HttpStatusCode.OK)
             {
