@@ -893,11 +893,16 @@ public class GraduationProcessingDetail : ComponentBase
         // The status is set on the local model before saving, so the save sends the batch as
         // complete.
         _callingService = true;
+        var previousStatus = _data.EvaluationStatus;
         _data.EvaluationStatus = "C";
         var response = await _graduationProcessingService.SaveAsync(_data);
         if (await notifier.IsOkResponse(response, _loc["GRADUATION_PROCESSING_BATCH_POSTED"]))
         {
             await RefreshReport();
+        }
+        else
+        {
+            _data.EvaluationStatus = previousStatus;
         }
 
         _callingService = false;
@@ -908,12 +913,17 @@ public class GraduationProcessingDetail : ComponentBase
         _callingService = true;
         // A cancelled batch is saved with status "X". On success the page returns to the list,
         // since the batch can no longer be worked on.
+        var previousStatus = _data.EvaluationStatus;
         _data.EvaluationStatus = "X";
         var response = await _graduationProcessingService.SaveAsync(_data);
         if (await notifier.IsOkResponse(response, _loc["GRADUATION_PROCESSING_BATCH_CANCELED"]))
         {
             _callingService = false;
             _navigationManager.NavigateUpOneLevel();
+        }
+        else
+        {
+            _data.EvaluationStatus = previousStatus;
         }
 
         _callingService = false;
