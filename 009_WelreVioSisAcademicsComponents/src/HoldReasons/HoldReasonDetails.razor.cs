@@ -68,8 +68,8 @@ namespace WelreVio.Sis.Academics.Components.HoldReasons
 
             // DateObsolete follows IsActive on every save. Disabling a reason stamps the current
             // time, and re-enabling it clears the stamp. Saving an already disabled reason again
-            // moves the stamp forward.
-            _entity.DateObsolete = _entity.IsActive ? null : DateTimeOffset.Now;
+            // keeps the original stamp.
+            _entity.DateObsolete = _entity.IsActive ? null : (_entity.DateObsolete ?? DateTimeOffset.Now);
 
             HttpResponseMessage response;
 
