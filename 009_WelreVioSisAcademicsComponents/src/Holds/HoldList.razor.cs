@@ -154,7 +154,15 @@ namespace WelreVio.Sis.Academics.Components.Holds
             cts = new CancellationTokenSource();
             // Posts the same request the grid last used, so the chart counts follow the grid's
             // current filters. summaryDataOnly asks for grouped counts instead of rows.
-            HttpResponseMessage response = await _httpClientFactory.CreateClient("AcademicsAPI").PostAsJsonAsync($"Holds/Query?summaryDataOnly=true", _lastSearchRequest, cts.Token);
+            HttpResponseMessage response;
+            try
+            {
+                response = await _httpClientFactory.CreateClient("AcademicsAPI").PostAsJsonAsync($"Holds/Query?summaryDataOnly=true", _lastSearchRequest, cts.Token);
+            }
+            catch (OperationCanceledException)
+            {
+                return;
+            }
 
             if (response.IsSuccessStatusCode)
             {
@@ -162,8 +170,8 @@ namespace WelreVio.Sis.Academics.Components.Holds
 
                 List<ChartDisplay.ChartModelData> data = chartData.CurrentPageData;
                 string member = "";
-                // With no groups, the previous chart data stays as it was, but the title below
-                // still changes and ends with an empty member name.
+                // With no groups, the chart data is cleared, and the title below ends with an
+                // empty member name.
                 if (data.Any())
                 {
                     // The title takes its grouping field from the first row only. This relies on
@@ -174,6 +182,10 @@ namespace WelreVio.Sis.Academics.Components.Holds
                     List<ChartDisplay.ChartModelData> orderedChartData = SetupDrilldowns(data)
                         .OrderByDescending(o => o.ItemCount).ThenBy(o => o.Key).ToList();
                     _chartData = orderedChartData;
+                }
+                else
+                {
+                    _chartData = new List<ChartDisplay.ChartModelData>();
                 }
 
                 _chartTitle = $"Student Count by {member}";
