@@ -69,7 +69,7 @@ public class USExchangeVisitorDetails : ComponentBase
     /// </summary>
     public string HandleSave()
     {
-        string jsonData = System.Text.Json.JsonSerializer.Serialize<USStudentInternationalDetailsJson>(_entity);
+        string jsonData = System.Text.Json.JsonSerializer.Serialize<USExchangeVisitorDetailsJson>(_entity);
         return jsonData;
     }
 
@@ -307,8 +307,9 @@ public class USExchangeVisitorDetails : ComponentBase
     {
         builder.OpenRegion(sequence);
         builder.OpenComponent<FormItem>(0);
-        builder.AddAttribute(1, "LabelText", $"{Text(labelKey)} ");
-        builder.AddAttribute(2, "Template", (RenderFragment)(template =>
+        builder.AddAttribute(1, "Enabled", !isReadonly);
+        builder.AddAttribute(2, "LabelText", $"{Text(labelKey)} ");
+        builder.AddAttribute(3, "Template", (RenderFragment)(template =>
         {
             RenderLabel(template, 0, id, $"{Text(labelKey)} ");
             RenderTextBox(template, 1, id, getValue, setValue, valueExpression);
