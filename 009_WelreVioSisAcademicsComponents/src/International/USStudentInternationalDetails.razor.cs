@@ -42,6 +42,11 @@ public class USStudentInternationalDetails : ComponentBase
     public USStudentInternationalDetailsJson _entity { get; set; } = new USStudentDetailsJson();
     private List<CountryModel> _countries { get; set; } = new List<CountryModel>();
     private List<SelectOptionModel> _usStudentTypes { get; set; } = new List<SelectOptionModel>();
+    /// <summary>
+    /// Stored details that could not be read; HandleSave returns them unchanged until a type is
+    /// chosen, so a save does not overwrite them with a blank model.
+    /// </summary>
+    private string? _unreadableDetails;
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
@@ -95,12 +100,13 @@ public class USStudentInternationalDetails : ComponentBase
             _entity = new USStudentDetailsJson();
         else {
             try {
-            // On a deserialisation failure the exception is only logged and _entity keeps its
-            // initial value. Type is then read from that value.
+            // On a deserialisation failure the exception is logged and the stored details are
+            // kept, so a save does not replace them with the blank model shown.
             _entity = JsonSerializer.Deserialize<USStudentInternationalDetailsJson>(Details);
             }
             catch (Exception e) {
                 Console.WriteLine("failed to deserialize details : " + e.Message);
+                _unreadableDetails = Details;
             }
 
 
@@ -118,6 +124,7 @@ public class USStudentInternationalDetails : ComponentBase
     {
         // Switching type discards any entered details and starts a blank model of the new kind.
         // Values other than 1 or 2 leave both Type and _entity unchanged.
+        _unreadableDetails = null;
         if ((int)newValue == 1) //USStudent
         {
             Type = (int)newValue;
@@ -137,6 +144,10 @@ public class USStudentInternationalDetails : ComponentBase
     /// </summary>
     public string HandleSave()
     {
+        if (_unreadableDetails != null)
+        {
+            return _unreadableDetails;
+        }
         if (Type == 1)
         {
             return usStudentRef.HandleSave();
