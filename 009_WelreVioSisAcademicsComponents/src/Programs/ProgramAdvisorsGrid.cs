@@ -56,7 +56,9 @@ public class ProgramAdvisorsGrid : ComponentBase
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
         builder.OpenComponent<TelerikGrid<ProgramAdvisorModel>>(0);
-        builder.AddComponentParameter(1, "Data", ProgramAdvisors);
+        // The grid gets a new list on every render so it sees a changed Data reference and
+        // redraws, while ProgramAdvisors stays the parent's collection.
+        builder.AddComponentParameter(1, "Data", ProgramAdvisors.ToList());
         builder.AddComponentParameter(2, "SelectionMode", GridSelectionMode.Single);
         builder.AddComponentParameter(3, "EditMode", GridEditMode.Incell);
         builder.AddComponentParameter(4, "Pageable", false);
@@ -184,12 +186,6 @@ public class ProgramAdvisorsGrid : ComponentBase
             // lists too.
             item.AdvisorListByAdvisementArea = GetAdvisorsForItem(item);
         }
-        
-        // Force UI update by reassigning existing items
-        var existingItems = ProgramAdvisors.ToArray();
-        // The grid now gets a new list reference, which makes it re-render. From here on, removals
-        // change only this copy and not the parent's collection.
-        ProgramAdvisors = existingItems.ToList();
     }
 
     private void UpdateAdvisorItem(GridCommandEventArgs args)
@@ -219,10 +215,6 @@ public class ProgramAdvisorsGrid : ComponentBase
         var contextItem = (ProgramAdvisorModel)args.Item;
         var selectedItem = ProgramAdvisors.FirstOrDefault(w => w.Id == contextItem.Id);
         ProgramAdvisors.Remove(selectedItem!);
-        var existingItems = ProgramAdvisors.ToArray();
-        // The list is replaced with a new instance so the grid sees a changed Data reference and
-        // redraws.
-        ProgramAdvisors = existingItems.ToList();
     }
 
     private List<AdvisorListModel> GetAdvisorsForItem(ProgramAdvisorModel item)
