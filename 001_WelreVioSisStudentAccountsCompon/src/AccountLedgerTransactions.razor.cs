@@ -392,6 +392,10 @@ namespace WelreVio.Sis.StudentAccounts.Components
                 }
                 await _studentGroupService.UpdateStudentGroup(groupId, _studentGroupModel);
             }
+            if (groupId == 0)
+            {
+                return;
+            }
 
             // ReplaceOrAppendExistingGroup goes with the members, so the server can tell whether
             // to replace or append them.
