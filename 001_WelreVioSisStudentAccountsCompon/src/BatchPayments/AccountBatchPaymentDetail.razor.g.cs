@@ -351,7 +351,7 @@ namespace WelreVio.Sis.StudentAccounts.Components.BatchPayments
         HttpClient httpClient = _httpClientFactory.CreateClient("StudentAccountsAPI");
 
         var data = await httpClient.GetFromJsonAsync<List<AccountLedgerTransactionModel>>($"People/{Model.PersonId}/AccountLedger/PaymentTransactions");
-        paymentData = data.Take(10).OrderByDescending(o=>o.TransactionDate).ToList();
+        paymentData = data.OrderByDescending(o=>o.TransactionDate).Take(10).ToList();
     }
     private async Task HandlePaymentFormSubmit()
     {
