@@ -438,7 +438,17 @@ public class StatementGenerationNewBatch : ComponentBase
         int batchId = 0;
         // The whole model is posted, including BatchId, which is still 0 at this point, and a
         // StatusIdList that is empty when no status was picked.
-        var responseMessage = await client.PostAsJsonAsync("StatementGenerationProcess", batchModel);
+        HttpResponseMessage responseMessage;
+        try
+        {
+            responseMessage = await client.PostAsJsonAsync("StatementGenerationProcess", batchModel);
+        }
+        catch (Exception ex)
+        {
+            notifier.ShowError(_loc["NEW_BATCH_REQUEST_FAILED"], ex.Message);
+            _saveClicked = false;
+            return;
+        }
 
         if (responseMessage.IsSuccessStatusCode)
         {
