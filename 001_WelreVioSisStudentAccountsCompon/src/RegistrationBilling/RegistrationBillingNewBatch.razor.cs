@@ -112,7 +112,17 @@ public partial class RegistrationBillingNewBatch : ComponentBase
 
         // The whole model is posted, including fields this page never sets, which go at their
         // defaults.
-        var response = await httpClient.PostAsJsonAsync("RegistrationBillingProcess", batchModel);
+        HttpResponseMessage response;
+        try
+        {
+            response = await httpClient.PostAsJsonAsync("RegistrationBillingProcess", batchModel);
+        }
+        catch (Exception ex)
+        {
+            notifier.ShowError(_loc["NEW_BATCH_REQUEST_FAILED"], ex.Message);
+            _saveClicked = false;
+            return;
+        }
         if (response.IsSuccessStatusCode)
         {
             BatchPostResponse? responseResult = await response.Content.ReadFromJsonAsync<BatchPostResponse?>();
