@@ -265,7 +265,7 @@ public class StatementGenerationBatchDetail : ComponentBase
                     {
                         columns.OpenComponent<GridColumn>(0);
                         columns.AddAttribute(1, "Editable", false);
-                        columns.AddAttribute(2, "Field", "fullname");
+                        columns.AddAttribute(2, "Field", "Fullname");
                         columns.AddAttribute(3, "Title", _loc["STUDENT_NAME"].Value);
                         // Student names render as links to the student's account page, keyed by
                         // StudentId.
@@ -292,21 +292,21 @@ public class StatementGenerationBatchDetail : ComponentBase
 
                         columns.OpenComponent<GridColumn>(10);
                         columns.AddAttribute(11, "Editable", false);
-                        columns.AddAttribute(12, "Field", "statusName");
+                        columns.AddAttribute(12, "Field", "StatusName");
                         columns.AddAttribute(13, "Title", _loc["STUDENT_STATUS"].Value);
                         columns.AddAttribute(14, "FilterMenuType", FilterMenuType.CheckBoxList);
                         columns.CloseComponent();
 
                         columns.OpenComponent<GridColumn>(15);
                         columns.AddAttribute(16, "Editable", false);
-                        columns.AddAttribute(17, "Field", "programName");
+                        columns.AddAttribute(17, "Field", "ProgramName");
                         columns.AddAttribute(18, "Title", _loc["PROGRAM"].Value);
                         columns.AddAttribute(19, "FilterMenuType", FilterMenuType.CheckBoxList);
                         columns.CloseComponent();
 
                         columns.OpenComponent<GridColumn>(20);
                         columns.AddAttribute(21, "Editable", false);
-                        columns.AddAttribute(22, "Field", "campusName");
+                        columns.AddAttribute(22, "Field", "CampusName");
                         columns.AddAttribute(23, "Title", _loc["CAMPUS"].Value);
                         columns.AddAttribute(24, "FilterMenuType", FilterMenuType.CheckBoxList);
                         columns.CloseComponent();
@@ -465,7 +465,7 @@ public class StatementGenerationBatchDetail : ComponentBase
                         {
                             columns.OpenComponent<GridColumn>(63);
                             columns.AddAttribute(64, "Editable", false);
-                            columns.AddAttribute(65, "Field", "fullname");
+                            columns.AddAttribute(65, "Field", "Fullname");
                             columns.AddAttribute(66, "Title", _loc["STATEMENT"].Value);
                             columns.AddAttribute(67, "Template", (RenderFragment<object>)(context => cell =>
                             {
