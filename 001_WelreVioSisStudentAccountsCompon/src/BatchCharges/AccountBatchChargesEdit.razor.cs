@@ -87,7 +87,7 @@ public partial class AccountBatchChargesEdit : ComponentBase
             .ToList();
 
         // Rebind makes the grid read the newly assigned list instead of the one it bound first.
-        gridRef.Rebind();
+        gridRef?.Rebind();
     }
 
     private void HandleEditStudentClick(int trxId)
