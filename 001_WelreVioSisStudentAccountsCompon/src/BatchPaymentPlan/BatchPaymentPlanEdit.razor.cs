@@ -120,7 +120,7 @@ namespace WelreVio.Sis.StudentAccounts.Components.BatchPaymentPlan
             // The loader is hidden before the rebind so the grid is visible once the new data is
             // bound.
             loaderVisible = false;
-            _gridRef.Rebind();
+            _gridRef?.Rebind();
         }
 
         private async Task HandleRefreshClick()
