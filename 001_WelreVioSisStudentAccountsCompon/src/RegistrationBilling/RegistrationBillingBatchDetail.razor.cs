@@ -994,7 +994,7 @@ namespace WelreVio.Sis.StudentAccounts.Components.RegistrationBilling
             loaderVisible = false;
             // Called after an await. If the grid has not been rendered, for example on the first
             // load or while a form view is showing, gridRef may be null here.
-            gridRef.Rebind();
+            gridRef?.Rebind();
         }
 
         private async Task HandleRefreshClick()
