@@ -475,7 +475,7 @@ public partial class RevenueRecognitionBatchDetail: ComponentBase
         gridEditMode = selectedBatch.StatusCode == "O" ? GridEditMode.Incell : GridEditMode.None;
 
         // Asks the grid to re-read its data after the list has been replaced.
-        gridRef.Rebind();
+        gridRef?.Rebind();
     }
 
     private async Task HandleRefreshClick()
