@@ -68,7 +68,7 @@ namespace WelreVio.Sis.StudentAccounts.Components.TaxStudentProcess.Factory.TaxS
             }
             // Rebind makes the grid re-read _data, which is reassigned to a new array rather than
             // changed in place.
-            gridRef.Rebind();
+            gridRef?.Rebind();
             StateHasChanged();
         }
 
