@@ -44,13 +44,13 @@ namespace WelreVio.Sis.StudentAccounts.Components
         private Dictionary<string, object> reportParameters { get; set; } = new Dictionary<string, object>();
 
         /// <summary>
-        /// Runs before OnInitializedAsync, so the report parameters exist on the first render and
-        /// both the preview and the generate call read the same dictionary.
+        /// Rebuilt whenever the parameters are set, so both the preview and the generate call read
+        /// the same dictionary for the year and numbers currently passed in.
         /// </summary>
-        protected override void OnInitialized()
+        protected override void OnParametersSet()
         {
             // InstitutionId and TenantId are fixed at 1 here, while TaxYear, TccNumber and
-            // TaxpayerId come from the component parameters as they stand at initialization.
+            // TaxpayerId come from the component parameters as they currently stand.
             reportParameters = new Dictionary<string, object>
             {
                 { "InstitutionId",1 },
