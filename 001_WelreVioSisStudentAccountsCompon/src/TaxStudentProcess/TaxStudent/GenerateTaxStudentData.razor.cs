@@ -591,7 +591,7 @@ namespace WelreVio.Sis.StudentAccounts.Components.TaxStudentProcess.TaxStudent
                     foreach (var item in args.Request.Filters)
                     {
                         var localFilter = (CompositeFilterDescriptor)item;
-                        var itemSearchText = ((FilterDescriptor)localFilter.FilterDescriptors[0]).Value.ToString();
+                        var itemSearchText = ((FilterDescriptor)localFilter.FilterDescriptors[0]).Value?.ToString();
                         if (hasSearchText == itemSearchText)
                         {
                             localFilter.FilterDescriptors.Add(new FilterDescriptor()
