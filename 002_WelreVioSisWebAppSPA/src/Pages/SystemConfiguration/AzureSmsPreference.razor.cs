@@ -190,9 +190,9 @@ public class AzureSmsPreference : ComponentBase {
 		// advising area.
 		_smsPhones = _preferences.FirstOrDefault(x => x.Code == code).CustomFields.Where(x => x.FieldName == "SMSPhone").ToList();
 
-		// _configId comes from the first preference, not from the one matched by code. The save
-		// path and the add-field button both key off this value.
-		_configId = _section.IntegrationPreferences.FirstOrDefault().Id;
+		// _configId comes from the preference matched by code. The save path and the add-field
+		// button both key off this value.
+		_configId = _section.IntegrationPreferences.FirstOrDefault(x => x.Code == code).Id;
 
 		var advisorList = await _advisorsService.GetListAsync();
 		// Builds separate edit models so the combo boxes bind to their own instances rather than
