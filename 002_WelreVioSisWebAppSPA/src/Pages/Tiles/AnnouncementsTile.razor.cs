@@ -160,13 +160,20 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Tiles
         {
             // Faulted or cancelled authentication tasks are ignored, and so is a task that has not
             // finished yet.
-            if (task.IsCompletedSuccessfully)
+            try
             {
-                var state = await task;
-                if (state?.User?.Identity is not null && state.User.Identity.IsAuthenticated)
+                if (task.IsCompletedSuccessfully)
                 {
-                    await GetAnnouncements();
+                    var state = await task;
+                    if (state?.User?.Identity is not null && state.User.Identity.IsAuthenticated)
+                    {
+                        await GetAnnouncements();
+                    }
                 }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
             }
         }
 
