@@ -384,6 +384,8 @@ public class MainLayout : LayoutComponentBase, IAsyncDisposable
         if (roles.Any(r => r.Code == "SUPP"))
         {
             var userProfile = await _userProfileService.GetProfileAsync();
+            if (userProfile == null)
+                return;
             var preferences = await _userProfileService.GetPreferencesAsync();
 
             var instRoles = await _userService.GetRolesAsync(userProfile.UserId, preferences.DefaultInstitutionId.GetValueOrDefault());
