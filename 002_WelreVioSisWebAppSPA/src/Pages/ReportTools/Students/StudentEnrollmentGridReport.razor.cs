@@ -590,15 +590,24 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Students
             HttpClient httpClient = _httpClientFactory.CreateClient("AcademicsAPI");
             // summaryDataOnly asks for grouped counts rather than rows, filtered by the same
             // request the grid last searched with.
-            var response = await httpClient.PostAsJsonAsync("ReportingTools/Students/Query?summaryDataOnly=true", _lastSearchRequest, cancellationToken: cts.Token);
+            HttpResponseMessage response;
+            try
+            {
+                response = await httpClient.PostAsJsonAsync("ReportingTools/Students/Query?summaryDataOnly=true", _lastSearchRequest, cancellationToken: cts.Token);
+            }
+            catch (OperationCanceledException)
+            {
+                return;
+            }
             if (response.IsSuccessStatusCode)
             {
                 // The body is assumed to be present; a null body throws here instead of showing an
                 // empty chart.
                 List<ChartDisplay.ChartModelData> data = (await response.Content.ReadFromJsonAsync<ChartDisplay.ChartDataWrapper>())!.CurrentPageData;
                 string? entityGroupName = "";
-                // With no groups the previous chart data is left in place and the title ends in an
-                // empty group name.
+                // With no groups the chart data is left empty and the title ends in an empty group
+                // name.
+                _chartData = [];
                 if (data.Any())
                 {
                     entityGroupName = data.First().Member;
@@ -938,8 +947,16 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Students
             cts = new CancellationTokenSource();
 
             SetupSearchFields(args);
-            var response = await _httpClientFactory.CreateClient("AcademicsAPI")
-             .PostAsJsonAsync("ReportingTools/Students/Query", args.Request, cts.Token);
+            HttpResponseMessage response;
+            try
+            {
+                response = await _httpClientFactory.CreateClient("AcademicsAPI")
+                 .PostAsJsonAsync("ReportingTools/Students/Query", args.Request, cts.Token);
+            }
+            catch (OperationCanceledException)
+            {
+                return;
+            }
 
             // Kept after the post so that other actions on the page work from the filters, groups
             // and paging last sent to the server.
