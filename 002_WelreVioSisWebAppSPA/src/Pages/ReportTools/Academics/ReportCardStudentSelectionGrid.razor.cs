@@ -164,6 +164,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics
                 var resultsList = resultObj.CurrentPageData;
 
                 var first = "";
+                _chartData = new List<WelreVio.Web.Shared.Common.ChartDisplay.ChartModelData>();
                 if (resultsList.Any())
                 {
                     first = resultsList.First().Member;
@@ -173,7 +174,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics
                 }
 
                 // The title names the Member of the first group. If there are no results, it ends
-                // after "by" and the previous chart data stays in place.
+                // after "by" and the chart data is left empty.
                 _chartTitle = $"Student Count by {first}";
 
                 this.StateHasChanged();
