@@ -380,7 +380,15 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.ClearingHouse
             }
             cts = new CancellationTokenSource();
 
-            var response = await _service.ClearingHouseReportStudentQueryAsync(Id, args.Request, cts.Token);
+            HttpResponseMessage response;
+            try
+            {
+                response = await _service.ClearingHouseReportStudentQueryAsync(Id, args.Request, cts.Token);
+            }
+            catch (OperationCanceledException)
+            {
+                return;
+            }
             if (response.StatusCode == HttpStatusCode.OK)
             {
                 var envelope = await response.Content.ReadFromJsonAsync<DataEnvelope<ClearingHouseReportStudentModel>>();
