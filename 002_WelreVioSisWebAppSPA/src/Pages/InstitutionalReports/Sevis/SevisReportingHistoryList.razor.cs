@@ -175,7 +175,15 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.InstitutionalReports.Sevis
             var http = _httpClientFactory.CreateClient("CommunicationsAPI");
             // The selection model is posted as the request body, so its property names must match
             // what the endpoint binds.
-            var response = await http.PostAsJsonAsync("SevisReports/Batches", model, cts.Token);
+            HttpResponseMessage response;
+            try
+            {
+                response = await http.PostAsJsonAsync("SevisReports/Batches", model, cts.Token);
+            }
+            catch (OperationCanceledException)
+            {
+                return;
+            }
             // Only a 200 response replaces the summary. Any other status leaves the previous
             // batchSummary and _lastSearchRequest as they were.
             if(response.StatusCode == System.Net.HttpStatusCode.OK)
