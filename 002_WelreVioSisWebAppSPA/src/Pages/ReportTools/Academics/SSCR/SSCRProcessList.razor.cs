@@ -263,14 +263,14 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.SSCR
             // "/0" is appended to the current address to open the entry form for a new item. Both
             // false arguments keep navigation inside the app and add a history entry, so Back
             // returns to this list.
-            _navigationManager.NavigateTo(_navigationManager.Uri + "/0", false, false);
+            _navigationManager.NavigateTo(new Uri(_navigationManager.Uri).GetLeftPart(UriPartial.Path).TrimEnd('/') + "/0", false, false);
         }
 
         private void HandleDetailItemEditClick(SSCRProcessModel model)
         {
             // Opens the selected entry by its Id under the current address, with the same
             // client-side navigation as adding.
-            _navigationManager.NavigateTo($"{_navigationManager.Uri}/{model.Id}", false, false);
+            _navigationManager.NavigateTo($"{new Uri(_navigationManager.Uri).GetLeftPart(UriPartial.Path).TrimEnd('/')}/{model.Id}", false, false);
         }
 
         private async Task HandleDeleteReport(GridCommandEventArgs args)
