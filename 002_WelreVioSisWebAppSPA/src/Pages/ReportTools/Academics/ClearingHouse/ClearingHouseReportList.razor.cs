@@ -255,14 +255,14 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.ClearingHouse
             // zero id to mean a new report. If the address already ends in a slash or has a query
             // string, the "/0" lands after it, so the route only matches from the bare list
             // address.
-            _navigationManager.NavigateTo($"{_navigationManager.Uri}/{0}", forceLoad: false, replace: false);
+            _navigationManager.NavigateTo($"{new Uri(_navigationManager.Uri).GetLeftPart(UriPartial.Path).TrimEnd('/')}/{0}", forceLoad: false, replace: false);
         }
 
         private void HandleDetailItemEditClick(ClearingHouseReportModel model)
         {
             // The detail route is this page's own address plus the report id, so the list and the
             // detail page have to keep the same base path.
-            _navigationManager.NavigateTo($"{_navigationManager.Uri}/{model.Id}", forceLoad: false, replace: false);
+            _navigationManager.NavigateTo($"{new Uri(_navigationManager.Uri).GetLeftPart(UriPartial.Path).TrimEnd('/')}/{model.Id}", forceLoad: false, replace: false);
         }
         private async Task HandleDeleteClearingHouseReport(GridCommandEventArgs args)
         {
