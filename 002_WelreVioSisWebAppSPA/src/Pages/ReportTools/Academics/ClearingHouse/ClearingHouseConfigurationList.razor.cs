@@ -217,12 +217,12 @@ public class ClearingHouseConfigurationList
     {
         // This appends 0 as the id segment, the same form HandleDetailItemEditClick uses with a
         // real Id.
-        _navigationManager.NavigateTo(_navigationManager.Uri + "/0", false);
+        _navigationManager.NavigateTo(new Uri(_navigationManager.Uri).GetLeftPart(UriPartial.Path).TrimEnd('/') + "/0", false);
     }
     private void HandleDetailItemEditClick(ClearingHouseConfigurationModel model)
     {
         // The item's Id becomes the last path segment under the current address.
-        _navigationManager.NavigateTo($"{_navigationManager.Uri}/{model.Id}", false);
+        _navigationManager.NavigateTo($"{new Uri(_navigationManager.Uri).GetLeftPart(UriPartial.Path).TrimEnd('/')}/{model.Id}", false);
     }
     #endregion
 }
