@@ -199,12 +199,12 @@ public class SevisConfigurationList : ComponentBase
     {
         // Appends "/0" to the current address. Id 0 is the route value used to open a new, unsaved
         // entry.
-        _navigationManager.NavigateTo(_navigationManager.Uri + "/0", forceLoad: false);
+        _navigationManager.NavigateTo(new Uri(_navigationManager.Uri).GetLeftPart(UriPartial.Path).TrimEnd('/') + "/0", forceLoad: false);
     }
 
     private void HandleDetailItemEditClick(SevisConfigurationModel model)
     {
         // Opens the detail page for this entry by appending its Id to the current list address.
-        _navigationManager.NavigateTo($"{_navigationManager.Uri}/{model.Id}", forceLoad: false);
+        _navigationManager.NavigateTo($"{new Uri(_navigationManager.Uri).GetLeftPart(UriPartial.Path).TrimEnd('/')}/{model.Id}", forceLoad: false);
     }
 }
