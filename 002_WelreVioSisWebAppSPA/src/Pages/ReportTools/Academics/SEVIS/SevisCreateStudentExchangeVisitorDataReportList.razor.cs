@@ -286,12 +286,12 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.SEVIS
         {
             // Builds the target from the current address. Id 0 is the value this page uses to
             // request a new report.
-            _navigationManager.NavigateTo($"{_navigationManager.Uri}/0", false);
+            _navigationManager.NavigateTo($"{new Uri(_navigationManager.Uri).GetLeftPart(UriPartial.Path).TrimEnd('/')}/0", false);
         }
         private void HandleDetailItemEditClick(SevisI20InitialReportModel model)
         {            
             // Opens an existing report by appending its Id to the current address.
-            _navigationManager.NavigateTo($"{_navigationManager.Uri}/{model.Id}", false);
+            _navigationManager.NavigateTo($"{new Uri(_navigationManager.Uri).GetLeftPart(UriPartial.Path).TrimEnd('/')}/{model.Id}", false);
         }
         /// <summary>
         /// A cancelled confirmation returns before the item is read, so nothing is deleted and the
