@@ -32,13 +32,13 @@ public partial class Report9010List
     {
         // Appends to the current address, so this only works while the page sits at its list
         // route; a trailing slash or query string would end up inside the new path.
-        _navigationManager.NavigateTo(_navigationManager.Uri + "/new", false, false);
+        _navigationManager.NavigateTo(new Uri(_navigationManager.Uri).GetLeftPart(UriPartial.Path).TrimEnd('/') + "/new", false, false);
     }
 
     private async Task HandleBatchDetailClick(int id)
     {
         // The id becomes the last path segment, matching the results page's integer route.
-        _navigationManager.NavigateTo($"{_navigationManager.Uri}/{id}", false, false);
+        _navigationManager.NavigateTo($"{new Uri(_navigationManager.Uri).GetLeftPart(UriPartial.Path).TrimEnd('/')}/{id}", false, false);
     }
 
     private async Task RefreshList()
