@@ -643,6 +643,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components
                 // FirstOrDefault yields null when the value matches no country, and the next line
                 // would then throw.
                 _selectedCountry = _countriesList.FirstOrDefault(x => x.Id == Convert.ToInt32(value));
+                _selectedState.Id = 0;
 
                 _statesList = await _countriesService.GetStatesListAsync(_selectedCountry.Id);
                 // The edit list points at the same list object as _statesList. AddRange in
