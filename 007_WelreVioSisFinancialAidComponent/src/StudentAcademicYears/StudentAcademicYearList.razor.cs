@@ -101,7 +101,12 @@ public partial class StudentAcademicYearList
     {
         // Opens a new browser tab at the "Front End URL" custom field value followed by the
         // student's portal path.
-        await jsRuntime.InvokeVoidAsync("open", _faSettings.CustomFields.FirstOrDefault(w => w.FieldName == "Front End URL").FieldValue + url, "_blank");
+        var frontEndUrl = _faSettings.CustomFields?.FirstOrDefault(w => w.FieldName == "Front End URL")?.FieldValue;
+        if (frontEndUrl == null)
+        {
+            return;
+        }
+        await jsRuntime.InvokeVoidAsync("open", frontEndUrl + url, "_blank");
     }
 
 
