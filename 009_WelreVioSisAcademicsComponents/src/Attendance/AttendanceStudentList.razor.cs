@@ -333,7 +333,8 @@ namespace WelreVio.Sis.Academics.Components.Attendance;
             {
                 newMeetingTimeId = item.Id;
             }
-            _currentGridAttendances.Add(new SpecificMeetingTimesStudentAttendancesModel(item));
+            if (_currentListIndexFromAttendanceDate != 0 || KeepStudentInRoster(item))
+                _currentGridAttendances.Add(new SpecificMeetingTimesStudentAttendancesModel(item));
         });
 
         _currentMeetingTime = _meetingTimesSelected.FirstOrDefault(x => x.Id == newMeetingTimeId);
