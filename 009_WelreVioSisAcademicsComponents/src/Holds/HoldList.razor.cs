@@ -389,7 +389,20 @@ namespace WelreVio.Sis.Academics.Components.Holds
             SetupSearchFields(args);
 
             HttpClient _client = _httpClientFactory.CreateClient("AcademicsAPI");
-            var searchApiResult = await _client.PostAsJsonAsync("Holds/Query", args.Request, cts.Token);
+            HttpResponseMessage searchApiResult;
+            try
+            {
+                searchApiResult = await _client.PostAsJsonAsync("Holds/Query", args.Request, cts.Token);
+            }
+            catch (OperationCanceledException)
+            {
+                return;
+            }
+            catch (HttpRequestException)
+            {
+                cts = null;
+                return;
+            }
 
             // This is recorded whatever the response status is.
             _lastSearchRequest = args.Request;
