@@ -204,12 +204,12 @@ namespace WelreVio.Sis.Academics.Components.AcademicStandingPolicies
 
         /// <summary>
         /// Posting changes the status on the local model before saving the whole model. If the save
-        /// fails, _data still says "C" until the next refresh, so the toolbar may show Send enabled
-        /// and the pending actions disabled.
+        /// fails, _data gets its previous status back.
         /// </summary>
         private async Task HandlePostBatchClick()
         {
             _callingService = true;
+            var previousStatus = _data.EvaluationStatus;
             _data.EvaluationStatus = "C";
             HttpResponseMessage saveResponse = await _academicStandingEvaluationService.SaveAsync(_data);
             if (await notifier.IsOkResponse(saveResponse, _loc["ACADEMIC_STANDING_BATCH_POSTED"]))
@@ -217,16 +217,21 @@ namespace WelreVio.Sis.Academics.Components.AcademicStandingPolicies
                 // Reload model 
                 await RefreshReport();
             }
+            else
+            {
+                _data.EvaluationStatus = previousStatus;
+            }
             _callingService = false;
         }
 
         /// <summary>
         /// Cancel also sets the status locally before saving. On success the page leaves; on
-        /// failure it stays, with _data left as "X" until a refresh.
+        /// failure it stays, with _data back at its previous status.
         /// </summary>
         private async Task HandleCancelBatchClick()
         {
             _callingService = true;
+            var previousStatus = _data.EvaluationStatus;
             _data.EvaluationStatus = "X";
             HttpResponseMessage saveResponse = await _academicStandingEvaluationService.SaveAsync(_data);
             if (await notifier.IsOkResponse(saveResponse, _loc["ACADEMIC_STANDING_BATCH_CANCELED"]))
@@ -234,6 +239,10 @@ namespace WelreVio.Sis.Academics.Components.AcademicStandingPolicies
                 _callingService = false;
                 _navigationManager.NavigateUpOneLevel();
 
+            }
+            else
+            {
+                _data.EvaluationStatus = previousStatus;
             }
             _callingService = false;
         }
