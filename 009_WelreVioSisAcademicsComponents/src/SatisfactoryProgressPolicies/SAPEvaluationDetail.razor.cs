@@ -444,8 +444,9 @@ namespace WelreVio.Sis.Academics.Components.SatisfactoryProgressPolicies
         {
             _callingService = true;
 
-            // Status is changed on the local model before saving. If the save fails, the page
-            // keeps showing "C" until refreshed, and only send notifications is enabled meanwhile.
+            // Status is changed on the local model before saving. If the save fails, the
+            // previous status is put back.
+            var previousStatus = _data.EvaluationStatus;
             _data.EvaluationStatus = "C";
             var response = await _sapEvaluationService.SaveAsync(_data);
 
@@ -453,6 +454,10 @@ namespace WelreVio.Sis.Academics.Components.SatisfactoryProgressPolicies
             if (isOk)
             {
                 await RefreshReport();
+            }
+            else
+            {
+                _data.EvaluationStatus = previousStatus;
             }
 
             _callingService = false;
@@ -462,8 +467,9 @@ namespace WelreVio.Sis.Academics.Components.SatisfactoryProgressPolicies
         {
             _callingService = true;
 
-            // Same pattern as posting: the local model is marked "X" first. If the save fails it
-            // stays "X", so all four status-gated buttons are disabled until refresh.
+            // Same pattern as posting: the local model is marked "X" first. If the save fails
+            // the previous status is put back.
+            var previousStatus = _data.EvaluationStatus;
             _data.EvaluationStatus = "X";
             var resposne = await _sapEvaluationService.SaveAsync(_data);
             var isOk = await notifier.IsOkResponse(resposne, _loc["SAP_BATCH_CANCELED"]);
@@ -472,6 +478,10 @@ namespace WelreVio.Sis.Academics.Components.SatisfactoryProgressPolicies
                 _callingService = false;
                 // A canceled batch navigates away rather than refreshing this page.
                 _navigationManager.NavigateUpOneLevel();
+            }
+            else
+            {
+                _data.EvaluationStatus = previousStatus;
             }
 
             _callingService = false;
