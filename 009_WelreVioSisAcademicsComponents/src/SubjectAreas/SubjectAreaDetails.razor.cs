@@ -161,8 +161,8 @@ namespace WelreVio.Sis.Academics.Components.SubjectAreas
         private async Task SaveItem()
         {
             // DateObsolete is derived from the switch on every save: enabled clears it, disabled
-            // stamps the current time, so re-saving a disabled area moves that timestamp forward.
-            _entity.DateObsolete = _entity.IsActive ? null : DateTimeOffset.Now;
+            // stamps the current time, and re-saving a disabled area keeps the original stamp.
+            _entity.DateObsolete = _entity.IsActive ? null : (_entity.DateObsolete ?? DateTimeOffset.Now);
             HttpResponseMessage responseMessage;
 
             // An Id above zero means the record already exists and is updated; otherwise it is
