@@ -161,7 +161,7 @@ public class FacultyTypeDetails : ComponentBase
     {
         // Disabling stamps the type obsolete, which hides it from drop-down lists; re-enabling
         // clears the stamp, so the flag and the date always agree on save.
-        _entity.DateObsolete = _entity.IsActive ? null : DateTime.Now;
+        _entity.DateObsolete = _entity.IsActive ? null : (_entity.DateObsolete ?? DateTime.Now);
         HttpResponseMessage response;
 
         // An id above zero means the record already exists, so it is updated; zero means it is
