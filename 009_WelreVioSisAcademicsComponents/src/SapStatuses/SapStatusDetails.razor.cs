@@ -240,9 +240,9 @@ public class SapStatusDetails : ComponentBase
     private async Task SaveItem()
     {
         // DateObsolete follows the switch on every save. Disabling stamps the current time, and
-        // re-enabling clears it to null. Each save of a disabled status moves the timestamp to
-        // that save time.
-        _entity.DateObsolete = !_entity.IsActive ? DateTimeOffset.Now : null;
+        // re-enabling clears it to null. A save of an already disabled status keeps the original
+        // timestamp.
+        _entity.DateObsolete = !_entity.IsActive ? (_entity.DateObsolete ?? DateTimeOffset.Now) : null;
         HttpResponseMessage result;
 
         // A positive Id means the record already exists and gets updated. Zero or less adds a new
