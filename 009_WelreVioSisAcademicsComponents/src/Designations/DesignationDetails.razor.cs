@@ -210,9 +210,9 @@ namespace WelreVio.Sis.Academics.Components.Designations
         private async Task SaveItem()
         {
             // Clearing the flag stamps the obsolete date with the current local time and offset.
-            // Re-enabling clears the date again. Each save of an inactive item moves the date to
-            // the time of that save.
-            _entity.DateObsolete = _entity.IsActive ? null : DateTimeOffset.Now;
+            // Re-enabling clears the date again. A save of an already inactive item keeps the
+            // original date.
+            _entity.DateObsolete = _entity.IsActive ? null : (_entity.DateObsolete ?? DateTimeOffset.Now);
 
             HttpResponseMessage? response;
             // A positive Id means the record already exists, so it is updated. Otherwise it is
