@@ -68,9 +68,9 @@ namespace WelreVio.Sis.Academics.Components.StudentOrganizationTypes
         async Task SaveItem()
         {
             
-	    // An enabled type never has an obsolete date. Saving a disabled type stamps the current
-	    // time, so every save while disabled moves the date forward.
-	    _entity.DateObsolete = _entity.IsActive ? null : DateTimeOffset.Now;
+	    // An enabled type never has an obsolete date. Disabling a type stamps the current
+	    // time, and later saves while disabled keep that date.
+	    _entity.DateObsolete = _entity.IsActive ? null : (_entity.DateObsolete ?? DateTimeOffset.Now);
 
             HttpResponseMessage response;
             // A positive Id means the record already exists and is updated; otherwise it is added.
