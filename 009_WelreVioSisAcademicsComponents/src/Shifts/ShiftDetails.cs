@@ -75,7 +75,7 @@ namespace WelreVio.Sis.Academics.Components.Shifts
         {
             // Active and DateObsolete are kept in step on every save: inactive stamps the current
             // time, and re-enabling clears the date back to null.
-            _entity.DateObsolete = !_entity.IsActive ? DateTimeOffset.Now : null;
+            _entity.DateObsolete = !_entity.IsActive ? (_entity.DateObsolete ?? DateTimeOffset.Now) : null;
 
             HttpResponseMessage result;
             // A positive Id means the shift already exists, so it is updated; otherwise it is
