@@ -155,9 +155,9 @@ namespace WelreVio.Sis.Academics.Components.Attributes
         {
 
             // The obsolete date tracks the enabled flag on every save. Disabling stamps the
-            // current time, and re-enabling clears it, so the date of an earlier disable is not
-            // kept once the attribute is saved again.
-            _entity.DateObsolete = _entity.IsActive ? null : DateTimeOffset.Now;
+            // current time, re-enabling clears it, and saving an already disabled attribute
+            // keeps the date of the earlier disable.
+            _entity.DateObsolete = _entity.IsActive ? null : (_entity.DateObsolete ?? DateTimeOffset.Now);
             HttpResponseMessage result;
 
             // A positive Id means the entity already exists and is updated. Id 0 adds a new one.
