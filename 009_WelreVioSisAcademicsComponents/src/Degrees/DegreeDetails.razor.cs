@@ -234,9 +234,9 @@ namespace WelreVio.Sis.Academics.Components.Degrees
         private async Task SaveItem()
         {
             // Stamp the obsolete time only when the degree is disabled, and clear it when
-            // re-enabled, so the two fields never disagree. It is recomputed on every save, so
-            // saving an already disabled degree moves the time to now.
-            _entity.DateObsolete = _entity.IsActive ? null : DateTimeOffset.Now;
+            // re-enabled, so the two fields never disagree. Saving an already disabled degree
+            // keeps the original time.
+            _entity.DateObsolete = _entity.IsActive ? null : (_entity.DateObsolete ?? DateTimeOffset.Now);
 
             HttpResponseMessage response;
 
