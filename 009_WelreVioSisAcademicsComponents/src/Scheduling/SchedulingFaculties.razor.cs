@@ -39,7 +39,7 @@ public class SchedulingFaculties : ComponentBase
         // Sequence numbers are fixed literals that the renderer uses to match frames between
         // renders. They must stay constant and unique within each builder, but gaps are allowed.
         builder.OpenComponent<TelerikGrid<TermCourseSectionFacultyModel>>(0);
-        builder.AddComponentParameter(1, "Data", Model);
+        builder.AddComponentParameter(1, "Data", Model.ToList());
         builder.AddComponentParameter(2, "SelectionMode", GridSelectionMode.Single);
         builder.AddComponentParameter(3, "EditMode", GridEditMode.Inline);
         builder.AddComponentParameter(4, "Pageable", false);
@@ -276,11 +276,8 @@ public class SchedulingFaculties : ComponentBase
         {
 			item.Id = _nextFacultyId++;
 			Model.Add(item);
-			// Model gets a new list instance after the item has been added to the current one, so
-			// the grid sees a changed Data reference and re-renders. The parent's collection has
-			// already received the Add.
-			var updatedList = Model.ToArray();
-            Model = updatedList.ToList();
+			// The grid is given a new list instance on every render, so it sees a changed Data
+			// reference and re-renders while Model stays the parent's collection.
         }
     }
 
@@ -310,9 +307,7 @@ public class SchedulingFaculties : ComponentBase
         // Rows are matched by Id, which works for both stored rows and the negative temporary ids.
         var remove = Model.FirstOrDefault(w => w.Id == item.Id);
         Model.Remove(remove);
-		// As with create, the list is rebuilt so the grid picks up the removal.
-		var updatedList = Model.ToArray();
-		Model = updatedList.ToList();
+		// As with create, the grid gets a new list instance on render and picks up the removal.
     }
 
     private void UpdateFacultyItem(Telerik.Blazor.Components.GridCommandEventArgs args)
