@@ -237,8 +237,8 @@ namespace WelreVio.Sis.FinancialAid.Components.Budgets
 
         /// <summary>
         /// Wired to the grid's OnUpdate through an Action cast, so the grid does not await this
-        /// method. Exceptions thrown after the first await are not returned to the caller, and
-        /// success or failure is shown only through the notifier.
+        /// method, so failures of the save call are caught and shown through the notifier, as are
+        /// success and rejection.
         /// </summary>
         async void HandleMappingUpdate(GridCommandEventArgs args)
         {
@@ -253,25 +253,34 @@ namespace WelreVio.Sis.FinancialAid.Components.Budgets
                 prog.NewLeafId = item.NewLeafId;
             }
 
-            //save program mapping in sis
-            var resp = await _newLeafService.SaveProgramMapping(new ProgramMappingModel()
+            var mapping = new ProgramMappingModel()
             {
                 ProgramId = prog.Id,
                 NewLeafId = prog.NewLeafId
-            });
+            };
 
-            // A non-success response keeps the edited value in the grid, so the row shows a
-            // mapping the server did not store until the list is refreshed.
-            if (resp.IsSuccessStatusCode)
+            try
             {
-                notifier.ShowSuccess(_loc["MAPPING_SAVED"]);
+                //save program mapping in sis
+                var resp = await _newLeafService.SaveProgramMapping(mapping);
+
+                // A non-success response keeps the edited value in the grid, so the row shows a
+                // mapping the server did not store until the list is refreshed.
+                if (resp.IsSuccessStatusCode)
+                {
+                    notifier.ShowSuccess(_loc["MAPPING_SAVED"]);
+                }
+                else
+                {
+                    // The response body is shown to staff as error detail alongside the localized
+                    // message.
+                    var err = await resp.Content.ReadAsStringAsync();
+                    notifier.ShowError(_loc["ERROR_SAVING_PROGRAM_MAPPING"], err);
+                }
             }
-            else
+            catch (Exception ex)
             {
-                // The response body is shown to staff as error detail alongside the localized
-                // message.
-                var err = await resp.Content.ReadAsStringAsync();
-                notifier.ShowError(_loc["ERROR_SAVING_PROGRAM_MAPPING"], err);
+                notifier.ShowError(_loc["ERROR_SAVING_PROGRAM_MAPPING"], ex.Message);
             }
         }
     }
