@@ -624,6 +624,10 @@ namespace WelreVio.Sis.Admissions.Components.Applicants
             {
                 // UPDATE EXISTING UPDATE WITH NEW OR APPEND MEMBERS
                 StudentGroupListModel existingGroup = _groupsList.FirstOrDefault(w => w.Name == this._studentGroupModel.Name);
+                if (existingGroup == null)
+                {
+                    return;
+                }
                 groupId = existingGroup.Id;
                 _studentGroupModel.Id = groupId;
                 _studentGroupModel.IsActive = existingGroup.IsActive;
