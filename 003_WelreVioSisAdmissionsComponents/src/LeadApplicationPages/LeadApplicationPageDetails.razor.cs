@@ -124,7 +124,7 @@ public class LeadApplicationPageDetails : ComponentBase
         if (pageId == 0)
         {
             _entity.NumberOfColumns = 1;
-            _entity.PageSequence = GetNextSequenceNumber(Pages);
+            _entity.PageSequence = GetNextSequenceNumber(Pages ?? await _leadApplicationService.GetLeadApplicationPagesAsync(leadApplicationId));
         }
 
         // Custom field definitions are loaded for the instid parameter, or for InstitutionId from
