@@ -497,8 +497,8 @@ public class AzureSmsPreference : ComponentBase {
 		// Only records with FieldId <= 0 that are not yet in CustomFields are appended. Records loaded
 		// from storage are already in CustomFields, so appending them again would duplicate them.
 		_preferences.FirstOrDefault(x => x.Code == code).CustomFields.AddRange(_smsPhones.Where(x => x.FieldId <= 0 && !_preferences.FirstOrDefault(p => p.Code == code).CustomFields.Contains(x)).ToList());
-		// Saving always marks the first preference enabled.
-		_preferences.FirstOrDefault().IsEnabled = true;
+		// Saving marks the preference matched by code, the one edited here, enabled.
+		_preferences.FirstOrDefault(x => x.Code == code).IsEnabled = true;
 
 		var saveResult = await _service.UpdatePreferencesAsync(_section.Id, _defaultPreferenceId, _preferences);
 		// Both 200 and 201 count as success. Any other status shows the response body as the error

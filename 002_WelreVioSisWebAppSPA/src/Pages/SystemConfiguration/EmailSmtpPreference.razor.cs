@@ -438,8 +438,8 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.SystemConfiguration
 				selectedSystem.CustomFields.AddRange(_userDefinedFields.Where(x => !selectedSystem.CustomFields.Contains(x)));
 			}
 
-			// The first preference is always sent as enabled, whatever its stored state.
-			_preferences.FirstOrDefault().IsEnabled = true;
+			// The preference matched by code, the one edited here, is sent as enabled.
+			_preferences.FirstOrDefault(x => x.Code == code).IsEnabled = true;
 			var response = await _service.UpdatePreferencesAsync(_section.Id, _defaultPreferenceId, _preferences);
 			// Both 200 and 201 count as a successful save. Any other status shows the response
 			// body as the error text.
