@@ -264,7 +264,8 @@ public class SchedulingNotifyStudents : ComponentBase
             content.OpenElement(0, "iframe");
             content.AddAttribute(1, "frameborder", "1");
             content.AddAttribute(2, "class", "preview-text");
-            content.AddAttribute(3, "srcdoc", EmailTextPreviewValue);
+            content.AddAttribute(3, "sandbox", "");
+            content.AddAttribute(4, "srcdoc", EmailTextPreviewValue);
             content.CloseElement();
         }));
         builder.AddComponentReferenceCapture(20, value => PreviewWindow = (TelerikAnimationContainer)value);
