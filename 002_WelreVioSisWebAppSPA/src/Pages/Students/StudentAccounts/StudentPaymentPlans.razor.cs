@@ -387,6 +387,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.StudentAccounts
         /// </summary>
         private void RemoveRange(PaymentPlanModel item)
         {
+            if (isReadonly) return;
             _deleteItemVisible = true;
             _selectedPaymentPlanId = item.Id;
         }
