@@ -678,6 +678,7 @@ public class ApplicantEducation : ComponentBase
 
     private void RemoveHighSchool(StudentHighSchoolModel item)
     {
+        if (isReadonly) return;
         var itemToRemove = entity.StudentHighSchools.FirstOrDefault(w => w.HighSchoolId == item.HighSchoolId);
         // Rows are matched by HighSchoolId, not by reference. If two rows share a school, the
         // first one is removed, even when the delete icon was on the second.
