@@ -45,7 +45,7 @@ namespace WelreVio.Sis.Academics.Components.Faculties
                     // matched to schedules by position, not by identity.
                     builder.OpenComponent<FacultyScheduleTime>(2);
                     builder.AddComponentParameter(3, "Model", schedule);
-                    builder.AddComponentParameter(4, "OnRemove", EventCallback.Factory.Create<int>(this, _ => RemoveSchedule(schedule)));
+                    builder.AddComponentParameter(4, "OnRemove", EventCallback.Factory.Create<int>(this, _ => HandleRemoveScheduleTime(schedule)));
                     builder.AddComponentReferenceCapture(5, value => _forms[formKey] = (FacultyScheduleTime)value);
                     builder.CloseComponent();
                     builder.CloseElement();
@@ -106,26 +106,16 @@ namespace WelreVio.Sis.Academics.Components.Faculties
             return true;
         }
 
-        private void HandleRemoveScheduleTime(int id)
+        private void HandleRemoveScheduleTime(FacultyScheduleModel toRemove)
         {
             if (!Model.Any())
             {
                 return;
             }
 
-            // Only the first schedule with a matching Id is removed; if none matches the list is
-            // left unchanged but still re-rendered.
-            FacultyScheduleModel? toRemove = Model.FirstOrDefault(w => w.Id == id);
-            if (toRemove != null)
-            {
-                Model.Remove(toRemove);
-            }
-            StateHasChanged();
-        }
-
-        private void RemoveSchedule(FacultyScheduleModel schedule)
-        {
-            Model.Remove(schedule);
+            // The clicked schedule itself is removed, so new schedules that share an Id of 0 are
+            // told apart; the list is re-rendered either way.
+            Model.Remove(toRemove);
             StateHasChanged();
         }
     }
