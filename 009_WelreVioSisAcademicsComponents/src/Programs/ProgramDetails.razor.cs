@@ -58,6 +58,7 @@ public partial class ProgramDetails : ComponentBase
 
     private List<ProgramExamModel> _programExams { get; set; } = new();
     private HashSet<int> _deletedExams { get; set; } = new();
+    private HashSet<int> _addedExams { get; set; } = new();
     private List<ExamListModel> _examsData { get; set; } = new();
 
 
@@ -234,10 +235,10 @@ public partial class ProgramDetails : ComponentBase
         var tmpList = _programExams.ToArray();
         _programExams = tmpList.ToList();
 
-        // Only rows loaded from the server, with a positive id, need a server removal; unsaved
-        // placeholder rows just leave the list. The exam id is recorded, not the row id, because
+        // Only rows already on the server (loaded, or added by an earlier save) need a server removal;
+        // unsaved placeholder rows just leave the list. The exam id is recorded, not the row id, because
         // removal is by program and exam.
-        if (item.Id > 0) {
+        if (item.Id > 0 || _addedExams.Contains(item.Id)) {
             _deletedExams.Add(item.ExamId);
         }
     }
@@ -245,9 +246,23 @@ public partial class ProgramDetails : ComponentBase
     private async Task<bool> SaveProgramExams(int programId) {
         var ok = true;
 
+        // Removals run before additions, so removing one exam and adding the same exam again in one
+        // session ends with the exam on the program. Successful removals are not repeated.
+        foreach (var examId in _deletedExams.ToList())
+        {
+            var response = await _admissionsProgramService.RemoveProgramExamAsync(programId, examId);
+            if (response.StatusCode != System.Net.HttpStatusCode.OK && response.StatusCode != System.Net.HttpStatusCode.Created) {
+                ok = false;
+                notifier.ShowError(_loc["PROGRAM_EXAM_FAILED_TO_REMOVE"], await response.Content.ReadAsStringAsync());
+            }
+            else {
+                _deletedExams.Remove(examId);
+            }
+        }
+
         // Only rows with an id at or below zero were created on this screen; rows loaded from the
-        // server are never re-added.
-        foreach (var item in _programExams.Where(w => w.Id <= 0)) {
+        // server, or already added by an earlier save, are never re-added.
+        foreach (var item in _programExams.Where(w => w.Id <= 0 && !_addedExams.Contains(w.Id))) {
             var response = await _admissionsProgramService.AddProgramExamAsync(programId, item.ExamId);
             // Only 200 and 201 count as success here; any other status, including 204, is reported
             // as a failure.
@@ -255,16 +270,8 @@ public partial class ProgramDetails : ComponentBase
                 ok = false;
                 notifier.ShowError(_loc["PROGRAM_EXAM_FAILED_TO_SAVE"], await response.Content.ReadAsStringAsync());
             }
-        }
-
-        // Removals run after additions, so removing one exam and adding the same exam again in one
-        // session ends with the server call that deletes it.
-        foreach (var examId in _deletedExams)
-        {
-            var response = await _admissionsProgramService.RemoveProgramExamAsync(programId, examId);
-            if (response.StatusCode != System.Net.HttpStatusCode.OK && response.StatusCode != System.Net.HttpStatusCode.Created) {
-                ok = false;
-                notifier.ShowError(_loc["PROGRAM_EXAM_FAILED_TO_REMOVE"], await response.Content.ReadAsStringAsync());
+            else {
+                _addedExams.Add(item.Id);
             }
         }
 
