@@ -73,7 +73,7 @@ public class ProgramRequiredComboBox : ComponentBase
             var programs = await _catalogService.GetProgramsAsync(CatalogId.Value);
 
             Data = programs
-            .Select(s => new ProgramListModel { Id = s.Id, Name = s.Name, Code = s.Code })
+            .Select(s => new ProgramListModel { Id = s.Id, Name = s.Name, Code = s.Code, IsActive = s.IsActive })
             .Where(w => w.IsActive)
             .ToList();
         }
