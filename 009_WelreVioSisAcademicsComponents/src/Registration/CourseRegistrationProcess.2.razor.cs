@@ -81,12 +81,12 @@ namespace WelreVio.Sis.Academics.Components.Registration
             if (registration is RegisterRequest payload)
             {
                 // Each distinct (student, term) pair in the payload gets one resolution entry
-                // holding every section requested for that pair. The ForEach lambda is async void,
-                // so the name lookups are not awaited and may finish after the lines below run.
-                payload.ToRegister?
-                    .GroupBy(e => new { e.StudentId, e.TermId })
-                    .ToList()
-                    .ForEach(async group => {
+                // holding every section requested for that pair. Each name lookup is awaited before
+                // the lines below run.
+                if (payload.ToRegister != null)
+                foreach (var group in payload.ToRegister
+                    .GroupBy(e => new { e.StudentId, e.TermId }))
+                    {
                         string studentFullName = await _userDataServices.GetUserFullNameById(GetLoggedInUser(), group.Key.StudentId);
                         var reg = new ValueTuple<int, int>
                         {
@@ -106,7 +106,7 @@ namespace WelreVio.Sis.Academics.Components.Registration
                             CreditTransferResolutions = new List<CreditTransferResolutionModel>(),
                             TransferCredits = new List<ResolvedTransferCreditModel>()
                         });
-                    });
+                    }
 
                 _termFilter.Value = payload.TermId;
                 await LoadCourseSectionsAsync();
@@ -302,12 +302,16 @@ namespace WelreVio.Sis.Academics.Components.Registration
             _showSaveOrDiscard = false;
         }
 
-        private void HandleContinueSelectMade()
+        private async Task HandleContinueSelectMade()
         {
-            // Each student is added on its own through an async lambda that is not awaited. The
-            // flag below is set before those additions complete.
-            SetStudentFirstData().ForEach(list => list.ForEach(async (s) => await AddStudentsToTerm(new[] { s })));
+            // Each student is added on its own and awaited in turn, once even when found in several
+            // lists. The flag below is set after those additions complete.
+            foreach (var s in SetStudentFirstData().SelectMany(list => list).DistinctBy(e => e.StudentId).ToList())
+            {
+                await AddStudentsToTerm(new[] { s });
+            }
             _showSaveOrDiscard = true;
+            await InvokeAsync(() => StateHasChanged());
         }
 
         private Task HandleStudentTabChanged(int tabIndex) => Task.CompletedTask;
