@@ -386,6 +386,11 @@ public partial class CourseRegistrationProcess : ComponentBase
                 }
             }
         }
+        else
+        {
+            notifier!.ShowError(_loc["REGISTRATION_FAILED"], await result.Content.ReadAsStringAsync());
+            _registerEnabled = true;
+        }
     }
 
     private void HandleTemplateRegistrationClick()
