@@ -412,6 +412,7 @@ namespace WelreVio.Sis.Academics.Components.Registration
                 // The preference is read with a default of "0". When nothing usable is stored,
                 // _selectedTermId becomes 0, not null, so RefreshList still calls the service,
                 // with term 0.
+                _selectedTermId = TermId;
                 if (_selectedTermId.GetValueOrDefault() == 0)
                 {
                     // Get User preferences
