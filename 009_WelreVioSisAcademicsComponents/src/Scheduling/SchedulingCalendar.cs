@@ -124,9 +124,9 @@ namespace WelreVio.Sis.Academics.Components.Scheduling
                         __builder3.OpenElement(36, "div");
                         __builder3.OpenElement(37, "ul");
                         // Weeks run from StartDate up to but not including EndDate, so an item on
-                        // EndDate goes into the next week. Any lesson with no StartDate throws
-                        // here.
-                        foreach (var lesson in _lessonData.Where(w => w.StartDate.Value >= week.StartDate && w.StartDate.Value < week.EndDate))
+                        // EndDate goes into the next week. Any lesson with no StartDate is
+                        // skipped here.
+                        foreach (var lesson in _lessonData.Where(w => w.StartDate.HasValue && w.StartDate.Value >= week.StartDate && w.StartDate.Value < week.EndDate))
                         {
                             __builder3.OpenElement(38, "li");
                             __builder3.AddContent(39, lesson.Name);
@@ -163,8 +163,8 @@ namespace WelreVio.Sis.Academics.Components.Scheduling
                         __builder3.OpenElement(56, "div");
                         __builder3.OpenElement(57, "ul");
                         // Assignments use the same half-open week range on SubmissionStartDate. A
-                        // null start date throws instead of being skipped, unlike the grid.
-                        foreach (var ass in _assignmentData.Where(w => w.SubmissionStartDate.Value >= week.StartDate && w.SubmissionStartDate.Value < week.EndDate))
+                        // null start date is skipped, as in the grid.
+                        foreach (var ass in _assignmentData.Where(w => w.SubmissionStartDate.HasValue && w.SubmissionStartDate.Value >= week.StartDate && w.SubmissionStartDate.Value < week.EndDate))
                         {
                             __builder3.OpenElement(58, "li");
                             __builder3.AddContent(59, ass.Name);
