@@ -184,7 +184,7 @@ namespace WelreVio.Sis.Academics.Components.Scheduling
             {
                 // The asterisk marks the field as required in the label text only. Enforcement
                 // comes from the model's annotations.
-                RenderLabel(template, 0, "meetingTypeId", $"{_loc["FACULTY"]}*");
+                RenderLabel(template, 0, "meetingTypeId", $"{_loc["MEETING_TYPE"]}*");
                 RenderComboBox(template, 1, "meetingTypeId", _meetingTypeList, Model.MeetingTypeId, value => Model.MeetingTypeId = value, () => Model.MeetingTypeId);
                 RenderValidationMessage(template, 2, () => Model.MeetingTypeId);
             }));
