@@ -184,6 +184,7 @@ public partial class SchedulingRecurringMeetingTimes : ComponentBase
         // reference; the edited item itself is the same object.
         var clonedList = Model.ToArray();
         Model = clonedList.ToList();
+        await ModelChanged.InvokeAsync(Model);
         // The On* day flags are derived from DaysOfWeek here; with a template selected DaysOfWeek
         // was just emptied, so every day flag becomes false.
         UpdateRecurringTimesModel(editedItem.DaysOfWeek, editedItem);
@@ -239,6 +240,7 @@ public partial class SchedulingRecurringMeetingTimes : ComponentBase
             if (previousCalendarTime.NbOfPostedAttendances is null or <= 0)
                 Calendar.Remove(previousCalendarTime);
         }
+        var keptMeetings = Calendar.Where(w => w.ParentId != null).ToList();
 
         // If no dates for dateTimeRange provided, then return the model as-is
         if (TermCourseSection.StartDate <= TermCourseSection.EndDate)
@@ -287,7 +289,8 @@ public partial class SchedulingRecurringMeetingTimes : ComponentBase
                 bool isNoClassesDate = _calendarItems.Any(w => mt.Date >= w.StartDate.Date
                     && mt.Date <= w.EndDate.Date
                     && w.NoClasses == true);
-                if (!isNoClassesDate)
+                bool isKeptMeeting = keptMeetings.Any(k => k.ParentId == mt.ParentId && k.Date == mt.Date);
+                if (!isNoClassesDate && !isKeptMeeting)
                 {
                     mt.SetFacultyNames(_facultyList);
                     Calendar.Add(mt);
