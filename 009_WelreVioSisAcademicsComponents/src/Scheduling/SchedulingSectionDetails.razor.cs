@@ -844,7 +844,7 @@ namespace WelreVio.Sis.Academics.Components.Scheduling
                 // The home campus is excluded from the shared-campus choices. Inactive campuses
                 // stay listed only when this section already shares them, so an existing link can
                 // still be shown and kept.
-                _sharedCampusSelectionList = allCampuses.Where(w => w.Id != _entity.CampusId && (w.IsActive || _entity.SharedCampusIds.Any(i => i == w.Id)))
+                _sharedCampusSelectionList = allCampuses.Where(w => w.Id != _entity.CampusId && (w.IsActive || _entity.SharedCampuses.Any(i => i.CampusId == w.Id)))
                     .ToList();
 
                 List<GradeScaleListModel> allGradeScales = await _gradeScalesService.GetListAsync();
