@@ -57,10 +57,16 @@ namespace WelreVio.Sis.Academics.Components.Scheduling
                 _courseLink = $"academics/scheduling/{Section.Id}";
             }
 
+        }
+
+        protected override async Task OnAfterRenderAsync(bool firstRender)
+        {
             // _grid is set by the reference capture in RenderStatusChangesGrid, which runs only
-            // once the component has rendered; OnInitializedAsync runs before the first render, so
-            // _grid can still be null when this line is reached.
-            await _grid.SortBy("DateAdded", ListSortDirection.Descending);
+            // once the component has rendered, so the initial sort is applied after the first render.
+            if (firstRender)
+            {
+                await _grid.SortBy("DateAdded", ListSortDirection.Descending);
+            }
         }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
