@@ -274,6 +274,7 @@ namespace WelreVio.Sis.Academics.Components.SchedulingTemplates
         public void HandleAddPattern()
         {
             this._selectedPattern = new();
+            _day = null;
             _showPatternDetails = true;
         }
 
