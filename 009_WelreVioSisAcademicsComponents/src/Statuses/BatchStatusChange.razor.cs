@@ -311,7 +311,7 @@ public partial class BatchStatusChange : ComponentBase
         var allAcademicAdvisors = await _advisorService.GetListAsync("academics", false);
         academicAdvisorList = allAcademicAdvisors.OrderBy(o => o.Name).ToList();
 
-        var allFinancialAidAdvisors = await _advisorService.GetListAsync("academics", false);
+        var allFinancialAidAdvisors = await _advisorService.GetListAsync("financialaid", false);
         financialAidAdvisorList = allFinancialAidAdvisors.OrderBy(o => o.Name).ToList();
 
         HttpClient academicsClient = _httpClientFactory.CreateClient("AcademicsAPI");
