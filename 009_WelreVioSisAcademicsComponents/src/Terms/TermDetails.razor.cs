@@ -122,6 +122,7 @@ namespace WelreVio.Sis.Academics.Components.Terms
                         // pickers are enabled for copies, so they can be entered.
                         _entity.StartDate = null;
                         _entity.EndDate = null;
+                        _entity.Id = 0;
                         _entityName = _entity.Name;
                         _entity.Name = $"{_entity.Name} - COPY";
                         _entity.Code = $"{_entity.Code}COPY";
