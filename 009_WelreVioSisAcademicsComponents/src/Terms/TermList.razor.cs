@@ -47,8 +47,7 @@ public partial class TermList
         // Throws if the session setting is missing or not numeric.
         InstitutionId = int.Parse(selectedInstitution);
         await RefreshList();
-        // Runs only once after the first load; a later RefreshList replaces _data without
-        // recomputing StudentCount.
+        // RefreshList also recomputes StudentCount after every load.
         UpdateStudentCount();
     }
 
@@ -100,6 +99,7 @@ public partial class TermList
         // terms, so it must be retaken after every load or already-deleted terms would be sent
         // again.
         _tempData = _data.ToArray();
+        UpdateStudentCount();
     }
 
     private void HandleRowClick()
@@ -118,7 +118,7 @@ public partial class TermList
     private async void HandleSaveClick()
     {
 
-        // Iterates a copy of the snapshot taken at the last refresh; any snapshot id no longer in
+        // Iterates a copy of the snapshot taken at the last refresh or save; any snapshot id no longer in
         // _data was removed in the grid and is deleted now, one awaited call per term.
         foreach (var term in _tempData.ToList())
         {
@@ -129,6 +129,7 @@ public partial class TermList
                 notifier.ShowSuccess($"{_loc["TERM_DELETED"]} {term.Name}");
             }
         }
+        _tempData = _data.ToArray();
     }
 
     private void HandleCopyClick()
