@@ -346,9 +346,19 @@ public class EmployerDetails : ComponentBase
     {
         var url = _entity.WebSiteUrl;
 
-        // This calls the browser's window.open with the stored URL as is, targeting a new tab. It
-        // does not validate or normalize the URL first.
-        await jsRuntime.InvokeVoidAsync("open", url, "_blank");
+        // A site typed without a scheme, such as www.example.com, is opened as an http site.
+        if (!Uri.TryCreate(url, UriKind.Absolute, out var uri))
+        {
+            Uri.TryCreate("http://" + url.Trim(), UriKind.Absolute, out uri);
+        }
+        if (uri == null || (uri.Scheme != Uri.UriSchemeHttp && uri.Scheme != Uri.UriSchemeHttps))
+        {
+            return;
+        }
+
+        // This calls the browser's window.open with the parsed http or https URL, targeting a new
+        // tab. Other schemes are not opened.
+        await jsRuntime.InvokeVoidAsync("open", uri.AbsoluteUri, "_blank");
     }
 
     void HandleJobNameClick(EmployerJobListModel item)
