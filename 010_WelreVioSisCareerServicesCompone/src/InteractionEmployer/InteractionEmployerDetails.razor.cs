@@ -505,7 +505,11 @@ namespace WelreVio.Sis.CareerServices.Components.InteractionEmployer
 
             if (SelectedInteraction.EmployerId != 0)
             {
+                var employerStaffId = SelectedInteraction.EmployerStaffId;
+                var employerJobId = SelectedInteraction.EmployerJobId;
                 await HandleEmployerChanged(SelectedInteraction.EmployerId);
+                SelectedInteraction.EmployerStaffId = employerStaffId;
+                SelectedInteraction.EmployerJobId = employerJobId;
             }
 
             StateHasChanged();
