@@ -366,19 +366,32 @@ namespace WelreVio.Sis.CareerServices.Components.InteractionEmployer
                 cts.Cancel();
             }
             cts = new CancellationTokenSource();
+            var token = cts.Token;
 
             var httpClient = _httpClientFactory.CreateClient("CommunicationsAPI");
 
             // The grid's paging, sorting, filtering, grouping and search state is sent as the
             // request body, converted so date fields are treated as DateTimeOffset for this model
             // type.
-            var httpResponse = await httpClient.PostAsJsonAsync("InteractionEmployers/Query", args.Request.GetDataSourceRequestWithDateTimeOffset(typeof(InteractionEmployerGridQueryResultModel)));
+            HttpResponseMessage httpResponse;
+            try
+            {
+                httpResponse = await httpClient.PostAsJsonAsync("InteractionEmployers/Query", args.Request.GetDataSourceRequestWithDateTimeOffset(typeof(InteractionEmployerGridQueryResultModel)), token);
+            }
+            catch (OperationCanceledException) when (token.IsCancellationRequested)
+            {
+                return;
+            }
 
             // On any status other than OK, args.Data and args.Total are left unset, and the grid
             // keeps no new rows for this read.
             if (httpResponse.StatusCode == HttpStatusCode.OK)
             {
                 var queryResult = await httpResponse.Content.ReadFromJsonAsync<DataEnvelope<InteractionEmployerGridQueryResultModel>>();
+                if (token.IsCancellationRequested)
+                {
+                    return;
+                }
                 // When the user has grouped by a column, the rows come back in GroupedData rather
                 // than CurrentPageData, and must be rebuilt into group objects before the grid can
                 // show them.
