@@ -537,16 +537,22 @@ namespace WelreVio.Sis.Facilities.Components.Buildings
                 // When the response body is a bare integer, it is taken as the room's id. That
                 // keeps RoomId and _entity.Id set, so later saves take the update path. Any other
                 // body leaves both unchanged.
-                if (int.TryParse(content,out int id))
+                var hasNewId = int.TryParse(content,out int id);
+                if (hasNewId)
                 {
                     RoomId = id;
                     _entity.Id = RoomId;
-                    _roomFeatures = await _buildingService.GetRoomFeaturesAsync(BuildingId, RoomId);
                 }
                 notifier.ShowSuccess(_loc["ROOM_SAVED"]);
                 // The feature save relies on RoomId, which is why it runs after the room save
                 // succeeds and after any new id has been applied.
-                await SaveRoomFeatures();
+                // The grid is reloaded only after the features were saved, so rows of a failed
+                // feature save stay in the grid for another try.
+                var featuresResponse = await SaveRoomFeatures();
+                if (hasNewId && (featuresResponse.StatusCode == System.Net.HttpStatusCode.OK || featuresResponse.StatusCode == System.Net.HttpStatusCode.Created))
+                {
+                    _roomFeatures = await _buildingService.GetRoomFeaturesAsync(BuildingId, RoomId);
+                }
             }
             else
             {
@@ -556,8 +562,15 @@ namespace WelreVio.Sis.Facilities.Components.Buildings
                 // Errors maps a field to an array of messages, and all of them are flattened into
                 // _serverMessages. If there are no field errors, Detail is shown. If that is
                 // missing too, a generic localized message is used. A body that is not valid JSON
-                // makes Deserialize throw.
-                var problemDetails = JsonSerializer.Deserialize<ValidationProblemDetails>(serializedMessage);
+                // is treated as having no details.
+                ValidationProblemDetails problemDetails = null;
+                try
+                {
+                    problemDetails = JsonSerializer.Deserialize<ValidationProblemDetails>(serializedMessage);
+                }
+                catch (JsonException)
+                {
+                }
                 if (problemDetails?.Errors != null && problemDetails.Errors.Any())
                 {
                     foreach (var error in problemDetails.Errors.Select(s => s.Value))
@@ -640,7 +653,14 @@ namespace WelreVio.Sis.Facilities.Components.Buildings
             {
                 notifier.ShowError(_loc["FEATURES_FAILED_TO_SAVE"]);
                 var serializedMessage = await response.Content.ReadAsStringAsync();
-                var problemDetails = JsonSerializer.Deserialize<ValidationProblemDetails>(serializedMessage);
+                ValidationProblemDetails problemDetails = null;
+                try
+                {
+                    problemDetails = JsonSerializer.Deserialize<ValidationProblemDetails>(serializedMessage);
+                }
+                catch (JsonException)
+                {
+                }
                 if (problemDetails?.Errors != null && problemDetails.Errors.Any())
                 {
                     foreach (var error in problemDetails.Errors.Select(s => s.Value))
