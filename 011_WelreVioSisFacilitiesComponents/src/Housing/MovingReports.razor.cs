@@ -206,7 +206,7 @@ public class MovingReports : ComponentBase
         builder.OpenComponent<TelerikCheckBox<bool>>(72);
         builder.AddComponentParameter(73, "Id", "show-vacant");
         builder.AddComponentParameter(74, "Value", showRoomsWithVacancyOnly);
-        builder.AddComponentParameter(75, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => showRoomsWithVacancyOnly = value));
+        builder.AddComponentParameter(75, "ValueChanged", EventCallback.Factory.Create<bool>(this, async value => { showRoomsWithVacancyOnly = value; await RefreshList(); }));
         builder.AddComponentParameter(76, "ValueExpression", vacancyExpression);
         builder.CloseComponent();
 
@@ -341,7 +341,7 @@ public class MovingReports : ComponentBase
                 // The null-forgiving operators hold because both ids were just checked to be
                 // greater than zero.
                 var result = await _roomService.GetRoomsListAsync(HousingRoomType, _selectedTermId!.Value, _selectedCampusId!.Value);
-                _roomList = result.ToList();
+                _roomList = result.Where(w => !showRoomsWithVacancyOnly || w.VacancyCount > 0).ToList();
 
                 // Assignments are loaded for the same term and campus as the rooms, so both lists
                 // describe one selection.
