@@ -359,8 +359,8 @@ public partial class TemplateCourseRegistration
         }
         var response = await _termCourseSectionsService.PostBatchRegistrationAsync(requestModel);
 
-        // On a failed status nothing is shown and the results view stays hidden. Only the loading
-        // flag is reset.
+        // On a failed status the error is shown and the results view stays hidden; the loading
+        // flag is reset, so the user can finish again.
         if (response.IsSuccessStatusCode)
         {
             notifier.ShowSuccess(_loc["STUDENTS_REGISTERED_SUCCESSFULLY"]);
@@ -392,6 +392,10 @@ public partial class TemplateCourseRegistration
             }
 
             _showResults = true;
+        }
+        else
+        {
+            notifier.ShowError(_loc["REGISTRATION_FAILED"], await response.Content.ReadAsStringAsync());
         }
         _loading = false;
     }
