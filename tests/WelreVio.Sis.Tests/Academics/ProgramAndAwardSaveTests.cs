@@ -1,15 +1,22 @@
+using System.Net;
 using Bunit;
 using Microsoft.Extensions.DependencyInjection;
+using NSubstitute;
 using WelreVio.Sis.Academics.Components.Programs;
 using WelreVio.Sis.FinancialAid.Components.StudentAcademicYears;
 using WelreVio.Sis.WebApp.Shared.Models;
+using WelreVio.Sis.WebApp.Shared.Models.Academics;
+using WelreVio.Sis.WebApp.Shared.Models.Admissions;
 using WelreVio.Sis.WebApp.Shared.Models.ConstantLists;
 using WelreVio.Sis.WebApp.Shared.Models.FinancialAid;
 using WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
 
 namespace WelreVio.Sis.Tests.Academics;
 
-/// <summary>A program's save needs its CIP code, an award's save its aid year, each picked from the list the API answers.</summary>
+/// <summary>
+/// A program's save needs its CIP code, an award's save its aid year, each picked from the list the API answers; a program's
+/// exam changes are sent once each, removals first.
+/// </summary>
 public class ProgramAndAwardSaveTests : AcademicsTestContext
 {
     public ProgramAndAwardSaveTests()
@@ -66,5 +73,61 @@ public class ProgramAndAwardSaveTests : AcademicsTestContext
         cut.Find("form").Submit();
         cut.WaitForAssertion(() => Assert.Contains("\"aidYearId\":25",
             Assert.Single(Sent(HttpMethod.Post), s => s.Path == "/api/FinancialAidAPI/FundSources").Body));
+    }
+
+    /// <summary>Program 5, complete, requires exam 3 (Placement Test) in its row 1.</summary>
+    private IRenderedComponent<ProgramDetails> RenderProgram5WithExam3()
+    {
+        Api.Respond("/api/AcademicsAPI/Programs/5", new ProgramEditModel
+        {
+            Id = 5, Name = "Network Technology", Code = "NT", DegreeId = 2, SchoolId = 3, NcesProgramCodeId = 5, ClockOrCredit = "C",
+            MinimumFullTime = 12, MinimumThreeQuarterTime = 9, MinimumHalfTime = 6, MinimumTime = 3, IsActive = true
+        });
+        Api.Respond("/api/AdmissionsAPI/Exams", new[] { new { id = 3, name = "Placement Test" } });
+        Api.Respond("/api/AdmissionsAPI/Programs/5/Exams", new[] { new ProgramExamModel { Id = 1, ExamId = 3 } });
+        var cut = RenderPage<ProgramDetails>(p => p.Add(x => x.id, 5));
+        cut.WaitForAssertion(() => Assert.Contains("Placement Test", cut.Markup));
+        return cut;
+    }
+
+    [Fact]
+    public void A_removed_exam_is_removed_before_the_added_exams_are_posted()
+    {
+        var cut = RenderProgram5WithExam3();
+
+        // Exam 3 taken off and a row added, as to pick exam 3 again: its removal must not come after the addition.
+        cut.Find("i[title=Delete]").ParentElement!.Click();
+        cut.FindAll("button").Single(b => b.TextContent.Contains("ADD_EXAM")).Click();
+        cut.Find("form").Submit();
+
+        cut.WaitForAssertion(() => Assert.Contains(Api.Requests, r => r.Method == HttpMethod.Post && r.Uri.AbsolutePath == "/api/AdmissionsAPI/Programs/5/Exams"));
+        var calls = Api.Requests.Select(r => $"{r.Method} {r.Uri.AbsolutePath}").ToList();
+        Assert.InRange(calls.IndexOf("DELETE /api/AdmissionsAPI/Programs/5/Exams/3"), 0, calls.IndexOf("POST /api/AdmissionsAPI/Programs/5/Exams") - 1);
+    }
+
+    [Fact]
+    public void Saving_again_after_a_failed_exam_call_repeats_only_that_call()
+    {
+        var programs = Substitute.For<WelreVio.Sis.WebApp.Shared.Services.Admissions.IProgramsService>();
+        programs.GetProgramExamsAsync(5).Returns(new List<ProgramExamModel> { new() { Id = 1, ExamId = 3 } });
+        programs.GetProgramDocumentDefinitionsAsync(5).Returns(new List<ProgramDocumentDefinitionModel>());
+        programs.RemoveProgramExamAsync(5, 3).Returns(new HttpResponseMessage(HttpStatusCode.OK));
+        // The second exam added fails on the first save and goes through on the next.
+        programs.AddProgramExamAsync(5, Arg.Any<int>()).Returns(new HttpResponseMessage(HttpStatusCode.OK),
+            new HttpResponseMessage(HttpStatusCode.InternalServerError), new HttpResponseMessage(HttpStatusCode.OK));
+        programs.SaveProgramDocumentDefinitionsAsync(5, Arg.Any<List<ProgramDocumentDefinitionModel>>()).Returns(new HttpResponseMessage(HttpStatusCode.OK));
+        Services.AddSingleton(programs);
+        var cut = RenderProgram5WithExam3();
+
+        cut.Find("i[title=Delete]").ParentElement!.Click();
+        cut.FindAll("button").Single(b => b.TextContent.Contains("ADD_EXAM")).Click();
+        cut.FindAll("button").Single(b => b.TextContent.Contains("ADD_EXAM")).Click();
+        cut.Find("form").Submit();
+        cut.WaitForAssertion(() => programs.Received(2).AddProgramExamAsync(5, Arg.Any<int>()));
+        cut.Find("form").Submit();
+
+        cut.WaitForAssertion(() => programs.Received(1).SaveProgramDocumentDefinitionsAsync(5, Arg.Any<List<ProgramDocumentDefinitionModel>>()));
+        programs.Received(1).RemoveProgramExamAsync(5, 3);
+        programs.Received(3).AddProgramExamAsync(5, Arg.Any<int>());
     }
 }
