@@ -1,9 +1,15 @@
+using System.Net;
 using Bunit;
+using Microsoft.Extensions.DependencyInjection;
+using NSubstitute;
 using WelreVio.Sis.Academics.Components.Registration;
+using WelreVio.Sis.WebApp.Shared.Models.Academics;
+using WelreVio.Sis.WebApp.Shared.Services.Academics;
+using WelreVio.Web.Shared.Framework;
 
 namespace WelreVio.Sis.Tests.Academics;
 
-/// <summary>The course registration process: a term's sections, the students for them, and the batch registration.</summary>
+/// <summary>The course registration process: a term's sections, the students for them, and the batch registration; and a term's registration detail.</summary>
 public class CourseRegistrationTests : AcademicsTestContext
 {
     private const string Academics = "/api/AcademicsAPI/";
@@ -109,5 +115,45 @@ public class CourseRegistrationTests : AcademicsTestContext
         cut.WaitForAssertion(() => Assert.Contains(Sent(HttpMethod.Get), r => r.Path == Academics + "TermCourseSections/Students/Required?ids=10&ids=13"));
         Assert.Contains("F26", cut.Markup);
         Assert.Contains("MATH101-01, CHEM100-01", cut.Markup);
+    }
+
+    [Fact]
+    public void A_failed_batch_registration_is_reported_and_can_be_saved_again()
+    {
+        TermWithSections();
+        Api.Respond(Academics + "TermCourseSections/Students/Planned?ids=10", new[]
+        {
+            new { studentId = 31, uniqueId = 1031, studentName = "Grace Hopper", statusName = "Planned" },
+        });
+        var sections = Substitute.For<ITermCourseSectionsService>();
+        sections.PostBatchRegistrationAsync(Arg.Any<BatchStudentRegistrationModel>())
+            .Returns(new HttpResponseMessage(HttpStatusCode.BadRequest) { Content = new StringContent("The term is closed.") });
+        Services.AddSingleton(sections);
+        var notifier = Render<NotificationComponent>().Instance;
+        var cut = Render<CourseRegistrationProcess>(p => p.AddCascadingValue(notifier));
+        cut.WaitForAssertion(() => Assert.Contains("Fall 2026", cut.Markup));
+        cut.FindAll("select").Last().Change("0");
+        cut.WaitForAssertion(() => Assert.Contains("MATH101-01", cut.Markup));
+
+        Pick(cut, "MATH101-01");
+        Continue(cut).Click();
+        cut.WaitForAssertion(() => Assert.Contains("PLANNED_STUDENTS", cut.Markup));
+        cut.FindAll("button[role=tab]").Single(b => b.TextContent == "PLANNED_STUDENTS").Click();
+        cut.WaitForAssertion(() => Assert.Contains("1031", cut.Markup));
+        cut.FindAll("button").First(b => b.TextContent.Trim() == "SELECT" && b.GetAttribute("title") == null).Click();
+        cut.FindAll("button[title=SAVE]").First(b => !b.HasAttribute("disabled")).Click();
+
+        cut.WaitForAssertion(() => Assert.Equal("REGISTRATION_FAILED: The term is closed.", notifier.GetNotificationText()));
+        Assert.Contains(cut.FindAll("button[title=SAVE]"), b => !b.HasAttribute("disabled"));
+    }
+
+    [Fact]
+    public void Term_detail_report_opened_for_a_term_lists_that_term()
+    {
+        Open("/academics/scheduling/details/4");
+
+        var cut = RenderPage<TermDetailReport>(p => p.Add(x => x.TermId, 4));
+
+        cut.WaitForAssertion(() => Assert.Contains(Sent(HttpMethod.Get), r => r.Path == Academics + "Terms/4/RegistrationStudentDetailReport?courseId=0"));
     }
 }
