@@ -42,4 +42,29 @@ public class CalendarMeetingTimeSaveTests : AcademicsTestContext
         var added = Assert.Single(body["specificMeetingTimes"]!.AsArray());
         Assert.Equal(-100, (int)added!["id"]!);
     }
+
+    [Fact]
+    public void The_week_calendar_lists_lessons_and_assignments_beside_ones_with_no_start_date()
+    {
+        // One week, Monday 5 to Friday 9 January; one lesson and one assignment have no start date yet.
+        Api.Respond($"{Sections}/7", new { id = 7, startDate = "2026-01-05T00:00:00", endDate = "2026-01-09T00:00:00" });
+        Api.Respond($"{Sections}/7/Lessons", new object[]
+        {
+            new { id = 1, name = "Intro", startDate = "2026-01-06T00:00:00" },
+            new { id = 2, name = "Unscheduled", startDate = (string?)null }
+        });
+        Api.Respond($"{Sections}/7/Assignments", new object[]
+        {
+            new { id = 1, name = "Essay", submissionStartDate = "2026-01-07T00:00:00" },
+            new { id = 2, name = "Draft", submissionStartDate = (string?)null }
+        });
+
+        var cut = Render<SchedulingCalendar>(p => p.Add(x => x.CourseSectionId, 7));
+
+        cut.WaitForAssertion(() => Assert.Single(cut.FindAll(".k-card")));
+        Assert.Contains("Intro", cut.Markup);
+        Assert.Contains("Essay", cut.Markup);
+        Assert.DoesNotContain("Unscheduled", cut.Markup);
+        Assert.DoesNotContain("Draft", cut.Markup);
+    }
 }
