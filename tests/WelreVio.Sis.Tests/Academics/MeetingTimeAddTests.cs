@@ -55,4 +55,56 @@ public class MeetingTimeAddTests : AcademicsTestContext
         cut.WaitForAssertion(() => Assert.Single(cut.Instance.Model));
         Assert.Empty(cut.FindAll(".k-window"));
     }
+
+    [Fact]
+    public void Recurring_meeting_times_added_one_after_another_all_reach_the_sections_list()
+    {
+        var sectionMeetingTimes = new List<TermCourseSectionMeetingTimeModel>();
+        ICollection<TermCourseSectionMeetingTimeModel>? changed = null;
+        var cut = RenderPage<SchedulingRecurringMeetingTimes>(p => p
+            .Add(x => x.TermCourseSection, new TermCourseSectionModel { Id = 7, StartDate = new DateTime(2026, 9, 1), EndDate = new DateTime(2026, 9, 30) })
+            .Add(x => x.Model, sectionMeetingTimes)
+            .Add(x => x.ModelChanged, value => changed = value)
+            .Add(x => x.Calendar, new List<TermCourseSectionSpecificMeetingTimeModel>())
+            .Add(x => x.DirtyFields, new List<string>()));
+
+        for (var added = 1; added <= 2; added++)
+        {
+            cut.WaitForAssertion(() => cut.FindAll("button").First(b => b.TextContent.EndsWith("ADD")).Click());
+            cut.WaitForAssertion(() => cut.Find(".k-window #meetingtype").Change("1"));
+            cut.Find(".k-window form").Submit();
+            cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".k-window")));
+        }
+
+        // The section holds the list the component last handed back (or the one it gave, if none).
+        Assert.Equal(2, (changed ?? sectionMeetingTimes).Count);
+    }
+
+    [Fact]
+    public void A_meeting_with_posted_attendance_is_not_scheduled_again_when_the_recurring_times_change()
+    {
+        // Mondays in September 2026: the 7th, 14th, 21st and 28th; the 7th already has attendance.
+        var weekly = new TermCourseSectionMeetingTimeModel { Id = 5, OnMonday = true, MeetingTypeId = 1 };
+        var calendar = new List<TermCourseSectionSpecificMeetingTimeModel>
+        {
+            new() { Id = 50, ParentId = 5, Date = new DateTime(2026, 9, 7), MeetingTypeId = 1, NbOfPostedAttendances = 12 }
+        };
+        ICollection<TermCourseSectionSpecificMeetingTimeModel>? changed = null;
+        var cut = RenderPage<SchedulingRecurringMeetingTimes>(p => p
+            .Add(x => x.TermCourseSection, new TermCourseSectionModel { Id = 7, StartDate = new DateTime(2026, 9, 1), EndDate = new DateTime(2026, 9, 30) })
+            .Add(x => x.Model, new List<TermCourseSectionMeetingTimeModel> { weekly })
+            .Add(x => x.Calendar, calendar)
+            .Add(x => x.CalendarChanged, value => changed = value)
+            .Add(x => x.DirtyFields, new List<string>()));
+
+        // Adding another recurring time (with no days) schedules the weekly one's meetings again.
+        cut.WaitForAssertion(() => cut.FindAll("button").First(b => b.TextContent.EndsWith("ADD")).Click());
+        cut.WaitForAssertion(() => cut.Find(".k-window #meetingtype").Change("1"));
+        cut.Find(".k-window form").Submit();
+
+        cut.WaitForAssertion(() => Assert.NotNull(changed));
+        var mondays = changed!.Where(m => m.ParentId == 5).OrderBy(m => m.Date).ToList();
+        Assert.Equal(new[] { 7, 14, 21, 28 }, mondays.Select(m => m.Date.Day));
+        Assert.Equal(50, mondays[0].Id);
+    }
 }
