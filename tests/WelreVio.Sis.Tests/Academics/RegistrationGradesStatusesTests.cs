@@ -129,6 +129,27 @@ public class RegistrationGradesStatusesTests : AcademicsTestContext
         Assert.NotNull(cut.Find("form"));
         Assert.DoesNotContain(Sent(HttpMethod.Post), r => r.Path.EndsWith("Students/Search"));
     }
+
+    [Fact]
+    public void Batch_status_change_offers_financial_aid_advisors_as_financial_aid_advisors()
+    {
+        Api.Respond("/api/SystemConfigurationAPI/Statuses", new[] { new { id = 3, code = "AT", name = "Attending", statusTypeId = 50 } });
+        Api.Respond("/api/SystemConfigurationAPI/Campuses", new[] { new { id = 1, code = "M", name = "Main" } });
+        Api.Respond("/api/AcademicsAPI/Advisors?moduleName=academics&onlyAssigned=False", new[] { new { id = 5, name = "Ada Academic" } });
+        Api.Respond("/api/AcademicsAPI/Advisors?moduleName=financialaid&onlyAssigned=False", new[] { new { id = 6, name = "Fred Aid" } });
+        Api.Respond("/api/AcademicsAPI/Students/Search", new[] { new { id = 31, name = "Grace Hopper", campusName = "Main", statusName = "Attending" } });
+        var cut = RenderPage<BatchStatusChange>();
+        cut.WaitForAssertion(() => Assert.Contains("Attending", cut.Markup));
+
+        cut.Find("#status").Change("0");
+        cut.Find("#campus").Change("0");
+        cut.Find("form").Submit();
+
+        cut.WaitForAssertion(() => Assert.Contains("Grace Hopper", cut.Markup));
+        var financialAidAdvisors = cut.Find("#faAdvisorId").TextContent;
+        Assert.Contains("Fred Aid", financialAidAdvisors);
+        Assert.DoesNotContain("Ada Academic", financialAidAdvisors);
+    }
     [Fact]
     public void Template_registration_lists_the_courses_of_the_template_by_term_order()
     {
