@@ -229,4 +229,29 @@ public class SchedulingCoursesAttendanceTests : AcademicsTestContext
         Assert.Contains("\"sectionCode\":\"SEC-A\"", body);
         Assert.Contains("\"id\":7", body);
     }
+
+    [Fact]
+    public void Section_details_keep_a_shared_campus_that_is_no_longer_active_on_save()
+    {
+        Api.Respond("/api/SystemConfigurationAPI/Campuses", new[]
+        {
+            new { id = 1, code = "MN", name = "Main", isActive = true },
+            new { id = 2, code = "NO", name = "North", isActive = false }
+        });
+        Api.Respond($"{Sections}/7", new
+        {
+            id = 7, termId = 3, termName = "Fall", campusId = 1, courseId = 4, courseCode = "MATH101", sectionCode = "SEC-A",
+            startDate = "2026-09-07T00:00:00", endDate = "2026-12-18T00:00:00", instructionalMethodId = 1, portalRegistrationOptionId = 1,
+            sharedCampuses = new[] { new { campusId = 2, campusName = "North" } }
+        });
+        var cut = RenderPage<SchedulingSectionDetails>(p => p.Add(x => x.id, 7));
+        cut.WaitForAssertion(() => Assert.Contains("SEC-A", cut.Markup));
+        cut.Find("#MinimumStudents").Change("5");
+        cut.Find("#MaximumStudents").Change("30");
+
+        cut.Find("form").Submit();
+
+        cut.WaitForAssertion(() => Assert.Contains(Sent(HttpMethod.Put), r => r.Path == Sections));
+        Assert.Contains("\"sharedCampuses\":[{\"campusId\":2", Sent(HttpMethod.Put).Single(r => r.Path == Sections).Body);
+    }
 }
