@@ -43,6 +43,17 @@ public class SchedulingCoursesAttendanceTests : AcademicsTestContext
     }
 
     [Fact]
+    public void Status_changes_list_shows_its_grid_when_the_changes_arrive_at_once()
+    {
+        Api.AnswersLater = false;
+
+        var cut = Render<SchedulingStatusChanges>();
+
+        cut.WaitForAssertion(() => Assert.Contains("CHANGE_DATE", cut.Markup));
+        Assert.Contains(Sent(HttpMethod.Get), r => r.Path == $"{Sections}/StatusChanges");
+    }
+
+    [Fact]
     public void Course_details_show_the_course_and_save_it_with_its_fees()
     {
         Api.Respond("/api/AcademicsAPI/Courses/4", new { id = 4, code = "MATH101", name = "Algebra", description = "Numbers", isActive = true });
