@@ -6,6 +6,7 @@ using WelreVio.Sis.Academics.Components.Attendance;
 using WelreVio.Sis.Academics.Components.Courses;
 using WelreVio.Sis.Academics.Components.Programs;
 using WelreVio.Sis.Academics.Components.Scheduling;
+using WelreVio.Sis.Academics.Components.SchedulingTemplates;
 
 namespace WelreVio.Sis.Tests.Academics;
 
@@ -51,6 +52,24 @@ public class SchedulingCoursesAttendanceTests : AcademicsTestContext
 
         cut.WaitForAssertion(() => Assert.Contains("CHANGE_DATE", cut.Markup));
         Assert.Contains(Sent(HttpMethod.Get), r => r.Path == $"{Sections}/StatusChanges");
+    }
+
+    [Fact]
+    public void A_pattern_added_after_editing_a_monthly_one_starts_with_no_day_chosen()
+    {
+        Api.Respond("/api/AcademicsAPI/ScheduleTemplates/3", new
+        {
+            id = 3, code = "MT", name = "Monthly",
+            scheduleTemplatePatterns = new[] { new { id = 1, name = "First Monday", patternType = 2, frequencyType = 1, onMonday = true } }
+        });
+        var cut = RenderPage<SchedulingTemplateDetails>(p => p.Add(x => x.id, 3));
+        cut.WaitForAssertion(() => Assert.Contains("First Monday", cut.Markup));
+        cut.Find("#patternname").Click();
+        Assert.Equal("MONDAY", cut.Find(".freq-type-dropdown option[selected]").TextContent);
+
+        cut.FindAll("button").First(b => b.TextContent.Contains("ADDNEW")).Click();
+
+        Assert.Equal("-1", cut.Find(".freq-type-dropdown option[selected]").GetAttribute("value"));
     }
 
     [Fact]
