@@ -181,6 +181,23 @@ public class SettingsDetailsTests : AcademicsTestContext
         Assert.Empty(Sent(HttpMethod.Post));
     }
 
+    [Fact]
+    public void A_copied_term_is_posted_as_a_new_term_and_the_original_is_kept()
+    {
+        Api.Respond("/api/AcademicsAPI/Terms/5", new { id = 5, name = "Fall 2026", code = "F26", termType = "S", startDate = "2026-09-01", endDate = "2026-12-20", isActive = true });
+        var cut = RenderPage<TermDetails>(p => p.Add(x => x.id, 5).Add(x => x.IsCopy, true).Add(x => x.IsDetailVisible, true));
+
+        cut.WaitForAssertion(() => Assert.Equal("Fall 2026 - COPY", cut.Find("#Name").GetAttribute("value")));
+        cut.Find("#startDate").Change("2027-09-01");
+        cut.Find("#endDate").Change("2027-12-20");
+        cut.Find("form").Submit();
+
+        Assert.Empty(Sent(HttpMethod.Put));
+        var post = Assert.Single(Sent(HttpMethod.Post));
+        Assert.Equal("/api/AcademicsAPI/Terms", post.Path);
+        Assert.Contains("\"name\":\"Fall 2026 - COPY\"", post.Body);
+    }
+
     /// <summary>A new term's form, named and typed as a semester.</summary>
     private IRenderedComponent<TermDetails> RenderNewSemester()
     {
