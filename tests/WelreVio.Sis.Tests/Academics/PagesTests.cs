@@ -19,6 +19,21 @@ public class PagesTests : AcademicsTestContext
     }
 
     [Fact]
+    public void A_term_with_students_keeps_its_delete_locked_after_a_refresh()
+    {
+        JSInterop.Setup<string>("getUserSessionSetting", "selected-institution").SetResult("1");
+        Api.Respond("/api/AcademicsAPI/Terms?activeOnly=False", new[] { new { id = 5, name = "Fall 2026", code = "F26", isActive = true } });
+        Api.Respond("/api/AcademicsAPI/Terms/0/CourseSections", new[] { new { termId = 5, studentCount = 3 } });
+        var cut = RenderPage<TermList>();
+        cut.WaitForAssertion(() => Assert.Contains("Fall 2026", cut.Markup));
+
+        cut.FindAll("button").First(b => b.TextContent.Trim() == "REFRESH").Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("cursor: not-allowed", cut.Markup));
+        Assert.DoesNotContain("cursor: pointer", cut.Markup);
+    }
+
+    [Fact]
     public void Faculty_page_lists_the_faculty()
     {
         Api.Respond("/api/AcademicsAPI/Faculties?activeOnly=False", new[] { new { id = 9, personId = 90, name = "Ada Lovelace", isActive = true } });
