@@ -114,7 +114,7 @@ namespace WelreVio.Sis.Facilities.Components.Housing
             // place.
             if (_selectedTermId > 0 && _selectedCampusId > 0)
             {
-                _roomList = (await _roomService.GetRoomsListAsync(HousingRoomType, _selectedTermId, _selectedCampusId)).ToList();
+                _roomList = (await _roomService.GetRoomsListAsync(HousingRoomType, _selectedTermId, _selectedCampusId)).Where(w => !showRoomsWithVacancyOnly || w.VacancyCount > 0).ToList();
                 var assignments = await _termService.GetRoomAssignmentsListAsync(_selectedTermId!.Value, _selectedCampusId!.Value);
                 _roomAssignments = assignments;
 
