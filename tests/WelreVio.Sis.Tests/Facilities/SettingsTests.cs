@@ -28,6 +28,28 @@ public class SettingsTests : FacilitiesTestContext
     }
 
     [Fact]
+    public void A_new_rooms_added_feature_is_saved_with_it()
+    {
+        Api.Respond("/api/FacilitiesAPI/Buildings/1/Rooms", 7);
+        Api.Respond("/api/FacilitiesAPI/RoomTypes?activeOnly=True&id=0", new[] { new { id = 2, name = "Double room" } });
+        Api.Respond("/api/FacilitiesAPI/CapacityTypes?activeOnly=True&id=0", new[] { new { id = 5, name = "Lecture" } });
+        var cut = RenderPage<RoomDetails>(p => p.Add(x => x.BuildingId, 1).Add(x => x.RoomId, 0));
+
+        cut.WaitForAssertion(() => Assert.Contains("Lecture", cut.Markup));
+        cut.Find("#Name").Change("Room 101");
+        cut.Find("#roomTypeId").Change("0");
+        cut.Find("#capacityTypeId").Change("0");
+        cut.Find("#Code").Change("R101");
+        cut.Find("#RoomNumber").Change("101");
+        cut.Find("#FloorNumber").Change("1");
+        cut.FindAll("button").First(b => b.TextContent.Contains("ADD_FEATURE")).Click();
+        cut.Find("form").Submit();
+
+        cut.WaitForAssertion(() => Assert.Contains(Sent(HttpMethod.Post), r => r.Path == "/api/FacilitiesAPI/Buildings/1/Rooms/7/Features"));
+        Assert.Contains("\"featureId\"", Sent(HttpMethod.Post).First(r => r.Path == "/api/FacilitiesAPI/Buildings/1/Rooms/7/Features").Body);
+    }
+
+    [Fact]
     public void Room_types_list_shows_the_room_types_the_service_returns()
     {
         Api.Respond("/api/FacilitiesAPI/RoomTypes", new[] { new { id = 2, name = "Double room", code = "DBL", isActive = true } });
