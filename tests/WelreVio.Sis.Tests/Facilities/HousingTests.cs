@@ -59,6 +59,46 @@ public class HousingTests : FacilitiesTestContext
     }
 
     [Fact]
+    public void Moving_reports_leave_out_full_rooms_until_vacancy_only_is_unticked()
+    {
+        Api.Respond("/api/FacilitiesAPI/Rooms?roomUsage=H&termId=2&campusId=1", new[]
+        {
+            new { id = 9, name = "Room 101", buildingName = "North Hall", vacancyCount = 1 },
+            new { id = 10, name = "Room 102", buildingName = "North Hall", vacancyCount = 0 }
+        });
+        var cut = RenderPage<MovingReports>();
+
+        cut.WaitForAssertion(() => Assert.Contains("Fall term", cut.Find("#TermId").InnerHtml));
+        cut.Find("#TermId").Change("0");
+        cut.Find("#CampusId").Change("0");
+
+        cut.WaitForAssertion(() => Assert.Contains("Room 101", cut.Markup));
+        Assert.DoesNotContain("Room 102", cut.Markup);
+        cut.Find("#show-vacant").Change(false);
+        cut.WaitForAssertion(() => Assert.Contains("Room 102", cut.Markup));
+    }
+
+    [Fact]
+    public void Incident_reports_leave_out_full_rooms_until_vacancy_only_is_unticked()
+    {
+        Api.Respond("/api/FacilitiesAPI/Rooms?roomUsage=H&termId=2&campusId=1", new[]
+        {
+            new { id = 9, name = "Room 101", buildingName = "North Hall", vacancyCount = 1 },
+            new { id = 10, name = "Room 102", buildingName = "North Hall", vacancyCount = 0 }
+        });
+        var cut = RenderPage<Incidents>();
+
+        cut.WaitForAssertion(() => Assert.Contains("Fall term", cut.Find("#TermId").InnerHtml));
+        cut.Find("#TermId").Change("0");
+        cut.Find("#CampusId").Change("0");
+
+        cut.WaitForAssertion(() => Assert.Contains("Room 101", cut.Markup));
+        Assert.DoesNotContain("Room 102", cut.Markup);
+        cut.Find("#show-vacant").Change(false);
+        cut.WaitForAssertion(() => Assert.Contains("Room 102", cut.Markup));
+    }
+
+    [Fact]
     public void Term_room_assignments_list_the_housing_rooms_of_the_chosen_term_and_campus()
     {
         var cut = RenderPage<TermRoomAssignmentsList>();
