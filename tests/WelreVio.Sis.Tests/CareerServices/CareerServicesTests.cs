@@ -75,6 +75,21 @@ public class CareerServicesTests : CareerServicesTestContext
         Assert.EndsWith("/careerservices/employers", Uri);
     }
 
+    [Theory]
+    [InlineData("https://www.example.com/jobs", "https://www.example.com/jobs")]
+    [InlineData("www.example.com", "http://www.example.com/")]
+    public void Visit_site_opens_the_employers_web_site(string stored, string opened)
+    {
+        Api.Respond("/api/CareerServicesAPI/Employers/3", new { id = 3, name = "Acme Tools", webSiteUrl = stored });
+        Open("/careerservices/employers/3");
+        var cut = RenderPage<EmployerDetails>(p => p.Add(x => x.id, 3));
+
+        cut.WaitForAssertion(() => cut.FindAll("button").First(b => b.TextContent.Contains("Visit Site")));
+        cut.FindAll("button").First(b => b.TextContent.Contains("Visit Site")).Click();
+
+        Assert.Equal(opened, JSInterop.Invocations["open"].Single().Arguments[0]);
+    }
+
     [Fact]
     public void Employer_jobs_list_shows_the_jobs_the_service_returns()
     {
