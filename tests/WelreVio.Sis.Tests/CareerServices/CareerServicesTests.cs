@@ -143,4 +143,22 @@ public class CareerServicesTests : CareerServicesTestContext
 
         cut.WaitForAssertion(() => Assert.Contains("Job fair follow-up", cut.Markup));
     }
+
+    [Fact]
+    public void An_opened_interaction_is_saved_with_its_employer_staff_member_and_job()
+    {
+        Api.Respond("/api/CommunicationsAPI/InteractionEmployers/6", new { id = 6, subject = "Job fair follow-up", interactionDefinitionId = 1, interactionStatusId = 1, personStaffId = 2, employerId = 3, employerStaffId = 11, employerJobId = 12, dateScheduled = new DateTime(2026, 9, 1) });
+        Api.Respond("/api/CommunicationsAPI/InteractionDefinitions/1", new { id = 1, name = "Job fair follow-up", instructions = "" });
+        Api.Respond("/api/CareerServicesAPI/Employers/3", new { id = 3, name = "Acme Tools", staffMembers = new[] { new { id = 11, fullName = "Hank Scorpio" } }, openPositions = new[] { new { id = 12, name = "Welder" } } });
+        Open("/careerservices/interactionemployers/6");
+        var cut = RenderPage<InteractionEmployerDetails>(p => p.Add(x => x.Id, 6));
+
+        cut.WaitForAssertion(() => Assert.Contains("Hank Scorpio", cut.Markup));
+        cut.Find("form").Submit();
+
+        cut.WaitForAssertion(() => Assert.Single(Sent(HttpMethod.Put)));
+        var put = Sent(HttpMethod.Put)[0];
+        Assert.Contains("\"employerStaffId\":11", put.Body);
+        Assert.Contains("\"employerJobId\":12", put.Body);
+    }
 }
