@@ -1,4 +1,5 @@
 using Bunit;
+using Microsoft.AspNetCore.Components;
 using WelreVio.Sis.Facilities.Components.Housing;
 using WelreVio.Sis.Facilities.Components.Housing.TermRoomAssignments;
 
@@ -59,34 +60,21 @@ public class HousingTests : FacilitiesTestContext
     }
 
     [Fact]
-    public void Moving_reports_leave_out_full_rooms_until_vacancy_only_is_unticked()
-    {
-        Api.Respond("/api/FacilitiesAPI/Rooms?roomUsage=H&termId=2&campusId=1", new[]
-        {
-            new { id = 9, name = "Room 101", buildingName = "North Hall", vacancyCount = 1 },
-            new { id = 10, name = "Room 102", buildingName = "North Hall", vacancyCount = 0 }
-        });
-        var cut = RenderPage<MovingReports>();
-
-        cut.WaitForAssertion(() => Assert.Contains("Fall term", cut.Find("#TermId").InnerHtml));
-        cut.Find("#TermId").Change("0");
-        cut.Find("#CampusId").Change("0");
-
-        cut.WaitForAssertion(() => Assert.Contains("Room 101", cut.Markup));
-        Assert.DoesNotContain("Room 102", cut.Markup);
-        cut.Find("#show-vacant").Change(false);
-        cut.WaitForAssertion(() => Assert.Contains("Room 102", cut.Markup));
-    }
+    public void Moving_reports_leave_out_full_rooms_until_vacancy_only_is_unticked() =>
+        Full_rooms_are_left_out_until_vacancy_only_is_unticked<MovingReports>();
 
     [Fact]
-    public void Incident_reports_leave_out_full_rooms_until_vacancy_only_is_unticked()
+    public void Incident_reports_leave_out_full_rooms_until_vacancy_only_is_unticked() =>
+        Full_rooms_are_left_out_until_vacancy_only_is_unticked<Incidents>();
+
+    private void Full_rooms_are_left_out_until_vacancy_only_is_unticked<TPage>() where TPage : IComponent
     {
         Api.Respond("/api/FacilitiesAPI/Rooms?roomUsage=H&termId=2&campusId=1", new[]
         {
             new { id = 9, name = "Room 101", buildingName = "North Hall", vacancyCount = 1 },
             new { id = 10, name = "Room 102", buildingName = "North Hall", vacancyCount = 0 }
         });
-        var cut = RenderPage<Incidents>();
+        var cut = RenderPage<TPage>();
 
         cut.WaitForAssertion(() => Assert.Contains("Fall term", cut.Find("#TermId").InnerHtml));
         cut.Find("#TermId").Change("0");
