@@ -46,6 +46,18 @@ public class CourseRegistrationTests : AcademicsTestContext
     private static AngleSharp.Dom.IElement Continue(IRenderedComponent<CourseRegistrationProcess> cut) =>
         cut.FindAll("button").Single(b => b.TextContent.Trim() == "CONTINUE");
 
+    /// <summary>Picks MATH101-01, selects the planned student 1031 and presses SAVE.</summary>
+    private static void RegisterThePlannedStudentInMath(IRenderedComponent<CourseRegistrationProcess> cut)
+    {
+        Pick(cut, "MATH101-01");
+        Continue(cut).Click();
+        cut.WaitForAssertion(() => Assert.Contains("PLANNED_STUDENTS", cut.Markup));
+        cut.FindAll("button[role=tab]").Single(b => b.TextContent == "PLANNED_STUDENTS").Click();
+        cut.WaitForAssertion(() => Assert.Contains("1031", cut.Markup));
+        cut.FindAll("button").First(b => b.TextContent.Trim() == "SELECT" && b.GetAttribute("title") == null).Click();
+        cut.FindAll("button[title=SAVE]").First(b => !b.HasAttribute("disabled")).Click();
+    }
+
     [Fact]
     public void Registration_lists_the_term_sections_and_registers_the_chosen_planned_students()
     {
@@ -58,13 +70,7 @@ public class CourseRegistrationTests : AcademicsTestContext
         var cut = RenderForTerm4();
         cut.WaitForAssertion(() => Assert.Contains("MATH101-01", cut.Markup));
 
-        Pick(cut, "MATH101-01");
-        Continue(cut).Click();
-        cut.WaitForAssertion(() => Assert.Contains("PLANNED_STUDENTS", cut.Markup));
-        cut.FindAll("button[role=tab]").Single(b => b.TextContent == "PLANNED_STUDENTS").Click();
-        cut.WaitForAssertion(() => Assert.Contains("1031", cut.Markup));
-        cut.FindAll("button").First(b => b.TextContent.Trim() == "SELECT" && b.GetAttribute("title") == null).Click();
-        cut.FindAll("button[title=SAVE]").First(b => !b.HasAttribute("disabled")).Click();
+        RegisterThePlannedStudentInMath(cut);
 
         cut.WaitForAssertion(() => Assert.Contains(Sent(HttpMethod.Post), r => r.Path == Academics + "TermCourseSections/Register/Batch"));
         Assert.StartsWith("{\"data\":[{\"studentId\":31,\"termCourseSectionId\":10,",
@@ -135,13 +141,7 @@ public class CourseRegistrationTests : AcademicsTestContext
         cut.FindAll("select").Last().Change("0");
         cut.WaitForAssertion(() => Assert.Contains("MATH101-01", cut.Markup));
 
-        Pick(cut, "MATH101-01");
-        Continue(cut).Click();
-        cut.WaitForAssertion(() => Assert.Contains("PLANNED_STUDENTS", cut.Markup));
-        cut.FindAll("button[role=tab]").Single(b => b.TextContent == "PLANNED_STUDENTS").Click();
-        cut.WaitForAssertion(() => Assert.Contains("1031", cut.Markup));
-        cut.FindAll("button").First(b => b.TextContent.Trim() == "SELECT" && b.GetAttribute("title") == null).Click();
-        cut.FindAll("button[title=SAVE]").First(b => !b.HasAttribute("disabled")).Click();
+        RegisterThePlannedStudentInMath(cut);
 
         cut.WaitForAssertion(() => Assert.Equal("REGISTRATION_FAILED: The term is closed.", notifier.GetNotificationText()));
         Assert.Contains(cut.FindAll("button[title=SAVE]"), b => !b.HasAttribute("disabled"));
