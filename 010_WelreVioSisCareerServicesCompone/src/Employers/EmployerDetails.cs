@@ -344,21 +344,29 @@ public class EmployerDetails : ComponentBase
 
     async Task HandleEmployerUrlClick()
     {
-        var url = _entity.WebSiteUrl;
-
-        // A site typed without a scheme, such as www.example.com, is opened as an http site.
-        if (!Uri.TryCreate(url, UriKind.Absolute, out var uri))
-        {
-            Uri.TryCreate("http://" + url.Trim(), UriKind.Absolute, out uri);
-        }
-        if (uri == null || (uri.Scheme != Uri.UriSchemeHttp && uri.Scheme != Uri.UriSchemeHttps))
+        var url = OpenableSiteUrl(_entity.WebSiteUrl);
+        if (url == null)
         {
             return;
         }
 
         // This calls the browser's window.open with the parsed http or https URL, targeting a new
         // tab. Other schemes are not opened.
-        await jsRuntime.InvokeVoidAsync("open", uri.AbsoluteUri, "_blank");
+        await jsRuntime.InvokeVoidAsync("open", url, "_blank");
+    }
+
+    /// <summary>
+    /// The address to open for a stored web site: an http or https site as it is, a site typed
+    /// without a scheme (such as www.example.com) as an http site, and null for any other scheme.
+    /// The employer list's site link uses the same rule.
+    /// </summary>
+    internal static string? OpenableSiteUrl(string? url)
+    {
+        if (!Uri.TryCreate(url, UriKind.Absolute, out var uri))
+        {
+            Uri.TryCreate("http://" + url?.Trim(), UriKind.Absolute, out uri);
+        }
+        return uri != null && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps) ? uri.AbsoluteUri : null;
     }
 
     void HandleJobNameClick(EmployerJobListModel item)

@@ -196,18 +196,15 @@ public class EmployerList : ComponentBase {
     }
 
     private async Task HandleUrlClick(string url) {
-        // Only http and https sites are opened; a site typed without a scheme, such as
-        // www.example.com, is opened as an http site.
-        if (!Uri.TryCreate(url, UriKind.Absolute, out var uri)) {
-            Uri.TryCreate("http://" + url?.Trim(), UriKind.Absolute, out uri);
-        }
-        if (uri == null || (uri.Scheme != Uri.UriSchemeHttp && uri.Scheme != Uri.UriSchemeHttps)) {
+        // Only http and https sites are opened, by the same rule as the details page's Visit Site.
+        var site = EmployerDetails.OpenableSiteUrl(url);
+        if (site == null) {
             return;
         }
 
         // Calls the browser's window.open with "_blank", so the site opens in a new tab and this
         // page stays loaded.
-        await _jsRuntime.InvokeVoidAsync("open", uri.AbsoluteUri, "_blank");
+        await _jsRuntime.InvokeVoidAsync("open", site, "_blank");
     }
 
     private async Task HandleGridStateInit(GridStateEventArgs<EmployerListModel> args) {
