@@ -563,14 +563,7 @@ namespace WelreVio.Sis.Facilities.Components.Buildings
                 // _serverMessages. If there are no field errors, Detail is shown. If that is
                 // missing too, a generic localized message is used. A body that is not valid JSON
                 // is treated as having no details.
-                ValidationProblemDetails problemDetails = null;
-                try
-                {
-                    problemDetails = JsonSerializer.Deserialize<ValidationProblemDetails>(serializedMessage);
-                }
-                catch (JsonException)
-                {
-                }
+                var problemDetails = ReadProblemDetails(serializedMessage);
                 if (problemDetails?.Errors != null && problemDetails.Errors.Any())
                 {
                     foreach (var error in problemDetails.Errors.Select(s => s.Value))
@@ -653,14 +646,7 @@ namespace WelreVio.Sis.Facilities.Components.Buildings
             {
                 notifier.ShowError(_loc["FEATURES_FAILED_TO_SAVE"]);
                 var serializedMessage = await response.Content.ReadAsStringAsync();
-                ValidationProblemDetails problemDetails = null;
-                try
-                {
-                    problemDetails = JsonSerializer.Deserialize<ValidationProblemDetails>(serializedMessage);
-                }
-                catch (JsonException)
-                {
-                }
+                var problemDetails = ReadProblemDetails(serializedMessage);
                 if (problemDetails?.Errors != null && problemDetails.Errors.Any())
                 {
                     foreach (var error in problemDetails.Errors.Select(s => s.Value))
@@ -672,6 +658,22 @@ namespace WelreVio.Sis.Facilities.Components.Buildings
                     _serverMessages.Add(problemDetails?.Detail ?? $"{_loc["A_SERVER_ERROR_HAS_OCCURRED"]}.");
             }
             return response;
+        }
+
+        /// <summary>
+        /// Reads an error body as validation problem details; a body that is not valid JSON gives
+        /// null, so the caller shows the generic message.
+        /// </summary>
+        private static ValidationProblemDetails ReadProblemDetails(string serializedMessage)
+        {
+            try
+            {
+                return JsonSerializer.Deserialize<ValidationProblemDetails>(serializedMessage);
+            }
+            catch (JsonException)
+            {
+                return null;
+            }
         }
 
         /// <summary>
