@@ -1,4 +1,4 @@
-// Namespaces of this app that first-commit files import but of which they call nothing.
+// Namespaces of this app that its files import but of which they call nothing.
 // A using directive needs its namespace to exist; each anchor below only makes one namespace known to the compiler.
 
 namespace WelreVio.Sis.WebApp.SPA.TelerikComponents

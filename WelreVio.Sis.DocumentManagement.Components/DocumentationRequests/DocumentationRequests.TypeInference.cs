@@ -1,6 +1,6 @@
 // The compiled page DocumentationRequests.razor.g.cs calls the type-inference helpers that the
-// Razor compiler writes beside a page with generic components; the first commit kept the page but
-// not these helpers. Each one opens its generic component, with the item/value types taken from
+// Razor compiler writes beside a page with generic components; the page came without
+// these helpers. Each one opens its generic component, with the item/value types taken from
 // the arguments, and passes the page's parameters on in the page's own order.
 using System.Linq.Expressions;
 using Microsoft.AspNetCore.Components;

@@ -62,7 +62,7 @@ namespace WelreVio.Sis.WebApp.SPA.Shared
         public string area { get; set; } = string.Empty;
 
         /// <summary>
-        /// Identifier for the specified Detail item of the current area [-1: List Item, 0: Create New Item - see issue #306]
+        /// Identifier for the specified Detail item of the current area [-1: List Item, 0: Create New Item]
         /// </summary>
         [Parameter]
         public int? id { get; set; } = -1;
@@ -77,7 +77,7 @@ namespace WelreVio.Sis.WebApp.SPA.Shared
         public string childarea { get; set; } = string.Empty;
 
         /// <summary>
-        /// Identifier for the sub-area item relative to the specified Detail item of the current area [-1: List Item, 0: Create New Item - see issue #306]
+        /// Identifier for the sub-area item relative to the specified Detail item of the current area [-1: List Item, 0: Create New Item]
         /// </summary>
         [Parameter]
         public int? subid { get; set; } = -1;

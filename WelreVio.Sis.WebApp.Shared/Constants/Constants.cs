@@ -1,7 +1,7 @@
 namespace WelreVio.Sis.WebApp.Shared.Constants;
 
 /// <summary>
-/// Imported with "using static" by first-commit files that take none of its members; such a
+/// Imported with "using static" by files that take none of its members; such a
 /// directive needs the class to exist. Add a constant here once a caller reads one.
 /// </summary>
 public static class Constants

@@ -1,7 +1,7 @@
 namespace WelreVio.Sis.WebApp.Shared.Models.FinancialAid;
 
 /// <summary>
-/// One ISIR in a list; the first commit reads none of its members yet.
+/// One ISIR in a list; no caller reads its members yet.
 /// </summary>
 public class IsirListModel
 {
