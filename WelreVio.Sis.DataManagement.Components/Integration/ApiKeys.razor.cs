@@ -27,8 +27,7 @@ public partial class ApiKeys
     protected override async Task OnInitializedAsync()
     {
         var client = _httpClientFactory.CreateClient("SystemConfigurationAPI");
-        var result = await client.GetFromJsonAsync<OrganizationApiKeyModel>("Organization/TenantInfo");
-        _entity = result;
+        _entity = await client.GetFromJsonAsync<OrganizationApiKeyModel>("Organization/TenantInfo");
     }
 
     private async Task OpenSwaggerDoc(string docName)
@@ -78,8 +77,7 @@ public partial class ApiKeys
         {
             notifier.ShowSuccess("New Key Generated");
             // The whole response body is taken as the new key text.
-            var key = await result.Content.ReadAsStringAsync();
-            return key;
+            return await result.Content.ReadAsStringAsync();
         }
         else
         {

@@ -58,8 +58,7 @@ namespace WelreVio.Sis.DataManagement.Components.Organization
             _connectionList = await _service.GetListAsync();
             using var httpClient = httpClientFactory.CreateClient("SystemConfigurationAPI");
             // Mappings are always read for script template 1.
-            var _mappingsListTemp = await httpClient.GetFromJsonAsync<List<SourceImportMappingModel>>($"ScriptTemplates/1/Mappings");
-            _mappingsList = _mappingsListTemp;
+            _mappingsList = await httpClient.GetFromJsonAsync<List<SourceImportMappingModel>>($"ScriptTemplates/1/Mappings");
             await RefreshLog();
         }
         private async Task RefreshLog()
@@ -91,8 +90,7 @@ namespace WelreVio.Sis.DataManagement.Components.Organization
             }
             // Assigning a new list instance makes the grids and combo box bound to _connectionList
             // see the change and re-render; changing the existing list in place may not.
-            var nextList = _connectionList.ToArray();
-            _connectionList = nextList.ToList();
+            _connectionList = _connectionList.ToArray().ToList();
             _connectionModel = new SourceDatabaseConnectionModel();
             _isEdit = false;
         }

@@ -124,9 +124,8 @@ public partial class SourceMappingDetails
         }
         else
         {
-            var entity = await httpClientFactory.CreateClient("SystemConfigurationAPI")
+            _entity = await httpClientFactory.CreateClient("SystemConfigurationAPI")
               .GetFromJsonAsync<SourceImportModel>($"DataManagement/SourceImport/{id}");
-            _entity = entity;
 
             SetHierarchy();
         }
@@ -181,15 +180,13 @@ public partial class SourceMappingDetails
         // list.
         if (_editMapping.Id == 0)
         {
-            var nextId = _nextMappingItemId++;
-            _editMapping.Id = nextId;
+            _editMapping.Id = _nextMappingItemId++;
 
             _entity.Mappings.Add(_editMapping);
 
             // The list is rebuilt as a new instance so the grid sees a new Data reference and
             // re-renders with the added row.
-            var mappings = _entity.Mappings.ToArray();
-            _entity.Mappings = mappings.ToList();
+            _entity.Mappings = _entity.Mappings.ToArray().ToList();
         }
         else
         {
@@ -226,8 +223,7 @@ public partial class SourceMappingDetails
         };
         _editMapping.MappingDetails.Add(reportDetail);
 
-        var ReportDetails = _editMapping.MappingDetails.ToArray();
-        _editMapping.MappingDetails = ReportDetails.ToList();
+        _editMapping.MappingDetails = _editMapping.MappingDetails.ToArray().ToList();
     }
     /// <summary>
     /// Temporary ids for unsaved items start at -100 and count up, so a new item always has a
@@ -256,8 +252,7 @@ public partial class SourceMappingDetails
         parent.Children.Add(child);
         _editMapping.MappingDetails.Add(child);
 
-        var mappingDetails = _editMapping.MappingDetails.ToArray();
-        _editMapping.MappingDetails = mappingDetails.ToList();
+        _editMapping.MappingDetails = _editMapping.MappingDetails.ToArray().ToList();
     }
 
     private void UpdateMappingDetail(TreeListCommandEventArgs args)
@@ -294,8 +289,7 @@ public partial class SourceMappingDetails
         {
             _editMapping.MappingDetails.Remove(parent);
 
-            var mappingDetails = _editMapping.MappingDetails.ToArray();
-            _editMapping.MappingDetails = mappingDetails.ToList();
+            _editMapping.MappingDetails = _editMapping.MappingDetails.ToArray().ToList();
         }
         else
         {
@@ -354,8 +348,7 @@ public partial class SourceMappingDetails
         {
             _entity.Mappings.Remove(entity);
 
-            var mappings = _entity.Mappings.ToArray();
-            _entity.Mappings = mappings.ToList();
+            _entity.Mappings = _entity.Mappings.ToArray().ToList();
         }
         else
         {
