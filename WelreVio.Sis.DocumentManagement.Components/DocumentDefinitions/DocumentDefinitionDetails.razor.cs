@@ -505,8 +505,7 @@ namespace WelreVio.Sis.DocumentManagement.Components.DocumentDefinitions
                 _documentReviewers.Add(new DocumentReviewerModel { PersonId = usersLst.PersonId, Name = usersLst.Name, UserName = usersLst.Name });
                 // Copying into a new list gives the grid a new reference, so it picks up the
                 // change. The entity then shares that same list.
-                var reivewers = _documentReviewers.ToArray();
-                _documentReviewers = reivewers.ToList();
+                _documentReviewers = _documentReviewers.ToArray().ToList();
                 entity.DocumentReviewers = _documentReviewers;
 
             }
@@ -514,8 +513,7 @@ namespace WelreVio.Sis.DocumentManagement.Components.DocumentDefinitions
         private void RemoveRange(DocumentReviewerModel item)
         {
             _documentReviewers.Remove(item);
-            var reivewers = _documentReviewers.ToArray();
-            _documentReviewers = reivewers.ToList();
+            _documentReviewers = _documentReviewers.ToArray().ToList();
             entity.DocumentReviewers = _documentReviewers;
         }
 

@@ -496,8 +496,7 @@ namespace WelreVio.Sis.DocumentManagement.Components.Documents
 
             // The list is copied into a new instance so the grid sees a new Data reference and
             // renders the added row.
-            var temp = documentReviews.ToArray();
-            documentReviews = temp.ToList();
+            documentReviews = documentReviews.ToArray().ToList();
 
             // The grid is given a new selection list so the added review shows as selected and
             // opens in the review panel.
