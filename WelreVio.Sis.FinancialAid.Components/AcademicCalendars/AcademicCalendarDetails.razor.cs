@@ -75,10 +75,9 @@ partial class AcademicCalendarDetails
         // must be one from this list. The open detail card is closed, because it may show the
         // deleted row.
         _entity.AcademicCalendarYears.Remove(item);
-        var tempDataItemList = _entity.AcademicCalendarYears.ToArray();
         // Rebuilding the list as a new instance gives the grid a new Data reference, so it
         // re-reads the rows; removing from the same list alone may not redraw.
-        _entity.AcademicCalendarYears = tempDataItemList.ToList();
+        _entity.AcademicCalendarYears = _entity.AcademicCalendarYears.ToArray().ToList();
 
         _showItemDetail = false;
         StateHasChanged();
@@ -113,8 +112,7 @@ partial class AcademicCalendarDetails
         // shows up in the grid below before any save.
         parent.AcademicCalendarYears.Add(_selectedDetailItem);
 
-        var tempDataItemList = _entity.AcademicCalendarYears.ToArray();
-        _entity.AcademicCalendarYears = tempDataItemList.ToList();
+        _entity.AcademicCalendarYears = _entity.AcademicCalendarYears.ToArray().ToList();
         StateHasChanged();
     }
 

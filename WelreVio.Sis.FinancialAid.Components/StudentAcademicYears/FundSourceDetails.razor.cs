@@ -234,8 +234,7 @@ namespace WelreVio.Sis.FinancialAid.Components.StudentAcademicYears
             _awardEntity.ScheduledRefunds.Add(newDisbursement);
             // The list is rebuilt so the property holds a new reference. The grid bound to it then
             // sees a changed collection and re-renders the added row.
-            var refunds = _awardEntity.ScheduledRefunds.ToArray();
-            _awardEntity.ScheduledRefunds = refunds.ToList();
+            _awardEntity.ScheduledRefunds = _awardEntity.ScheduledRefunds.ToArray().ToList();
         }
 
         private void HandleAddDisbursementButtonClick()
@@ -254,8 +253,7 @@ namespace WelreVio.Sis.FinancialAid.Components.StudentAcademicYears
             _awardEntity.ScheduledDisbursements.Add(newDisbursement);
             // The list is rebuilt so the grid sees a new collection reference and shows the new
             // row.
-            var disbursements = _awardEntity.ScheduledDisbursements.ToArray();
-            _awardEntity.ScheduledDisbursements = disbursements.ToList();
+            _awardEntity.ScheduledDisbursements = _awardEntity.ScheduledDisbursements.ToArray().ToList();
         }
 
         private void UpdateDisbursementItem(GridCommandEventArgs args)
@@ -302,8 +300,7 @@ namespace WelreVio.Sis.FinancialAid.Components.StudentAcademicYears
             // The row is removed from the grid before the server call, so it disappears
             // immediately. A null response returns without any message.
             _fundSources.Remove(item);
-            var sources = _fundSources.ToArray();
-            _fundSources = sources.ToList();
+            _fundSources = _fundSources.ToArray().ToList();
             
             _deleteAwardId = 0;
             var response = await _studentService.DeleteFundSourceAsync(item);
@@ -330,16 +327,14 @@ namespace WelreVio.Sis.FinancialAid.Components.StudentAcademicYears
             _awardEntity.ScheduledDisbursements.Remove(found);
             // The list is rebuilt so the grid bound to ScheduledDisbursements picks up the
             // removal.
-            var disbursements = _awardEntity.ScheduledDisbursements.ToArray();
-            _awardEntity.ScheduledDisbursements = disbursements.ToList();
+            _awardEntity.ScheduledDisbursements = _awardEntity.ScheduledDisbursements.ToArray().ToList();
         }
         private void RemoveRefundRange(ScheduledRefundEditModel item)
         {
             var found = _awardEntity.ScheduledRefunds.FirstOrDefault(w => w.Id == item.Id);
             _awardEntity.ScheduledRefunds.Remove(found);
             // The list is rebuilt so the refunds grid picks up the removal.
-            var refunds = _awardEntity.ScheduledRefunds.ToArray();
-            _awardEntity.ScheduledRefunds = refunds.ToList();
+            _awardEntity.ScheduledRefunds = _awardEntity.ScheduledRefunds.ToArray().ToList();
         }
 
         bool IsValidSubmit()

@@ -126,9 +126,7 @@ namespace WelreVio.Sis.FinancialAid.Components.StudentAcademicYears
             // the grid a new list instance, so it re-renders. Sequence numbers are not renumbered,
             // so deleting period 2 of 1,2,3 leaves 1,3.
             _entity.PaymentPeriods.Remove(item);
-            var periods = _entity.PaymentPeriods.ToArray();
-
-            _entity.PaymentPeriods = periods
+            _entity.PaymentPeriods = _entity.PaymentPeriods.ToArray()
                 .OrderBy(o => o.SequenceNumber)
                 .ToList();
 
