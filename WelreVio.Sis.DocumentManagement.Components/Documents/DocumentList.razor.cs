@@ -621,7 +621,7 @@ namespace WelreVio.Sis.DocumentManagement.Components.Documents
 
             foreach (FilterDescriptor filter in context.FilterDescriptor.FilterDescriptors.ToList())
             {
-                if ((object)filter.Value != null)
+                if (filter.Value != null)
                 {
                     returnValue.Add(filter.Value.ToString());
                 }
