@@ -29,7 +29,7 @@ namespace WelreVio.Sis.StudentAccounts.Components.StatementProcessing
         {
             get
             {
-                return new List<int?>() { 15, 30, 50, 100, null as int?};
+                return new List<int?>() { 15, 30, 50, 100, null};
             }
 
         }

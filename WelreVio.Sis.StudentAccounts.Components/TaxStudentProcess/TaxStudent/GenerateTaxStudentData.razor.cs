@@ -472,7 +472,7 @@ namespace WelreVio.Sis.StudentAccounts.Components.TaxStudentProcess.TaxStudent
         private List<string> GetSelectFilterValues(FilterMenuTemplateContext context)
         {
             List<string> selected = new List<string>();
-            var filterDescriptors = ((CompositeFilterDescriptor)context.FilterDescriptor).FilterDescriptors;
+            var filterDescriptors = context.FilterDescriptor.FilterDescriptors;
             foreach (FilterDescriptor filterDescriptor in filterDescriptors.ToList())
             {
                 if (filterDescriptor.Value != null)
