@@ -122,10 +122,8 @@ public partial class AccountBalances
         StudentGroupTypeOptions.Add(new SelectOptionModel() { Name = _loc["PRIVATE"], Id = 0 });
         StudentGroupTypeOptions.Add(new SelectOptionModel() { Name = _loc["PUBLIC"], Id = 1 });
         StudentGroupTypeOptions.Add(new SelectOptionModel() { Name = _loc["SHARED"], Id = 2 });
-        var apiResult = await _userService.GetListAsync(true);
-        _users = apiResult;
-        var rolesResult = await _rolesService.GetListAsync(true);
-        _roles = rolesResult;
+        _users = await _userService.GetListAsync(true);
+        _roles = await _rolesService.GetListAsync(true);
         await RefreshTransactionList();
     }
     /// <summary>

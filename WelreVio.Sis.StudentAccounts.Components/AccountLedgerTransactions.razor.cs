@@ -118,11 +118,9 @@ namespace WelreVio.Sis.StudentAccounts.Components
             StudentGroupTypeOptions.Add(new SelectOptionModel() { Name = _loc["PUBLIC"], Id = 1 });
             StudentGroupTypeOptions.Add(new SelectOptionModel() { Name = _loc["SHARED"], Id = 2 });
 
-            var users = await _userService.GetListAsync(true);
-            _users = users;
+            _users = await _userService.GetListAsync(true);
 
-            var roles = await _rolesService.GetListAsync(true);
-            _roles = roles;
+            _roles = await _rolesService.GetListAsync(true);
         }
 
         private void HandleDetailItemEditClick(AccountLedgerTransactionGridResultModel item)

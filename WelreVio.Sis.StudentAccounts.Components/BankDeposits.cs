@@ -1058,8 +1058,7 @@ using WelreVio.Web.Shared.Common;
     /// </summary>
     protected override async Task OnInitializedAsync()
     {
-        var bankAccounts = await _bankAccountService.GetListAsync();
-        _bankAccountsData = bankAccounts;
+        _bankAccountsData = await _bankAccountService.GetListAsync();
 
         // Both tabs start on the first account returned. With no accounts, both ids stay 0 and the
         // lists are still requested with 0.

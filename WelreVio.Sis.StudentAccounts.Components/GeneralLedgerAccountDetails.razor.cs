@@ -111,8 +111,7 @@ public class GeneralLedgerAccountDetails : ComponentBase
             // A record that does not exist or a non-success status makes GetFromJsonAsync throw; a
             // JSON null body leaves _entity null, and the next render passes null as the form
             // model.
-            GeneralLedgerAccountModel entity = await client.GetFromJsonAsync<GeneralLedgerAccountModel>($"GeneralLedgerAccounts/{id}");
-            _entity=entity;
+            _entity = await client.GetFromJsonAsync<GeneralLedgerAccountModel>($"GeneralLedgerAccounts/{id}");
         }
     }
     

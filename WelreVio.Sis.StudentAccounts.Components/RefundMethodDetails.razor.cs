@@ -110,8 +110,7 @@ public partial class RefundMethodDetails : ComponentBase
     async Task SaveItem()
     {
         isSaving = true;
-        var refundPercents = _entity.RefundMethodPercents.ToArray();
-        _entity.RefundMethodPercents = refundPercents.ToList();
+        _entity.RefundMethodPercents = _entity.RefundMethodPercents.ToArray().ToList();
 
         // The included types are rebuilt from the right-hand list right before saving, so the
         // saved entity always matches what is on screen.
@@ -215,19 +214,17 @@ public partial class RefundMethodDetails : ComponentBase
 
         // The list is swapped for a new instance so the grid sees a changed data reference and
         // re-renders the added row.
-        var refundPercents = _entity.RefundMethodPercents.ToArray();
-        _entity.RefundMethodPercents = refundPercents.ToList();
+        _entity.RefundMethodPercents = _entity.RefundMethodPercents.ToArray().ToList();
     }
     void RemoveRefundPercentItem(RefundMethodPercentModel item)
     {
         var found = _entity.RefundMethodPercents.FirstOrDefault(w => w.Id == item.Id);
         _entity.RefundMethodPercents.Remove(found!);
 
-        var refundPercents = _entity.RefundMethodPercents.ToArray();
         // Rows are kept ordered by the percent-complete threshold after a removal, so the table
         // reads top-down from the lowest bracket. Rows that were added but never edited all share
         // threshold 0 and sort together.
-        _entity.RefundMethodPercents = refundPercents.OrderBy(o => o.MaxEnrollPercent).ToList();
+        _entity.RefundMethodPercents = _entity.RefundMethodPercents.ToArray().OrderBy(o => o.MaxEnrollPercent).ToList();
 
     }
     void OnUpdatePercent(GridCommandEventArgs args)

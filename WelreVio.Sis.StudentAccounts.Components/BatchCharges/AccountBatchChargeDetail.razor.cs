@@ -466,8 +466,7 @@ public class AccountBatchChargeDetail : ComponentBase
             // Otherwise the program combo box stays empty.
             if (Model.StudentId.GetValueOrDefault() > 0)
             {
-                var programs = await _studentsService.GetStudentEnrollments(Model.StudentId.Value);
-                _programsList = programs;
+                _programsList = await _studentsService.GetStudentEnrollments(Model.StudentId.Value);
             }
             // This runs after Model is assigned, because the ledger address is built from
             // Model.PersonId.
@@ -538,8 +537,7 @@ public class AccountBatchChargeDetail : ComponentBase
 
         // This uses response.StudentId, not Model.StudentId, so the program list always matches
         // the student just found.
-        var programs = await _studentsService.GetStudentEnrollments(response.StudentId);
-        _programsList = programs;
+        _programsList = await _studentsService.GetStudentEnrollments(response.StudentId);
 
         await GetPreviousCharges();
     }

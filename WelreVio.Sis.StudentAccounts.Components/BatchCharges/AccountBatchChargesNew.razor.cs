@@ -233,8 +233,7 @@ public class AccountBatchChargesNew : ComponentBase
 		var defaultTermPreference = await _userProfileService.GetPreferenceAsync("Term", "0");
 		int defaultTermId = defaultTermPreference.GetIntValue() ?? 0;
 
-		var list = await _termService.GetListAsync(true, null);
-		termsList = list;
+		termsList = await _termService.GetListAsync(true, null);
 
 		// This reads DefaultChargeTypeId from the model as it stands before the model is replaced
 		// further down. On first load that is a fresh model, so the value is null.

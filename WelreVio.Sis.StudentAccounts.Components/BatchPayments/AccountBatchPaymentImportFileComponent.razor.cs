@@ -287,9 +287,7 @@ public class AccountBatchPaymentImportFile : ComponentBase
             if (httpResponseMessage.IsSuccessStatusCode)
             {
 
-                var uploadResultResponse = await httpResponseMessage.Content.ReadFromJsonAsync<UploadPaymentsResultModel>();
-
-                uploadResult = uploadResultResponse;
+                uploadResult = await httpResponseMessage.Content.ReadFromJsonAsync<UploadPaymentsResultModel>();
 
                 
                 // A 2xx response can still report a failed import. In that case the server's

@@ -283,8 +283,7 @@ namespace WelreVio.Sis.StudentAccounts.Components.FeeSchedules
                 _billingRates = Model.Rates
                 .OrderBy(o => o.Low)
                 .ThenBy(o => o.High).ToList();
-                var arr = _billingRates.ToArray();
-                _billingRates = arr.ToList();
+                _billingRates = _billingRates.ToArray().ToList();
             }
         }
         /// <summary>
@@ -310,10 +309,9 @@ namespace WelreVio.Sis.StudentAccounts.Components.FeeSchedules
             item.High = 0;
             item.Per = per;
             _billingRates.Add(item);
-            var arr = _billingRates.ToArray();
             // After the add, the list is re-sorted by Low then High, so neighbour checks in
             // HandleHighValueChanged see rows in range order.
-            _billingRates = arr.OrderBy(o => o.Low).ThenBy(o => o.High).ToList();
+            _billingRates = _billingRates.ToArray().OrderBy(o => o.Low).ThenBy(o => o.High).ToList();
             Model.Rates = _billingRates;
         }
         /// <summary>
@@ -323,8 +321,7 @@ namespace WelreVio.Sis.StudentAccounts.Components.FeeSchedules
         private void RemoveRange(FeeScheduleTransactionTypeRateModel item)
         {
             _billingRates.Remove(item);
-            var arr = _billingRates.ToArray();
-            _billingRates = arr.OrderBy(o => o.Low).ThenBy(o => o.High).ToList();
+            _billingRates = _billingRates.ToArray().OrderBy(o => o.Low).ThenBy(o => o.High).ToList();
             Model.Rates = _billingRates;
         }
         /// <summary>

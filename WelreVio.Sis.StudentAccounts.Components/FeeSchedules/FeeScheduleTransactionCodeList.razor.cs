@@ -56,10 +56,9 @@ public partial class FeeScheduleTransactionCodeList
             _trxTypes = types.Where(w => w.ChargeOrPayment == "C").ToArray();
 
             // Force this to refresh, containing any changes made in the details while on another tab. (Such as the Type object)
-            var temp = Model.FeeScheduleTransactionTypes.ToArray();
             // Assigning a new list instance makes the details below rebuild with the current
             // items.
-            Model.FeeScheduleTransactionTypes = [.. temp];
+            Model.FeeScheduleTransactionTypes = [.. Model.FeeScheduleTransactionTypes.ToArray()];
         }
     }
 
@@ -125,8 +124,7 @@ public partial class FeeScheduleTransactionCodeList
         }
 
         // Force this to refresh, containing any changes made in the details while on another tab. (Such as the Type object)
-        var temp = Model.FeeScheduleTransactionTypes.ToArray();
-        Model.FeeScheduleTransactionTypes = [.. temp];
+        Model.FeeScheduleTransactionTypes = [.. Model.FeeScheduleTransactionTypes.ToArray()];
 
         // Done, hide add and enable save and back buttons
         _showAdd = false;

@@ -48,10 +48,9 @@ public partial class FeeScheduleVersionDetails
             _id = VersionId;
 
             // Force this to refresh, containing any changes made in the details while on another tab. (Such as the Type object)
-            var temp = Model.FeeScheduleTransactionTypes.ToArray();
             // A new list instance with the same items makes child components see the collection as
             // changed; without it, changes made on another tab may not show.
-            Model.FeeScheduleTransactionTypes = temp.ToList();
+            Model.FeeScheduleTransactionTypes = Model.FeeScheduleTransactionTypes.ToArray().ToList();
         }
 
     }

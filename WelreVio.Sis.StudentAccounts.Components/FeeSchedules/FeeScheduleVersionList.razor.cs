@@ -37,8 +37,7 @@ namespace WelreVio.Sis.StudentAccounts.Components.FeeSchedules
         {
             // Versions are shown in effective-date order from the start, the same order kept after
             // each add.
-            var templist = Model.FeeScheduleVersions.ToArray();
-            Model.FeeScheduleVersions = templist.OrderBy(o => o.DateEffective).ToList();
+            Model.FeeScheduleVersions = Model.FeeScheduleVersions.ToArray().OrderBy(o => o.DateEffective).ToList();
             billingMethod = await billingMethodService!.GetAsync(Model.BillingMethodId);
         }
 
@@ -79,8 +78,7 @@ namespace WelreVio.Sis.StudentAccounts.Components.FeeSchedules
 
             // The list is rebuilt after removal so the grid sees a new reference and drops the
             // row.
-            var templist = Model.FeeScheduleVersions.ToArray();
-            Model.FeeScheduleVersions = templist.ToList();
+            Model.FeeScheduleVersions = Model.FeeScheduleVersions.ToArray().ToList();
         }
 
         // if they copy an existing version, copy all the elements duly
@@ -140,15 +138,13 @@ namespace WelreVio.Sis.StudentAccounts.Components.FeeSchedules
             }
             // Reassigning a new, date-sorted list gives the grid a new reference, so it re-renders
             // and the added version appears in effective-date order.
-            var templist = Model.FeeScheduleVersions.ToArray();
-            Model.FeeScheduleVersions = templist.OrderBy(o => o.DateEffective).ToList();
+            Model.FeeScheduleVersions = Model.FeeScheduleVersions.ToArray().OrderBy(o => o.DateEffective).ToList();
             showAdd = false;
         }
 
         private void HandleRemoveItemClick(int id)
         {
-            var selitems = selectedVersion.FeeScheduleTransactionTypes.ToArray();
-            selectedVersion.FeeScheduleTransactionTypes = selitems.ToList();
+            selectedVersion.FeeScheduleTransactionTypes = selectedVersion.FeeScheduleTransactionTypes.ToArray().ToList();
         }
     }
 

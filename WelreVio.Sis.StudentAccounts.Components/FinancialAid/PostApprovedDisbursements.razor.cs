@@ -59,8 +59,7 @@ public partial class PostApprovedDisbursements : ComponentBase
     /// </summary>
     protected override async Task OnInitializedAsync()
     {
-        var bankAccounts = await _bankAccountService.GetListAsync(true);
-        _bankAccountsData = bankAccounts;
+        _bankAccountsData = await _bankAccountService.GetListAsync(true);
 
         // With no bank accounts both ids stay 0 and the lists are still requested with account 0.
         if (_bankAccountsData.Count() > 0)

@@ -500,10 +500,8 @@ public class GLExportBatchDetail : ComponentBase
 
 		// All calls use the named "StudentAccountsAPI" client, so the paths here are relative to
 		// that client's base address.
-		var result = await _httpClientFactory.CreateClient("StudentAccountsAPI")
+		_selectedBatch = await _httpClientFactory.CreateClient("StudentAccountsAPI")
 			.GetFromJsonAsync<GeneralLedgerExportSummaryModel>($"GeneralLedgerExportProcess/Summaries/{id}");
-
-		_selectedBatch = result;
 		// Only the account summary rows are loaded up front. The per-student rows wait until their
 		// tab is first selected.
 		await RefreshDetails();
@@ -647,10 +645,8 @@ public class GLExportBatchDetail : ComponentBase
 
 	private async Task RefreshDetails()
 	{
-		var result = await _httpClientFactory.CreateClient("StudentAccountsAPI")
+		_detailData = await _httpClientFactory.CreateClient("StudentAccountsAPI")
 			.GetFromJsonAsync<List<GeneralLedgerExportDetailModel>>($"GeneralLedgerExportProcess/Summaries/{_selectedBatch.Id}/Details");
-
-		_detailData = result;
 		// The pager is shown only above 10 rows, the smallest page size. For example, 10 rows fit
 		// on one page with no pager, and 11 rows turn it on.
 		pageable = _detailData.Count > 10;
@@ -665,10 +661,8 @@ public class GLExportBatchDetail : ComponentBase
 
 	private async Task RefreshStudentDetails()
 	{
-		var result = await _httpClientFactory.CreateClient("StudentAccountsAPI")
+		_studentDetailData = await _httpClientFactory.CreateClient("StudentAccountsAPI")
 			.GetFromJsonAsync<List<GeneralLedgerExportStudentDetailModel>>($"GeneralLedgerExportProcess/Summaries/{_selectedBatch.Id}/StudentDetails");
-
-		_studentDetailData = result;
 		pageable = _studentDetailData.Count > 10;
 		gridEditMode = (_selectedBatch.StatusCode == "O") ? GridEditMode.Incell : GridEditMode.None;
 	}

@@ -361,8 +361,7 @@ namespace WelreVio.Sis.StudentAccounts.Components.MiscReceiptTransactions
                 {
                     //json result
 
-                    Byte[] bytes = Convert.FromBase64String(reportResult.OutputDocument);
-                    pdfDocumentData = bytes;
+                    pdfDocumentData = Convert.FromBase64String(reportResult.OutputDocument);
 
                     // The storage identifier is kept on the edit model; nothing on this page reads
                     // it.

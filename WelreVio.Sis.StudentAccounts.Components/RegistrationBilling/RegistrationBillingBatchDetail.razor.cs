@@ -980,8 +980,7 @@ namespace WelreVio.Sis.StudentAccounts.Components.RegistrationBilling
 
             // The response is used without a null check. A null body or null Details would throw
             // on the next lines.
-            RegistrationBillingSummaryModel? detailData = await _httpClientFactory.CreateClient("StudentAccountsAPI").GetFromJsonAsync<RegistrationBillingSummaryModel?>($"RegistrationBillingProcess/Summaries/{id}/Details");
-            this.selectedBatch = detailData;
+            this.selectedBatch = await _httpClientFactory.CreateClient("StudentAccountsAPI").GetFromJsonAsync<RegistrationBillingSummaryModel?>($"RegistrationBillingProcess/Summaries/{id}/Details");
             _detailData = new List<RegistrationBillingDetailModel>(selectedBatch.Details);
             // Sets OkToPostAmount from IsOkToPost so the footer sums are right. For example, a row
             // with 250.00 that is not OK to post contributes 0.
@@ -1398,7 +1397,7 @@ namespace WelreVio.Sis.StudentAccounts.Components.RegistrationBilling
         /// </summary>
         private static RegistrationBillingDetailModel CloneDetailItem(RegistrationBillingDetailModel item)
         {
-            RegistrationBillingDetailModel cloneItem = new RegistrationBillingDetailModel
+            return new RegistrationBillingDetailModel
             {
                 BatchDetailId = item.BatchDetailId,
                 Description = item.Description,
@@ -1420,8 +1419,6 @@ namespace WelreVio.Sis.StudentAccounts.Components.RegistrationBilling
                 TermId = item.TermId,
                 TrxId = item.TrxId
             };
-
-            return cloneItem;
         }
 
 

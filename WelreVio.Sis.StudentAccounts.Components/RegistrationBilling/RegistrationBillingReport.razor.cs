@@ -31,9 +31,7 @@ public partial class RegistrationBillingReport
         var httpClient = _httpClientFactory.CreateClient("StudentAccountsAPI");
         // Uses the named client, so the relative path resolves against that client's configured
         // base address.
-        var results = await httpClient.GetFromJsonAsync<RegistrationBillingSummaryModel>($"RegistrationBillingProcess/Summaries/{BatchId}");
-
-        this.entity = results;
+        this.entity = await httpClient.GetFromJsonAsync<RegistrationBillingSummaryModel>($"RegistrationBillingProcess/Summaries/{BatchId}");
     }
 
     private void HandleCloseClick()

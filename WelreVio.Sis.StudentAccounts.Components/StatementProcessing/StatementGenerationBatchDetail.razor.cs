@@ -779,9 +779,8 @@ public class StatementGenerationBatchDetail : ComponentBase
         loaderText = _loc["LOADING"];
 
         loaderVisible = true;
-        var data = await _httpClientFactory.CreateClient("StudentAccountsAPI")
+        selectedBatch = await _httpClientFactory.CreateClient("StudentAccountsAPI")
             .GetFromJsonAsync<StatementProcessingSummaryModel>($"StatementGenerationProcess/Summaries/{id}/Details");
-        selectedBatch = data;
 
         // Builds a new list instance so the grid sees a new Data reference and rerenders.
         _detailData = new(selectedBatch!.Details);
@@ -801,8 +800,7 @@ public class StatementGenerationBatchDetail : ComponentBase
         // read-only.
         gridEditMode = selectedBatch!.StatusCode == "O" ? GridEditMode.Incell : GridEditMode.None;
         // Terms are reloaded on every refresh. They feed the term combo on the post form.
-        var data2 = await _termService.GetListAsync(true, null);
-        termList = data2;
+        termList = await _termService.GetListAsync(true, null);
         loaderVisible = false;
         gridRef?.Rebind();
     }

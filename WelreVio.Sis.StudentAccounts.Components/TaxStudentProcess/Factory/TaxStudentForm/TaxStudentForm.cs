@@ -176,8 +176,7 @@ namespace WelreVio.Sis.StudentAccounts.Components.TaxStudentProcess.Factory.TaxS
                     {
                         // Convert.FromBase64String throws on text that is not valid Base64; the
                         // catch below turns that into the generic error message.
-                        byte[] decodedBytes = Convert.FromBase64String(document.OutputDocument!);
-                        pdfDocumentData = decodedBytes;
+                        pdfDocumentData = Convert.FromBase64String(document.OutputDocument!);
                         StateHasChanged();
                         _pdfReady = true;
                     }

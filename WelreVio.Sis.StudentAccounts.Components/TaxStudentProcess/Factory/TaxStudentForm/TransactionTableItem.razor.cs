@@ -54,8 +54,7 @@ namespace WelreVio.Sis.StudentAccounts.Components.TaxStudentProcess.Factory.TaxS
             {
                 using (var client = _httpClientFactory.CreateClient("StudentAccountsAPI"))
                 {
-                    var response = await client.GetFromJsonAsync<AccountTransactionModel[]>($"Students/{StudentId}/AccountLedger/Transactions");
-                    _data = response;
+                    _data = await client.GetFromJsonAsync<AccountTransactionModel[]>($"Students/{StudentId}/AccountLedger/Transactions");
                     // The filter is applied client side after fetching the full ledger, so the API
                     // call carries no date. The comparison is inclusive, so rows stamped exactly
                     // at CutoffDate are kept.
