@@ -57,14 +57,14 @@ public partial class ApiKeys
     {
         // The id "key1" or "key2" tells the server which of the two keys to regenerate; the other
         // key stays valid.
-        var res = await GenerateNewApiKey("key1");
-        _entity.ApiKey1 = res;
+        var newKey = await GenerateNewApiKey("key1");
+        _entity.ApiKey1 = newKey;
     }
 
     private async Task HandleGenerateNewKey2()
     {
-        var res = await GenerateNewApiKey("key2");
-        _entity.ApiKey2 = res;
+        var newKey = await GenerateNewApiKey("key2");
+        _entity.ApiKey2 = newKey;
     }
 
     private async Task<string> GenerateNewApiKey(string keyId)

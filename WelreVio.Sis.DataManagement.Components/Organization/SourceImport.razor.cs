@@ -84,9 +84,9 @@ namespace WelreVio.Sis.DataManagement.Components.Organization
                 // Each unsaved connection gets a new negative Id (-1, then -2, …) so it can't
                 // collide with positive Ids loaded from the service.
                 _nextId--;
-                var testThis = new SourceDatabaseConnectionModel { Id = _nextId, Name = _connectionModel.Name, ConnectionString = _connectionModel.ConnectionString };
-                _connectionList.Add(testThis);
-                await _service.AddAsync(testThis);
+                var newConnection = new SourceDatabaseConnectionModel { Id = _nextId, Name = _connectionModel.Name, ConnectionString = _connectionModel.ConnectionString };
+                _connectionList.Add(newConnection);
+                await _service.AddAsync(newConnection);
             }
             // Assigning a new list instance makes the grids and combo box bound to _connectionList
             // see the change and re-render; changing the existing list in place may not.
