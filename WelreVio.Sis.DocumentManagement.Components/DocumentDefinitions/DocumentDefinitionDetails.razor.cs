@@ -475,8 +475,8 @@ namespace WelreVio.Sis.DocumentManagement.Components.DocumentDefinitions
             List<ExtensionModel> extensions = new List<ExtensionModel>();
             foreach (var ext in _selectedExtensions)
             {
-                var extenstion = _documentExtensions.FirstOrDefault(x => x.Code == ext);
-                extensions.Add(extenstion);
+                var extension = _documentExtensions.FirstOrDefault(x => x.Code == ext);
+                extensions.Add(extension);
             }
             return extensions;
         }
@@ -497,12 +497,12 @@ namespace WelreVio.Sis.DocumentManagement.Components.DocumentDefinitions
             // from the search results.
             if (!_documentReviewers.Any(x => x.PersonId == this._userId))
             {
-                var usersLst = _usersList?.FirstOrDefault(x => x.PersonId == this._userId);
-                if (usersLst == null)
+                var selectedUser = _usersList?.FirstOrDefault(x => x.PersonId == this._userId);
+                if (selectedUser == null)
                 {
                     return;
                 }
-                _documentReviewers.Add(new DocumentReviewerModel { PersonId = usersLst.PersonId, Name = usersLst.Name, UserName = usersLst.Name });
+                _documentReviewers.Add(new DocumentReviewerModel { PersonId = selectedUser.PersonId, Name = selectedUser.Name, UserName = selectedUser.Name });
                 // Copying into a new list gives the grid a new reference, so it picks up the
                 // change. The entity then shares that same list.
                 _documentReviewers = _documentReviewers.ToArray().ToList();
