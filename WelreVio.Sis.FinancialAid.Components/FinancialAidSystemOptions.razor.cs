@@ -35,9 +35,9 @@ public partial class FinancialAidSystemOptions
                               .OrderBy(o => o.Name)
                               .ToList();
 
-        var result2 =  await _awardingStatusService.GetListAsync();
+        var awardingStatuses =  await _awardingStatusService.GetListAsync();
         // The type name is compared case-sensitively against "Pending".
-        awardingStatusData = result2.Where(w => w.AwardingStatusTypeName=="Pending" && w.IsActive)
+        awardingStatusData = awardingStatuses.Where(w => w.AwardingStatusTypeName=="Pending" && w.IsActive)
                               .OrderBy(o => o.Name)
                               .ToList();
 

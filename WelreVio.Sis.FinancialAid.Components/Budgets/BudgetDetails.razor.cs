@@ -207,7 +207,7 @@ namespace WelreVio.Sis.FinancialAid.Components.Budgets
         /// </summary>
         /// <param name="parent">The parent.</param>
         /// <returns></returns>
-        private async Task HandleSaveBugetItem(BudgetStudentLivesWithEditModel parent)
+        private async Task HandleSaveBudgetItem(BudgetStudentLivesWithEditModel parent)
         {
             // -1 marks add mode. HandleAddNewClick sets it, and so does every close, while grid
             // clicks set the item's own id.
@@ -233,7 +233,7 @@ namespace WelreVio.Sis.FinancialAid.Components.Budgets
         /// Removes the buget item.
         /// </summary>
         /// <param name="parent">The parent.</param>
-        private void RemoveBugetItem(BudgetStudentLivesWithEditModel parent)
+        private void RemoveBudgetItem(BudgetStudentLivesWithEditModel parent)
         {
             // The first Delete click only switches the buttons to the confirmation view. Nothing
             // is removed yet.
@@ -244,7 +244,7 @@ namespace WelreVio.Sis.FinancialAid.Components.Budgets
         /// Confirms the remove buget item.
         /// </summary>
         /// <param name="parent">The parent.</param>
-        private void ConfirmRemoveBugetItem(BudgetStudentLivesWithEditModel parent)
+        private void ConfirmRemoveBudgetItem(BudgetStudentLivesWithEditModel parent)
         {
             // Removes the object that was opened from the grid, and then closes the detail card.
             parent.CostItems.Remove(_selectedDetailItem);

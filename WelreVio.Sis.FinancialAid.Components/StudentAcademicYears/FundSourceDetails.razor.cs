@@ -225,13 +225,13 @@ namespace WelreVio.Sis.FinancialAid.Components.StudentAcademicYears
         private void HandleAddRefundButtonClick()
         {
             var newRefundId = _nextRefundId++;
-            var newDisbursement = new ScheduledRefundEditModel
+            var newRefund = new ScheduledRefundEditModel
             {
                 Id = newRefundId,
                 ScheduledDate = DateTime.Now,
             };
 
-            _awardEntity.ScheduledRefunds.Add(newDisbursement);
+            _awardEntity.ScheduledRefunds.Add(newRefund);
             // The list is rebuilt so the property holds a new reference. The grid bound to it then
             // sees a changed collection and re-renders the added row.
             _awardEntity.ScheduledRefunds = _awardEntity.ScheduledRefunds.ToArray().ToList();
