@@ -76,17 +76,17 @@ namespace WelreVio.Sis.StudentAccounts.Components
 
         private async Task SaveItem()
         {
-            HttpResponseMessage res;
+            HttpResponseMessage response;
             // A positive Id means the record already exists and is updated. Zero or a negative
             // value is sent as a new record.
             if (_entity.Id > 0)
-                res = await _crudService.UpdateAsync(_entity);
+                response = await _crudService.UpdateAsync(_entity);
             else
-                res = await _crudService.AddAsync(_entity);
+                response = await _crudService.AddAsync(_entity);
 
             // The page only navigates back after an OK or Created response. Any other status keeps
             // the form open with the user's input intact.
-            if (res.StatusCode == HttpStatusCode.OK || res.StatusCode == HttpStatusCode.Created)
+            if (response.StatusCode == HttpStatusCode.OK || response.StatusCode == HttpStatusCode.Created)
                 _navigationManager.NavigateUpOneLevel();
         }
     }

@@ -88,14 +88,14 @@ public class SendTaxStudent : ComponentBase
         IsLoaderVisible = false;
         // The body is read as a TaxStudentResponse for both outcomes. On failure, its Message is
         // shown as the error detail.
-        var sendTaxConfObjt = await response.Content.ReadFromJsonAsync<TaxStudentResponse>();
+        var taxStudentResponse = await response.Content.ReadFromJsonAsync<TaxStudentResponse>();
         if (response.IsSuccessStatusCode)
         {
             notifier.ShowSuccess(_loc["Send Configuration Saved"]);
         }
         else
         {
-            notifier.ShowError(_loc["FAILED_TO_SAVE_CONFIGURATIONS"],sendTaxConfObjt.Message);
+            notifier.ShowError(_loc["FAILED_TO_SAVE_CONFIGURATIONS"],taxStudentResponse.Message);
         }
         // The form is refreshed from the server after every save, whether it succeeded or failed.
         // The page therefore shows the stored settings, not the edited ones.
