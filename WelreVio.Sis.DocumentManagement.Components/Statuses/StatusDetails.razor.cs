@@ -63,9 +63,9 @@ namespace WelreVio.Sis.DocumentManagement.Components.Statuses
 			// can change with the culture.
 			_statusTypes = new List<SelectOptionModel>()
 			{
-				new() { Id = 1, Name = _loc["PENDING"] },
-				new() { Id = 2, Name = _loc["NOT_REQUIRED"] },
-				new() { Id = 3, Name = _loc["ON_FILE"] }
+				new() { Id = PendingStatusType, Name = _loc["PENDING"] },
+				new() { Id = NotRequiredStatusType, Name = _loc["NOT_REQUIRED"] },
+				new() { Id = OnFileStatusType, Name = _loc["ON_FILE"] }
 			}.OrderBy(x => x.Name).ToArray();
 		}
 
