@@ -119,9 +119,9 @@ public partial class AccountBalances
         ReplaceOrAppendOptions.Add(new SelectOptionModel() { Name = _loc["REPLACE_GROUP"], Code = "R" });
         // Ids 0, 1 and 2 bind to StudentGroupType; the handler below treats only the Shared value
         // as needing users and roles.
-        StudentGroupTypeOptions.Add(new SelectOptionModel() { Name = _loc["PRIVATE"], Id = 0 });
-        StudentGroupTypeOptions.Add(new SelectOptionModel() { Name = _loc["PUBLIC"], Id = 1 });
-        StudentGroupTypeOptions.Add(new SelectOptionModel() { Name = _loc["SHARED"], Id = 2 });
+        StudentGroupTypeOptions.Add(new SelectOptionModel() { Name = _loc["PRIVATE"], Id = (int)StudentGroupType.Private });
+        StudentGroupTypeOptions.Add(new SelectOptionModel() { Name = _loc["PUBLIC"], Id = (int)StudentGroupType.Public });
+        StudentGroupTypeOptions.Add(new SelectOptionModel() { Name = _loc["SHARED"], Id = (int)StudentGroupType.Shared });
         _users = await _userService.GetListAsync(true);
         _roles = await _rolesService.GetListAsync(true);
         await RefreshTransactionList();

@@ -114,9 +114,9 @@ namespace WelreVio.Sis.StudentAccounts.Components
 
             // The ids 0, 1 and 2 bind to StudentGroupType, and the value 2 option is the one
             // checked as Shared.
-            StudentGroupTypeOptions.Add(new SelectOptionModel() { Name = _loc["PRIVATE"], Id = 0 });
-            StudentGroupTypeOptions.Add(new SelectOptionModel() { Name = _loc["PUBLIC"], Id = 1 });
-            StudentGroupTypeOptions.Add(new SelectOptionModel() { Name = _loc["SHARED"], Id = 2 });
+            StudentGroupTypeOptions.Add(new SelectOptionModel() { Name = _loc["PRIVATE"], Id = (int)StudentGroupType.Private });
+            StudentGroupTypeOptions.Add(new SelectOptionModel() { Name = _loc["PUBLIC"], Id = (int)StudentGroupType.Public });
+            StudentGroupTypeOptions.Add(new SelectOptionModel() { Name = _loc["SHARED"], Id = (int)StudentGroupType.Shared });
 
             _users = await _userService.GetListAsync(true);
 
