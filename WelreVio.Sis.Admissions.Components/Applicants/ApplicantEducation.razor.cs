@@ -444,8 +444,7 @@ public class ApplicantEducation : ComponentBase
         // Copying the list into a new instance gives the grid a different Data reference, so it
         // rebinds and drops the removed row; an in-place Remove alone leaves the grid showing its
         // previous view.
-        var _items = _applicantInstitutions.ToArray();
-        _applicantInstitutions = _items.ToList();
+        _applicantInstitutions = _applicantInstitutions.ToArray().ToList();
     }
 
     private async Task HandleAddNewClick()

@@ -36,8 +36,7 @@ public partial class ApplicantNotesDetails
     }
     private void HandleNoteStatusChange(object item)
     {
-        var id = Convert.ToInt32(item);
-        entity.ApplicantNoteStatusId = id;
+        entity.ApplicantNoteStatusId = Convert.ToInt32(item);
         this.StateHasChanged();
     }
     private void ReturnToList() => _navigationManager.NavigateUpOneLevel();

@@ -68,8 +68,7 @@ namespace WelreVio.Sis.Admissions.Components.Applicants
                     if ((applicant.CatalogId.HasValue))
                     {
                         letterGradeEnabled = true;
-                        var response = await _catalogprogramService.GetGradeScaleAsync((int)applicant.ProgramId, (int)applicant.CatalogId);
-                        gradeScale = response;
+                        gradeScale = await _catalogprogramService.GetGradeScaleAsync((int)applicant.ProgramId, (int)applicant.CatalogId);
                     }
 
 

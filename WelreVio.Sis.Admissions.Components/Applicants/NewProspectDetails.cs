@@ -446,11 +446,9 @@ namespace WelreVio.Sis.Admissions.Components.Applicants
             // with the same Id, so each advisor appears once in the list.
             _advisorsData = advisorsData.Where(w => w.AdvisementArea == "admissions").DistinctBy(a => a.Id).OrderBy(w => w.Name).ToList();
 
-            var countryList = await client.GetFromJsonAsync<ReferenceItemModel[]>("Countries");
-            _countryList = countryList;
+            _countryList = await client.GetFromJsonAsync<ReferenceItemModel[]>("Countries");
 
-            var gradeScales = await _gradeScalesService.GetListAsync();
-            _gradeScales = gradeScales;
+            _gradeScales = await _gradeScalesService.GetListAsync();
 
             await ReloadEntity();
         }

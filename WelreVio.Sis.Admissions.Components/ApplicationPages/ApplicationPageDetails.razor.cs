@@ -491,8 +491,7 @@ public class ApplicationPageDetails : ComponentBase
         _fields.Remove(test);
         // A new list instance is assigned so the Telerik grid, which tracks its Data by reference,
         // sees the change and re-renders.
-        var array = _fields.ToArray();
-        _fields = array.ToList();
+        _fields = _fields.ToArray().ToList();
     }
 
     private async Task HandleRefreshClick()

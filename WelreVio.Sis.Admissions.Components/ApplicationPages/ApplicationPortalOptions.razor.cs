@@ -165,8 +165,7 @@ public partial class ApplicationPortalOptions : ComponentBase
         if (firstRender)
         {
             // Imported once on first render because JS interop is unavailable during prerendering.
-            var jsmodule = await _jsRuntime.InvokeAsync<IJSObjectReference>("import", "/js/image-handling.js");
-            module = jsmodule;
+            module = await _jsRuntime.InvokeAsync<IJSObjectReference>("import", "/js/image-handling.js");
         }
 
         await base.OnAfterRenderAsync(firstRender);

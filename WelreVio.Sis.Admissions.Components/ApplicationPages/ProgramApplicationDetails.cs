@@ -225,8 +225,7 @@ namespace WelreVio.Sis.Admissions.Components.ApplicationPages
 
             // _pages is given a new list instance instead of being changed in place, so the grid's
             // Data parameter sees a new reference and shows the removal.
-            var newRange = _pages.ToArray();
-            _pages = newRange.ToList();
+            _pages = _pages.ToArray().ToList();
         }
 
         /// <summary>

@@ -70,16 +70,14 @@ namespace WelreVio.Sis.Admissions.Components.HighSchools
                 {
                     // Loads states only when a country is stored; otherwise the state list stays
                     // empty and the state box stays disabled.
-                    var result1 = await _countriesService.GetStatesListAsync((int)_entity.CountryId);
-                    _statesList = result1;
+                    _statesList = await _countriesService.GetStatesListAsync((int)_entity.CountryId);
                 }
 
                 // Assumes CountryId is set whenever StateId is; a stored state without a country
                 // throws on the cast.
                 if (_entity.StateId != null)
                 {
-                    var result1 = await _countriesService.GetCountiesListAsync((int)_entity.CountryId, (int)_entity.StateId);
-                    _countyList = result1;
+                    _countyList = await _countriesService.GetCountiesListAsync((int)_entity.CountryId, (int)_entity.StateId);
                 }
             }
         }
@@ -101,8 +99,7 @@ namespace WelreVio.Sis.Admissions.Components.HighSchools
                 _entity.CountryId = newCountryId;
 
                 // Trigger the state list loading
-                var result = await _countriesService.GetStatesListAsync((int)_entity.CountryId);
-                _statesList = result;
+                _statesList = await _countriesService.GetStatesListAsync((int)_entity.CountryId);
             }
         }
 
@@ -113,8 +110,7 @@ namespace WelreVio.Sis.Admissions.Components.HighSchools
                 _entity.StateId = Convert.ToInt32(value);
 
                 // Trigger the counties list loading
-                var result = await _countriesService.GetCountiesListAsync((int)_entity.CountryId, (int)_entity.StateId);
-                _countyList = result;
+                _countyList = await _countriesService.GetCountiesListAsync((int)_entity.CountryId, (int)_entity.StateId);
             }
         }
         

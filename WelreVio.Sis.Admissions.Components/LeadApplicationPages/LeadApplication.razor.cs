@@ -611,8 +611,7 @@ namespace WelreVio.Sis.Admissions.Components.LeadApplicationPages
 
             // Replaces the list instance so the grid's Data parameter sees a new reference and
             // rebinds.
-            var items = _pages.ToArray();
-            _pages = items.ToList();
+            _pages = _pages.ToArray().ToList();
         }
 
         private void OnPreview()

@@ -210,8 +210,7 @@ namespace WelreVio.Sis.Admissions.Components.Sponsors
         {
             var exItem = _entity.SponsorContacts.FirstOrDefault(w => w.ViewModelId== item.ViewModelId);
             _entity.SponsorContacts.Remove(exItem);
-            var temp = _entity.SponsorContacts.ToArray();
-            _entity.SponsorContacts = temp.ToList();
+            _entity.SponsorContacts = _entity.SponsorContacts.ToArray().ToList();
         }
 
 
@@ -263,8 +262,7 @@ namespace WelreVio.Sis.Admissions.Components.Sponsors
         {
             var exItem = _entity.SponsorDiscounts.FirstOrDefault(w => w.ViewModelId == item.ViewModelId);
             _entity.SponsorDiscounts.Remove(exItem);
-            var temp = _entity.SponsorDiscounts.ToArray();
-            _entity.SponsorDiscounts = temp.ToList();
+            _entity.SponsorDiscounts = _entity.SponsorDiscounts.ToArray().ToList();
         }
 
         /// <summary>

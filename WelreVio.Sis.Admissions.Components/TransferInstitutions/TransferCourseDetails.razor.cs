@@ -115,8 +115,7 @@ public partial class TransferCourseDetails : ComponentBase
             return;
         }
 
-        int selectedCourseId = Convert.ToInt32(value);
-        entity.CourseId = selectedCourseId;
+        entity.CourseId = Convert.ToInt32(value);
         StateHasChanged();
     }
 }

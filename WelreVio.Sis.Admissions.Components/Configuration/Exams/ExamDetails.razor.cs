@@ -317,8 +317,7 @@ namespace WelreVio.Sis.Admissions.Components.Configuration.Exams
 			HttpClient client = _httpClientFactory.CreateClient("AdmissionsAPI");
 			// The exam type list is loaded before the entity, so the combo box has its options
 			// when the exam's ExamTypeId is shown.
-			var res = await client.GetFromJsonAsync<List<ReferenceItemModel>>("ReferenceTypes/ExamTypes");
-			_examTypeList = res;
+			_examTypeList = await client.GetFromJsonAsync<List<ReferenceItemModel>>("ReferenceTypes/ExamTypes");
 			if (id == 0)
 			{
 				// A new exam starts as graded, matching the default _isGraded of 1 so the radio
