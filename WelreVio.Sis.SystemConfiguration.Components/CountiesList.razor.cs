@@ -583,8 +583,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components
 
             // Rebuilds the list so the municipality grid gets a new Data reference and re-renders
             // with the added row.
-            var items = _selectedCounty.Municipalities.ToArray();
-            _selectedCounty.Municipalities = items.ToList();
+            _selectedCounty.Municipalities = _selectedCounty.Municipalities.ToArray().ToList();
         }
 
         /// <summary>
@@ -602,8 +601,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components
                 _selectedCounty.Municipalities.Remove(eItem);
                 // Copying to a new list gives the grid a new Data reference. In-place Add or
                 // Remove on the same list object may not be picked up by the grid as a change.
-                var items = _selectedCounty.Municipalities.ToArray();
-                _selectedCounty.Municipalities = items.ToList();
+                _selectedCounty.Municipalities = _selectedCounty.Municipalities.ToArray().ToList();
             }
             else
             {
@@ -622,8 +620,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components
             if (eItem.Id < 0)
             {
                 _items.Remove(eItem);
-                var items = _items.ToArray();
-                _items = items.ToList();
+                _items = _items.ToArray().ToList();
             }
             else
             {

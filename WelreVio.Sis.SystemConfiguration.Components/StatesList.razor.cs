@@ -349,8 +349,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components
             _items.Add(state);
 
             // Swaps in a new List instance, so the list reference changes after the add.
-            var items = _items.ToArray();
-            _items = items.ToList();
+            _items = _items.ToArray().ToList();
         }
 
         /// <summary>
@@ -364,8 +363,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components
             {
                 _items.Remove(stateToRemove);
                 // Swaps in a new List instance, so the list reference changes after the removal.
-                var items = _items.ToArray();
-                _items = items.ToList();
+                _items = _items.ToArray().ToList();
             }
             else
                 stateToRemove.IsDelete = true;

@@ -71,11 +71,10 @@ public partial class StudentPortalContentElementList : ComponentBase
         // Every public property of the list model becomes an extra grid column unless named here.
         // Names ending in "Id" are also dropped, except SourceSystemRecordId, which stays visible.
         var ignoreNames = new string[] { "Name", "Code", "Id", "DateEffective", "DateObsolete", "Body", "RenderLocation", "BodyFormat" };
-        var retVal = typeof(StudentPortalContentElementListModel).GetProperties()
+        return typeof(StudentPortalContentElementListModel).GetProperties()
             .Where(w => !ignoreNames.Contains(w.Name)
                 && (!w.Name.EndsWith("Id") || w.Name == "SourceSystemRecordId"))
             .ToList();
-        return retVal;
     }
 
 }

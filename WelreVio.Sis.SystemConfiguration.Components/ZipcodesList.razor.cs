@@ -154,8 +154,7 @@ public partial class ZipcodesList : ComponentBase
 
         // Copying into a new list gives the grid a new reference, so the added row shows up when
         // the grid binds to the filtered list again.
-        var countyMunicipalityArray = _selectedZipcode.CountiesMunicipalities.ToArray();
-        _selectedZipcode.CountiesMunicipalities = countyMunicipalityArray.ToList();
+        _selectedZipcode.CountiesMunicipalities = _selectedZipcode.CountiesMunicipalities.ToArray().ToList();
     }
 
     private void RemoveRange(ZipcodeModel item)

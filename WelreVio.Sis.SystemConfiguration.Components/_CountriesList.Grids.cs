@@ -84,8 +84,7 @@ public partial class CountriesList
         CountryModel newItem = new() { Id = id };
         _items.Add(newItem);
         // Copying into a new list changes the Data reference so the grid picks up the added row.
-        var tempArray = _items.ToArray();
-        _items = tempArray.ToList();
+        _items = _items.ToArray().ToList();
     }
 
     private void RemoveRange(CountryModel item)
@@ -98,8 +97,7 @@ public partial class CountriesList
             _items.Remove(foundItem!);
             // Rebuilding the list gives the grid a new reference so it sees the change and
             // re-renders.
-            var tempArray = _items.ToArray();
-            _items = tempArray.ToList();
+            _items = _items.ToArray().ToList();
         }
         else
         {

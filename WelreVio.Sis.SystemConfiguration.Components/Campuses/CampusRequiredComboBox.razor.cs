@@ -50,8 +50,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Campuses
         protected override async Task OnInitializedAsync()
         {
             await base.OnInitializedAsync();
-            List<CampusListModel> campuses = await _service.GetListAsync();
-            Data = campuses;
+            Data = await _service.GetListAsync();
         }
 
         async Task HandleValueChanged(int id)

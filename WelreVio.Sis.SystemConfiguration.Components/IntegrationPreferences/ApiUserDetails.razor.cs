@@ -353,8 +353,7 @@ public class ApiUserDetails : ComponentBase {
             // resolve against that client's base address.
             var httpClient = _httpClientFactory.CreateClient("Tenants");
             // The fetched model replaces the empty default, and the form then binds to it.
-            var data = await httpClient.GetFromJsonAsync<ApiUserModel>($"TenantUsers/{_id}");
-            apiUser = data;
+            apiUser = await httpClient.GetFromJsonAsync<ApiUserModel>($"TenantUsers/{_id}");
             usersData = new List<UserListModel>()
             {
                 new UserListModel(){Code = apiUser.Username, Name = apiUser.Username}
@@ -492,9 +491,7 @@ public class ApiUserDetails : ComponentBase {
 
             // The response holds the whole updated user. Replacing apiUser shows the new key in
             // its read-only text box.
-            var result = await resultResponse.Content.ReadFromJsonAsync<ApiUserModel>();
-
-            this.apiUser = result;
+            this.apiUser = await resultResponse.Content.ReadFromJsonAsync<ApiUserModel>();
 
         }
         else

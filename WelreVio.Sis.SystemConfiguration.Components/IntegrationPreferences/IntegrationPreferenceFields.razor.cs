@@ -391,8 +391,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components.IntegrationPreferences
             _userDefinedFields.Remove(item);
             // The list is rebuilt as a new instance after removal, so the user-defined field list
             // holds a fresh reference.
-            var array = _userDefinedFields.ToArray();
-            _userDefinedFields = array.ToList();
+            _userDefinedFields = _userDefinedFields.ToArray().ToList();
             // This throws if no preference has Id equal to _configId, for example after _configId
             // was reset to 0.
             var preferenceCustomFieldsToEdit = _preferences.FirstOrDefault(x => x.Id == _configId).CustomFields;

@@ -58,8 +58,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components.IntegrationPreferences
         private async Task RefreshUserList()
         {
             var httpclient = _httpClientFactory.CreateClient("Tenants");
-            var users = await httpclient.GetFromJsonAsync<List<ApiUserModel>>("TenantUsers");
-            apiUsers = users;
+            apiUsers = await httpclient.GetFromJsonAsync<List<ApiUserModel>>("TenantUsers");
         }
         private void HandleAddNew()
         {

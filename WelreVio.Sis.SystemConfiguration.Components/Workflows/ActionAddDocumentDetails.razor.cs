@@ -83,8 +83,7 @@ public partial class ActionAddDocumentDetails
 
         string apiUrl = "DocumentStatuses";
         using var client = _httpClientFactory.CreateClient("DocumentManagementAPI");
-        var documentStatus = await client.GetFromJsonAsync<List<ReferenceItemModel>>($"{apiUrl}");
-        documentStatusList = documentStatus;
+        documentStatusList = await client.GetFromJsonAsync<List<ReferenceItemModel>>($"{apiUrl}");
     }
 
     private async Task HandleSubmitAction()

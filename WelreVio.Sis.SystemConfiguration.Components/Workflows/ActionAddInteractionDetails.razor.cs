@@ -518,8 +518,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
             // The current StaffPersonId is passed along with the staff lookup, so it is read only
             // after a saved step may have replaced _entity.
             _staffList = await _userService.GetListAsync(true, _entity.StaffPersonId);
-            var advArr = _advisors.ToArray();
-            _filteredAdvisors = advArr.ToList();
+            _filteredAdvisors = _advisors.ToArray().ToList();
 
             // Data loads across several awaits, so a re-render is requested once every list and
             // the entity are in place.
@@ -607,8 +606,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
         private void HandleAdvisementAreaChange()
         {
             _filteredAdvisors = _advisors.Where(x => x.AdvisementArea == _selectedAdvisor.AdvisementArea).ToList();
-            var advArr = _filteredAdvisors.ToArray();
-            _filteredAdvisors = advArr.ToList();
+            _filteredAdvisors = _filteredAdvisors.ToArray().ToList();
         }
 
         #endregion

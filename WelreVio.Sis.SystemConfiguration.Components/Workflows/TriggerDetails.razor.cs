@@ -410,8 +410,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
             _httpClient.BaseAddress = new Uri(_navigationManager.BaseUri);
 
             // Get Trigger Attribute from model
-            JsonElement content = await _httpClient.GetFromJsonAsync<JsonElement>("/WorkflowData.json?v=" + Guid.NewGuid());
-            jsonData = content;
+            jsonData = await _httpClient.GetFromJsonAsync<JsonElement>("/WorkflowData.json?v=" + Guid.NewGuid());
 
             await FetchData();
         }

@@ -70,13 +70,12 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
 
         public Dictionary<string, object> GetParameters()
         {
-            Dictionary<string, object> ParameterDictionary = new Dictionary<string, object>
+            return new Dictionary<string, object>
             {
                 {"WorkflowId",WorkflowId},
                 {"ActionId",ActionId},
                 {"OnActionModelUpdated", EventCallback.Factory.Create<ActionModel>(this, HandleUpdateActionAsync) }
             };
-            return ParameterDictionary;
         }
     }
 

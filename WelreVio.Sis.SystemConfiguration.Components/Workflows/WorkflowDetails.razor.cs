@@ -143,8 +143,7 @@ public class WorkflowDetails : ComponentBase
             if (IsSave)
             {
                 // The stored copy replaces the local model so the page picks up the new Id.
-                var result = await response.Content.ReadFromJsonAsync<WorkflowModel>();
-                _entity = result;
+                _entity = await response.Content.ReadFromJsonAsync<WorkflowModel>();
                 // Keeps the route parameter in step with the entity. After this, Id is non-zero,
                 // so the trigger and action steps become available and the type and object combos
                 // lock.
