@@ -100,7 +100,7 @@ namespace WelreVio.Sis.Admissions.Components.ApplicationPages
             var ApiClient = _httpClientFactory.CreateClient("AdmissionsAPI");
 
             // load the reference types to edit        
-            _programs = await ApiClient.GetFromJsonAsync<List<ReferenceItemModel>>("ReferenceTypes/Programs") as List<ReferenceItemModel>;
+            _programs = await ApiClient.GetFromJsonAsync<List<ReferenceItemModel>>("ReferenceTypes/Programs");
 
             _emailDefinitionLists = await _emailDefinitionService.GetListAsync();
 
