@@ -63,7 +63,7 @@ public class ApplicantEducation : ComponentBase
 
     private List<ApplicantTransferInstitutionModel> _applicantInstitutions { get; set; } = new();
 
-    private List<ApplicantTransferCourseModel> _aplicantTransferCoursesData { get; set; } = new();
+    private List<ApplicantTransferCourseModel> _applicantTransferCoursesData { get; set; } = new();
 
     private List<SelectOptionModel> educationLevels { get; set; } = new();
 
@@ -381,7 +381,7 @@ public class ApplicantEducation : ComponentBase
         // empty default used before loading finishes.
         entity = await _applicantService.GetAsync(id);
         _applicantInstitutions = await _applicantService.GetTransferInstitutionsAsync(id);
-        _aplicantTransferCoursesData = await _applicantService.GetCoursesAsync(id);
+        _applicantTransferCoursesData = await _applicantService.GetCoursesAsync(id);
     }
 
     private void ReturnToList()
@@ -409,7 +409,7 @@ public class ApplicantEducation : ComponentBase
         }
         // Courses follow the same rule keyed on TransferCourseId, carrying Accepted along with the
         // ids.
-        foreach (var item in _aplicantTransferCoursesData)
+        foreach (var item in _applicantTransferCoursesData)
         {
             if (!entity.ApplicantCourses.Any(x => x.TransferCourseId == item.TransferCourseId))
             {

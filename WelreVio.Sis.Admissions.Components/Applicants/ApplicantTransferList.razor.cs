@@ -44,13 +44,13 @@ public class ApplicantTransferList : ComponentBase
     /// Starts as an empty list so the grid has data to bind to before the service call in
     /// OnInitializedAsync returns.
     /// </summary>
-    private List<ApplicantTransferCourseModel> _aplicantTransferCoursesData { get; set; }= new List<ApplicantTransferCourseModel>();
+    private List<ApplicantTransferCourseModel> _applicantTransferCoursesData { get; set; }= new List<ApplicantTransferCourseModel>();
 
     protected override async Task OnInitializedAsync()
     {
         // Runs once, even for id 0, where the loaded list is never shown. A later change to id
         // alone does not reload the courses.
-        _aplicantTransferCoursesData = await _applicantService.GetCoursesAsync(id);
+        _applicantTransferCoursesData = await _applicantService.GetCoursesAsync(id);
     }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
@@ -97,7 +97,7 @@ public class ApplicantTransferList : ComponentBase
     private void BuildCoursesGrid(RenderTreeBuilder builder)
     {
         builder.OpenComponent<TelerikGrid<ApplicantTransferCourseModel>>(0);
-        builder.AddComponentParameter(1, "Data", _aplicantTransferCoursesData);
+        builder.AddComponentParameter(1, "Data", _applicantTransferCoursesData);
         builder.AddComponentParameter(2, "Pageable", true);
         builder.AddComponentParameter(3, "Sortable", true);
         builder.AddComponentParameter(4, "Resizable", true);

@@ -487,8 +487,8 @@ public class ApplicationPageDetails : ComponentBase
     /// </summary>
     private void RemoveRange(ProgramApplicationFieldModel item)
     {
-        var test = _fields.FirstOrDefault(w => w.Id == item.Id);
-        _fields.Remove(test);
+        var fieldToRemove = _fields.FirstOrDefault(w => w.Id == item.Id);
+        _fields.Remove(fieldToRemove);
         // A new list instance is assigned so the Telerik grid, which tracks its Data by reference,
         // sees the change and re-renders.
         _fields = _fields.ToArray().ToList();

@@ -242,7 +242,7 @@ namespace WelreVio.Sis.Admissions.Components.Leads
                     {
                         var institution = await _institutionService.GetDefaultAsync();
 
-                        var ckeckedFields = new List<string>();
+                        var checkedFields = new List<string>();
                         try
                         {
                             // DuplicateCheckFields is read as a JSON object mapping field names to
@@ -255,7 +255,7 @@ namespace WelreVio.Sis.Admissions.Components.Leads
                             {
                                 foreach (var item in options.Where(x => x.Value == true))
                                 {
-                                    ckeckedFields.Add(_loc[item.Key]);
+                                    checkedFields.Add(_loc[item.Key]);
                                 }
                             }
                         }
@@ -266,9 +266,9 @@ namespace WelreVio.Sis.Admissions.Components.Leads
 
                         // If no enabled fields can be named, the duplicate falls through to the
                         // generic error below. That error shows the raw response body.
-                        if (ckeckedFields.Any())
+                        if (checkedFields.Any())
                         {
-                            duplicateErrors = $"{_loc["THERE_IS_AT_LEAST_ONE_MORE_LEAD_WITH_THE_SAME_VALUES_FOR"]} {string.Join(", ", ckeckedFields.ToArray())}.";
+                            duplicateErrors = $"{_loc["THERE_IS_AT_LEAST_ONE_MORE_LEAD_WITH_THE_SAME_VALUES_FOR"]} {string.Join(", ", checkedFields.ToArray())}.";
                             this.showLinkWindow = true;
                             return;
                         }                        

@@ -191,15 +191,15 @@ namespace WelreVio.Sis.Admissions.Components.Sponsors
         /// </summary>
         private void AddDetailItem(GridCommandEventArgs args)
         {
-            var tempList = _entity.SponsorContacts.ToList();
+            var contacts = _entity.SponsorContacts.ToList();
 
             var newItem = args.Item as SponsorContactEditModel;
             newItem.ViewModelId = _detailId++;
-            tempList.Add(newItem);
+            contacts.Add(newItem);
 
             // Assigns a new list instance rather than adding in place; the grid compares its Data
             // reference, so a fresh list makes it pick up the change and re-render.
-            _entity.SponsorContacts = tempList.ToArray().ToList();
+            _entity.SponsorContacts = contacts.ToArray().ToList();
         }
 
         /// <summary>
@@ -230,13 +230,13 @@ namespace WelreVio.Sis.Admissions.Components.Sponsors
         /// </summary>
         private void AddDiscountDetailItem(GridCommandEventArgs args)
         {
-            var tempList = _entity.SponsorDiscounts.ToList();
+            var discounts = _entity.SponsorDiscounts.ToList();
 
             var newItem = args.Item as SponsorDiscountEditModel;
             newItem.ViewModelId = _detailId++;
-            tempList.Add(newItem);
+            discounts.Add(newItem);
 
-            _entity.SponsorDiscounts = tempList.ToArray().ToList();
+            _entity.SponsorDiscounts = discounts.ToArray().ToList();
         }
 
         /// <summary>

@@ -388,27 +388,27 @@ namespace WelreVio.Sis.Admissions.Components.Configuration.Exams
 				_entity.MinimumPercentage = null;
 				_entity.ExamModules = new List<ExamModuleEditModel>();
 			}
-			HttpResponseMessage res;
+			HttpResponseMessage response;
 			// An Id above zero means the exam already exists and is updated. Zero or less means it
 			// is new and is added.
 			if (_entity.Id > 0)
 			{
-				res = await _entranceExamService.UpdateAsync(_entity);
+				response = await _entranceExamService.UpdateAsync(_entity);
 			}
 			else
 			{
-				res = await _entranceExamService.AddAsync(_entity);
+				response = await _entranceExamService.AddAsync(_entity);
 			}
 			// Only 200 and 201 count as success. Any other status stays on the page and shows the
 			// response body as the error detail.
-			if (res.StatusCode == HttpStatusCode.OK || res.StatusCode == HttpStatusCode.Created)
+			if (response.StatusCode == HttpStatusCode.OK || response.StatusCode == HttpStatusCode.Created)
 			{
 				notifier.ShowSuccess(_loc["ENTRANCE_EXAM_SAVED"]);
 				_navigationManager.NavigateUpOneLevel();
 			}
 			else
 			{
-				string validationMessages = await res.Content.ReadAsStringAsync();
+				string validationMessages = await response.Content.ReadAsStringAsync();
 				notifier.ShowError($"{_loc["SAVE_FAILED"]}", validationMessages);
 			}
 		}
