@@ -85,12 +85,12 @@ public class RoleDetails : ComponentBase
         List<NavMenuItem>? mainMenuActions = await _menuService.GetDefinedMenuItems(MenuType.MainMenu);
         List<NavMenuItem>? configMenuActions = await _menuService.GetDefinedMenuItems(MenuType.Configuration);
         List<NavMenuItem>? studentMenuActions = await _menuService.GetDefinedMenuItems(MenuType.StudentMenu);
-        List<NavMenuItem>? reportRoolsActions = await _menuService.GetDefinedMenuItems(MenuType.ReportingTools);
+        List<NavMenuItem>? reportToolsActions = await _menuService.GetDefinedMenuItems(MenuType.ReportingTools);
 
         AddMenuItems(mainMenuActions, allAppActions, "mainmenu", "Main Menu");
         AddMenuItems(configMenuActions, allAppActions, "config", "Configuration Menu");
         AddMenuItems(studentMenuActions, allAppActions, "student", "Student Menu");
-        AddMenuItems(reportRoolsActions, allAppActions, "report", "Reporting Tools Menu");
+        AddMenuItems(reportToolsActions, allAppActions, "report", "Reporting Tools Menu");
 
         // New role: no id to load, so no stored access rules; the "student" role type is removed
         // from the choices, so a new role can never be created with it.

@@ -105,10 +105,10 @@ public partial class ZipcodesList : ComponentBase
                 _countiesOptions.Add(countyMunicipality.StateId, newCounties);
             }
 
-            if (!_municipalitiesOptions.TryGetValue(countyMunicipality.CountyId, out var newMunicipalities))
+            if (!_municipalitiesOptions.TryGetValue(countyMunicipality.CountyId, out var municipalities))
             {
-                var newMunicipalities2 = await _countriesService.GetMunicipalitiesListAsync(_selectedCountry.Id, countyMunicipality.StateId, countyMunicipality.CountyId);
-                _municipalitiesOptions.Add(countyMunicipality.CountyId, newMunicipalities2);
+                var newMunicipalities = await _countriesService.GetMunicipalitiesListAsync(_selectedCountry.Id, countyMunicipality.StateId, countyMunicipality.CountyId);
+                _municipalitiesOptions.Add(countyMunicipality.CountyId, newMunicipalities);
             }
         }
     }

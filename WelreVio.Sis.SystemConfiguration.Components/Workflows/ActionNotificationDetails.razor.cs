@@ -233,10 +233,10 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
 
             _workflow = await _workflowService.GetAsync(WorkflowId);
 
-            var temp = await _workflowService.GetWorkflowEntityDescriptorModels();
+            var entityDescriptors = await _workflowService.GetWorkflowEntityDescriptorModels();
             // First throws if no descriptor matches the workflow's WorkflowEntityDescriptorId. The
             // merge-field list depends on that descriptor's table name and schema.
-            WorkflowEntityDescriptorModel _workflowEntityDescriptorModel = temp.First(w => w.Id == _workflow.WorkflowEntityDescriptorId);
+            WorkflowEntityDescriptorModel _workflowEntityDescriptorModel = entityDescriptors.First(w => w.Id == _workflow.WorkflowEntityDescriptorId);
 
             _workflowAttributesAvailable = await _workflowService.GetGenericAttributes(_workflowEntityDescriptorModel.TableName, _workflowEntityDescriptorModel.TableSchema);
             // Used as a localizer key for the placeholder. When no translation exists, the
@@ -305,7 +305,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
                     // The role is converted to its stored id only at submit time. It is never
                     // written on role change, so unchecking the box and clearing it stays
                     // consistent.
-                    _entity.SenderRoleTypeId = TransormRole(_roleSelected.Id);
+                    _entity.SenderRoleTypeId = TransformRole(_roleSelected.Id);
 
                 }
                 else
@@ -341,7 +341,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
         /// 4→4. Any other id maps to 0. RevertRole must stay its exact inverse, or an edited step
         /// reopens with the wrong role selected.
         /// </summary>
-        int TransormRole(int roleConfigId)
+        int TransformRole(int roleConfigId)
         {
             switch (roleConfigId)
             {
@@ -360,7 +360,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
         }
 
         /// <summary>
-        /// Inverse of TransormRole: 6→1, 2→3, 7→2, 4→4. Null stays null so "no sender" survives a
+        /// Inverse of TransformRole: 6→1, 2→3, 7→2, 4→4. Null stays null so "no sender" survives a
         /// reload. Any other stored id gives 0, which matches no role in _roles.
         /// </summary>
         int? RevertRole(int? roleConfigId)

@@ -464,7 +464,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
         {
             IsTriggerFormEnabled = true;
 
-            if (_triggerEntity is TriggerAttributeUpdateModel _triggerEntity1)
+            if (_triggerEntity is TriggerAttributeUpdateModel attributeUpdateTrigger)
             {
                 var genericFilterModel = FilterDetailsTriggerRef.HandleSubmitFilter();
                 if (!genericFilterModel.IsComplete)
@@ -472,14 +472,14 @@ namespace WelreVio.Sis.SystemConfiguration.Components.Workflows
                     notifier.ShowError(_loc["FILL_OUT_ALL_OF_THE_REQUIRED_FIELDS_AND_ADD_AT_LEAST_ONE_PROPERTY_VALUE"]);
                     return;
                 }
-                _triggerEntity1.AttributeName = genericFilterModel.AttributeName;
-                _triggerEntity1.AttributeDataType = genericFilterModel.AttributeDataType;
-                _triggerEntity1.ConditionTypeId = genericFilterModel.ConditionTypeId;
-                _triggerEntity1.PropertyValuesString = JsonSerializer.Serialize(genericFilterModel.PropertyValues);
+                attributeUpdateTrigger.AttributeName = genericFilterModel.AttributeName;
+                attributeUpdateTrigger.AttributeDataType = genericFilterModel.AttributeDataType;
+                attributeUpdateTrigger.ConditionTypeId = genericFilterModel.ConditionTypeId;
+                attributeUpdateTrigger.PropertyValuesString = JsonSerializer.Serialize(genericFilterModel.PropertyValues);
                 // A null foreign-key list is stored as an empty list. This is unlike workflow
                 // filters, which keep the null.
-                _triggerEntity1.PropertyValuesFkString = genericFilterModel.PropertyValuesFkString?.ToList() ?? new List<string>();
-                _triggerEntity1.AttributeNameDisplay = genericFilterModel.AttributeNameDisplay;
+                attributeUpdateTrigger.PropertyValuesFkString = genericFilterModel.PropertyValuesFkString?.ToList() ?? new List<string>();
+                attributeUpdateTrigger.AttributeNameDisplay = genericFilterModel.AttributeNameDisplay;
 
             }
 
