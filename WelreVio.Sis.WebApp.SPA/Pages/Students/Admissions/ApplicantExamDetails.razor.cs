@@ -416,7 +416,7 @@ public class ApplicantExamDetails : ComponentBase
         var model = args.Item as ApplicantExamModuleEditModel;
 
 
-        ApplicantExamModuleEditModel original = (ApplicantExamModuleEditModel)entity.ExamModules
+        ApplicantExamModuleEditModel original = entity.ExamModules
             .FirstOrDefault(w => w.Id == model.Id);
 
         if (original is not null)

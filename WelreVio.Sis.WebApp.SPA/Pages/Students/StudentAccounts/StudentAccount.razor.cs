@@ -770,8 +770,8 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.StudentAccounts
             // auto-fitted below.
             sheet.Cells[5, 0, 5, 6].SetFill(new Telerik.Windows.Documents.Spreadsheet.Model.PatternFill(
                                                                                                         Telerik.Windows.Documents.Spreadsheet.Model.PatternType.Solid,
-                                                                                                        Telerik.Documents.Media.Color.FromArgb((byte)248, (byte)248,
-                                                                                                                                               (byte)248, (byte)88),
+                                                                                                        Telerik.Documents.Media.Color.FromArgb(248, 248,
+                                                                                                                                               248, 88),
                                                                                                         Telerik.Documents.Media.Colors.Transparent));
 
             sheet.Columns[0, 6].AutoFitWidth();

@@ -590,9 +590,9 @@ public partial class StudentPaymentPlanDetails
 
             // Each detail takes its percent of each total, e.g. 50/30/20 of a 1200 total payment
             // gives 600, 360 and 240. Percentages that sum to 100 reproduce the totals exactly.
-            var paymentAmt = totalPayment * ((double)detail.Percentage / (double)100);
-            var principalAmt = totalPrincipal * ((double)detail.Percentage / (double)100);
-            var interestAmt = totalInterest * ((double)detail.Percentage / (double)100);
+            var paymentAmt = totalPayment * ((double)detail.Percentage / 100);
+            var principalAmt = totalPrincipal * ((double)detail.Percentage / 100);
+            var interestAmt = totalInterest * ((double)detail.Percentage / 100);
 
             _entity.ScheduledPayments.Add(new PaymentPlanScheduledPaymentModel(){
                 BeginningBalance = total,

@@ -62,7 +62,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.SSCR
             {
                 // The pager expects nullable ints. The first option, 15, matches the starting
                 // _pageSize, so the initial size appears in the list.
-                return new List<int?>() { (int?)15, (int?)30, (int?)50, (int?)100 };
+                return new List<int?>() { 15, 30, 50, 100 };
             }
         }
         #endregion
