@@ -1343,8 +1343,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages
                 {
                     // A pointer to a Key that no longer exists yields null. The selection then
                     // stays empty and ShowSelectedDashboard does nothing.
-                    var defaultDahsboardToSelect = _myDashboards.FirstOrDefault(x => x.Key == _dashboardDefaultKey);
-                    _dashboardSelectedToView = defaultDahsboardToSelect;
+                    _dashboardSelectedToView = _myDashboards.FirstOrDefault(x => x.Key == _dashboardDefaultKey);
                     // The null-conditional keeps the combo value null rather than throwing when
                     // the default Key matched no dashboard.
                     _dashboardSelectedToViewKey = _dashboardSelectedToView?.Key;

@@ -1250,7 +1250,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages
         {
             await Task.Delay(1);
 
-            ChartDataModel result = new ChartDataModel
+            return new ChartDataModel
                                         {
                                             Level1Data = new List<Level1Model>
                                                              {
@@ -1298,8 +1298,6 @@ namespace WelreVio.Sis.WebApp.SPA.Pages
                                                                      }
                                                              }
                                         };
-
-            return result;
         }
 
         /// <summary>
@@ -1310,7 +1308,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages
         {
             await Task.Delay(1);
 
-            ChartDataModel result = new ChartDataModel
+            return new ChartDataModel
                                         {
                                             Level1Data = new List<Level1Model>
                                                              {
@@ -1358,8 +1356,6 @@ namespace WelreVio.Sis.WebApp.SPA.Pages
                                                                      }
                                                              }
                                         };
-
-            return result;
         }
 
         /// <summary>
@@ -1370,7 +1366,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages
         {
             await Task.Delay(1);
 
-            ChartDataModel result = new ChartDataModel
+            return new ChartDataModel
                                         {
                                             Level1Data = new List<Level1Model>
                                                              {
@@ -1415,8 +1411,6 @@ namespace WelreVio.Sis.WebApp.SPA.Pages
                                                                      }
                                                              }
                                         };
-
-            return result;
         }
 
         /// <summary>
@@ -1427,7 +1421,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages
         {
             await Task.Delay(1);
 
-            EnrollmentByYearModel result = new EnrollmentByYearModel
+            return new EnrollmentByYearModel
                                                {
                                                    Campuses = new List<CampusEnrollment>
                                                                   {
@@ -1475,8 +1469,6 @@ namespace WelreVio.Sis.WebApp.SPA.Pages
                                                                           }
                                                                   }
                                                };
-
-            return result;
         }
 
         /// <summary>

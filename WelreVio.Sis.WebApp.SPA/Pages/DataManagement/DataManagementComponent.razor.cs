@@ -280,10 +280,9 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.DataManagement
             // Both tabs are filled from this single request. Switching to the history tab only
             // re-filters what was already loaded here.
             var client = _httpClientFactory.CreateClient("SystemConfigurationAPI");
-            var responseResult = await client.GetFromJsonAsync<List<BatchProcessModel>>("BatchImport");
             // The lists are replaced, not merged. selectedBatch is cleared so nothing points at a
             // row from the previous load.
-            _data = responseResult;
+            _data = await client.GetFromJsonAsync<List<BatchProcessModel>>("BatchImport");
             // pull the open batches
             _dataOpenBatches = _data.Where(x => x.BatchStatusId == (int)ProcessBatchStatusEnum.Imported).ToList();
             // pull the history

@@ -138,10 +138,9 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Tiles
 
                 using var client = _httpClientFactory.CreateClient("AcademicsAPI");
                 // Get the Advised students
-                var advisedStudentList = await client.GetFromJsonAsync<StudentQueryResponseModel[]>($"Advisors/Students");
                 // Assigned before the requests are fetched, so if that later call throws, the list
                 // still shows, just without unread flags.
-                _advisedStudentItems = advisedStudentList;
+                _advisedStudentItems = await client.GetFromJsonAsync<StudentQueryResponseModel[]>($"Advisors/Students");
                 // Get the pending web requests
                 var webRequests = await _personService.GetIncomingWebRequestsAsync(user.Id);
 

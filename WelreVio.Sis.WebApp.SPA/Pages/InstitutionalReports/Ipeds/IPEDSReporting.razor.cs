@@ -830,8 +830,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.InstitutionalReports.Ipeds
                 var response = await _httpClientFactory.CreateClient("AcademicsAPI").PostAsJsonAsync<IPEDSHeader>("Students/IPEDSData", IPEDSHeaderModel);
                 response.EnsureSuccessStatusCode();
 
-                var responseSummary = await response.Content.ReadFromJsonAsync<List<IPEDSDetailDataModel>>();
-                DetailGridData = responseSummary;
+                DetailGridData = await response.Content.ReadFromJsonAsync<List<IPEDSDetailDataModel>>();
 
 
 

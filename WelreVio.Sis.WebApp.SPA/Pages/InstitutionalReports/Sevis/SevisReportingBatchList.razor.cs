@@ -369,8 +369,7 @@ public class SevisReportingBatchList : ComponentBase
             if (getResponse.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 // A body of JSON null deserializes to null, which leaves Data null and the grid empty.
-                List<SevisBatchModel>? data = await getResponse.Content.ReadFromJsonAsync<List<SevisBatchModel>>();
-                Data = data;
+                Data = await getResponse.Content.ReadFromJsonAsync<List<SevisBatchModel>>();
             }
         }
         catch (OperationCanceledException) { }

@@ -191,8 +191,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.InstitutionalReports.Sevis
                 // This stores a reference to the same model instance, not a copy, so later edits
                 // to model also show through _lastSearchRequest.
                 _lastSearchRequest = model;
-                var viewList = await response.Content.ReadFromJsonAsync<SevisBatchModel>();
-                batchSummary = viewList;
+                batchSummary = await response.Content.ReadFromJsonAsync<SevisBatchModel>();
             }
             // The source is dropped once the request has finished, so a later cancel has nothing
             // left to cancel.

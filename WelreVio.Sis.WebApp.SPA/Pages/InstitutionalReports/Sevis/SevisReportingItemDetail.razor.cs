@@ -63,8 +63,7 @@ public class SevisReportingItemDetail : ComponentBase
     /// </summary>
     protected override async Task OnInitializedAsync()
     {
-        var items = await _httpClientFactory.CreateClient("CommunicationsAPI").GetFromJsonAsync<List<SelectOptionModel>>("Campuses/SevisSchoolCodes");
-        schoolCodes = items;
+        schoolCodes = await _httpClientFactory.CreateClient("CommunicationsAPI").GetFromJsonAsync<List<SelectOptionModel>>("Campuses/SevisSchoolCodes");
         userList = await _userService.GetListAsync();
     }
 

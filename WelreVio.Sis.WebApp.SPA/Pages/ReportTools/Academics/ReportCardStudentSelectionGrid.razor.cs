@@ -169,8 +169,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics
                 {
                     first = resultsList.First().Member;
                     // Largest groups come first, and ties are ordered by key.
-                    var dataList = SetupDrilldowns(resultsList).OrderByDescending(o => o.ItemCount).ThenBy(o => o.Key).ToList();
-                    _chartData = dataList;
+                    _chartData = SetupDrilldowns(resultsList).OrderByDescending(o => o.ItemCount).ThenBy(o => o.Key).ToList();
                 }
 
                 // The title names the Member of the first group. If there are no results, it ends

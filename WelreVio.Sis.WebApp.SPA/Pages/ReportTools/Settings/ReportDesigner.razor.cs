@@ -36,8 +36,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Settings
             }
             else
             {
-                var result =  await jsRuntime.InvokeAsync<string>("getUserSessionSetting", "ReportUrlKey");
-                reportsUrl = result;
+                reportsUrl = await jsRuntime.InvokeAsync<string>("getUserSessionSetting", "ReportUrlKey");
                 // The markup treats "unset" as the not-deployed marker: it shows the notice and
                 // hides the visibility grid. A null reportsUrl is left as is and renders neither
                 // card body.

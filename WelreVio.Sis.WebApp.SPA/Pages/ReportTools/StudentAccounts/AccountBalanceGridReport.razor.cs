@@ -54,8 +54,7 @@ public class AccountBalanceGridReport : ComponentBase
 		get
 		{
 			// The first option matches the default pageSize of 15.
-			var lst = new List<int?>() { 15, 30, 50, 100 };
-			return lst;
+			return new List<int?>() { 15, 30, 50, 100 };
 		}
 	}
 

@@ -613,8 +613,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Students
                     entityGroupName = data.First().Member;
                     // Groups are ordered by count, largest first, with ties broken by key so the
                     // order stays stable between reloads.
-                    List<ChartDisplay.ChartModelData>? formattedData = SetupDrilldowns(data).OrderByDescending(o => o.ItemCount).ThenBy(o => o.Key).ToList();
-                    _chartData = formattedData;
+                    _chartData = SetupDrilldowns(data).OrderByDescending(o => o.ItemCount).ThenBy(o => o.Key).ToList();
                 }
                 _chartTitle = "Student Count by " + entityGroupName;
                 StateHasChanged();

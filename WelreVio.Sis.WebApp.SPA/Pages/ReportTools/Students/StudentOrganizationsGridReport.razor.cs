@@ -158,9 +158,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Students
 
 					// Largest counts come first; rows with equal counts are ordered by Key so the
 					// slice order stays the same between reloads.
-					var sortedData = SetupDrilldowns(modelData).OrderByDescending(o => o.ItemCount).ThenBy(o => o.Key).ToList();
-
-					_chartData = sortedData;
+					_chartData = SetupDrilldowns(modelData).OrderByDescending(o => o.ItemCount).ThenBy(o => o.Key).ToList();
 				}
 				// With no rows, chartMember stays empty and the title ends in "by ".
 				_chartTitle = "Student Count by " + chartMember;

@@ -283,8 +283,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Academics
 
             if (response.IsSuccessStatusCode)
             {
-                var result = await response.Content.ReadFromJsonAsync<PrerequisiteModel>();
-                prerequisiteData = result;
+                prerequisiteData = await response.Content.ReadFromJsonAsync<PrerequisiteModel>();
 
                 if (prerequisiteData != null && prerequisiteData.GroupResults.Any())
                 {

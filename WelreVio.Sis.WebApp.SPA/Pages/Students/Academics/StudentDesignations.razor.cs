@@ -117,8 +117,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Academics
 
         private async Task RefreshDesignationsList()
         {
-            var designations = await _designationService.GetListAsync(true);
-            designationList = designations;
+            designationList = await _designationService.GetListAsync(true);
 
             // The three branches are exclusive. "enroll" excludes degree designations, "term" also
             // excludes graduation-honors designations, "degree" keeps only degree designations.
@@ -139,8 +138,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Academics
 
         private async Task RefreshDegreesList()
         {
-            var degrees = await _degreeService.GetListAsync(true);
-            degreeList = degrees;
+            degreeList = await _degreeService.GetListAsync(true);
         }
 
         private async Task HandleAddNew(string designationType)

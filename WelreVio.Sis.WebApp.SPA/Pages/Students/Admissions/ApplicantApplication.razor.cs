@@ -239,12 +239,10 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Admissions
                     if (interests != null)
                         _interestsData = interests.OrderBy(o => o.Name).ToList();
 
-                    var sponsors = await _sponsorService.GetListAsync();
-                    _sponsorsData = sponsors;
+                    _sponsorsData = await _sponsorService.GetListAsync();
                     if (entity.SponsorId.HasValue)
                     {
-                        var discounts = await _sponsorService.GetDiscountsListAsync(entity.SponsorId.Value);
-                        _sponsorDiscountsData = discounts;
+                        _sponsorDiscountsData = await _sponsorService.GetDiscountsListAsync(entity.SponsorId.Value);
                     }
 
                     if (entity.CatalogId.HasValue)
@@ -299,8 +297,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Admissions
                         }
                     }
 
-                    var LeadSources = await _leadSourceService.GetListAsync(activeOnly: true, id: entity.LeadSourceId);
-                    _leadSourcesData = LeadSources;
+                    _leadSourcesData = await _leadSourceService.GetListAsync(activeOnly: true, id: entity.LeadSourceId);
                 }
             }
             catch (Exception ex)
@@ -324,8 +321,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Admissions
 
             if (id != null)
             {
-                var discounts = await _sponsorService.GetDiscountsListAsync(id.Value);
-                _sponsorDiscountsData = discounts;
+                _sponsorDiscountsData = await _sponsorService.GetDiscountsListAsync(id.Value);
             }
             else
             {

@@ -766,7 +766,6 @@ public class ApplicantEducation : ComponentBase
 
     private async Task HandleHighSchoolChange(object value)
     {
-        var v = (int)value;
-        _studentHighSchool.HighSchoolId = v;
+        _studentHighSchool.HighSchoolId = (int)value;
     }
 }

@@ -448,8 +448,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Admissions {
     /// </summary>
     private void HandleNoteStatusChange(object item)
     {
-        int result = Convert.ToInt32(item);
-        entity.ApplicantNoteStatusId = result;
+        entity.ApplicantNoteStatusId = Convert.ToInt32(item);
         // Forces a re-render so CanSave is computed again and the Save button follows the new
         // status at once.
         StateHasChanged();

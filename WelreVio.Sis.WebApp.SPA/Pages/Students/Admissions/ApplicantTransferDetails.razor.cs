@@ -362,8 +362,7 @@ public class ApplicantTransferDetails : ComponentBase
                 if (applicant.CatalogId is not null)
                 {
                     letterGradeEnabled = true;
-                    var gradescale = await _catalogprogramService.GetGradeScaleAsync(applicant.ProgramId.Value, applicant.CatalogId.Value);
-                    gradeScale = gradescale;
+                    gradeScale = await _catalogprogramService.GetGradeScaleAsync(applicant.ProgramId.Value, applicant.CatalogId.Value);
                     // Only letter grades marked as applying to transfer credits are offered. With
                     // a scale of A, B, C and P where only A to C apply, P never appears in the
                     // list.
@@ -386,8 +385,7 @@ public class ApplicantTransferDetails : ComponentBase
             _transferInstitutionList = new List<TransferInstitutionListModel>();
         }
         // The terms endpoint returns reference items whose Id feeds the optional TermId.
-        var terms = await client.GetFromJsonAsync<ReferenceItemModel[]>("ReferenceTypes/Terms");
-        _termList = terms;
+        _termList = await client.GetFromJsonAsync<ReferenceItemModel[]>("ReferenceTypes/Terms");
 
         // A courseId of 0 in the route means a new record. The model starts empty apart from the
         // student, and no course list is loaded until an institution is picked.

@@ -206,9 +206,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.CareerServices
             _employerJobs = await _employerJobService.GetListAsync();
             // The reloaded list is copied into a new List instance, giving the combo box a new
             // reference to bind to.
-            var tmp = _employerJobs.ToArray();
-
-            _employerJobs = tmp.ToList();
+            _employerJobs = _employerJobs.ToArray().ToList();
             _showEmployerJobsForm = false;
 
             // _newEmployerJobId is filled by the nested form's two-way binding; zero means no job

@@ -169,8 +169,7 @@ public class Recent : ComponentBase
         // Runs once per instance. All paging, sorting, filtering and searching then work on this
         // single in-memory array.
         using var _client = _httpClientFactory.CreateClient("AcademicsAPI");
-        var data = await _client.GetFromJsonAsync<StudentQueryResponseModel[]>("Students/Recent");
-        _items = data;
+        _items = await _client.GetFromJsonAsync<StudentQueryResponseModel[]>("Students/Recent");
     }
 
     private void HandleDetailItemEditClick(StudentQueryResponseModel item)

@@ -670,11 +670,9 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Common
 
             // These are the full user and role lists that the sharing pickers choose from. The
             // group's current picks are loaded separately below as id lists.
-            var responseUsers = await _usersService.GetListAsync();
-            _users = responseUsers;
+            _users = await _usersService.GetListAsync();
 
-            var responseRoles = await _rolesService.GetListAsync();
-            _roles = responseRoles;
+            _roles = await _rolesService.GetListAsync();
 
             HttpClient client = _httpClientFactory.CreateClient("AcademicsAPI");
 

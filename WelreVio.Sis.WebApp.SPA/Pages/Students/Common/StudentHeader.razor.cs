@@ -131,10 +131,8 @@ public class StudentHeader : ComponentBase
         {
             using (var academicsClient = _httpClientFactory.CreateClient("AcademicsAPI"))
             {
-                var documentInformationTypes = await academicsClient.GetFromJsonAsync<List<DocumentInformationTypeModel>>("Students/0/DocumentInformationTypes");
-                _documentInformationTypes = documentInformationTypes;
-                var relationshipTypesPromise = await configClient.GetFromJsonAsync<List<RelationshipTypeModel>>("ReferenceTypes/RelationshipTypes");
-                _relationshipTypes = relationshipTypesPromise;
+                _documentInformationTypes = await academicsClient.GetFromJsonAsync<List<DocumentInformationTypeModel>>("Students/0/DocumentInformationTypes");
+                _relationshipTypes = await configClient.GetFromJsonAsync<List<RelationshipTypeModel>>("ReferenceTypes/RelationshipTypes");
 
                 return;
             }
@@ -161,8 +159,7 @@ public class StudentHeader : ComponentBase
         var client = _httpClientFactory.CreateClient("AcademicsAPI");
         // Releases must be loaded before GetFullTooltip runs, or the tooltip describes the
         // previous student's consents.
-        var result = await client.GetFromJsonAsync<List<StudentInformationReleaseModel>>($"Students/{_studentId}/StudentInformationReleases");
-        _studentInformationReleases = result;
+        _studentInformationReleases = await client.GetFromJsonAsync<List<StudentInformationReleaseModel>>($"Students/{_studentId}/StudentInformationReleases");
         // PersonId comes from the summary loaded just above, so the header refresh has to come
         // first.
         await client.PutAsync($"Students/Recent/{_studentId}/{_entity.PersonId}", null);
@@ -171,8 +168,7 @@ public class StudentHeader : ComponentBase
     public async Task RefreshStudentHeader()
     {
         var client = _httpClientFactory.CreateClient("AcademicsAPI");
-        var result = await client.GetFromJsonAsync<StudentQueryResponseModel>($"Students/{_studentId}/summary");
-        _entity = result;
+        _entity = await client.GetFromJsonAsync<StudentQueryResponseModel>($"Students/{_studentId}/summary");
         SetBorderStyle(_entity.StatusTypeId);
         // Enrollments are refreshed through the captured child reference rather than by
         // re-rendering with a new Id.

@@ -149,15 +149,13 @@ public class StudentIdentification : ComponentBase
     {
         // IDENTIFICATION TYPES
         var httpClient = _httpClientFactory.CreateClient("AdmissionsAPI");
-        var idTypes = await httpClient.GetFromJsonAsync<ReferenceItemModel[]>("ReferenceTypes/IdentificationTypes");
-        _identificationTypes = idTypes;
+        _identificationTypes = await httpClient.GetFromJsonAsync<ReferenceItemModel[]>("ReferenceTypes/IdentificationTypes");
 
         // STUDENT INFO
         httpClient = _httpClientFactory.CreateClient("AcademicsAPI");
         // The route parameter id is put into the path as is. A change to id alone does not reload
         // the summary, because this only runs on first initialization.
-        var student = await httpClient.GetFromJsonAsync<StudentQueryResponseModel>($"Students/{id}/summary");
-        _student = student;
+        _student = await httpClient.GetFromJsonAsync<StudentQueryResponseModel>($"Students/{id}/summary");
     }
 
     void HandleViewIconHover(bool show)

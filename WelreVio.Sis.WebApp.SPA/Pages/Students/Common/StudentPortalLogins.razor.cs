@@ -261,11 +261,9 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Common
             // Login history and portal options come from separate API clients, each created by its
             // configured name, so both names must exist in the client configuration.
             var httpClient = _httpClientFactory.CreateClient(nameof(SystemConfigurationSettings.HttpClients.StudentPortalAPI));
-            var response = await httpClient.GetFromJsonAsync<List<PortalUserLoginLog>>($"Profile/LoginHistory");
-            _items = response;
+            _items = await httpClient.GetFromJsonAsync<List<PortalUserLoginLog>>($"Profile/LoginHistory");
             var portalOptionsHttpClient = _httpClientFactory.CreateClient(nameof(SystemConfigurationSettings.HttpClients.SystemConfigurationAPI));
-            var portalOptions = await portalOptionsHttpClient.GetFromJsonAsync<WebApp.Shared.Models.SystemConfiguration.StudentPortalOptionsModel>($"Institutions/StudentPortalOptions");
-            _portalData = portalOptions;
+            _portalData = await portalOptionsHttpClient.GetFromJsonAsync<WebApp.Shared.Models.SystemConfiguration.StudentPortalOptionsModel>($"Institutions/StudentPortalOptions");
             // The profile is fetched on every refresh, so a change in CanImpersonateStudent shows
             // up after a refresh without reloading the page.
             _userProfile = await _userProfileService.GetProfileAsync();

@@ -111,8 +111,7 @@ public partial class StudentStatuses
         // rows with a page size of 10 show no pager.
         _pageable = _data.Count > _pageSize;
         _applicationStatus = await _httpClientFactory.CreateClient("AdmissionsAPI").GetFromJsonAsync<ApplicationStatusModel>($"Applicants/{StudentId}/ApplicationStatus");
-        var _gradeLevels = await _httpClientFactory.CreateClient("AcademicsAPI").GetFromJsonAsync<List<SelectOptionModel>>("GradeLevels");
-        gradeLevelList = _gradeLevels;
+        gradeLevelList = await _httpClientFactory.CreateClient("AcademicsAPI").GetFromJsonAsync<List<SelectOptionModel>>("GradeLevels");
         _applicantEntity = await _applicantService.GetAsync(StudentId);
         var studentDetail = await _studentService.GetDetailsAsync(StudentId);
         // With no recorded last date attended, the current time is used as the default.

@@ -48,8 +48,7 @@ public class StudentDocumentDetailsWrapper : ComponentBase
     {
         _loadedStudentId = StudentId;
         using var _client = _httpClientFactory.CreateClient("AcademicsAPI");
-        var data = await _client.GetFromJsonAsync<StudentQueryResponseModel>("Students/" + StudentId + "/summary");
-        _entity = data;
+        _entity = await _client.GetFromJsonAsync<StudentQueryResponseModel>("Students/" + StudentId + "/summary");
     }
 
     protected override async Task OnParametersSetAsync()
@@ -59,8 +58,7 @@ public class StudentDocumentDetailsWrapper : ComponentBase
             _loadedStudentId = StudentId;
             _entity = new StudentQueryResponseModel();
             using var _client = _httpClientFactory.CreateClient("AcademicsAPI");
-            var data = await _client.GetFromJsonAsync<StudentQueryResponseModel>("Students/" + StudentId + "/summary");
-            _entity = data;
+            _entity = await _client.GetFromJsonAsync<StudentQueryResponseModel>("Students/" + StudentId + "/summary");
         }
     }
 }

@@ -87,8 +87,7 @@ public class StudentDocumentListWrapper : ComponentBase
                 _studentId = StudentId;
                 using (var _client = _httpClientFactory.CreateClient("AcademicsAPI"))
                 {
-                    var data = await _client.GetFromJsonAsync<StudentQueryResponseModel>("Students/" + StudentId + "/summary");
-                    _entity = data;
+                    _entity = await _client.GetFromJsonAsync<StudentQueryResponseModel>("Students/" + StudentId + "/summary");
                     StateHasChanged();
                 }
             }

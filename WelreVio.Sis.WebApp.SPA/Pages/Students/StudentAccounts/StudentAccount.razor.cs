@@ -871,8 +871,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.StudentAccounts
             // The value is cast directly to int, so the advisor dropdown is expected to supply an int
             // id.
             int id = (int)value;
-            var item = _advisorsData.FirstOrDefault(x => x.Id == id);
-            _studentAccountsAdvisor = item;
+            _studentAccountsAdvisor = _advisorsData.FirstOrDefault(x => x.Id == id);
 
         }
 

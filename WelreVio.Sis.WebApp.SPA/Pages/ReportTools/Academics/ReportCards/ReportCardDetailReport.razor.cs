@@ -69,12 +69,10 @@ public partial class ReportCardDetailReport : ComponentBase
     /// </summary>
     public async Task RefreshData()
     {
-        var data = await _httpClientFactory.CreateClient("SystemConfigurationAPI")
-            .GetFromJsonAsync<ReportCardGridModel>($"BatchReport/ReportCards/{id}");
-
         // The markup reads IsSent and IsProcessing straight from _entity, so a null response body
         // would break the render.
-        _entity = data;
+        _entity = await _httpClientFactory.CreateClient("SystemConfigurationAPI")
+            .GetFromJsonAsync<ReportCardGridModel>($"BatchReport/ReportCards/{id}");
     }
 
     #endregion

@@ -256,12 +256,11 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.ReportCards
         {
             // Uses the named client registered as "SystemConfigurationAPI"; its base address and
             // handlers come from that registration. The path is relative to that base address.
-            System.Collections.Generic.List<WelreVio.Sis.WebApp.Shared.Models.ReportingTools.Academics.ReportCardGridModel>? result = await _httpClientFactory.CreateClient("SystemConfigurationAPI").GetFromJsonAsync<System.Collections.Generic.List<WelreVio.Sis.WebApp.Shared.Models.ReportingTools.Academics.ReportCardGridModel>>("BatchReport/ReportCards");
+            _data = await _httpClientFactory.CreateClient("SystemConfigurationAPI").GetFromJsonAsync<System.Collections.Generic.List<WelreVio.Sis.WebApp.Shared.Models.ReportingTools.Academics.ReportCardGridModel>>("BatchReport/ReportCards");
             // Assigning a new list instance makes the grid rebind to the fresh rows.
             // GetFromJsonAsync returns null when the body is JSON null, so _data can end up null
             // here. It throws HttpRequestException on a non-success status, and that exception is
             // not caught in this method.
-            _data = result;
         }
 
         /// <summary>

@@ -66,10 +66,8 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.SEVIS
             var valueMappings = valueMappingRef.GetValueMappings();
             // Only the first mapping per address type is used; with none, the id stays null and
             // the entity is saved without that type.
-            var usAddressType = valueMappings.FirstOrDefault(x => x.Name == "ADDRESS" && x.Value == "US")?.Key;
-            _entity.USAddressTypeId = usAddressType;
-            var foreignAddressType = valueMappings.FirstOrDefault(x => x.Name == "ADDRESS" && x.Value == "FOREIGN")?.Key;
-            _entity.ForeignAddressTypeId = foreignAddressType;
+            _entity.USAddressTypeId = valueMappings.FirstOrDefault(x => x.Name == "ADDRESS" && x.Value == "US")?.Key;
+            _entity.ForeignAddressTypeId = valueMappings.FirstOrDefault(x => x.Name == "ADDRESS" && x.Value == "FOREIGN")?.Key;
             // The child component's current list replaces the entity's mappings, so edits made in
             // the mapping grid are what gets saved.
             _entity.SevisConfigurationValueMappings = valueMappings;

@@ -98,8 +98,7 @@ public partial class StateBoardDetailsReport
                 var responseContent = await response?.Content.ReadFromJsonAsync<StateBoardDocumentResponseModel>();
                 // The response carries the PDF and CSV as Base64 text, so both are decoded to
                 // bytes here.
-                var BytesContent = Convert.FromBase64String(responseContent.OutputDocument);
-                pdfDocumentData = BytesContent;
+                pdfDocumentData = Convert.FromBase64String(responseContent.OutputDocument);
                 csvDocumentData = Convert.FromBase64String(responseContent.OutputDocumentCSV);
                 csvFileName = responseContent.OriginalFileNameCSV;
                 isPdfReady = true;
