@@ -158,16 +158,12 @@ namespace WelreVio.Sis.WebApp.SPA.Services.Academics
         #region Status
         public async Task<List<StudentStatusListModel>> GetStatusChangeListAsync(int studentId)
         {
-            var response = await _httpClient.GetFromJsonAsync<List<StudentStatusListModel>>($"{StudentsControllerName}/{studentId}/Statuses");
-
-            return response;
+            return await _httpClient.GetFromJsonAsync<List<StudentStatusListModel>>($"{StudentsControllerName}/{studentId}/Statuses");
         }
 
         public async Task<List<StatusModel>> GetValidStatusTransitionsListAsync(int studentId)
         {
-            var response = await _httpClient.GetFromJsonAsync<List<StatusModel>>($"{StudentsControllerName}/{studentId}/ValidStatusTransitions");
-
-            return response;
+            return await _httpClient.GetFromJsonAsync<List<StatusModel>>($"{StudentsControllerName}/{studentId}/ValidStatusTransitions");
         }
 
         public async Task<HttpResponseMessage> AddHold(int studentId, StudentHoldAddNewModel holdModel)
@@ -184,11 +180,9 @@ namespace WelreVio.Sis.WebApp.SPA.Services.Academics
         {
             // Save is an upsert decided by Id. Id greater than 0 updates with PUT, while 0 or
             // negative creates with POST on the same route.
-            var response = model.Id > 0
+            return model.Id > 0
                 ? await _httpClient.PutAsJsonAsync($"{StudentsControllerName}/{studentId}/Designations", model)
                 : await _httpClient.PostAsJsonAsync($"{StudentsControllerName}/{studentId}/Designations", model);
-
-            return response;
         }
 
         public async Task<HttpResponseMessage> DeleteDesignation(int studentId, StudentDesignationModel model)
@@ -243,16 +237,12 @@ namespace WelreVio.Sis.WebApp.SPA.Services.Academics
 
         public async Task<StudentDetailModel> GetDetailsAsync(int studentId)
         {
-            var response = await _httpClient.GetFromJsonAsync<StudentDetailModel>($"{StudentsControllerName}/{studentId}/Details");
-
-            return response;
+            return await _httpClient.GetFromJsonAsync<StudentDetailModel>($"{StudentsControllerName}/{studentId}/Details");
         }
 
         public async Task<StudentDetailModel> GetAsync(int studentId)
         {
-            var response = await _httpClient.GetFromJsonAsync<StudentDetailModel>($"{StudentsControllerName}/{studentId}");
-
-            return response;
+            return await _httpClient.GetFromJsonAsync<StudentDetailModel>($"{StudentsControllerName}/{studentId}");
         }
 
         public async Task<HttpResponseMessage> LinkPortalAccount(int studentId)
@@ -267,9 +257,7 @@ namespace WelreVio.Sis.WebApp.SPA.Services.Academics
             // empty list gives "Students//List".
             var ids = string.Join(",", studentIds);
 
-            var response = await _httpClient.GetFromJsonAsync<List<StudentDetailModel>>("Students/" + ids + "/List");
-
-            return response;
+            return await _httpClient.GetFromJsonAsync<List<StudentDetailModel>>("Students/" + ids + "/List");
         }
 
         #region Activities
@@ -284,45 +272,33 @@ namespace WelreVio.Sis.WebApp.SPA.Services.Academics
         {
             // This uses the same endpoint as GetStudentStatusReportDetailAsync, deserialized into
             // a different model. Only the properties whose names match are filled.
-            var response = await _httpClient.GetFromJsonAsync<List<StudentRoomAssignmentModel>>("Students/StatusReport/Detail");
-
-            return response;
+            return await _httpClient.GetFromJsonAsync<List<StudentRoomAssignmentModel>>("Students/StatusReport/Detail");
         }
 
         public async Task<List<StudentStatusReportDetailModel>> GetStudentStatusReportDetailAsync()
         {
-            var response = await _httpClient.GetFromJsonAsync<List<StudentStatusReportDetailModel>>("Students/StatusReport/Detail");
-
-            return response;
+            return await _httpClient.GetFromJsonAsync<List<StudentStatusReportDetailModel>>("Students/StatusReport/Detail");
         }
 
         public async Task<List<StudentStatusReportSummaryModel>> GetStudentStatusReportSummaryAsync()
         {
-            var response = await _httpClient.GetFromJsonAsync<List<StudentStatusReportSummaryModel>>("Students/StatusReport/Summary");
-
-            return response;
+            return await _httpClient.GetFromJsonAsync<List<StudentStatusReportSummaryModel>>("Students/StatusReport/Summary");
         }
 
         public async Task<HttpResponseMessage> AddStudentActivityAsync(int studentId, StudentActivityEditModel model)
         {
-            var response = await _httpClient.PostAsJsonAsync($"{StudentsControllerName}/{studentId}/Activities", model);
-
-            return response;
+            return await _httpClient.PostAsJsonAsync($"{StudentsControllerName}/{studentId}/Activities", model);
         }
 
         public async Task<HttpResponseMessage> UpdateStudentActivityAsync(int studentId, StudentActivityMessageModel model)
         {
-            var response = await _httpClient.PutAsJsonAsync($"{StudentsControllerName}/{studentId}/Activities", model);
-
-            return response;
+            return await _httpClient.PutAsJsonAsync($"{StudentsControllerName}/{studentId}/Activities", model);
         }
 
         public async Task<HttpResponseMessage> DeleteStudentActivityAsync(int studentId, int activityId, StudentActivityEditModel model)
         {
             // Only activityId goes to the server. The model argument is not sent.
-            var response = await _httpClient.DeleteAsync($"{StudentsControllerName}/{studentId}/Activities/{activityId}");
-
-            return response;
+            return await _httpClient.DeleteAsync($"{StudentsControllerName}/{studentId}/Activities/{activityId}");
         }
         #endregion
 
@@ -330,9 +306,7 @@ namespace WelreVio.Sis.WebApp.SPA.Services.Academics
         {
             // The route is the Students prefix followed by the model id, relative to the client's
             // base address.
-            var response = await _httpClient.PostAsJsonAsync($"{StudentsControllerName}/{model.Id}", model);
-
-            return response;
+            return await _httpClient.PostAsJsonAsync($"{StudentsControllerName}/{model.Id}", model);
         }
 
         public async Task<HttpResponseMessage> AddNewEnrollmentAsync(NewStudentEnrollmentModel model)
@@ -369,9 +343,7 @@ namespace WelreVio.Sis.WebApp.SPA.Services.Academics
 
         public async Task<List<StudentQueryResponseModel>> GetTopAsync(int amount)
         {
-            var response = await _httpClient.GetFromJsonAsync<List<StudentQueryResponseModel>>($"{StudentsControllerName}/Top/{amount}");
-
-            return response;
+            return await _httpClient.GetFromJsonAsync<List<StudentQueryResponseModel>>($"{StudentsControllerName}/Top/{amount}");
         }
 
         /// <summary>
@@ -446,11 +418,9 @@ namespace WelreVio.Sis.WebApp.SPA.Services.Academics
         {
             // The same upsert rule applies here: a positive Id sends PUT, anything else sends
             // POST.
-            var response = model.Id > 0
+            return model.Id > 0
                 ? await _httpClient.PutAsJsonAsync($"{StudentsControllerName}/{studentId}/StudentOrganizations", model)
                 : await _httpClient.PostAsJsonAsync($"{StudentsControllerName}/{studentId}/StudentOrganizations", model);
-
-            return response;
         }
 
         public async Task<HttpResponseMessage> DeleteStudentOrganization(int studentId, StudentStudentOrganizationModel model)
@@ -467,17 +437,13 @@ namespace WelreVio.Sis.WebApp.SPA.Services.Academics
 
         public async Task<HttpResponseMessage> MergeStudent(int studentId, StudentMergeModel model)
         {
-            var response = await _httpClient.PostAsJsonAsync($"{StudentsControllerName}/{studentId}/MergeDuplicates", model);
-
-            return response;
+            return await _httpClient.PostAsJsonAsync($"{StudentsControllerName}/{studentId}/MergeDuplicates", model);
         }
         #endregion
 
         public async Task<HttpResponseMessage> DeleteCourseAsync(int studentId, int courseId)
         {
-            var response = await _httpClient.DeleteAsync($"{StudentsControllerName}/{studentId}/courses/{courseId}");
-
-            return response;
+            return await _httpClient.DeleteAsync($"{StudentsControllerName}/{studentId}/courses/{courseId}");
         }
     }
 }

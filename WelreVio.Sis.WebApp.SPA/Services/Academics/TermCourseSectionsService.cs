@@ -99,8 +99,7 @@ namespace WelreVio.Sis.WebApp.SPA.Services.Academics
         public async Task<HttpResponseMessage> UpdateStudentCourseAsync(StudentCourseModel model,int studentId)
         {
             model.StudentId = studentId;
-            var res = await HttpClient.PutAsJsonAsync($"TermCourseSections/{model.TermCourseSectionId}/Students", model);
-            return  res;
+            return await HttpClient.PutAsJsonAsync($"TermCourseSections/{model.TermCourseSectionId}/Students", model);
         }
 
         /// <summary>

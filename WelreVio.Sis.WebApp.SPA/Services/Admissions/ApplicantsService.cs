@@ -288,8 +288,7 @@ namespace WelreVio.Sis.WebApp.SPA.Services.Admissions
                 {
                     return null;
                 }
-                var item = await response.Content.ReadFromJsonAsync<FindByStudentIdentifierResponse>();
-                return item;
+                return await response.Content.ReadFromJsonAsync<FindByStudentIdentifierResponse>();
             }
             else
             {

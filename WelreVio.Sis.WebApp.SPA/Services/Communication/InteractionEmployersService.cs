@@ -20,25 +20,19 @@ namespace WelreVio.Sis.WebApp.SPA.Services.Communication
         }
         public override async Task<InteractionEmployerEditModel> GetAsync(int id)
         {
-            var employer = await _httpClient.GetFromJsonAsync<InteractionEmployerEditModel>($"InteractionEmployers/{id}");
-
-            return employer;
+            return await _httpClient.GetFromJsonAsync<InteractionEmployerEditModel>($"InteractionEmployers/{id}");
         }
 
         public override async Task<HttpResponseMessage> AddAsync(InteractionEmployerEditModel item)
         {
-            var response = await _httpClient.PostAsJsonAsync("InteractionEmployers", item);
-
-            return response;
+            return await _httpClient.PostAsJsonAsync("InteractionEmployers", item);
         }
 
         public override async Task<HttpResponseMessage> UpdateAsync(InteractionEmployerEditModel item)
         {
             // The id in the route comes from the item itself, so an item with an unset Id targets
             // that unset id's route.
-            var response = await _httpClient.PutAsJsonAsync($"InteractionEmployers/{item.Id}", item);
-
-            return response;
+            return await _httpClient.PutAsJsonAsync($"InteractionEmployers/{item.Id}", item);
         }
     }
 }

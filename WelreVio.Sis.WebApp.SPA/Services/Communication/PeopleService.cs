@@ -34,16 +34,12 @@ namespace WelreVio.Sis.WebApp.SPA.Services.Communication
 
         public async Task<HttpResponseMessage> SendEmailAsync(int personId, SendEmailMessage msg)
         {
-            var response = await _httpClient.PostAsJsonAsync($"People/{personId}/Email", msg);
-
-            return response;
+            return await _httpClient.PostAsJsonAsync($"People/{personId}/Email", msg);
         }
 
         public async Task<HttpResponseMessage> SendWebRequestAsync(int personId, SendWebRequestMessage msg)
         {
-            var response = await _httpClient.PostAsJsonAsync($"People/{personId}/WebRequests", msg);
-
-            return response;
+            return await _httpClient.PostAsJsonAsync($"People/{personId}/WebRequests", msg);
         }
 
         public async Task<List<MessageModel>> GetIncomingWebRequestsAsync(int personId)

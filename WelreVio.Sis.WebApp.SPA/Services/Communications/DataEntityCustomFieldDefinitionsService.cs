@@ -27,18 +27,14 @@ namespace WelreVio.Sis.WebApp.SPA.Services.Communications
         {
             // Module name goes into the query string without escaping, so a name containing & or =
             // changes the query.
-            var list = await HttpClient.GetFromJsonAsync<List<DataEntityCustomFieldDefinitionListModel>>($"{ControllerName}?moduleName={moduleName}&institutionId={institutionId}");
-
-            return list;
+            return await HttpClient.GetFromJsonAsync<List<DataEntityCustomFieldDefinitionListModel>>($"{ControllerName}?moduleName={moduleName}&institutionId={institutionId}");
         }
 
         public async Task<HttpResponseMessage> SaveAsync(DataEntityCustomFieldDefinitionEditModel model)
         {
             // An Id of zero or below is taken as a new record and posted; only a positive Id is
             // sent as an update.
-            var response = model.Id > 0 ? await UpdateAsync(model) : await AddAsync(model);
-
-            return response;
+            return model.Id > 0 ? await UpdateAsync(model) : await AddAsync(model);
         }
     }
 }

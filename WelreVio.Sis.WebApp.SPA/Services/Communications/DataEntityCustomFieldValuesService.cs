@@ -46,18 +46,14 @@ namespace WelreVio.Sis.WebApp.SPA.Services.Communications
         public async Task<HttpResponseMessage> SaveAsync(DataEntityCustomFieldValueEditModel model)
         {
             // Id of 0 or below is added, a positive Id is updated.
-            var response = model.Id > 0 ? await UpdateAsync(model) : await AddAsync(model);
-
-            return response;
+            return model.Id > 0 ? await UpdateAsync(model) : await AddAsync(model);
         }
 
         public async Task<HttpResponseMessage> SaveBatchAsync(List<DataEntityCustomFieldValueEditModel> items)
         {
             // The whole batch is PUT to the controller root under a "Students" property, whatever
             // the entity type.
-            var result = await HttpClient.PutAsJsonAsync(ControllerName, new { Students = new Collection<DataEntityCustomFieldValueEditModel>(items) });
-
-            return result;
+            return await HttpClient.PutAsJsonAsync(ControllerName, new { Students = new Collection<DataEntityCustomFieldValueEditModel>(items) });
         }
     }
 }

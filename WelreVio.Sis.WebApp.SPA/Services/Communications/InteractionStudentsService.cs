@@ -19,9 +19,7 @@ namespace WelreVio.Sis.WebApp.SPA.Services.Communications
 
         public override async Task<HttpResponseMessage> AddAsync(InteractionStudentEditModel item)
         {
-            var response = await _httpClient.PostAsJsonAsync("InteractionStudents", item);
-
-            return response;
+            return await _httpClient.PostAsJsonAsync("InteractionStudents", item);
         }
 
         /// <summary>
@@ -42,11 +40,10 @@ namespace WelreVio.Sis.WebApp.SPA.Services.Communications
 
             // The request is wrapped under "Students", so the body is { Students: { AdvisorId,
             // StaffPersonId, Messages } }.
-            var response = await _httpClient.PutAsJsonAsync("InteractionStudents/Bulk", new
+            return await _httpClient.PutAsJsonAsync("InteractionStudents/Bulk", new
             {
                 Students = obj
             });
-            return response;
         }
     }
 

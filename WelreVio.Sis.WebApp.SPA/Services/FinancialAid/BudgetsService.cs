@@ -66,8 +66,6 @@ public class BudgetsService : CrudServiceBase<BudgetListModel, BudgetEditModel>,
     public async Task<HttpResponseMessage?> Copy(int id)
     {
         // The clone request has no body; the server copies the budget by Id.
-        var response = await HttpClient.PostAsync($"Budgets/{id}/Clone", null);
-
-        return response;
+        return await HttpClient.PostAsync($"Budgets/{id}/Clone", null);
     }
 }

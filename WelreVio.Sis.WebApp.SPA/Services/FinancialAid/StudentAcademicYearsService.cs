@@ -29,8 +29,7 @@ public class StudentAcademicYearsService : CrudServiceBase<StudentAcademicYearLi
     public async Task<HttpResponseMessage?> CreateAsync(int studentId)
     {
         // AwardYearId is sent as 0, so the choice of award year is left to the server.
-        var response = await HttpClient.PostAsJsonAsync($"Students/{studentId}/StudentAcademicYears/Create", new { StudentId = studentId, AwardYearId = 0 });
-        return response;
+        return await HttpClient.PostAsJsonAsync($"Students/{studentId}/StudentAcademicYears/Create", new { StudentId = studentId, AwardYearId = 0 });
     }
 
     /// <summary>
@@ -50,8 +49,7 @@ public class StudentAcademicYearsService : CrudServiceBase<StudentAcademicYearLi
             }
         };
         // The id goes both in the route and in the body item.
-        var response = await HttpClient.PostAsJsonAsync($"{ControllerName}/{id}/GenerateAwards", data);
-        return response;
+        return await HttpClient.PostAsJsonAsync($"{ControllerName}/{id}/GenerateAwards", data);
     }
 
     public async Task<IEnumerable<StudentAcademicYearPaymentPeriodModel>?> GetStudentAcademicYearsWithPaymentPeriodsAsync(int studentId)

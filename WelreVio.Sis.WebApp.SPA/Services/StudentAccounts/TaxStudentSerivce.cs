@@ -31,22 +31,19 @@ public class TaxStudentSerivce(IHttpClientFactory httpClientFactory)
 
     public async Task<HttpResponseMessage> PostProcessAsync(TaxStudentProcessModel entity)
     {
-        var response = await HttpClient.PostAsJsonAsync("TaxStudentProcesses", entity);
-        return response;
+        return await HttpClient.PostAsJsonAsync("TaxStudentProcesses", entity);
     }
 
     public async Task<HttpResponseMessage> DeleteProcessAsync(int id)
     {
-        var response = await HttpClient.DeleteAsync($"TaxStudentProcesses/{id}");
-        return response;
+        return await HttpClient.DeleteAsync($"TaxStudentProcesses/{id}");
     }
 
     public async Task<List<TaxStudentProcessModel>?> GetProcessByTypeAsync(string type)
     {
         // GetFromJsonAsync throws HttpRequestException on a non-success status, so callers must
         // catch it rather than test for null.
-        var response = await HttpClient.GetFromJsonAsync<List<TaxStudentProcessModel>>($"TaxStudentProcesses/Type/{type}");
-        return response;
+        return await HttpClient.GetFromJsonAsync<List<TaxStudentProcessModel>>($"TaxStudentProcesses/Type/{type}");
     }
 
     public async Task<TaxStudentProcessModel?> GetProcessesByIdAsync(int id)
@@ -56,41 +53,35 @@ public class TaxStudentSerivce(IHttpClientFactory httpClientFactory)
 
     public async Task<List<TaxStudentModel>?> GetTaxStudentsAsync(int id)
     {
-        var response = await HttpClient.GetFromJsonAsync<List<TaxStudentModel>>($"TaxStudentProcesses/{id}/StudentTaxes");
-        return response;
+        return await HttpClient.GetFromJsonAsync<List<TaxStudentModel>>($"TaxStudentProcesses/{id}/StudentTaxes");
     }
 
     public async Task<TaxStudentModel?> GetTaxStudentsByIdAsync(int id, int taxStudentId)
     {
-        var response = await HttpClient.GetFromJsonAsync<TaxStudentModel>($"TaxStudentProcesses/{id}/StudentTaxes/{taxStudentId}");
-        return response;
+        return await HttpClient.GetFromJsonAsync<TaxStudentModel>($"TaxStudentProcesses/{id}/StudentTaxes/{taxStudentId}");
     }
     /// <summary>
     /// The status value is placed straight into the path, so it must be a single URL-safe segment.
     /// </summary>
     public async Task<List<TaxStudentModel>?> GetTaxStudentsByStatusAsync(int id, string status)
     {
-        var response = await HttpClient.GetFromJsonAsync<List<TaxStudentModel>>($"TaxStudentProcesses/{id}/StudentTaxes/Status/{status}");
-        return response;
+        return await HttpClient.GetFromJsonAsync<List<TaxStudentModel>>($"TaxStudentProcesses/{id}/StudentTaxes/Status/{status}");
     }
 
     public async Task<HttpResponseMessage> UpdateTaxStudentStatusAsync(int id, int taxStudentId, string status, string? message = null)
     {
         // The optional message is sent as the JSON body, and it serializes to null when omitted.
-        var response = await HttpClient.PutAsJsonAsync($"TaxStudentProcesses/{id}/StudentTaxes/{taxStudentId}/Status/{status}", message);
-        return response;
+        return await HttpClient.PutAsJsonAsync($"TaxStudentProcesses/{id}/StudentTaxes/{taxStudentId}/Status/{status}", message);
     }
 
     public async Task<HttpResponseMessage> DeleteTaxStudentAsync(int id, int taxStudentId)
     {
-        var response = await HttpClient.DeleteAsync($"TaxStudentProcesses/{id}/StudentTaxes/{taxStudentId}");
-        return response;
+        return await HttpClient.DeleteAsync($"TaxStudentProcesses/{id}/StudentTaxes/{taxStudentId}");
     }
 
     public async Task<HttpResponseMessage> GenerateTaxStudentDataAsync(int id, int studentId)
     {
-        var response = await HttpClient.PutAsJsonAsync($"TaxStudentProcesses/{id}/Student/{studentId}/Generate/Data", new { id = id });
-        return response;
+        return await HttpClient.PutAsJsonAsync($"TaxStudentProcesses/{id}/Student/{studentId}/Generate/Data", new { id = id });
     }
 
     /// <summary>
@@ -99,20 +90,17 @@ public class TaxStudentSerivce(IHttpClientFactory httpClientFactory)
     /// </summary>
     public async Task<HttpResponseMessage> BatchGenerateTaxStudentDataReportAsync(int taxStudentProcessId, string generateDataOrReport, List<int> Ids)
     {
-        var response = await HttpClient.PutAsJsonAsync($"TaxStudentProcesses/{taxStudentProcessId}/Generate/{generateDataOrReport}/Batch", Ids);
-        return response;
+        return await HttpClient.PutAsJsonAsync($"TaxStudentProcesses/{taxStudentProcessId}/Generate/{generateDataOrReport}/Batch", Ids);
     }
 
     public async Task<HttpResponseMessage> AutoGenerateTaxSudentDataAsync(int id)
     {
-        var response = await HttpClient.PutAsJsonAsync($"TaxStudentProcesses/{id}/AutoGenerate", new { id = id });
-        return response;
+        return await HttpClient.PutAsJsonAsync($"TaxStudentProcesses/{id}/AutoGenerate", new { id = id });
     }
 
     public async Task<HttpResponseMessage> GenerateTaxStudentReportAsync(int id, int taxStudentId)
     {
-        var response = await HttpClient.PutAsJsonAsync($"TaxStudentProcesses/{id}/StudentTaxes/{taxStudentId}/Generate/Report", new { id = id });
-        return response;
+        return await HttpClient.PutAsJsonAsync($"TaxStudentProcesses/{id}/StudentTaxes/{taxStudentId}/Generate/Report", new { id = id });
     }
 
     /// <summary>
@@ -121,55 +109,47 @@ public class TaxStudentSerivce(IHttpClientFactory httpClientFactory)
     /// </summary>
     public async Task<HttpResponseMessage> GetTaxStudentsByStatusQueryAsync(int id, string status, DataSourceRequest dataSourceRequest)
     {
-        var response = await HttpClient.PostAsJsonAsync($"TaxStudentProcesses/{id}/StudentTaxes/Status/{status}/Query", dataSourceRequest);
-        return response;
+        return await HttpClient.PostAsJsonAsync($"TaxStudentProcesses/{id}/StudentTaxes/Status/{status}/Query", dataSourceRequest);
     }
 
     public async Task<HttpResponseMessage> BatchUpdateTaxStudentStatusAsync(int id, string status, List<int> taxStudentIds, string? message = null)
     {
         // The property names in this anonymous object form the JSON contract and must match what
         // the server binds.
-        var response = await HttpClient.PutAsJsonAsync($"TaxStudentProcesses/{id}/StudentTaxes/Status/{status}/Batch", new { message = message, IdList = taxStudentIds });
-        return response;
+        return await HttpClient.PutAsJsonAsync($"TaxStudentProcesses/{id}/StudentTaxes/Status/{status}/Batch", new { message = message, IdList = taxStudentIds });
     }
 
     public async Task<HttpResponseMessage> UpdateTaxStudentAsync(TaxStudentModel model)
     {
         // The route is taken from the model, so both TaxStudentProcessId and Id have to be set
         // before calling.
-        var response = await HttpClient.PutAsJsonAsync($"TaxStudentProcesses/{model.TaxStudentProcessId}/StudentTaxes/{model.Id}", model);
-        return response;
+        return await HttpClient.PutAsJsonAsync($"TaxStudentProcesses/{model.TaxStudentProcessId}/StudentTaxes/{model.Id}", model);
     }
 
     public async Task<HttpResponseMessage> BatchDeleteTaxStudentAsync(int id, List<int> taxStudentIds)
     {
         // A batch delete is sent as a PUT with the id list in the body, not as a DELETE.
-        var response = await HttpClient.PutAsJsonAsync($"TaxStudentProcesses/{id}/StudentTaxes/Delete/Batch", taxStudentIds);
-        return response;
+        return await HttpClient.PutAsJsonAsync($"TaxStudentProcesses/{id}/StudentTaxes/Delete/Batch", taxStudentIds);
     }
 
     public async Task<HttpResponseMessage> UpdateSendTaxStudentAsync(TaxStudentProcessModel model)
     {
-        var response = await HttpClient.PutAsJsonAsync($"TaxStudentProcesses/{model.Id}/Send", model);
-        return response;
+        return await HttpClient.PutAsJsonAsync($"TaxStudentProcesses/{model.Id}/Send", model);
     }
 
     public async Task<HttpResponseMessage> SendTaxStudentAsync(int id, int taxStudentId)
     {
-        var response = await HttpClient.PutAsJsonAsync($"TaxStudentProcesses/{id}/StudentTaxes/{taxStudentId}/Send", new { taxStudentId });
-        return response;
+        return await HttpClient.PutAsJsonAsync($"TaxStudentProcesses/{id}/StudentTaxes/{taxStudentId}/Send", new { taxStudentId });
     }
 
     public async Task<HttpResponseMessage> SendAllTaxStudentAsync(int id)
     {
-        var response = await HttpClient.PutAsJsonAsync($"TaxStudentProcesses/{id}/Batch/SendAll", new { id = id });
-        return response;
+        return await HttpClient.PutAsJsonAsync($"TaxStudentProcesses/{id}/Batch/SendAll", new { id = id });
     }
 
     public async Task<List<TaxStudentProcessProgressModel>?> GetTaxStudentProcessProgressByIdAsync(int id)
     {
-        var response = await HttpClient.GetFromJsonAsync<List<TaxStudentProcessProgressModel>>($"TaxStudentProcesses/{id}/Progress");
-        return response;
+        return await HttpClient.GetFromJsonAsync<List<TaxStudentProcessProgressModel>>($"TaxStudentProcesses/{id}/Progress");
     }
 
     /// <summary>
@@ -178,20 +158,17 @@ public class TaxStudentSerivce(IHttpClientFactory httpClientFactory)
     /// </summary>
     public async Task<HttpResponseMessage> GenerateTaxStudentCsvJsonAsync(int id, string status, string fileType)
     {
-        var response = await HttpClient.PostAsJsonAsync($"TaxStudentProcesses/{id}/StudentTaxes/{status}/{fileType}", new { id = id });
-        return response;
+        return await HttpClient.PostAsJsonAsync($"TaxStudentProcesses/{id}/StudentTaxes/{status}/{fileType}", new { id = id });
     }
 
     public async Task<HttpResponseMessage> UpdateProcessAsync(int id, TaxStudentProcessModel entity)
     {
-        var response = await HttpClient.PutAsJsonAsync($"TaxStudentProcesses/{id}", entity);
-        return response;
+        return await HttpClient.PutAsJsonAsync($"TaxStudentProcesses/{id}", entity);
     }
 
     public async Task<HttpResponseMessage> CloseProcessAsync(int id)
     {
         // The id is sent both in the route and as a bare JSON number in the body.
-        var response = await HttpClient.PutAsJsonAsync($"TaxStudentProcesses/{id}/Close", id);
-        return response;
+        return await HttpClient.PutAsJsonAsync($"TaxStudentProcesses/{id}/Close", id);
     }
 }

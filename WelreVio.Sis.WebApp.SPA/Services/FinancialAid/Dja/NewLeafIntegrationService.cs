@@ -158,8 +158,7 @@ public class NewLeafIntegrationService : INewLeafIntegrationService
         var response = await _httpClient.GetAsync($"{ControllerName}/Leads/GetBySSN?ssn={ssn}&campusId={campusId}");
         if (response.IsSuccessStatusCode)
         {
-            var lead = await response.Content.ReadFromJsonAsync<Lead>();
-            return lead;
+            return await response.Content.ReadFromJsonAsync<Lead>();
         }
         return null;
     }
