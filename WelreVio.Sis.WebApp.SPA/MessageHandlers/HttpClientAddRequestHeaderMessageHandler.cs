@@ -57,7 +57,7 @@ namespace WelreVio.Sis.WebApp.SPA.MessageHandlers
             //Check for currentStudent.
             var currentStudentId = await _jsRuntime.InvokeAsync<string>("getUserSessionSetting", "current-student");
 
-            string deveopmentMode = await _jsRuntime.InvokeAsync<string>("getUserSessionSetting", "DeveloperMode");
+            string developmentMode = await _jsRuntime.InvokeAsync<string>("getUserSessionSetting", "DeveloperMode");
 
             if (selectedInstitutionId == null || selectedInstitutionId == "" || selectedInstitutionId == "0")
             {
@@ -70,7 +70,7 @@ namespace WelreVio.Sis.WebApp.SPA.MessageHandlers
 
             request.Headers.Add("x-student", currentStudentId);
 
-            if (!string.IsNullOrEmpty(_devApiKey) && deveopmentMode == true.ToString())
+            if (!string.IsNullOrEmpty(_devApiKey) && developmentMode == true.ToString())
             {
                 request.Headers.Add("x-api-key", _devApiKey);
                 request.Headers.Add("x-api-username", _devApiUser);

@@ -31,7 +31,7 @@ namespace WelreVio.Sis.WebApp.SPA.Services.Communications
             // messages.
             var messages = ids.Select(id => new UpdateInteractionBulkMessage() { InteractionId = id }).ToList();
 
-            var obj = new UpdateStudentRequest
+            var request = new UpdateStudentRequest
             {
                 AdvisorId = model.AdvisorId,
                 StaffPersonId = model.StaffPersonId,
@@ -42,7 +42,7 @@ namespace WelreVio.Sis.WebApp.SPA.Services.Communications
             // StaffPersonId, Messages } }.
             return await _httpClient.PutAsJsonAsync("InteractionStudents/Bulk", new
             {
-                Students = obj
+                Students = request
             });
         }
     }

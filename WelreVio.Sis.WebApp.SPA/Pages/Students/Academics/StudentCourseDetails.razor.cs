@@ -236,11 +236,11 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Academics
 
             if (response.IsSuccessStatusCode)
             {
-                var obj = await response.Content.ReadFromJsonAsync<AddStudentCourseResponseModel>();
+                var result = await response.Content.ReadFromJsonAsync<AddStudentCourseResponseModel>();
 
-                if (obj.IsOk)
+                if (result.IsOk)
                 {
-                    _navigationManager.NavigateTo($"/students/{studentId}/courses/{obj.Data.Id}");
+                    _navigationManager.NavigateTo($"/students/{studentId}/courses/{result.Data.Id}");
                     return;
                 }
             }

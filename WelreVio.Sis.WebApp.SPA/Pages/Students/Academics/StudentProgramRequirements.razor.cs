@@ -96,9 +96,9 @@ public partial class StudentProgramRequirements
         state.ExpandedItems = new List<StudentProgramCategoryModel>();
         // Old and new rows are different objects, so they are matched by CatalogProgramCategoryId.
         // Categories that no longer exist are dropped from the expanded set.
-        foreach (var expanedItem in saveExpandedItems)
+        foreach (var expandedItem in saveExpandedItems)
         {
-            var item = studentCategories.FirstOrDefault(w => w.CatalogProgramCategoryId == expanedItem.CatalogProgramCategoryId);
+            var item = studentCategories.FirstOrDefault(w => w.CatalogProgramCategoryId == expandedItem.CatalogProgramCategoryId);
             if (item != null)
             {
                 state.ExpandedItems.Add(item);

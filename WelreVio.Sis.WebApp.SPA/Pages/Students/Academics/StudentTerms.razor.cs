@@ -57,10 +57,10 @@ public partial class StudentTerms
 
         var httpClient = _httpClientFactory.CreateClient("QueryAPI");
 
-        var res = await httpClient.GetAsync(query);
-        if (res.IsSuccessStatusCode)
+        var response = await httpClient.GetAsync(query);
+        if (response.IsSuccessStatusCode)
         {
-            var dataset = await res.Content.ReadFromJsonAsync<StudentTermODataResponse>();
+            var dataset = await response.Content.ReadFromJsonAsync<StudentTermODataResponse>();
             // On a failed request or an empty result the previous queryStudent is kept, so the
             // grid keeps showing the last loaded terms.
             if (dataset != null && dataset.value.Length > 0)

@@ -231,9 +231,9 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Admissions
                     if (admissionTypes != null)
                         _admissionTypesData = admissionTypes.OrderBy(o => o.Name).ToList();
 
-                    var approcantTypes = await client.GetFromJsonAsync<ReferenceItemModel[]>($"ReferenceTypes/ApplicantTypes");
-                    if (approcantTypes != null)
-                        _applicantTypesData = approcantTypes.OrderBy(o => o.Name).ToList();
+                    var applicantTypes = await client.GetFromJsonAsync<ReferenceItemModel[]>($"ReferenceTypes/ApplicantTypes");
+                    if (applicantTypes != null)
+                        _applicantTypesData = applicantTypes.OrderBy(o => o.Name).ToList();
 
                     var interests = await client.GetFromJsonAsync<ReferenceItemModel[]>($"ReferenceTypes/Interests");
                     if (interests != null)

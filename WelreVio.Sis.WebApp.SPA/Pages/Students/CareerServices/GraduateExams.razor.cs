@@ -394,10 +394,10 @@ public class GraduateExams : ComponentBase
     protected override async Task OnInitializedAsync()
     {
         // _exam is still a fresh model here, so ExamId passed to the service is 0.
-        var examListTmp = await _examService.GetListAsync(true, _exam.ExamId);
+        var exams = await _examService.GetListAsync(true, _exam.ExamId);
         // Only exams whose ExamAreaId is 2 are offered in the combo box. A null ExamAreaId counts
         // as 0 and is excluded.
-        _examList = examListTmp.Where(x => x.ExamAreaId.GetValueOrDefault() == 2).ToList();
+        _examList = exams.Where(x => x.ExamAreaId.GetValueOrDefault() == 2).ToList();
 
         await RefreshExams();
     }
@@ -425,22 +425,22 @@ public class GraduateExams : ComponentBase
 
     private async Task SaveItem()
     {
-        var res = new HttpResponseMessage();
+        var response = new HttpResponseMessage();
 
         // A positive Id means the exam already exists and is updated. A new exam has Id 0 and is
         // added.
         if (_exam.Id > 0)
         {
-            res = await _graduateService.UpdateGraduateExamAsync(StudentId, _exam);
+            response = await _graduateService.UpdateGraduateExamAsync(StudentId, _exam);
         }
         else
         {
-            res = await _graduateService.AddGraduateExamAsync(StudentId, _exam);
+            response = await _graduateService.AddGraduateExamAsync(StudentId, _exam);
         }
 
         // Both 200 and 201 count as success. Any other status keeps the form open and shows the
         // response body as the error detail.
-        if (res.StatusCode == HttpStatusCode.OK || res.StatusCode == HttpStatusCode.Created)
+        if (response.StatusCode == HttpStatusCode.OK || response.StatusCode == HttpStatusCode.Created)
         {
             _examFormVisible = false;
             notifier.ShowSuccess(_loc["EXAMS_SAVED"]);
@@ -451,7 +451,7 @@ public class GraduateExams : ComponentBase
         else
         {
             // The response body is read as plain text and shown as the error detail.
-            var error = await res.Content.ReadAsStringAsync();
+            var error = await response.Content.ReadAsStringAsync();
             notifier.ShowError($"{_loc["SAVE_FAILED"]}", error);
         }
     }

@@ -154,8 +154,8 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.StudentAccounts
         byte[] _fileContent { get; set; }
         private bool paymentTypeEnabled { get; set; } = false;
         private bool hasMultipleEnrollments { get; set; } = false;
-        private List<SelectOptionModel> _enrollentOrOverallTransactionOptions { get; set; }
-        private int _enrollentOrOverallTransactionSelected { get; set; } = 1;
+        private List<SelectOptionModel> _enrollmentOrOverallTransactionOptions { get; set; }
+        private int _enrollmentOrOverallTransactionSelected { get; set; } = 1;
 
         private decimal? chargeSum { get; set; }
         private decimal? paymentSum { get; set; }
@@ -228,7 +228,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.StudentAccounts
             {
                 hasMultipleEnrollments = true;
             }
-            _enrollentOrOverallTransactionOptions = new List<SelectOptionModel>() { new SelectOptionModel() { Id = 1, Name = _loc["SHOW_CURRENT_ENROLLMENT_TRANSACTIONS"] }, new SelectOptionModel() { Id = 2, Name = _loc["SHOW_TRANSACTIONS_FROM_ALL_ENROLLMENTS"] } };
+            _enrollmentOrOverallTransactionOptions = new List<SelectOptionModel>() { new SelectOptionModel() { Id = 1, Name = _loc["SHOW_CURRENT_ENROLLMENT_TRANSACTIONS"] }, new SelectOptionModel() { Id = 2, Name = _loc["SHOW_TRANSACTIONS_FROM_ALL_ENROLLMENTS"] } };
 
             // This runs last because RefreshAdvisor matches against _advisorsData, which must
             // already be filled.
@@ -341,7 +341,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.StudentAccounts
             // The export file name includes the student's name with file-name-unsafe characters
             // replaced by "-", so each student's export gets a distinct name.
             _exportFileName = "studentfirst-studentledger-" + StringExtensions.CleanFileName(_student.Name, "-", true) + "-export";
-            if (_enrollentOrOverallTransactionSelected == 1)
+            if (_enrollmentOrOverallTransactionSelected == 1)
             {
                 // Option Id 1 ("current enrollment") reads the Enrollment endpoint; any other
                 // selection reads the full ledger across all enrollments. The selection is kept
@@ -428,7 +428,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.StudentAccounts
 
 
         //This method will update list of Transaction Code drop down based on selected Payment Name from dropdown
-        private void RefreshTransacationCodeList(object value)
+        private void RefreshTransactionCodeList(object value)
         {
             // The "SchedulePaymentName" code shows the scheduled-disbursement grid and limits
             // payment codes to financial-aid types. Any other value hides the grid and allows only
@@ -967,9 +967,9 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.StudentAccounts
         /// </summary>
         public async Task HandleTransactionOptionChanged(int newValue)
         {
-            if (_enrollentOrOverallTransactionSelected == newValue)
+            if (_enrollmentOrOverallTransactionSelected == newValue)
                 return;
-            _enrollentOrOverallTransactionSelected = newValue;
+            _enrollmentOrOverallTransactionSelected = newValue;
             await RefreshList();
         }
 
