@@ -436,9 +436,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages
             // The grouping keeps the server's order of first appearance. The copy is sorted by
             // Name, so the displayed order is alphabetical no matter what order the server
             // returned.
-            var arr = _items.ToArray();
-
-            _items = arr.OrderBy(o => o.Name).ToList();
+            _items = _items.ToArray().OrderBy(o => o.Name).ToList();
 
             // Clearing cts switches the Search button back on and lets the footer show the count.
             cts = null;

@@ -523,8 +523,7 @@ public class AzureSmsPreference : ComponentBase {
 	private void RemoveRange(IntegrationPreferenceCustomFieldModel item) {
 		_userDefinedFields.Remove(item);
 		// Produces a new list instance holding the same remaining items.
-		var _tempUserDefinedFields = _userDefinedFields.ToArray();
-		_userDefinedFields = _tempUserDefinedFields.ToList();
+		_userDefinedFields = _userDefinedFields.ToArray().ToList();
 		// Also removes the item from the preference's list, so a field that was already merged
 		// there is not sent on the next save.
 		_preferences.FirstOrDefault(x => x.Id == _configId).CustomFields.Remove(item);

@@ -517,10 +517,9 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.SystemConfiguration
 			// CustomFields. Without the second step, a field merged during an earlier save would
 			// be sent again on the next one.
 			_userDefinedFields.Remove(item);
-			var newList = _userDefinedFields.ToArray();
 			// Reassigns the list to a new copy of the remaining items. After this the field no
 			// longer refers to the same list object as before the removal.
-			_userDefinedFields = newList.ToList();
+			_userDefinedFields = _userDefinedFields.ToArray().ToList();
 			_preferences.Where(x => x.Id == _configId).FirstOrDefault().CustomFields.Remove(item);
 		}
 

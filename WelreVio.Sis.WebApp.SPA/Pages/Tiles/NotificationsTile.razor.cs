@@ -107,10 +107,9 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Tiles
                 if (webRequests.Any()) _notificationItems.Add(_loc["YOU_HAVE_UNREAD_MESSAGES"]);
 
                 // Create a list from the notification items to override any problems with the list not being made reactive
-                var x = _notificationItems.ToArray();
                 // Replacing the list with a new instance changes the reference bound to the list
                 // view's Data parameter, so the view sees new data on re-render.
-                _notificationItems = x.ToList();
+                _notificationItems = _notificationItems.ToArray().ToList();
             }
             catch (Exception ex)
             {

@@ -393,8 +393,7 @@ public class StudentCourseAssociations : ComponentBase
         }
 
         // A new list instance is assigned so the grid sees a changed Data reference and rebinds.
-        var refresh = courseData.ToArray();
-        courseData = refresh.ToList();
+        courseData = courseData.ToArray().ToList();
         StateHasChanged();
     }
 

@@ -825,8 +825,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Academics
         /// </summary>
         private void HandleIsAuditValueChange()
         {
-            var currentArray = termCourseSections!.ToArray();
-            termCourseSections = currentArray.ToList();
+            termCourseSections = termCourseSections!.ToArray().ToList();
         }
         private class AddStudentCourseResponseModel
         {

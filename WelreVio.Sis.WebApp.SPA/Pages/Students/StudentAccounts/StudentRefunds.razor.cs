@@ -202,8 +202,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.StudentAccounts
                 // The deleted row is removed locally instead of reloading, and the list is
                 // reordered by calculation date, newest first.
                 _data.Remove(item);
-                var l = _data.ToArray();
-                _data = l.OrderByDescending(o => o.CalculationDate).ToList();
+                _data = _data.ToArray().OrderByDescending(o => o.CalculationDate).ToList();
                 selectedItem = null;
                 // This runs after an await from a void handler, so the render has to be requested
                 // explicitly.
