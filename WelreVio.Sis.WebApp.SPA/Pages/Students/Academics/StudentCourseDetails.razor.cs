@@ -92,13 +92,13 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Academics
                 {
                     Name = _loc["DROPPED"],
                     Code = "ID",
-                    Id = 1
+                    Id = dropId
                 },
                 new SelectOptionModel
                 {
                     Name = _loc["WITHDRAWN"],
                     Code = "IW",
-                    Id = 2
+                    Id = withdrawId
                 }
             ];
             _selectedDropOption = defaultDropOptionId;
@@ -576,15 +576,15 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Academics
                 // After the add/drop end date the drop becomes a withdrawal (2); on or before it, a
                 // plain drop (1). Without that date the registration end date is used, then the term
                 // start date; with none of them the option stays unselected (0).
-                _selectedDropOption = currentTime > selectedTerm.AddDropEndDate.Value.Date ? 2 : 1;
+                _selectedDropOption = currentTime > selectedTerm.AddDropEndDate.Value.Date ? withdrawId : dropId;
             }
             else if (selectedTerm.RegistrationEndDate.HasValue)
             {
-                _selectedDropOption = currentTime > selectedTerm.RegistrationEndDate.Value.Date ? 2 : 1;
+                _selectedDropOption = currentTime > selectedTerm.RegistrationEndDate.Value.Date ? withdrawId : dropId;
             }
             else if (selectedTerm.StartDate.HasValue)
             {
-                _selectedDropOption = currentTime > selectedTerm.StartDate.Value.Date ? 2 : 1;
+                _selectedDropOption = currentTime > selectedTerm.StartDate.Value.Date ? withdrawId : dropId;
             }
         }
 
