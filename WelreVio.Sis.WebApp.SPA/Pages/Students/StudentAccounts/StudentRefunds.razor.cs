@@ -99,12 +99,11 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.StudentAccounts
         {
             // An unsaved calculation has Id 0, which hides the methods grid and shows the submit
             // buttons.
-            var p = new StudentRefundCalculationModel()
+            selectedItem = new StudentRefundCalculationModel()
             {
                 CalculationDate = DateTime.Now,
                 Name = $"{_loc["REFUND_CALCULATION_AS_OF"]} {DateTime.Now.ToShortDateString()} {DateTime.Now.ToShortTimeString()}"
             };
-            selectedItem = p;
             SelectMethodItem();
         }
 

@@ -316,10 +316,9 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.SSCR
         }
         private void HandleEditItemGrid(GridCommandEventArgs args)
         {
-            var workItem = args.Item as SSCRErrorCorrectionModel;
             // The drawer is given the grid's own row object, not a copy, so edits made through it
             // act on that row.
-            _selectedItem = workItem;
+            _selectedItem = args.Item as SSCRErrorCorrectionModel;
             showStudentData = true;
             StateHasChanged();
         }
