@@ -46,7 +46,7 @@ public class ApplicantEducation : ComponentBase
 
     private ApplicantEditModel entity { get; set; } = new ApplicantEditModel();
     private List<ApplicantTransferInstitutionModel> _applicantInstitutions { get; set; } = new List<ApplicantTransferInstitutionModel>();
-    private List<ApplicantTransferCourseModel> _aplicantTransferCoursesData { get; set; } = new List<ApplicantTransferCourseModel>();
+    private List<ApplicantTransferCourseModel> _applicantTransferCoursesData { get; set; } = new List<ApplicantTransferCourseModel>();
 
     private int _studentId { get; set; }
 
@@ -606,7 +606,7 @@ public class ApplicantEducation : ComponentBase
         // Each service result replaces the list wholesale, which discards any unsaved grid edits.
         entity = await _applicantService.GetAsync(StudentId);
         _applicantInstitutions = await _applicantService.GetTransferInstitutionsAsync(StudentId);
-        _aplicantTransferCoursesData = await _applicantService.GetCoursesAsync(StudentId);
+        _applicantTransferCoursesData = await _applicantService.GetCoursesAsync(StudentId);
     }
 
     private void ReturnToList()
@@ -635,7 +635,7 @@ public class ApplicantEducation : ComponentBase
             }
         }
 
-        foreach (var item in _aplicantTransferCoursesData)
+        foreach (var item in _applicantTransferCoursesData)
         {
             // The courses follow the same pattern, matching Id against Id. These
             // courses are loaded in RefreshPage but are not shown on this page. They are sent back

@@ -35,7 +35,7 @@ public class ApplicantTransferList : ComponentBase
     IApplicantsService _applicantService { get; set; }
     [Inject]
     private IStringLocalizer<WelreVio.Sis.WebApp.Shared.SharedResourceStrings>? _loc { get; set; }
-    private List<ApplicantTransferCourseModel> _aplicantTransferCoursesData { get; set; } = [];
+    private List<ApplicantTransferCourseModel> _applicantTransferCoursesData { get; set; } = [];
     /// <summary>
     /// Placeholder instance so RefreshPage can call Rebind during OnInitializedAsync, before the
     /// first render; the reference capture in RenderGrid then replaces it with the rendered grid.
@@ -79,7 +79,7 @@ public class ApplicantTransferList : ComponentBase
         builder.OpenComponent<TelerikGrid<ApplicantTransferCourseModel>>(10);
         // The grid binds to this list instance. RefreshPage assigns a new list, so the grid
         // receives it on the next render.
-        builder.AddComponentParameter(11, "Data", _aplicantTransferCoursesData);
+        builder.AddComponentParameter(11, "Data", _applicantTransferCoursesData);
         builder.AddComponentParameter(12, "Pageable", true);
         builder.AddComponentParameter(13, "Sortable", true);
         builder.AddComponentParameter(14, "Resizable", true);
@@ -262,7 +262,7 @@ public class ApplicantTransferList : ComponentBase
 
     private async Task RefreshPage()
     {
-        _aplicantTransferCoursesData = await _applicantService.GetCoursesAsync(StudentId);
+        _applicantTransferCoursesData = await _applicantService.GetCoursesAsync(StudentId);
         // Rebind makes the grid reapply paging, sorting, filtering and aggregates to the new data.
         gridRef.Rebind();
         StateHasChanged();
