@@ -54,7 +54,7 @@ public partial class JsonStore
             answer = Json(new JsonArray(rows.OfType<JsonObject>()
                 .Where(s => Matches(s, "termId", request.Query?["termId"].ToString()) && Matches(s, "courseId", request.Query?["courseId"].ToString())
                     && (Matches(s, "campusId", request.Query?["campusId"].ToString()) || (Field(s, "sharedCampusIds") as JsonArray ?? []).Any(c => c?.ToString() == request.Query?["campusId"].ToString())))
-                .Select(s => (JsonNode)s.DeepClone()).ToArray()));
+                .Select(s => s.DeepClone()).ToArray()));
         }
         else if (request.IsPost && SectionsPath.IsMatch(path) && request.Body is JsonObject newSection && Num(newSection, "termCourseSectionStatusId") == 0)
             Set(newSection, "termCourseSectionStatusId", 1); // a new section is open (Active) until its status is changed; the store keeps it
@@ -156,7 +156,7 @@ public partial class JsonStore
             // The change reasons saved with this status among their associated statuses.
             answer = Json(new JsonArray(Docs($"{m.Groups["m"]}/StudentStatusChangeReasons")
                 .Where(r => (Field(r, "statuses") as JsonArray ?? []).OfType<JsonObject>().Any(st => GetId(st) == long.Parse(m.Groups["id"].Value)))
-                .Select(r => (JsonNode)r.DeepClone()).ToArray()));
+                .Select(r => r.DeepClone()).ToArray()));
     }
 
     /// <summary>
@@ -208,7 +208,7 @@ public partial class JsonStore
     partial void AcademicFields(string collection, JsonObject row)
     {
         if (collection.EndsWith("/CourseTemplates", StringComparison.OrdinalIgnoreCase))
-            Set(row, "courses", new JsonArray(Docs($"{collection}/{GetId(row)}/Courses").Select(c => (JsonNode)c.DeepClone()).ToArray())); // a template with its courses
+            Set(row, "courses", new JsonArray(Docs($"{collection}/{GetId(row)}/Courses").Select(c => c.DeepClone()).ToArray())); // a template with its courses
         if (!collection.EndsWith("/TermCourseSections", StringComparison.OrdinalIgnoreCase)
             && !collection.EndsWith("/TermCourseSections/Query", StringComparison.OrdinalIgnoreCase))
             return;

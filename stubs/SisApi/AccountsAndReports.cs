@@ -480,7 +480,7 @@ public partial class JsonStore
         var shown = pageSize > 0 ? ordered.Skip((page - 1) * pageSize).Take(pageSize).ToList() : ordered;
         return Json(new JsonObject
         {
-            ["currentPageData"] = groups.Count > 0 ? new JsonArray() : new JsonArray(shown.Select(r => (JsonNode)r.DeepClone()).ToArray()),
+            ["currentPageData"] = groups.Count > 0 ? new JsonArray() : new JsonArray(shown.Select(r => r.DeepClone()).ToArray()),
             ["groupedData"] = groups.Count > 0 ? Groups(shown, groups, false) : null,
             ["totalItemCount"] = ordered.Count
         });
@@ -721,7 +721,7 @@ public partial class JsonStore
             {
                 ["member"] = members[0],
                 ["key"] = g.Key,
-                [chart ? "subgroups" : "items"] = inner ?? (chart ? [] : new JsonArray(g.Select(r => (JsonNode)r.DeepClone()).ToArray())),
+                [chart ? "subgroups" : "items"] = inner ?? (chart ? [] : new JsonArray(g.Select(r => r.DeepClone()).ToArray())),
                 ["hasSubgroups"] = inner != null,
                 ["itemCount"] = g.Count()
             };

@@ -283,7 +283,7 @@ public partial class JsonStore
             {
                 var (field, value) = (arg![..arg.IndexOf('=')], arg[(arg.IndexOf('=') + 1)..]);
                 var rows = (_nodes.GetValueOrDefault(store) as JsonArray)?.OfType<JsonObject>().Where(d => Field(d, field)?.ToString() == value) ?? [];
-                return ListResult(store, new JsonArray(rows.Select(d => (JsonNode)d.DeepClone()).ToArray()));
+                return ListResult(store, new JsonArray(rows.Select(d => d.DeepClone()).ToArray()));
             }
             case Does.Grid:
                 return GridAnswer(Rows(store, _nodes.GetValueOrDefault(store) as JsonArray ?? []).OfType<JsonObject>().ToList(),
@@ -322,7 +322,7 @@ public partial class JsonStore
                     .FirstOrDefault(p => Field(p, "name")?.ToString() == arg) is { } set ? Field(set, "value")?.ToString() : null;
                 var docs = (_nodes.GetValueOrDefault(store) as JsonArray)?.OfType<JsonObject>().ToList() ?? [];
                 var doc = docs.FirstOrDefault(d => GetId(d)?.ToString() == preference) ?? (docs.Count == 1 ? docs[0] : null);
-                return Json((JsonNode?)doc?.DeepClone() ?? new JsonObject());
+                return Json(doc?.DeepClone() ?? new JsonObject());
             }
         }
         return Results.NotFound();

@@ -236,7 +236,7 @@ public partial class JsonStore
                 doc["storageIdentifier"] = doc["storedFileName"]!.DeepClone();
                 doc["originalName"] = doc["fileName"]!.DeepClone();
             }
-            return ApiShapes.AnswersUploadList(path) ? Json(new JsonArray(docs.Select(d => (JsonNode)d.DeepClone()).ToArray())) : Json(last);
+            return ApiShapes.AnswersUploadList(path) ? Json(new JsonArray(docs.Select(d => d.DeepClone()).ToArray())) : Json(last);
         }
     }
 

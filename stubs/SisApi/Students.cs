@@ -192,7 +192,7 @@ public partial class JsonStore
         {
             var order = Collection(path).OfType<JsonObject>().Select(r => GetId(r)).ToList();
             answer = Json(new JsonArray(StudentRows(s => order.Contains(GetId(s))).OfType<JsonObject>()
-                .OrderBy(s => order.IndexOf(GetId(s))).Select(s => (JsonNode)s.DeepClone()).ToArray()));
+                .OrderBy(s => order.IndexOf(GetId(s))).Select(s => s.DeepClone()).ToArray()));
         }
         else if (request.IsPost && path.Equals("Academics/ReportingTools/Students/Query", StringComparison.OrdinalIgnoreCase))
             answer = GridAnswer(StudentRows(_ => true).OfType<JsonObject>().ToList(), body ?? [], request.Query?["summaryDataOnly"].ToString() == "true");
@@ -221,7 +221,7 @@ public partial class JsonStore
         {
             var studentId = aidList.Path.Match(path).Groups["id"].Value;
             var rows = Rows(aidList.Stored, new JsonArray(Collection(aidList.Stored).OfType<JsonObject>()
-                .Where(r => Field(r, "studentId")?.ToString() == studentId).Select(r => (JsonNode)r.DeepClone()).ToArray()));
+                .Where(r => Field(r, "studentId")?.ToString() == studentId).Select(r => r.DeepClone()).ToArray()));
             answer = Json(aidList.Member == null ? rows : new JsonObject { ["id"] = long.Parse(studentId), [aidList.Member] = rows });
         }
         else if ((request.IsPost || request.IsPut) && DataSaves.Contains(path, StringComparer.OrdinalIgnoreCase) && body != null && Field(body, "data") is JsonArray dataRows)
@@ -252,7 +252,7 @@ public partial class JsonStore
                 ?.Select(id => id?.ToString()).ToList();
             answer = Json(Rows(StatusRecords, new JsonArray(Collection(StatusRecords).OfType<JsonObject>()
                 .Where(s => Field(s, "isActive")?.ToString() == "true" && (next is not { Count: > 0 } || next.Contains(Field(s, "statusTypeId")?.ToString())))
-                .Select(s => (JsonNode)s.DeepClone()).ToArray())));
+                .Select(s => s.DeepClone()).ToArray())));
         }
         else if (request.IsGet && HighSchoolsOf.Match(path) is { Success: true } highSchools)
         {
@@ -260,7 +260,7 @@ public partial class JsonStore
             var institution = highSchools.Groups["id"].Value;
             answer = Json(Rows("Admissions/HighSchools", new JsonArray(Collection("Admissions/HighSchools").OfType<JsonObject>()
                 .Where(h => new[] { "institutionIds", "highSchoolInstitutions" }.Any(f => (Field(h, f) as JsonArray)?.Any(i => i?.ToString() == institution) == true))
-                .Select(h => (JsonNode)h.DeepClone()).ToArray())));
+                .Select(h => h.DeepClone()).ToArray())));
         }
         else if (request.IsPost && path.Equals(UserRecords, StringComparison.OrdinalIgnoreCase) && body != null)
         {
@@ -291,7 +291,7 @@ public partial class JsonStore
             // Faculty are the users in a role of the Faculty role type, each with what was saved for it.
             var rows = FacultyRows();
             answer = facultyRead.Groups["id"].Success
-                ? Json((JsonNode?)rows.OfType<JsonObject>().FirstOrDefault(f => GetId(f)?.ToString() == facultyRead.Groups["id"].Value)?.DeepClone() ?? new JsonObject())
+                ? Json(rows.OfType<JsonObject>().FirstOrDefault(f => GetId(f)?.ToString() == facultyRead.Groups["id"].Value)?.DeepClone() ?? new JsonObject())
                 : Json(rows);
         }
         else if (request.IsPut && PersonAddresses.IsMatch(path) && body != null && Field(body, "values") is JsonArray addresses)
@@ -466,7 +466,7 @@ public partial class JsonStore
 
     /// <summary>The stored students that match, as rows the server sends.</summary>
     JsonArray StudentRows(Func<JsonObject, bool> match) =>
-        Rows(StudentRecords, new JsonArray(Collection(StudentRecords).OfType<JsonObject>().Where(match).Select(s => (JsonNode)s.DeepClone()).ToArray()));
+        Rows(StudentRecords, new JsonArray(Collection(StudentRecords).OfType<JsonObject>().Where(match).Select(s => s.DeepClone()).ToArray()));
 
     /// <summary>
     /// True when the student's field (on its record, or as saved on its details) is one of the
