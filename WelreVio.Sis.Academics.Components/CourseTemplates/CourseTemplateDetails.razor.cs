@@ -599,7 +599,7 @@ namespace WelreVio.Sis.Academics.Components.CourseTemplates
                             args.Data = result.CurrentPageData.Cast<object>().ToList();
                                 // _data is the same list instance as the page data, so changes
                                 // made through _data are also seen by the cached page.
-                                _data = (List<CourseTemplateCourseModel>)result.CurrentPageData;
+                                _data = result.CurrentPageData;
                         }
 
                         args.Total = result.TotalItemCount;
