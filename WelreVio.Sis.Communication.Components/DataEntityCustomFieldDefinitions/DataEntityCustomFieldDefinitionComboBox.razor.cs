@@ -32,7 +32,7 @@ namespace WelreVio.Sis.Communication.Components.DataEntityCustomFieldDefinitions
             await base.OnInitializedAsync();
             // The list is fetched once on initialization; definitions added later do not show
             // until the component is created again.
-            Data = await ((ICrudService<DataEntityCustomFieldDefinitionListModel, DataEntityCustomFieldDefinitionEditModel>)_service).GetListAsync();
+            Data = await _service.GetListAsync();
         }
 
         protected override void BuildRenderTree(RenderTreeBuilder __builder)

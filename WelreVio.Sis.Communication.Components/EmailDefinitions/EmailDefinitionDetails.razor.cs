@@ -177,7 +177,7 @@ public partial class EmailDefinitionDetails
             Name = _loc["STUDENT_MERGE_FIELDS"],
             Code = _loc["STUDENT"]
         };
-        ((BaseCrudModel)studentMergeField).IsActive = true;
+        studentMergeField.IsActive = true;
         // Added after the service list, so it is offered only when it passes the email type filter
         // used in HandleEmailTypeChange.
         _mergeFields.Add(studentMergeField);
