@@ -326,7 +326,7 @@ namespace WelreVio.Sis.Academics.Components
       // The secondary chart groups on whichever property secondaryChartGroupBy names. Slice labels
       // are that property's values and slice sizes are row counts. For example, 3 students in one
       // term and 1 in another give slices of 3 and 1. Ties in count are ordered by label.
-      var summaryResult = StudentData
+      return StudentData
       .GroupBy(GetGroupKey(secondaryChartGroupBy).Compile())
       .Select(s => new StudentStatusReportSummaryModel
       {
@@ -336,8 +336,6 @@ namespace WelreVio.Sis.Academics.Components
       .OrderByDescending(o => o.StatusCount)
       .ThenBy(o => o.StatusName)
       .ToList();
-
-      return summaryResult;
     }
 
     // Method expression to support secondary chart group by selections
@@ -370,7 +368,7 @@ namespace WelreVio.Sis.Academics.Components
         StudentData = await _studentService.GetStudentStatusReportDetailAsync();
       }
 
-      var summaryResult = StudentData
+      return StudentData
       .GroupBy(g => g.StatusName)
       .Select(s => new StudentStatusReportSummaryModel
       {
@@ -380,8 +378,6 @@ namespace WelreVio.Sis.Academics.Components
       .OrderByDescending(o => o.StatusCount)
       .ThenBy(o => o.StatusName)
       .ToList();
-
-      return summaryResult;
     }
 
     private async Task OnSeriesClick(Telerik.Blazor.Components.ChartSeriesClickEventArgs args, string chartName)

@@ -156,8 +156,7 @@ namespace WelreVio.Sis.Academics.Components.ActivityDefinitions
         {
             // The arguments passed here are true and null. The result replaces the whole list, and
             // no error handling is done.
-            var response = await _activityDefinitionService.GetListAsync(true, null);
-            _data = response;
+            _data = await _activityDefinitionService.GetListAsync(true, null);
         }
 
         /// <summary>

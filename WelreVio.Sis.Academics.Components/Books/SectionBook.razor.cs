@@ -108,9 +108,7 @@ public class SectionBook : ComponentBase
     /// </summary>
     protected override async Task OnInitializedAsync()
     {
-        var booksList = await _bookService.GetListAsync(true, null);
-
-        _booksData = booksList;
+        _booksData = await _bookService.GetListAsync(true, null);
     }
 
     /// <summary>

@@ -230,8 +230,7 @@ public partial class FacultyDetails : ComponentBase
         _facultyScheduleData.Add(newItem);
         // The list is rebuilt as a new instance so components bound to it see a changed reference
         // and redraw.
-        var foo = _facultyScheduleData.ToArray();
-        _facultyScheduleData = foo.ToList();
+        _facultyScheduleData = _facultyScheduleData.ToArray().ToList();
     }
 
     private void UserChangedHandler()

@@ -179,9 +179,8 @@ namespace WelreVio.Sis.Academics.Components.Holds
                     member = data.First().Member;
                     // Largest groups come first, and ties are sorted by key. For example, counts
                     // A=5, B=9, C=5 are shown as B, A, C.
-                    List<ChartDisplay.ChartModelData> orderedChartData = SetupDrilldowns(data)
+                    _chartData = SetupDrilldowns(data)
                         .OrderByDescending(o => o.ItemCount).ThenBy(o => o.Key).ToList();
-                    _chartData = orderedChartData;
                 }
                 else
                 {

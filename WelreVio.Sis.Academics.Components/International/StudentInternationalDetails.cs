@@ -353,8 +353,7 @@ namespace WelreVio.Sis.Academics.Components.International
             using (var client = _httpClientFactory.CreateClient("AcademicsAPI"))
             {
 
-                var result = await client.GetFromJsonAsync<WelreVio.Sis.WebApp.Shared.Models.StudentQueryResponseModel>($"Students/{StudentId}/summary");
-                _studentSummary = result;
+                _studentSummary = await client.GetFromJsonAsync<WelreVio.Sis.WebApp.Shared.Models.StudentQueryResponseModel>($"Students/{StudentId}/summary");
                 _entity.IsInternationalStudent = _studentSummary.IsInternationalStudent;
                 StateHasChanged();
             }
@@ -373,8 +372,7 @@ namespace WelreVio.Sis.Academics.Components.International
             }
             // The extras JSON is collected from the child component at save time. Edits made there
             // are only persisted through this call.
-            var contextJson = usDetailsRef.HandleSave();
-            _entity.CountryDefinedExtraDetailsJson = contextJson;
+            _entity.CountryDefinedExtraDetailsJson = usDetailsRef.HandleSave();
             // PostOrPutAsync gets the Id so that a record with Id 0 can be created and any other
             // record updated.
             var response = await _service.PostOrPutAsync(_entity.Id, _entity);
@@ -402,9 +400,7 @@ namespace WelreVio.Sis.Academics.Components.International
 
             // The address list is requested with the PersonId from the summary, not the PersonId
             // parameter.
-            var result = await _httpClientFactory.CreateClient("SystemConfigurationAPI").GetFromJsonAsync<List<WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration.PersonAddressModel>>($"People/{_studentSummary.PersonId}/Addresses");
-
-            _addresses = result;
+            _addresses = await _httpClientFactory.CreateClient("SystemConfigurationAPI").GetFromJsonAsync<List<WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration.PersonAddressModel>>($"People/{_studentSummary.PersonId}/Addresses");
             StateHasChanged();
         }
 

@@ -69,8 +69,7 @@ public class USExchangeVisitorDetails : ComponentBase
     /// </summary>
     public string HandleSave()
     {
-        string jsonData = System.Text.Json.JsonSerializer.Serialize<USExchangeVisitorDetailsJson>(_entity);
-        return jsonData;
+        return System.Text.Json.JsonSerializer.Serialize<USExchangeVisitorDetailsJson>(_entity);
     }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)

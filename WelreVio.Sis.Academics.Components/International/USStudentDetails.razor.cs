@@ -167,8 +167,6 @@ public class USStudentDetails : ComponentBase
     /// </summary>
     public string HandleSave()
     {
-        var details = JsonSerializer.Serialize<USStudentInternationalDetailsJson>(_entity);
-
-        return details;
+        return JsonSerializer.Serialize<USStudentInternationalDetailsJson>(_entity);
     }
 }

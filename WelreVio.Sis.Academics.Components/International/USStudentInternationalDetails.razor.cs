@@ -158,8 +158,7 @@ public class USStudentInternationalDetails : ComponentBase
         }
         else
         {
-            var details = JsonSerializer.Serialize(_entity);
-            return details;
+            return JsonSerializer.Serialize(_entity);
         }
     }
 }

@@ -335,8 +335,7 @@ public partial class CourseRegistrationProcess : ComponentBase
         }
         // The list is replaced with a new instance holding the same items, so the grid bindings
         // see a new reference after an add or remove.
-        var tempArr = _selectedStudentList.ToArray();
-        _selectedStudentList = tempArr.ToList();
+        _selectedStudentList = _selectedStudentList.ToArray().ToList();
     }
 
     private async Task RegisterStudentsHandler()

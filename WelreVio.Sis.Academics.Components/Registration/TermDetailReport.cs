@@ -466,9 +466,7 @@ namespace WelreVio.Sis.Academics.Components.Registration
 
             // A missing term or course is sent as 0. For example, choosing only course 12 requests
             // term 0 and course 12.
-            var items = await _termService.GetRegistrationStudentDetail(_selectedTermId.GetValueOrDefault(), _selectedCourseId.GetValueOrDefault());
-
-            Data = items;
+            Data = await _termService.GetRegistrationStudentDetail(_selectedTermId.GetValueOrDefault(), _selectedCourseId.GetValueOrDefault());
             // The total is passed to the header tools as TotalRows.
             gridTotalRows = Data.Count();
         }

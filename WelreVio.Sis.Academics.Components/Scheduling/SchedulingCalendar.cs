@@ -59,8 +59,7 @@ namespace WelreVio.Sis.Academics.Components.Scheduling
             {
                 // If the response body is JSON null, _termCourseSection becomes null and
                 // BuildCalendar fails.
-                var section = await client.GetFromJsonAsync<TermCourseSectionModel>($"TermCourseSections/{CourseSectionId}");
-                _termCourseSection = section;
+                _termCourseSection = await client.GetFromJsonAsync<TermCourseSectionModel>($"TermCourseSections/{CourseSectionId}");
 
                 _assignmentData = await _termCourseSectionService.GetAssignmentsBySectionIdAsync(CourseSectionId);
                 _lessonData = await _termCourseSectionService.GetLessonsBySectionIdAsync(CourseSectionId);

@@ -35,8 +35,7 @@ public partial class SchedulingFaculty
             _facultyList = list.Where(w => w.CampusId == CampusId)
                                 .OrderBy((o) => o.Name);
 
-            var typeList = await client.GetFromJsonAsync<ReferenceItemModel[]>("ReferenceTypes/FacultyTypes");
-            _facultyTypeList = typeList;
+            _facultyTypeList = await client.GetFromJsonAsync<ReferenceItemModel[]>("ReferenceTypes/FacultyTypes");
         }
         finally
         {

@@ -69,10 +69,8 @@ namespace WelreVio.Sis.Academics.Components.Scheduling
                 // but the buildings are fetched only once, at initialization.
                 _buildingList = buildingList.Where(w => w.CampusId == CampusId).OrderBy(o => o.Name);
 
-                var roomList = await client.GetFromJsonAsync<ReferenceItemModel[]>("ReferenceTypes/Rooms");
-
                 // Rooms are not filtered by campus or building; every room returned is offered.
-                _roomList = roomList;
+                _roomList = await client.GetFromJsonAsync<ReferenceItemModel[]>("ReferenceTypes/Rooms");
 
                 // These Ids are fixed here and are stored as-is in Model.MeetingTypeId, so
                 // changing one changes what existing records mean. Only the names are localized.

@@ -480,7 +480,6 @@ public class SchedulingNotifyStudents : ComponentBase
     /// </summary>
     private string ReplaceMergeFields()
     {
-        var result = _selectedDefinition.MessageTemplate.Replace("{EmailNoteBody}", _messageBody);
-        return result;
+        return _selectedDefinition.MessageTemplate.Replace("{EmailNoteBody}", _messageBody);
     }
 }

@@ -413,7 +413,7 @@ public class SchedulingOverview : ComponentBase
 
         // The series named Seats, Taken and Wait List share the same four term names, so their
         // bars line up in the same categories.
-        var data = new ChartDataModel()
+        return new ChartDataModel()
         {
             Level1Data = new()
             {
@@ -449,14 +449,13 @@ public class SchedulingOverview : ComponentBase
                 }
             }
         };
-        return data;
     }
 
     private async Task<ChartDataModel> GetEnrollData()
     {
         await Task.Delay(1);
 
-        var data = new ChartDataModel()
+        return new ChartDataModel()
         {
             Level1Data = new()
             {
@@ -498,7 +497,6 @@ public class SchedulingOverview : ComponentBase
                 },
             }
         };
-        return data;
     }
 
     /// <summary>
@@ -509,7 +507,7 @@ public class SchedulingOverview : ComponentBase
     {
         await Task.Delay(1);
 
-        var data = new EnrollmentByYearModel()
+        return new EnrollmentByYearModel()
         {
             Campuses = new()
             {
@@ -557,7 +555,6 @@ public class SchedulingOverview : ComponentBase
                 }
             }
         };
-        return data;
     }
 
     /// <summary>

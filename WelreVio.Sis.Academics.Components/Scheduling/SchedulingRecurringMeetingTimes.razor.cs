@@ -329,11 +329,9 @@ public partial class SchedulingRecurringMeetingTimes : ComponentBase
     {
         string daysString = string.Empty;
 
-        var myDays = mt.DaysOfWeek;
-
         // Day names are joined with ", " and the trailing separator is cut off, e.g. [1,3] gives
         // "MON, WED"; an empty list gives an empty string.
-        foreach (var day in myDays)
+        foreach (var day in mt.DaysOfWeek)
         {
             if (day == 0) daysString += _loc["SUN"];
             if (day == 1) daysString += _loc["MON"];

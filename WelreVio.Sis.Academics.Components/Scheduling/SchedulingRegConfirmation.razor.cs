@@ -70,8 +70,7 @@ namespace WelreVio.Sis.Academics.Components.Scheduling
             students = await client.GetFromJsonAsync<StudentRosterModel[]>($"TermCourseSections/{id}/PendingStudents");
             _pendingData = students.OrderBy(o => o.FullName).ToArray();
 
-            var coursesection = await client.GetFromJsonAsync<TermCourseSectionModel>($"TermCourseSections/{id}");
-            _courseSection = coursesection;
+            _courseSection = await client.GetFromJsonAsync<TermCourseSectionModel>($"TermCourseSections/{id}");
             // Paging is turned on only after the data has arrived.
             _pageable = true;
 

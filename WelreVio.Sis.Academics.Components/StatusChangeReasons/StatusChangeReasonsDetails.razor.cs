@@ -237,11 +237,10 @@ namespace WelreVio.Sis.Academics.Components.StatusChangeReasons
             if (id > 0)
             {
                 var httpClient = _httpClientFactory.CreateClient("AcademicsAPI");
-                var viewModel = await httpClient.GetFromJsonAsync<StudentStatusChangeReasonModel>($"StudentStatusChangeReasons/{id}");
                 // The fetched model replaces the form's model. The foreach below reads
                 // entity.Statuses directly, so it relies on the response being non-null and
                 // carrying a Statuses list.
-                entity = viewModel;
+                entity = await httpClient.GetFromJsonAsync<StudentStatusChangeReasonModel>($"StudentStatusChangeReasons/{id}");
 
                 // Copies only the status Ids into SelectedStatuses, because the multi-select binds
                 // by Id (ValueField "Id"). For example, statuses with Id 3 and 7 preselect the

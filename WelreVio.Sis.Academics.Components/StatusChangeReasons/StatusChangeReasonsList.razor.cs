@@ -54,8 +54,7 @@ namespace WelreVio.Sis.Academics.Components.StatusChangeReasons
             var httpClient = _httpClientFactory.CreateClient("AcademicsAPI");
             // Replaces the whole list with the service's "StudentStatusChangeReasons" result; a
             // failed request or bad JSON throws out of the caller.
-            var formatedData = await httpClient.GetFromJsonAsync<List<StudentStatusChangeReasonModel>>("StudentStatusChangeReasons");
-            Data = formatedData;
+            Data = await httpClient.GetFromJsonAsync<List<StudentStatusChangeReasonModel>>("StudentStatusChangeReasons");
         }
 
         protected override void OnParametersSet()

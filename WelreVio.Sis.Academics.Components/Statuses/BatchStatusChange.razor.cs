@@ -315,8 +315,7 @@ public partial class BatchStatusChange : ComponentBase
         financialAidAdvisorList = allFinancialAidAdvisors.OrderBy(o => o.Name).ToList();
 
         HttpClient academicsClient = _httpClientFactory.CreateClient("AcademicsAPI");
-        var allGradeLevels = await academicsClient.GetFromJsonAsync<List<SelectOptionModel>>("GradeLevels");
-        gradeLevelList = allGradeLevels;
+        gradeLevelList = await academicsClient.GetFromJsonAsync<List<SelectOptionModel>>("GradeLevels");
     }
 
     /// <summary>

@@ -91,8 +91,7 @@ public partial class TermList
 
     private async Task RefreshList()
     {
-        List<TermListModel> list = await _service.GetListAsync(false);
-        _data = list;
+        _data = await _service.GetListAsync(false);
         _courseSections = await _service.GetAllCourseSectionsAsync();
         _studentStartTerms = await _service.GetStartTermUsed();
         // Snapshot of the loaded terms. HandleSaveClick compares it with _data to find removed
@@ -109,8 +108,7 @@ public partial class TermList
 
     private void HandleSectionNameClick(TermListModel item)
     {
-        var selectedItem = item;
-        _selectedTermId = selectedItem.Id;
+        _selectedTermId = item.Id;
         _isCopy = false;
         _detailsVisible = true;
     }
@@ -164,9 +162,8 @@ public partial class TermList
         // matches, Remove(null) finds nothing and the list is unchanged.
         var itemToRemove = _data.FirstOrDefault(x => x.Id == _selectedTermId);
         _data.Remove(itemToRemove);
-        var temp = _data.ToArray();
         // Assigns a new list instance so the grid sees changed Data and re-renders.
-        _data = temp.ToList();
+        _data = _data.ToArray().ToList();
         _deleteItemVisible = false;
     }
 }
