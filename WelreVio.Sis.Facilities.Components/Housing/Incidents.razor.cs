@@ -82,8 +82,7 @@ namespace WelreVio.Sis.Facilities.Components.Housing
             // A cleared combo box passes null; the old id is kept and the grid is not reloaded.
             if (value is not null)
             {
-                int selectedValue = Convert.ToInt32(value);
-                _selectedTermId = selectedValue;
+                _selectedTermId = Convert.ToInt32(value);
                 await RefreshList();
             }
         }
@@ -92,8 +91,7 @@ namespace WelreVio.Sis.Facilities.Components.Housing
         {
             if (value is not null)
             {
-                int selectedValue = Convert.ToInt32(value);
-                _selectedCampusId = selectedValue;
+                _selectedCampusId = Convert.ToInt32(value);
                 await RefreshList();
             }
         }
@@ -115,8 +113,7 @@ namespace WelreVio.Sis.Facilities.Components.Housing
             if (_selectedTermId > 0 && _selectedCampusId > 0)
             {
                 _roomList = (await _roomService.GetRoomsListAsync(HousingRoomType, _selectedTermId, _selectedCampusId)).Where(w => !showRoomsWithVacancyOnly || w.VacancyCount > 0).ToList();
-                var assignments = await _termService.GetRoomAssignmentsListAsync(_selectedTermId!.Value, _selectedCampusId!.Value);
-                _roomAssignments = assignments;
+                _roomAssignments = await _termService.GetRoomAssignmentsListAsync(_selectedTermId!.Value, _selectedCampusId!.Value);
 
                 // Set roomsPageable based on the room list count
                 roomsPageable = _roomList.Count > 15;

@@ -345,8 +345,7 @@ public class MovingReports : ComponentBase
 
                 // Assignments are loaded for the same term and campus as the rooms, so both lists
                 // describe one selection.
-                var roomResults = await _termService.GetRoomAssignmentsListAsync(_selectedTermId!.Value, _selectedCampusId!.Value);
-                _roomAssignments = roomResults;
+                _roomAssignments = await _termService.GetRoomAssignmentsListAsync(_selectedTermId!.Value, _selectedCampusId!.Value);
 
                 // The pager only appears when the rooms outnumber the first page size: with 15
                 // rooms the grid shows no pager, with 16 it pages at 15 per page.

@@ -545,8 +545,7 @@ public class TermRoomAssignmentsList : ComponentBase
             // from the assignments overlaid below.
             _studentsList = await _studentService.GetStudentForRoomAssignmentAsync();
             _roomList = (await _roomService.GetRoomsListAsync(HousingRoomType, _selectedTermId, _selectedCampusId)).ToList();
-            var assingments = await _termService.GetRoomAssignmentsListAsync((int)_selectedTermId, (int)_selectedCampusId);
-            _roomAssignments = assingments;
+            _roomAssignments = await _termService.GetRoomAssignmentsListAsync((int)_selectedTermId, (int)_selectedCampusId);
 
             // The pager is shown only when a list holds more than one default page of 15 rows.
             roomsPageable = _roomList.Count > 15;
