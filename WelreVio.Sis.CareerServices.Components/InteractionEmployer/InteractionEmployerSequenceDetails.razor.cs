@@ -367,8 +367,7 @@ namespace WelreVio.Sis.CareerServices.Components.InteractionEmployer
 
             // The staff list feeds the default owner picker and is loaded once, whether or not a
             // sequence needs it.
-            var users = await _userService.GetListAsync(true);
-            _staffList = users;
+            _staffList = await _userService.GetListAsync(true);
         }
 
         async Task HandleSequenceSubmit()
