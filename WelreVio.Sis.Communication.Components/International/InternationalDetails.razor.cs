@@ -101,8 +101,7 @@ namespace WelreVio.Sis.Communication.Components.International {
 
             var instId = await _userProfileService.GetPreferenceAsync("Institution", "0");
 
-            var institution = await _institutionService.GetAsync(instId.GetIntValue().GetValueOrDefault());
-            inst = institution;
+            inst = await _institutionService.GetAsync(instId.GetIntValue().GetValueOrDefault());
 
             await ReloadEntity();
         }
@@ -164,9 +163,7 @@ namespace WelreVio.Sis.Communication.Components.International {
         private void AdvisorChangedHandler(object value) {
 
             // A cleared combo box passes null, which unassigns the advisor.
-            int? advisorId = (int?)value;
-
-            entity.AdvisorId = advisorId;
+            entity.AdvisorId = (int?)value;
         }
 
         private void HandleDependentsChange(object value) {
