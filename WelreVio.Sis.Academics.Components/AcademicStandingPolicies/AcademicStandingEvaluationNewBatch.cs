@@ -197,7 +197,7 @@ namespace WelreVio.Sis.Academics.Components.AcademicStandingPolicies
                 builder.AddComponentParameter(5, "isReadonly", isReadonly);
                 // Cancel goes up one level from this route and discards the model without saving
                 // it.
-                builder.AddComponentParameter(6, "OnCancelEvent", EventCallback.Factory.Create<MouseEventArgs>(this, HandleCanelNewBatch));
+                builder.AddComponentParameter(6, "OnCancelEvent", EventCallback.Factory.Create<MouseEventArgs>(this, HandleCancelNewBatch));
                 builder.CloseComponent();
             }
         }
@@ -301,7 +301,7 @@ namespace WelreVio.Sis.Academics.Components.AcademicStandingPolicies
             _newBatchClicked = false;
         }
 
-        void HandleCanelNewBatch()
+        void HandleCancelNewBatch()
         {
             _navigationManager.NavigateUpOneLevel();
         }

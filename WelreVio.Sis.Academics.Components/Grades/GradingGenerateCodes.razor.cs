@@ -95,7 +95,7 @@ public partial class GradingGenerateCodes
         Task<WelreVio.Sis.WebApp.Shared.Models.SelectOptionModel[]> programsTask = client.GetFromJsonAsync<WelreVio.Sis.WebApp.Shared.Models.SelectOptionModel[]>("ReferenceTypes/Programs?activeOnly=false");
         // The three requests run concurrently; the continuation reads Result only after all
         // complete, so a failed request surfaces as an exception there.
-        await Task.WhenAll(campusesTask, statusesTask, programsTask).ContinueWith(_antecendent =>
+        await Task.WhenAll(campusesTask, statusesTask, programsTask).ContinueWith(_antecedent =>
         {
             _campuses = campusesTask.Result.OrderBy(o => o.Name).ToList();
             _statuses = statusesTask.Result.OrderBy(o => o.Name).ToList();

@@ -320,7 +320,7 @@ namespace WelreVio.Sis.Academics.Components.GraduationHonorPolicies
                     // isReadonly comes from a cascading value and is passed straight to the
                     // buttons component. It defaults to false when no ancestor cascades it.
                     buttons.AddComponentParameter(93, "isReadonly", isReadonly);
-                    buttons.AddComponentParameter(94, "OnCancelEvent", EventCallback.Factory.Create<MouseEventArgs>(this, HandleCanelNewBatch));
+                    buttons.AddComponentParameter(94, "OnCancelEvent", EventCallback.Factory.Create<MouseEventArgs>(this, HandleCancelNewBatch));
                     buttons.CloseComponent();
                 }
             }));
@@ -409,7 +409,7 @@ namespace WelreVio.Sis.Academics.Components.GraduationHonorPolicies
         /// <summary>
         /// Handles the canel new batch.
         /// </summary>
-        private void HandleCanelNewBatch()
+        private void HandleCancelNewBatch()
         {
             _navigationManager.NavigateUpOneLevel();
         }

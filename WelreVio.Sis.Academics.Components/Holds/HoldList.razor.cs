@@ -242,7 +242,7 @@ namespace WelreVio.Sis.Academics.Components.Holds
             var academicStandingStatusesTask = _client.GetFromJsonAsync<ReferenceItemModel[]>("ReferenceTypes/AcademicStandingStatuses?activeOnly=false");
             var termsTask = _client.GetFromJsonAsync<ReferenceItemModel[]>("ReferenceTypes/Terms?activeOnly=false");
             var holdReasonsTask = _client.GetFromJsonAsync<ReferenceItemModel[]>("ReferenceTypes/HoldReasons?activeOnly=false");
-            var cnetworkTask = _httpClientFactory.CreateClient("SystemConfigurationAPI").GetFromJsonAsync<List<ReferenceItemModel>>("ReferenceTypes/VisaStatuses?activeOnly=false");
+            var visaStatusesTask = _httpClientFactory.CreateClient("SystemConfigurationAPI").GetFromJsonAsync<List<ReferenceItemModel>>("ReferenceTypes/VisaStatuses?activeOnly=false");
             var _clientAdm = _httpClientFactory.CreateClient("AdmissionsAPI");
             var sexListTask = _clientAdm.GetFromJsonAsync<List<SelectOptionModel>>("ReferenceTypes/Sexes?activeOnly=false");
             var citizenshipListTask = _clientAdm.GetFromJsonAsync<List<SelectOptionModel>>("ReferenceTypes/Citizenships?activeOnly=false");
@@ -260,10 +260,10 @@ namespace WelreVio.Sis.Academics.Components.Holds
             // the caller and the remaining assignments are skipped.
             await Task.WhenAll(
                 campusesTask, statusesTask, programsTask, sapstatusesTask, termsTask,
-                holdReasonsTask, cnetworkTask, catalogTask, sexListTask,
+                holdReasonsTask, visaStatusesTask, catalogTask, sexListTask,
                 citizenshipListTask, nationalityListTask,
                 academicStandingStatusesTask, catalogTask, countriesTask, degreesTask, gradeLevelsTask, shiftsTask, advisorsTask
-            ).ContinueWith(_antecendent =>
+            ).ContinueWith(_antecedent =>
             {
                 // Each list is sorted by Name for display.
                 _campuses = campusesTask.Result.OrderBy(o => o.Name).ToList();

@@ -443,7 +443,7 @@ namespace WelreVio.Sis.Academics.Components.Registration
             // at the same time. The lists are only assigned once all five have finished, and each
             // is sorted by Name. Advisors are mapped to SelectOptionModel so their columns can use
             // the same multi-select filter as the other lists.
-            await Task.WhenAll(new Task[] { campusesTask, catalogsTask, statusesTask, programsTask, advisorsTask }).ContinueWith(_antecendent =>
+            await Task.WhenAll(new Task[] { campusesTask, catalogsTask, statusesTask, programsTask, advisorsTask }).ContinueWith(_antecedent =>
            {
                _campuses = campusesTask.Result.OrderBy(o => o.Name).ToList();
                _statuses = statusesTask.Result.OrderBy(o => o.Name).ToList();

@@ -108,7 +108,7 @@ namespace WelreVio.Sis.Academics.Components.Registration
 			var advisorsTask = _advisorService.GetListAsync(false);
 
 			// start new async tasks in parallel
-			await Task.WhenAll(campusesTask, statusesTask, programsTask, advisorsTask).ContinueWith(_antecendent =>
+			await Task.WhenAll(campusesTask, statusesTask, programsTask, advisorsTask).ContinueWith(_antecedent =>
 			{
 				_campuses = campusesTask.Result.OrderBy(o => o.Name).ToList();
 				_statuses = statusesTask.Result.OrderBy(o => o.Name).ToList();

@@ -200,7 +200,7 @@ public class SapStatusDetails : ComponentBase
     protected override async Task OnInitializedAsync()
     {
         var sapStatusTypes = _sapStatusTypesService.GetListAsync();
-        await Task.WhenAll(sapStatusTypes).ContinueWith(_antecendent =>
+        await Task.WhenAll(sapStatusTypes).ContinueWith(_antecedent =>
         {
             // Type names are upper-cased before lookup, so "sapMet" and "SAPMET" both match. Any
             // unknown name gets an empty display text.

@@ -471,8 +471,8 @@ namespace WelreVio.Sis.Academics.Components.SatisfactoryProgressPolicies
             // the previous status is put back.
             var previousStatus = _data.EvaluationStatus;
             _data.EvaluationStatus = "X";
-            var resposne = await _sapEvaluationService.SaveAsync(_data);
-            var isOk = await notifier.IsOkResponse(resposne, _loc["SAP_BATCH_CANCELED"]);
+            var response = await _sapEvaluationService.SaveAsync(_data);
+            var isOk = await notifier.IsOkResponse(response, _loc["SAP_BATCH_CANCELED"]);
             if (isOk)
             {
                 _callingService = false;

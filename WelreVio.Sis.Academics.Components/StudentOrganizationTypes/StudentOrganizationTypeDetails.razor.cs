@@ -97,7 +97,7 @@ namespace WelreVio.Sis.Academics.Components.StudentOrganizationTypes
 
         }
 
-        private void OnDeleteConfrimation()
+        private void OnDeleteConfirmation()
         {
             IsConfirmDelete = true;
         }

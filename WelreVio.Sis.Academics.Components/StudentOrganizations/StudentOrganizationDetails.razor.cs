@@ -119,7 +119,7 @@ namespace WelreVio.Sis.Academics.Components.StudentOrganizations
             }
         }
 
-        void OnDeleteConfrimation()
+        void OnDeleteConfirmation()
         {
             IsConfirmDelete = true;
         }

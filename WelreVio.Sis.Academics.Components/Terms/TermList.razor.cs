@@ -32,7 +32,7 @@ public partial class TermList
     private int _selectedTermId;
     private TelerikGrid<TermListModel> _termsGridRef { get; set; }
     private List<int?> _gridPageSizes => [15, 30, 50, 100, null];
-    private TermListModel[] _tempData { get; set; }
+    private TermListModel[] _termsSnapshot { get; set; }
     private bool _copyBtnEnabled;
     private bool _detailsVisible;
     private bool _deleteItemVisible { get; set; }
@@ -97,7 +97,7 @@ public partial class TermList
         // Snapshot of the loaded terms. HandleSaveClick compares it with _data to find removed
         // terms, so it must be retaken after every load or already-deleted terms would be sent
         // again.
-        _tempData = _data.ToArray();
+        _termsSnapshot = _data.ToArray();
         UpdateStudentCount();
     }
 
@@ -118,7 +118,7 @@ public partial class TermList
 
         // Iterates a copy of the snapshot taken at the last refresh or save; any snapshot id no longer in
         // _data was removed in the grid and is deleted now, one awaited call per term.
-        foreach (var term in _tempData.ToList())
+        foreach (var term in _termsSnapshot.ToList())
         {
             // Check if the term is not present in _data
             if (!_data.Any(x => x.Id == term.Id))
@@ -127,7 +127,7 @@ public partial class TermList
                 notifier.ShowSuccess($"{_loc["TERM_DELETED"]} {term.Name}");
             }
         }
-        _tempData = _data.ToArray();
+        _termsSnapshot = _data.ToArray();
     }
 
     private void HandleCopyClick()
