@@ -111,7 +111,7 @@ namespace WelreVio.Sis.Academics.Components.AcademicStandingPolicies
             // Only statuses whose StatusTypeId is 50 or 60 can be picked as the student status a
             // rule sets. They are sorted by name for the combo box. A rule already holding another
             // status id shows an empty cell, because the lookup below finds nothing.
-            statusList = statuses.Where(w => w.StatusTypeId == 50 || w.StatusTypeId == 60).Select(s => new SelectOptionModel()
+            statusList = statuses.Where(w => w.StatusTypeId == Constants.ActiveStatusTypeId || w.StatusTypeId == Constants.InactiveStatusTypeId).Select(s => new SelectOptionModel()
             {
                 Id = s.Id,
                 Name = s.Name,

@@ -257,7 +257,7 @@ public class GraduationProcessingList : ComponentBase
         // Keeps only statuses whose StatusTypeId is above 34, excluding 60 and 90; a null
         // StatusTypeId fails the pattern and is dropped. The list is ordered by name, so each
         // row's StatusNames comes out alphabetical.
-        var statuses = (await _statusService.GetListAsync()).Where(w => w.StatusTypeId is > 34 and not (60 or 90)).OrderBy(o => o.Name).ToList();
+        var statuses = (await _statusService.GetListAsync()).Where(w => w.StatusTypeId is > 34 and not (Constants.InactiveStatusTypeId or 90)).OrderBy(o => o.Name).ToList();
         var campuses = await _campusService.GetListAsync();
 
         // Replaces the list rather than mutating it, so the grid receives a new Data reference on

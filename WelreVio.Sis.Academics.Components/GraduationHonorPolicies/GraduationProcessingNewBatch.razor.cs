@@ -364,7 +364,7 @@ namespace WelreVio.Sis.Academics.Components.GraduationHonorPolicies
             // dropped. The list is sorted by Name, but the multiselect shows DisplayName, so the
             // visible order can differ from the text shown.
             _statuses = statuses
-                .Where(w => w.StatusTypeId > 34 && w.StatusTypeId != 60 && w.StatusTypeId != 90)
+                .Where(w => w.StatusTypeId > 34 && w.StatusTypeId != Constants.InactiveStatusTypeId && w.StatusTypeId != 90)
                 .OrderBy(o => o.Name)
                 .ToList();
 

@@ -34,7 +34,7 @@ public class USStudentInternationalDetails : ComponentBase
     [CascadingParameter]
     bool isReadonly { get; set; }
 
-    public int Type { get; set; } = 1;
+    public int Type { get; set; } = (int)USInternationalType.Student;
 
     /// <summary>
     /// Starts as the regular-student model to match the default Type of 1.
@@ -125,12 +125,12 @@ public class USStudentInternationalDetails : ComponentBase
         // Switching type discards any entered details and starts a blank model of the new kind.
         // Values other than 1 or 2 leave both Type and _entity unchanged.
         _unreadableDetails = null;
-        if ((int)newValue == 1) //USStudent
+        if ((int)newValue == (int)USInternationalType.Student) //USStudent
         {
             Type = (int)newValue;
             _entity = new USStudentDetailsJson();
         }
-        else if ((int)newValue == 2) //ExchangeVisitor
+        else if ((int)newValue == (int)USInternationalType.ExchangeVisitor) //ExchangeVisitor
         {
             Type = (int)newValue;
             _entity = new USExchangeVisitorDetailsJson();
@@ -148,11 +148,11 @@ public class USStudentInternationalDetails : ComponentBase
         {
             return _unreadableDetails;
         }
-        if (Type == 1)
+        if (Type == (int)USInternationalType.Student)
         {
             return usStudentRef.HandleSave();
         }
-        else if (Type == 2)
+        else if (Type == (int)USInternationalType.ExchangeVisitor)
         {
             return usExchangeVisitorRef.HandleSave();
         }

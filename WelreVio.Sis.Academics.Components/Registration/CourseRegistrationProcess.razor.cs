@@ -977,7 +977,7 @@ public partial class CourseRegistrationProcess : ComponentBase
             var item = context as RegistrationStudentSelectionModel;
             // A student counts as enrolled only when StudentStatusTypeId is at least 35 and
             // below 60, so 35 and 59 pass while 34 and 60 do not.
-            bool isEnrolled = 35 <= item.StudentStatusTypeId && item.StudentStatusTypeId < 60;
+            bool isEnrolled = Constants.EnrolledStatusTypeId <= item.StudentStatusTypeId && item.StudentStatusTypeId < Constants.InactiveStatusTypeId;
             // The hold is checked first, so a student who is both on hold and not enrolled
             // shows the hold reason. Such rows get a non-clickable icon and no move action.
             if (item.IsOnRegistrationHold || !isEnrolled)

@@ -559,7 +559,7 @@ namespace WelreVio.Sis.Academics.Components.SatisfactoryProgressPolicies
             // Only statuses whose StatusTypeId is 50 or 60 are offered for the
             // student-status-on-failure column. The list is ordered by name.
             statusList = statusesResponse
-                .Where(w => w.StatusTypeId == 50 || w.StatusTypeId == 60)
+                .Where(w => w.StatusTypeId == Constants.ActiveStatusTypeId || w.StatusTypeId == Constants.InactiveStatusTypeId)
                 .Select(s => new SelectOptionModel
                 {
                     Id = s.Id,

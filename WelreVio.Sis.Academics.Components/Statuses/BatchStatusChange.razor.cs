@@ -698,7 +698,7 @@ public partial class BatchStatusChange : ComponentBase
             {
                 return false;
             }
-            else if ((_selectedStatus.StatusTypeId == 35 && (!_postStatusChangeModel.DateEnrolled.HasValue || !_postStatusChangeModel.GradeLevelId.HasValue || _postStatusChangeModel.GradeLevelId.Value <= 0)))
+            else if ((_selectedStatus.StatusTypeId == Constants.EnrolledStatusTypeId && (!_postStatusChangeModel.DateEnrolled.HasValue || !_postStatusChangeModel.GradeLevelId.HasValue || _postStatusChangeModel.GradeLevelId.Value <= 0)))
             {
                 return false;
             }
