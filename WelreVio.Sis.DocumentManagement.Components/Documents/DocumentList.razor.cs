@@ -558,7 +558,7 @@ namespace WelreVio.Sis.DocumentManagement.Components.Documents
             var programs = _programService.GetListAsync();
             var campuses = _campusesService.GetListAsync();
 
-            await Task.WhenAll(documents, documentStatuses, terms, statuses, programs, campuses).ContinueWith(_antecendent =>
+            await Task.WhenAll(documents, documentStatuses, terms, statuses, programs, campuses).ContinueWith(_antecedent =>
             {
                 _documents = documents.Result.OrderBy(o => o.Name).Select(s => new ReferenceItemModel
                 {

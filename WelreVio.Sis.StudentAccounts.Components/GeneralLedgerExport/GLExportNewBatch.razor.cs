@@ -125,7 +125,7 @@ public class GLExportNewBatch : ComponentBase
             buttonsBuilder.OpenComponent<TelerikButton>(44);
             buttonsBuilder.AddComponentParameter(45, "ButtonType", ButtonType.Button);
             buttonsBuilder.AddComponentParameter(46, "Icon", FontIcon.Cancel);
-            buttonsBuilder.AddComponentParameter(47, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, HandleCanelNewBatch));
+            buttonsBuilder.AddComponentParameter(47, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, HandleCancelNewBatch));
             buttonsBuilder.AddAttribute(48, "ChildContent", (RenderFragment)(cancelBuilder =>
             {
                 cancelBuilder.AddContent(49, _loc["CANCEL"].Value);
@@ -194,7 +194,7 @@ public class GLExportNewBatch : ComponentBase
         }
     }
 
-    private void HandleCanelNewBatch()
+    private void HandleCancelNewBatch()
     {
         _navigationManager.NavigateTo("/studentaccounts/glexport", false, false);
     }

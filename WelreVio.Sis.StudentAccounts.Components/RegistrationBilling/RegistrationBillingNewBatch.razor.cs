@@ -149,7 +149,7 @@ public partial class RegistrationBillingNewBatch : ComponentBase
         }
     }
 
-    private void HandleCanelNewBatch()
+    private void HandleCancelNewBatch()
     {
         _navigationManager.NavigateTo("/studentaccounts/registrationbilling", forceLoad: false);
     }

@@ -109,7 +109,7 @@ namespace WelreVio.Sis.StudentAccounts.Components.RevenueRecognition
                 buttonsBuilder.OpenComponent<TelerikButton>(44);
                 buttonsBuilder.AddComponentParameter(45, "ButtonType", ButtonType.Button);
                 buttonsBuilder.AddComponentParameter(46, "Icon", (object)FontIcon.Cancel);
-                buttonsBuilder.AddComponentParameter(47, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, HandleCanelNewBatch));
+                buttonsBuilder.AddComponentParameter(47, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, HandleCancelNewBatch));
                 buttonsBuilder.AddAttribute(48, "ChildContent", (RenderFragment)(contentBuilder =>
                 {
                     contentBuilder.AddContent(49, _loc["CANCEL"].Value);
@@ -185,7 +185,7 @@ namespace WelreVio.Sis.StudentAccounts.Components.RevenueRecognition
             }
         }
 
-        private void HandleCanelNewBatch()
+        private void HandleCancelNewBatch()
         {
             _navigationManager.NavigateTo($"/studentaccounts/revenuerecognition", false, false);
         }

@@ -91,7 +91,7 @@ public class StatementGenerationNewBatch : ComponentBase
             builder.OpenComponent<TelerikButton>(14);
             builder.AddAttribute(15, "ButtonType", ButtonType.Button);
             builder.AddAttribute(16, "Icon", FontIcon.Cancel);
-            builder.AddAttribute(17, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, HandleCanelNewBatch));
+            builder.AddAttribute(17, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, HandleCancelNewBatch));
             builder.AddAttribute(18, "ChildContent", (RenderFragment)(content =>
             {
                 content.AddContent(0, _loc["CLOSE"].Value);
@@ -396,7 +396,7 @@ public class StatementGenerationNewBatch : ComponentBase
 
         buttons.OpenComponent<FormButtonsComponent>(4);
         buttons.AddAttribute(5, "isReadonly", isReadonly);
-        buttons.AddAttribute(6, "OnCancelEvent", EventCallback.Factory.Create<MouseEventArgs>(this, HandleCanelNewBatch));
+        buttons.AddAttribute(6, "OnCancelEvent", EventCallback.Factory.Create<MouseEventArgs>(this, HandleCancelNewBatch));
         buttons.CloseComponent();
     }
 
@@ -476,7 +476,7 @@ public class StatementGenerationNewBatch : ComponentBase
         
     }
 
-    private void HandleCanelNewBatch()
+    private void HandleCancelNewBatch()
     {
         _navigationManager.NavigateTo("/studentaccounts/statementprocessing", false);
     }

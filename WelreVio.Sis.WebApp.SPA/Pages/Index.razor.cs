@@ -71,7 +71,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages
             try
             {
                 // set profile here to be used in continuation
-                await _userProfileService!.GetProfileAsync().ContinueWith(async antecendent =>
+                await _userProfileService!.GetProfileAsync().ContinueWith(async antecedent =>
                 {
                     await ContinuePageSetup();
                 }, TaskContinuationOptions.OnlyOnRanToCompletion).Unwrap();

@@ -657,7 +657,7 @@ namespace WelreVio.Sis.StudentAccounts.Components.TaxStudentProcess.TaxStudent
 
             //Wait first for all the tasks
             await Task.WhenAll(campusesTask, statusesTask, programsTask, termsTask)
-                .ContinueWith(_antecendent =>
+                .ContinueWith(_antecedent =>
                 {
                     // The continuation runs only after all four tasks finish. Sorting by Name
                     // keeps the filter dropdowns alphabetical.

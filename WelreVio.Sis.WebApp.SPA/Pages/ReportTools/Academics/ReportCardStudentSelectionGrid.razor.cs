@@ -262,7 +262,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics
                     shiftsTask,
                     advisorsTask
                     )
-                  .ContinueWith(antecendent =>
+                  .ContinueWith(antecedent =>
                   {
                       _campuses = campusesTask.Result.OrderBy(o => o.Name).ToList();
                       _statuses = statusesTask.Result.OrderBy(o => o.Name).ToList();

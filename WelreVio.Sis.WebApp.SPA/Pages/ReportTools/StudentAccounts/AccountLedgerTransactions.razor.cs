@@ -112,7 +112,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.StudentAccounts
             // The three lookup requests and the advisor call run at the same time, and the lists
             // are filled only after all of them finish. If any call fails, reading Result inside
             // the continuation throws.
-            await Task.WhenAll(campusesTask, statusesTask, programsTask, advisorsTask).ContinueWith(_antecendent =>
+            await Task.WhenAll(campusesTask, statusesTask, programsTask, advisorsTask).ContinueWith(_antecedent =>
             {
                 this._campuses = campusesTask.Result.OrderBy(o => o.Name).ToList();
                 this._statuses = statusesTask.Result.OrderBy(o => o.Name).ToList();

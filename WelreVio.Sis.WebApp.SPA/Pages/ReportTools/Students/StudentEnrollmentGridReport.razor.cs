@@ -732,7 +732,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Students
                         statusReasonsTask,
                         termsTask,
                         visaStatusesTask
-                    ).ContinueWith(_antecendent =>
+                    ).ContinueWith(_antecedent =>
                     {
                         // Reading Result here does not block, because every task is already complete. If a
                         // response body is the JSON literal null, Result is null and OrderBy throws.

@@ -249,7 +249,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Students
 			// The continuation runs only after every task has completed, so reading .Result inside
 			// it does not block. If any task faulted, .Result throws there and the lists assigned
 			// after that point keep their empty defaults.
-			await Task.WhenAll(academicStandingStatusesTask, admissionTypesTask, advisorsTask, applicantTypesTask, campusesTask, catalogTask, citizenshipListTask, countriesTask, degreesTask, ethnicityListTask, gradeLevelsTask, leadCategoriesTask, leadSourcesTask, maritalStatusListTask, militaryTypesTask, nationalityListTask, programsTask, raceListTask, sapstatusesTask, sexListTask, shiftsTask, sponsorsTask, statusesTask, statusReasonsTask, termsTask, visaStatusesTask, studentOrganizationsTask, studentOrganizationTypesTask).ContinueWith(_antecendent =>
+			await Task.WhenAll(academicStandingStatusesTask, admissionTypesTask, advisorsTask, applicantTypesTask, campusesTask, catalogTask, citizenshipListTask, countriesTask, degreesTask, ethnicityListTask, gradeLevelsTask, leadCategoriesTask, leadSourcesTask, maritalStatusListTask, militaryTypesTask, nationalityListTask, programsTask, raceListTask, sapstatusesTask, sexListTask, shiftsTask, sponsorsTask, statusesTask, statusReasonsTask, termsTask, visaStatusesTask, studentOrganizationsTask, studentOrganizationTypesTask).ContinueWith(_antecedent =>
 			{
 				// Every list is sorted by Name for the filter dropdowns. Service results with
 				// other model types are copied into ReferenceItemModel or SelectOptionModel,

@@ -404,7 +404,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Common
                     builder.OpenComponent<TelerikButton>(144);
                     builder.AddComponentParameter(145, "Class", "mr-2");
                     builder.AddComponentParameter(146, "ButtonType", ButtonType.Button);
-                    builder.AddComponentParameter(147, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, OnDeleteConfrimation));
+                    builder.AddComponentParameter(147, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, OnDeleteConfirmation));
                     builder.AddComponentParameter(148, "Icon", (object)FontIcon.Trash);
                     builder.AddComponentParameter(149, "ThemeColor", "error");
                     builder.AddAttribute(150, "ChildContent", (RenderFragment)(contentBuilder =>
@@ -601,7 +601,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Common
         /// <summary>
         /// This method sets the state of IsConfirmDelete to true making the UI show "Cancel" & "Confirm" buttons
         /// </summary>
-        private void OnDeleteConfrimation()
+        private void OnDeleteConfirmation()
         {
             // Only changes state. The event callback re-renders, and the buttons switch to
             // confirmation mode.

@@ -302,7 +302,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.ClearingHouse
             // does not block; if any request fails, reading its Result throws inside the
             // continuation.
             await Task.WhenAll(new List<Task>() { statusesTask, raceListTask, citizenshipListTask, sexListTask, identificationListTask })
-                .ContinueWith((_antecendent) =>
+                .ContinueWith((_antecedent) =>
                 {
                     // Each list is sorted by Name so the options appear alphabetically in the
                     // pickers.

@@ -205,7 +205,7 @@ public class SSCRConfigurationValueMapping : ComponentBase
 
         // Identification types are sorted by Name before they are shown. activeOnly=false also
         // brings in inactive types, so a saved mapping to one still has an option to show.
-        await Task.WhenAll(identificationListTask).ContinueWith(_antecendent =>
+        await Task.WhenAll(identificationListTask).ContinueWith(_antecedent =>
         {
             _identificationTypes = identificationListTask.Result.OrderBy(o => o.Name).ToList();
         });
