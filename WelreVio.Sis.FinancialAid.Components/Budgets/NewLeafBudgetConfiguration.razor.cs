@@ -245,8 +245,8 @@ namespace WelreVio.Sis.FinancialAid.Components.Budgets
             var item = args.Item as ProgramListModel;
 
             // Find the grid's own row by Id so the chosen mapping lands on the instance bound to
-            // the grid. If no row matches, prog stays null and the save below cannot build its
-            // model.
+            // the grid. If no row matches, prog stays null and the save below still builds its
+            // model from the edited row.
             var prog = ProgramData.FirstOrDefault(w => w.Id == item.Id);
             if (prog != null)
             {
@@ -255,8 +255,8 @@ namespace WelreVio.Sis.FinancialAid.Components.Budgets
 
             var mapping = new ProgramMappingModel()
             {
-                ProgramId = prog.Id,
-                NewLeafId = prog.NewLeafId
+                ProgramId = item.Id,
+                NewLeafId = item.NewLeafId
             };
 
             try

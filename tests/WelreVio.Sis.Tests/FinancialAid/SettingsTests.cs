@@ -4,7 +4,9 @@ using WelreVio.Sis.FinancialAid.Components.AcademicCalendars;
 using WelreVio.Sis.FinancialAid.Components.AcademicYearAwardingStatuses;
 using WelreVio.Sis.FinancialAid.Components.Budgets;
 using WelreVio.Sis.FinancialAid.Components.Funds;
+using WelreVio.Sis.WebApp.Shared.Models.Academics;
 using WelreVio.Sis.WebApp.Shared.Models.FinancialAid;
+using WelreVio.Sis.WebApp.Shared.Models.FinancialAid.Dja;
 using WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
 
 namespace WelreVio.Sis.Tests.FinancialAid;
@@ -112,6 +114,27 @@ public class SettingsTests : FinancialAidTestContext
         var post = Sent(HttpMethod.Post)[0];
         Assert.Equal("/api/FinancialAidAPI/AcademicCalendars", post.Path);
         Assert.Contains("\"name\":\"Clock hour calendar\"", post.Body);
+    }
+
+    [Fact]
+    public void A_program_mapping_left_open_is_saved_though_the_reloaded_list_no_longer_holds_its_program()
+    {
+        var budget = Guid.NewGuid();
+        Api.Respond("/api/FinancialAidAPI/FinancialAid/Budgets?campusId=0", new[] { new EcarProgram { Id = budget, ProgramName = "Practical nursing", Cip = "51.3901" } });
+        Api.Respond("/api/AcademicsAPI/Programs", new[] { new ProgramListModel { Id = 1, Name = "Nursing" }, new ProgramListModel { Id = 2, Name = "Welding" } });
+        var cut = RenderPage<NewLeafBudgetConfiguration>();
+        cut.FindAll("button").First(b => b.TextContent == "REFRESH").Click();
+        cut.WaitForAssertion(() => cut.FindAll("tbody tr").First(r => r.TextContent.Contains("Nursing")).QuerySelector("td")!.Click());
+        cut.Find("tbody select").Change("0");
+
+        // Another user removes the program; the reload drops its row while its picked mapping is still open.
+        Api.Respond("/api/AcademicsAPI/Programs", new[] { new ProgramListModel { Id = 2, Name = "Welding" } });
+        cut.FindAll("button").First(b => b.TextContent == "REFRESH").Click();
+        cut.WaitForAssertion(() => Assert.DoesNotContain("Nursing", cut.Find("tbody").TextContent));
+        cut.FindAll("tbody tr").First(r => r.TextContent.Contains("Welding")).QuerySelector("td")!.Click();
+
+        cut.WaitForAssertion(() => Assert.Single(Sent(HttpMethod.Post)));
+        Assert.Equal(("/api/FinancialAidAPI/FinancialAid/ProgramMaps", $"{{\"programId\":1,\"newLeafId\":\"{budget}\"}}"), Sent(HttpMethod.Post)[0]);
     }
 
     [Fact]
