@@ -235,12 +235,11 @@ namespace WelreVio.Sis.FinancialAid.Components.Budgets
                 origmodel.NewLeafId = model.NewLeafId;
             }
 
-            // Uses origmodel, so a row id not found in AcademicCalendarData throws here instead of
-            // saving.
+            // Uses the edited row, so a row id not found in AcademicCalendarData is still saved.
             var mapping = new AcademicCalendarMappingModel()
             {
-                AcademicCalendarId = origmodel.Id,
-                NewLeafId = origmodel.NewLeafId
+                AcademicCalendarId = model.Id,
+                NewLeafId = model.NewLeafId
             };
 
             try

@@ -138,6 +138,25 @@ public class SettingsTests : FinancialAidTestContext
     }
 
     [Fact]
+    public void A_calendar_mapping_left_open_is_saved_though_the_reloaded_list_no_longer_holds_its_calendar()
+    {
+        var partner = Guid.NewGuid();
+        Api.Respond("/api/FinancialAidAPI/FinancialAid/AcademicCalendars?campusId=0", new[] { new NewLeafAcademicCalendar { Id = partner, AcademicCalendarName = "Clock hours" } });
+        Api.Respond("/api/FinancialAidAPI/AcademicCalendars", new[] { new AcademicCalendarListModel { Id = 1, Name = "Standard terms" }, new AcademicCalendarListModel { Id = 2, Name = "Modules" } });
+        var cut = RenderPage<NewLeafCalendarConfiguration>();
+        cut.WaitForAssertion(() => cut.FindAll("tbody tr").First(r => r.TextContent.Contains("Standard terms")).QuerySelector("td")!.Click());
+        cut.Find("tbody select").Change("0");
+
+        Api.Respond("/api/FinancialAidAPI/AcademicCalendars", new[] { new AcademicCalendarListModel { Id = 2, Name = "Modules" } });
+        cut.FindAll("button").First(b => b.TextContent == "REFRESH").Click();
+        cut.WaitForAssertion(() => Assert.DoesNotContain("Standard terms", cut.Find("tbody").TextContent));
+        cut.FindAll("tbody tr").First(r => r.TextContent.Contains("Modules")).QuerySelector("td")!.Click();
+
+        cut.WaitForAssertion(() => Assert.Single(Sent(HttpMethod.Post)));
+        Assert.Equal(("/api/FinancialAidAPI/FinancialAid/AcademicCalendarMaps", $"{{\"academicCalendarId\":1,\"newLeafId\":\"{partner}\"}}"), Sent(HttpMethod.Post)[0]);
+    }
+
+    [Fact]
     public void Funds_list_shows_the_funds()
     {
         Api.Respond("/api/FinancialAidAPI/Funds", new[] { new FundListModel { Id = 8, Name = "Pell Grant", IsActive = true } });
