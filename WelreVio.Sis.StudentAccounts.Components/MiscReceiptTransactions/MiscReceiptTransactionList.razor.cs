@@ -326,6 +326,10 @@ namespace WelreVio.Sis.StudentAccounts.Components.MiscReceiptTransactions
 
             request.Filters = new List<IFilterDescriptor>();
             request.Filters.AddRange(gridState.FilterDescriptors);
+            if (gridState.SearchFilter != null)
+            {
+                request.Filters.Add(gridState.SearchFilter);
+            }
 
             // Filtering runs in memory over the last loaded list, so the report reflects the data
             // as of the last refresh, not the server's current state.
@@ -344,8 +348,8 @@ namespace WelreVio.Sis.StudentAccounts.Components.MiscReceiptTransactions
             loaderText = _loc["THE_REPORT_IS_LOADING"];
             errormessage = "";
 
-            // The report is built from exactly the rows the grid filters leave, e.g. with the Term
-            // filter set to one term, only that term's receipts are sent.
+            // The report is built from exactly the rows the grid filters and search leave, e.g. with
+            // the Term filter set to one term, only that term's receipts are sent.
             var reportData = GetFilteredData();
 
             var response = await _miscReceiptTransactionService.GenerateReportAsync(reportData);

@@ -2,6 +2,7 @@ using Bunit;
 using WelreVio.Sis.StudentAccounts.Components;
 using WelreVio.Sis.StudentAccounts.Components.BatchCharges;
 using WelreVio.Sis.StudentAccounts.Components.BatchPayments;
+using WelreVio.Sis.StudentAccounts.Components.MiscReceiptTransactions;
 using WelreVio.Sis.WebApp.Shared.Models.StudentAccounts;
 
 namespace WelreVio.Sis.Tests.StudentAccounts;
@@ -61,5 +62,27 @@ public class PageTests : StudentAccountsTestContext
             Assert.Contains("Tuition charge", cut.Markup);
             Assert.Contains("1200-AR", cut.Markup);
         });
+    }
+
+    [Fact]
+    public void Misc_receipts_report_covers_only_the_rows_the_grid_search_leaves()
+    {
+        Api.Respond("/api/StudentAccountsAPI/MiscReceiptTransactions", new[]
+        {
+            new MiscReceiptTransactionListModel { Id = 1, Description = "Parking permit" },
+            new MiscReceiptTransactionListModel { Id = 2, Description = "Library fine" },
+        });
+        Api.Respond("/api/StudentAccountsAPI/MiscReceiptTransactions/Generate", new MiscReceiptReportResponse());
+
+        var cut = RenderPage<MiscReceiptTransactionList>();
+        cut.WaitForAssertion(() => Assert.Contains("Library fine", cut.Markup));
+        cut.Find("input.k-grid-search").Input("Parking");
+        cut.WaitForAssertion(() => Assert.DoesNotContain("Library fine", cut.Markup));
+        cut.FindAll("button").First(b => b.TextContent.Contains("GENERATE")).Click();
+
+        cut.WaitForAssertion(() => Assert.Single(Sent(HttpMethod.Put)));
+        var body = Sent(HttpMethod.Put)[0].Body;
+        Assert.Contains("Parking permit", body);
+        Assert.DoesNotContain("Library fine", body);
     }
 }
