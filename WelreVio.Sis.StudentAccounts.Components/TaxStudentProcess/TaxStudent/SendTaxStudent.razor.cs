@@ -86,16 +86,16 @@ public class SendTaxStudent : ComponentBase
         IsLoaderVisible = true;
         var response = await _service.UpdateSendTaxStudentAsync(taxStudentProcessModel);
         IsLoaderVisible = false;
-        // The body is read as a TaxStudentResponse for both outcomes. On failure, its Message is
-        // shown as the error detail.
-        var taxStudentResponse = await response.Content.ReadFromJsonAsync<TaxStudentResponse>();
+        // The body is read as text for both outcomes. On failure, it is shown as the error detail
+        // (its Message when it is a TaxStudentResponse).
+        var taxStudentResponse = await response.Content.ReadAsStringAsync();
         if (response.IsSuccessStatusCode)
         {
             notifier.ShowSuccess(_loc["Send Configuration Saved"]);
         }
         else
         {
-            notifier.ShowError(_loc["FAILED_TO_SAVE_CONFIGURATIONS"],taxStudentResponse.Message);
+            notifier.ShowError(_loc["FAILED_TO_SAVE_CONFIGURATIONS"],taxStudentResponse);
         }
         // The form is refreshed from the server after every save, whether it succeeded or failed.
         // The page therefore shows the stored settings, not the edited ones.
@@ -110,14 +110,14 @@ public class SendTaxStudent : ComponentBase
         IsLoaderVisible = true;
         var response = await _service.SendAllTaxStudentAsync(TaxStudentProcessId);
         IsLoaderVisible = false;
-        // The result may be null, so a fallback message is used on success. The success text is
-        // looked up through the localizer, so a server message that matches a resource key is
-        // translated.
-        var result = await response.Content.ReadFromJsonAsync<BatchTaxStudentResponse>();
+        // The result is read only on success and may be null, so a fallback message is used. The
+        // success text is looked up through the localizer, so a server message that matches a
+        // resource key is translated. On failure, the body is shown as the error detail.
+        var result = response.IsSuccessStatusCode ? await response.Content.ReadFromJsonAsync<BatchTaxStudentResponse>() : null;
         if (response.IsSuccessStatusCode)
             notifier.ShowSuccess(_loc[result?.Message ?? "The batch is being sent."]);
         else
-            notifier.ShowError(_loc["Failed to send tax slips. Try again or contact support. "+ result?.Message]);
+            notifier.ShowError(_loc["Failed to send tax slips. Try again or contact support."], await response.Content.ReadAsStringAsync());
         // The refresh updates the sent percentage. Once it reaches 100, the send button is
         // disabled.
         await RefreshData();

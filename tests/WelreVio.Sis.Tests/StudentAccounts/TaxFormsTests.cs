@@ -1,8 +1,10 @@
+using System.Net;
 using System.Text.Json;
 using AngleSharp.Dom;
 using Bunit;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Localization;
+using NSubstitute;
 using WelreVio.Sis.StudentAccounts.Components;
 using WelreVio.Sis.StudentAccounts.Components.TaxStudentProcess.Factory.TaxStudentForm;
 using WelreVio.Sis.StudentAccounts.Components.TaxStudentProcess.Processing;
@@ -13,6 +15,7 @@ using WelreVio.Sis.WebApp.Shared.Models.StudentAccounts;
 using WelreVio.Sis.WebApp.Shared.Models.StudentAccounts.TaxStudent;
 using WelreVio.Sis.WebApp.Shared.Models.StudentAccounts.TaxStudent.ResponseModel;
 using WelreVio.Sis.WebApp.Shared.Models.StudentAccounts.TaxStudent.T2202;
+using WelreVio.Web.Shared.Framework;
 
 namespace WelreVio.Sis.Tests.StudentAccounts;
 
@@ -141,6 +144,32 @@ public class TaxFormsTests : StudentAccountsTestContext
         cut.WaitForAssertion(() => cut.Find("button.invalidate-button").Click());
 
         cut.WaitForAssertion(() => Assert.Contains(Sent(HttpMethod.Put), r => r.Path == $"{Processes}/5/StudentTaxes/9/Status/Error_Report"));
+    }
+
+    [Fact]
+    public void A_send_step_refused_with_an_empty_body_is_reported_and_the_step_reloaded()
+    {
+        Api.Respond($"{Processes}/5", new TaxStudentProcessModel { Id = 5, TaxationYear = "2025" });
+        Api.Respond($"{Processes}/5/StudentTaxes/Status/Sent_Tax_Student/Query", new DataEnvelope<TaxStudentModel>());
+        var refusingPuts = Substitute.For<IHttpClientFactory>();
+        refusingPuts.CreateClient(Arg.Any<string>()).Returns(c => new HttpClient(new RefusePuts(Api), false) { BaseAddress = new Uri($"http://localhost/api/{c.Arg<string>()}/") });
+        Services.AddSingleton(refusingPuts);
+        var notifier = Render<NotificationComponent>().Instance;
+        var progress = Render<TaxStudentProcessProgress>(p => p.Add(x => x.TaxStudentProcessId, 5).AddCascadingValue(notifier)).Instance;
+        var cut = Render<SendTaxStudent>(p => p.Add(x => x.TaxStudentProcessId, 5).Add(x => x.TaxType, "T2202").Add(x => x.ProgressRef, progress).AddCascadingValue(notifier));
+
+        cut.WaitForAssertion(() => cut.Find("form").Submit());
+        cut.WaitForAssertion(() => Assert.Equal("FAILED_TO_SAVE_CONFIGURATIONS", notifier.GetNotificationText()));
+        Button(cut, Text("SEND_TAX_SLIPS_TO_STUDENTS")).Click();
+        cut.WaitForAssertion(() => Assert.Equal("Failed to send tax slips. Try again or contact support.", notifier.GetNotificationText()));
+        cut.WaitForAssertion(() => Assert.Equal(3, Sent(HttpMethod.Get).Count(r => r.Path == $"{Processes}/5")));
+    }
+
+    /// <summary>A server that refuses every PUT with an empty 500 answer.</summary>
+    private sealed class RefusePuts(HttpMessageHandler api) : DelegatingHandler(api)
+    {
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken) =>
+            request.Method == HttpMethod.Put ? Task.FromResult(new HttpResponseMessage(HttpStatusCode.InternalServerError)) : base.SendAsync(request, cancellationToken);
     }
 
     [Fact]
