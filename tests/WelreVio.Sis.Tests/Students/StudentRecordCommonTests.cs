@@ -1,14 +1,18 @@
 using System.Globalization;
 using Bunit;
+using Microsoft.Extensions.DependencyInjection;
+using NSubstitute;
 using WelreVio.Sis.WebApp.Shared.Models;
 using WelreVio.Sis.WebApp.Shared.Models.Academics;
 using WelreVio.Sis.WebApp.Shared.Models.Admissions;
 using WelreVio.Sis.WebApp.Shared.Models.Facilities;
 using WelreVio.Sis.WebApp.Shared.Models.StudentAccounts;
 using WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
+using WelreVio.Sis.WebApp.Shared.Services;
 using WelreVio.Sis.WebApp.SPA.Pages.Students.Common;
 using WelreVio.Sis.WebApp.SPA.Pages.Students.Housing;
 using WelreVio.Sis.WebApp.SPA.Pages.Students.StudentAccounts;
+using WelreVio.Web.Shared.Framework;
 
 namespace WelreVio.Sis.Tests.Students;
 
@@ -32,6 +36,25 @@ public class StudentRecordCommonTests : StudentRecordPagesTestContext
         var cut = RenderPage<StudentGroupList>();
 
         cut.WaitForAssertion(() => Assert.Contains("Honors", cut.Markup));
+    }
+
+    [Fact]
+    public async Task Privacy_label_of_a_user_denied_the_privacy_page_goes_to_the_first_student_page_allowed()
+    {
+        var menus = Substitute.For<IMenuService>();
+        menus.GetDefinedMenuItems(MenuType.Student).Returns(new List<NavMenuItem> { new() { NavigatePath = "/students/0/summary" }, new() { NavigatePath = "/students/0/privacy" } });
+        menus.GetAuthorizedMenuItems(MenuType.Student).Returns(new List<NavMenuItem> { new() { NavigatePath = "/students/0/summary" }, new() { NavigatePath = "/students/0/privacy", IsDenied = true } });
+        Services.AddSingleton(menus);
+        Api.Respond("/api/AcademicsAPI/Students/5/summary", new StudentQueryResponseModel { Name = "Ada Lovelace", PersonId = 50 });
+        Api.AnswersLater = true;
+        var routing = Render<RoutingAuthorizationComponent>().Instance;
+        await routing.RouteIsAuthorized("/");
+        var cut = Render<StudentHeader>(p => p.AddCascadingValue(routing).Add(x => x.StudentId, 5));
+        cut.WaitForAssertion(() => Assert.Contains("Ada Lovelace", cut.Markup));
+
+        cut.Find(".consent-tooltip-label").Click();
+
+        cut.WaitForAssertion(() => Assert.EndsWith("/students/5/summary", Uri));
     }
 
     [Fact]

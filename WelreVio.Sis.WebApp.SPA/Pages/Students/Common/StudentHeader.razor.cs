@@ -253,10 +253,8 @@ public class StudentHeader : ComponentBase
     }
     private async Task HandlePrivacyClick()
     {
-        // The route chosen by the authorization check is immediately replaced by a navigation
-        // straight to the privacy page.
+        // Go Privacy or if not authorized go to first valid link
         _navigationManager.NavigateTo(RoutingAuthRef.GetFirstValidStudentRoute($"/students/{StudentId}/privacy"), false);
-        _navigationManager.NavigateTo($"/students/{StudentId}/privacy", false);
 
         //Refresh Data
         
