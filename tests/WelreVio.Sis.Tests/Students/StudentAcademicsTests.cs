@@ -1,9 +1,12 @@
+using System.Net;
 using System.Text.Json;
 using Bunit;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
+using NSubstitute;
 using WelreVio.Sis.WebApp.Shared.Models;
 using WelreVio.Sis.WebApp.Shared.Models.Academics;
+using WelreVio.Sis.WebApp.Shared.Services.Academics;
 using WelreVio.Sis.WebApp.SPA.Pages.Students.Academics;
 using WelreVio.Sis.WebApp.SPA.Pages.Students.Admissions;
 using WelreVio.Web.Shared.Framework;
@@ -127,6 +130,45 @@ public class StudentAcademicsTests : BunitTestContext
         var cut = RenderPage<StudentCourseList>(p => p.Add(x => x.id, 5));
 
         cut.WaitForAssertion(() => Assert.Contains("BIO101", cut.Markup));
+    }
+
+    /// <summary>Opens course 21 of student 5, dropped ("ID") from section 30, over the sections service given.</summary>
+    private (IRenderedComponent<StudentCourseDetails> Page, NotificationComponent Notifier) OpenDroppedCourse(ITermCourseSectionsService sections)
+    {
+        Api.Respond("/api/AcademicsAPI/Students/5", Student());
+        var dropped = new StudentCourseModel { Id = 21, StudentId = 5, CourseId = 21, CourseCode = "BIO101", TermCourseSectionId = 30, Status = "ID" };
+        Api.Respond("/api/AcademicsAPI/Students/5/Courses/21/Instance/30", dropped);
+        Api.Respond("/api/AcademicsAPI/Students/5/Courses/21/Instance/0", dropped);
+        Api.Respond("/api/AcademicsAPI/Courses/21", new CourseEditModel { Id = 21 });
+        sections.GetAsync(30).Returns(new TermCourseSectionModel { Id = 30, GradeScales = [new() { GradeScaleId = 1, Name = "Standard" }] });
+        Services.AddSingleton(sections);
+        Services.GetRequiredService<NavigationManager>().NavigateTo("/students/5/courses/21/30");
+        var notifier = Render<NotificationComponent>().Instance;
+        return (Render<StudentCourseDetails>(p => p.AddCascadingValue(notifier).Add(x => x.studentId, 5).Add(x => x.id, 21).Add(x => x.sectionId, 30)), notifier);
+    }
+
+    [Fact]
+    public void Course_details_open_without_error_while_the_course_is_still_loading()
+    {
+        Api.AnswersLater = true;
+
+        var (cut, _) = OpenDroppedCourse(Substitute.For<ITermCourseSectionsService>());
+
+        cut.WaitForAssertion(() => Assert.Contains("BIO101", cut.Markup));
+    }
+
+    [Fact]
+    public void Removing_a_dropped_course_that_the_server_refuses_shows_the_error_and_stays_on_the_course()
+    {
+        var sections = Substitute.For<ITermCourseSectionsService>();
+        sections.UnregisterStudentSelectedCourse(30, 5).Returns(new HttpResponseMessage(HttpStatusCode.BadRequest) { Content = new StringContent("Grades are posted.") });
+        var (cut, notifier) = OpenDroppedCourse(sections);
+        cut.WaitForAssertion(() => Assert.Contains("REMOVE", cut.Markup));
+
+        cut.FindAll("button").First(b => b.TextContent.Contains("REMOVE")).Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("Grades are posted.", notifier.GetNotificationText()));
+        Assert.EndsWith("/students/5/courses/21/30", Uri);
     }
 
     [Fact]

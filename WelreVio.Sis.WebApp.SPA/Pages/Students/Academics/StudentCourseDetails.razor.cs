@@ -464,7 +464,12 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Academics
         {
             if (Model != null)
             {
-                await _termCourseSectionService.UnregisterStudentSelectedCourse(Model.TermCourseSectionId!.Value, studentId);
+                var response = await _termCourseSectionService.UnregisterStudentSelectedCourse(Model.TermCourseSectionId!.Value, studentId);
+
+                if (!await notifier.IsOkResponse(response))
+                {
+                    return;
+                }
 
                 notifier.ShowSuccess(_loc["COURSE_REMOVED"]);
 
@@ -640,7 +645,8 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Academics
         private GradeScaleEditModel gradeScale { get; set; } = new GradeScaleEditModel();
         private List<LetterGradeEditModel> dropGradeLetters { get; set; } = new List<LetterGradeEditModel>();
         private SelectOptionModel[] _dropOptions { get; set; } = [];
-        private StudentCourseModel Model { get; set; } = new StudentCourseModel();
+        // Rendered while the course loads; the course form reads Status, so it starts blank, not null.
+        private StudentCourseModel Model { get; set; } = new StudentCourseModel { Status = string.Empty };
         private List<TermCourseSectionGradeScaleModel> availableGradeScales { get; set; } = new List<TermCourseSectionGradeScaleModel>();
         private StudentDetailModel student { get; set; } = new StudentDetailModel();
         private TermEditModel selectedTerm { get; set; } = new TermEditModel();
