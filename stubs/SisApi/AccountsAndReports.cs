@@ -57,9 +57,9 @@ public partial class JsonStore
         ("POST", "StudentAccounts/BankAccounts/#/Deposits", (s, r, _) => s.Deposit(r.Path, r.Body as JsonObject ?? [])),
         ("GET", "StudentAccounts/BankAccounts/(?<bank>#)/Deposits/(?<deposit>#)/Transactions", (s, _, m) => Json(new JsonArray(s.UndepositedPayments(m.Groups["bank"].Value, null, m.Groups["deposit"].Value)
             .Concat(s.UndepositedReceipts(m.Groups["bank"].Value, null, m.Groups["deposit"].Value)).ToArray<JsonNode?>()))),
-        // A payment plan type is a fund.
+        // A payment plan type is a fund (its isActive kept, for a read with activeOnly=true).
         ("GET", "StudentAccounts/Students/PaymentPlanTypes", (s, _, _) => Json(new JsonArray(s.Docs("FinancialAid/Funds")
-            .Select(f => (JsonNode)new JsonObject { ["id"] = GetId(f), ["name"] = Text(f, "name") }).ToArray()))),
+            .Select(f => (JsonNode)new JsonObject { ["id"] = GetId(f), ["name"] = Text(f, "name"), ["isActive"] = Field(f, "isActive")?.DeepClone() }).ToArray()))),
         ("POST", "FinancialAid/ReportingTools/ProjectedCashFlowByFund", (s, r, _) => Json(new JsonArray(s.CashFlowRows(r.Body as JsonObject ?? []).ToArray<JsonNode?>()))),
         ("GET", "(?<documents>Reports/PdfReports/Documents)/(?<id>#)", (s, _, m) => s.ReportDocument(m.Groups["documents"].Value, long.Parse(m.Groups["id"].Value))));
 

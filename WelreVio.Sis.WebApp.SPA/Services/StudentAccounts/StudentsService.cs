@@ -43,11 +43,11 @@ namespace WelreVio.Sis.WebApp.SPA.Services.StudentAccounts
         public async Task<HttpResponseMessage> UpdateStudentPaymentPlanRequest(int studentId, PaymentPlanModel paymentPlan) => await _httpClient.PutAsJsonAsync($"{StudentsControllerName}/{studentId}/PaymentPlans/{paymentPlan.Id}", paymentPlan);
 
         /// <summary>
-        /// activeOnly is never sent or applied, so every plan type is returned.
+        /// activeOnly is sent as lowercase true or false; with true the inactive plan types are left out.
         /// </summary>
         public async Task<IEnumerable<PaymentPlanTypeModel>> GetPaymentPlanTypeAsync(bool activeOnly)
         {
-            var planTypeArray = await _httpClient.GetFromJsonAsync<List<PaymentPlanTypeModel>>($"{StudentsControllerName}/PaymentPlanTypes");
+            var planTypeArray = await _httpClient.GetFromJsonAsync<List<PaymentPlanTypeModel>>($"{StudentsControllerName}/PaymentPlanTypes?activeOnly={(activeOnly ? "true" : "false")}");
             // A null body becomes an empty list; the ToList call copies the already-list result.
             return planTypeArray != null ? planTypeArray.ToList() : new List<PaymentPlanTypeModel>();
         }

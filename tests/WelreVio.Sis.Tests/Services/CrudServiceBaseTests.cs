@@ -42,6 +42,16 @@ public class CrudServiceBaseTests
     }
 
     [Fact]
+    public async Task Payment_plan_types_read_for_active_only_ask_the_api_for_active_only()
+    {
+        var handler = new FakeHttpMessageHandler().Respond("/api/StudentAccountsAPI/Students/PaymentPlanTypes?activeOnly=true", new[] { new { id = 1, name = "Monthly" } });
+
+        var types = await new WelreVio.Sis.WebApp.SPA.Services.StudentAccounts.StudentsService(handler.Factory()).GetPaymentPlanTypeAsync(true);
+
+        Assert.Equal("Monthly", Assert.Single(types).Name);
+    }
+
+    [Fact]
     public async Task Term_zero_is_not_read_from_the_api()
     {
         var handler = new FakeHttpMessageHandler();
