@@ -924,8 +924,10 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.StudentAccounts
                 var state = args.GridState;
                 List<IFilterDescriptor> descriptors = new List<IFilterDescriptor>(state.FilterDescriptors);
                 // The search box filter is kept separately from the column filters in the grid state,
-                // so it is added here to make the balance follow the rows actually shown.
-                descriptors.Add(state.SearchFilter);
+                // so it is added here to make the balance follow the rows actually shown; with an
+                // empty search box there is none.
+                if (state.SearchFilter != null)
+                    descriptors.Add(state.SearchFilter);
 
                 var request = new DataSourceRequest()
                 {
