@@ -257,9 +257,9 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.ClearingHouse
 
             // Only the left side is null-conditional: a null httpResponse makes this await a null
             // task and throw, and the next line's IsSuccessStatusCode would also throw. The body
-            // is read as JSON before the status check, so an error reply without a JSON body
-            // throws here instead of reaching the error notice.
-            var response = await httpResponse?.Content.ReadFromJsonAsync<WelreVio.Sis.WebApp.Shared.Models.GenericCommandResponse>();
+            // is read as JSON before the status check; an error reply without a JSON body reads
+            // as null and gets the fallback error notice.
+            var response = await httpResponse?.Content.ReadFromJsonOrDefaultAsync<WelreVio.Sis.WebApp.Shared.Models.GenericCommandResponse>();
             if (httpResponse.IsSuccessStatusCode)
             {
                 // The server's Message is used as a localizer key; when it has no matching

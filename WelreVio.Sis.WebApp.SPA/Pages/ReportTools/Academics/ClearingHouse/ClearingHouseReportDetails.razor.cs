@@ -504,7 +504,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.ClearingHouse
             IsLoaderVisible = false;
             StateHasChanged();
 
-            var model = await response?.Content.ReadFromJsonAsync<GenericCommandResponse>();
+            var model = await response?.Content.ReadFromJsonOrDefaultAsync<GenericCommandResponse>();
             if (response.IsSuccessStatusCode)
             {
                 notifier.ShowSuccess( _loc[model?.Message ?? "Clearing Report File Generated"]);
@@ -525,7 +525,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.ClearingHouse
                 // The file is deleted only after the user confirms. Cancelling the dialog makes no
                 // request and leaves the page unchanged.
                 var response = await _service.DeleteReportFileAsync(_entity.Id);
-                var model = await response?.Content.ReadFromJsonAsync<GenericCommandResponse>();
+                var model = await response?.Content.ReadFromJsonOrDefaultAsync<GenericCommandResponse>();
                 if (response.IsSuccessStatusCode)
                 {
                     notifier.ShowSuccess(_loc[model?.Message ?? "Clearing Report File Deleted"]);
@@ -576,7 +576,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.ClearingHouse
             IsLoaderVisible = false;
             StateHasChanged();
 
-            var model = await response?.Content.ReadFromJsonAsync<GenericCommandResponse>();
+            var model = await response?.Content.ReadFromJsonOrDefaultAsync<GenericCommandResponse>();
             if (response.IsSuccessStatusCode)
             {
                 notifier.ShowSuccess(_loc[model?.Message ?? "Clearing Report Data Generated"]);

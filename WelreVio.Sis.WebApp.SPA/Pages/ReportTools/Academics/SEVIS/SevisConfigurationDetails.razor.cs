@@ -86,7 +86,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.SEVIS
 
             // The body is read before the status check so a server message can be shown on both
             // success and failure.
-            var responseObject = await response.Content.ReadFromJsonAsync<GenericCommandResponse>();
+            var responseObject = await response.Content.ReadFromJsonOrDefaultAsync<GenericCommandResponse>();
 
             if (response.IsSuccessStatusCode)
             {

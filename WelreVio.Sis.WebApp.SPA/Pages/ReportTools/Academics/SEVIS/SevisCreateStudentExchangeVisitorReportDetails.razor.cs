@@ -624,7 +624,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.SEVIS
             
             // The body is read before the status code is checked, because both the success and
             // failure paths show the server's message.
-            var notificationResult = await responseMessage.Content.ReadFromJsonAsync<GenericCommandResponse>();
+            var notificationResult = await responseMessage.Content.ReadFromJsonOrDefaultAsync<GenericCommandResponse>();
             if (responseMessage.IsSuccessStatusCode)
             {
                 // The server message is used as a localization key. When no resource matches,
@@ -668,7 +668,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.SEVIS
             var responseMessage = await _service.GenerateSevisI20InitialDataAsync(_entity.Id);
             IsLoaderVisible = false;
             StateHasChanged();
-            var result = await responseMessage.Content.ReadFromJsonAsync<GenerateSevisI20InitialDataCommandResponse>();
+            var result = await responseMessage.Content.ReadFromJsonOrDefaultAsync<GenerateSevisI20InitialDataCommandResponse>();
             if (responseMessage.IsSuccessStatusCode)
             {
                 notifier.ShowSuccess(_loc[result?.Message ?? "DATA_GENERATED"]);
@@ -696,7 +696,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.SEVIS
             var responseMessage = await _service.GenerateSevisI20InitialXMLFileAsync(id);
             IsLoaderVisible = false;
             StateHasChanged();
-            var result = await responseMessage.Content.ReadFromJsonAsync<GenericCommandResponse>();
+            var result = await responseMessage.Content.ReadFromJsonOrDefaultAsync<GenericCommandResponse>();
             if (responseMessage.IsSuccessStatusCode)
             {
                 notifier.ShowSuccess(_loc[result?.Message ?? "FILE_GENERATED"]);
@@ -719,7 +719,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.SEVIS
             if (result)
             {
                 var response = await _service.DeleteSevisI20InitialReportXMLFileAsync(_entity.Id);
-                var notificationResult = await response.Content.ReadFromJsonAsync<GenericCommandResponse>();
+                var notificationResult = await response.Content.ReadFromJsonOrDefaultAsync<GenericCommandResponse>();
                 if (response.IsSuccessStatusCode)
                 {
                     // Fixed message keys are used here instead of the server message.
@@ -746,7 +746,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.SEVIS
             var responseMessage = await _service.DownloadSevisI20InitialXMLFileAsync(_entity.Id);
             IsLoaderVisible = false;
             StateHasChanged();
-            var result = await responseMessage.Content.ReadFromJsonAsync<GenericDownloadFileResponseModel>();
+            var result = await responseMessage.Content.ReadFromJsonOrDefaultAsync<GenericDownloadFileResponseModel>();
             if (responseMessage.IsSuccessStatusCode)
             {
                 notifier.ShowSuccess(_loc[result?.Message ?? "FILE_DOWNLOADED"]);

@@ -209,7 +209,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.SSCR
 
             // The body is read for its message whatever the status code, so error responses also
             // need a JSON body of this shape for their message to be shown.
-            GenericCommandResponse? content = await response?.Content.ReadFromJsonAsync<GenericCommandResponse?>()!;
+            GenericCommandResponse? content = await response?.Content.ReadFromJsonOrDefaultAsync<GenericCommandResponse?>()!;
             if (response!.IsSuccessStatusCode)
             {
                 // The server message is used as a localization key; when the body has no message,

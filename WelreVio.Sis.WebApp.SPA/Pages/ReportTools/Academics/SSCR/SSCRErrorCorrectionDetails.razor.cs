@@ -105,7 +105,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.SSCR
             var response = await _service.PutSSCRErrorCorrectionAsync(id, _entity);
             // The body is read before the status check, so the success and failure branches both
             // use the server's message when one is returned.
-            var result = await response.Content.ReadFromJsonAsync<GenericCommandResponse>();
+            var result = await response.Content.ReadFromJsonOrDefaultAsync<GenericCommandResponse>();
 
             if (response.IsSuccessStatusCode)
             {

@@ -599,7 +599,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.SSCR
 
                     _fileLabel = _entity.OriginalFileNameSubmitedByUser;
 
-                    _files = await response?.Content?.ReadFromJsonAsync<SSCRDownloadFilesResponseModel>()!;
+                    _files = await response?.Content?.ReadFromJsonOrDefaultAsync<SSCRDownloadFilesResponseModel>()!;
 
                     if(!response.IsSuccessStatusCode)
                     {
@@ -775,7 +775,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.SSCR
         {
             var response = await _service.RegenerateSSCRProcess(_entity.Id);
 
-            var result = await response?.Content?.ReadFromJsonAsync<GenericCommandResponse>()!;
+            var result = await response?.Content?.ReadFromJsonOrDefaultAsync<GenericCommandResponse>()!;
 
 
             if(response.IsSuccessStatusCode)
@@ -798,7 +798,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.SSCR
             {
                 var response = await _service.GenerateSSCRErrorCorrectionFileAsync(_entity.Id);
 
-                var result = await response?.Content?.ReadFromJsonAsync<GenericCommandResponse>()!;
+                var result = await response?.Content?.ReadFromJsonOrDefaultAsync<GenericCommandResponse>()!;
 
 
                 if (response.IsSuccessStatusCode)
@@ -825,7 +825,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.SSCR
             {
                 var response = await _service.DeleteFileGeneratedByTheSystemAsync(_entity.Id);
 
-                var result = await response?.Content?.ReadFromJsonAsync<GenericCommandResponse>()!;
+                var result = await response?.Content?.ReadFromJsonOrDefaultAsync<GenericCommandResponse>()!;
 
 
                 if (response.IsSuccessStatusCode)

@@ -130,7 +130,7 @@ public partial class StateBoardDetailsReport
         StateHasChanged();
         // The body is read before the status is checked, so error responses also supply the
         // message shown to the user.
-        var responseContent = await response?.Content.ReadFromJsonAsync<GenericCommandResponse>();
+        var responseContent = await response?.Content.ReadFromJsonOrDefaultAsync<GenericCommandResponse>();
         if (response.IsSuccessStatusCode)
         {
             notifier.ShowSuccess(_loc[responseContent?.Message ?? "Process Created and Pdf Has been generated"]);
@@ -164,7 +164,7 @@ public partial class StateBoardDetailsReport
         var response = await _service.GenerateStateBoardDocumentAsync(_entity.Id);
         IsLoaderVisible = false;
         StateHasChanged();
-        var responseContent = await response?.Content.ReadFromJsonAsync<StateBoardDocumentResponseModel>();
+        var responseContent = await response?.Content.ReadFromJsonOrDefaultAsync<StateBoardDocumentResponseModel>();
         if (response.IsSuccessStatusCode)
         {
             notifier.ShowSuccess(_loc[responseContent?.Message ?? "Report Regenerated"]);

@@ -254,7 +254,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.StateBoardReport
 
             // The body is read before the status check so both the success and the failure notice
             // can show the message sent back by the service.
-            var content = response != null ? await response.Content.ReadFromJsonAsync<GenericCommandResponse>() : null;
+            var content = response != null ? await response.Content.ReadFromJsonOrDefaultAsync<GenericCommandResponse>() : null;
 
             if (response.IsSuccessStatusCode)
             {
