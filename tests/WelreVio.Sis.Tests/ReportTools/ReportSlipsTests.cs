@@ -81,4 +81,12 @@ public class ReportSlipsTests : ReportToolsTestContext
 
         Assert.Equal(1, refreshed);
     }
+
+    [Fact]
+    public void Sscr_error_correction_grid_renders_before_a_row_is_opened()
+    {
+        var cut = RenderPage<SSCRErrorCorrectionGrid>(p => p.Add(x => x.Id, 5));
+
+        cut.WaitForAssertion(() => Assert.Contains("HAS_DATA_BEEN_UPDATED", cut.Markup));
+    }
 }

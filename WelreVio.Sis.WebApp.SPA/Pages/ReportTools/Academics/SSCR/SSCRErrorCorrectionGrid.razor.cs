@@ -270,7 +270,7 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.SSCR
             builder.OpenElement(16, "h2");
             builder.AddContent(17, _loc["SSN"].Value);
             builder.AddContent(18, " : ");
-            builder.AddContent(19, _loc[_selectedItem.NewDataModel.StudentCurrentSSN ?? ""].Value);
+            builder.AddContent(19, _loc[_selectedItem.NewDataModel?.StudentCurrentSSN ?? ""].Value);
             builder.CloseElement();
             builder.CloseElement();
 
