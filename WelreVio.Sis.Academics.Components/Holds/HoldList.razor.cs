@@ -490,10 +490,10 @@ namespace WelreVio.Sis.Academics.Components.Holds
             if (args.Request.Filters.Any())
             {
                 var f = _resultsGridRef.GetState().SearchFilter as CompositeFilterDescriptor;
-                // The search box only drives the grid's own search filter; when its first descriptor
-                // holds non-empty text, that same text is copied onto Name and FirstName so one entry
-                // matches all three fields.
-                if (((FilterDescriptor)f.FilterDescriptors[0])?.Value?.ToString() is string textToSearch and not null and not "")
+                // The search box only drives the grid's own search filter, which is null while the
+                // box is empty; when its first descriptor holds non-empty text, that same text is
+                // copied onto Name and FirstName so one entry matches all three fields.
+                if (((FilterDescriptor)f?.FilterDescriptors[0])?.Value?.ToString() is string textToSearch and not null and not "")
                 {
                     foreach (var item in args.Request.Filters)
                     {
@@ -582,12 +582,11 @@ namespace WelreVio.Sis.Academics.Components.Holds
                 // equality match on the id rather than the default string operator.
                 if (FilterOperatorValueEqual != null)
                 {
-                    // The value is normalised through a 16-bit conversion. For example, "12" stays
-                    // "12" and a null value becomes "0". A non-numeric value or one above 32767
-                    // throws.
-                    var idValue = Convert.ToInt16(FilterOperatorValueEqual.Value);
+                    // The value is normalised to an id as the combo box reads it. For example, "12"
+                    // stays "12", and a null (cleared) value stays null, so it sets no filter.
+                    var idValue = int.TryParse(FilterOperatorValueEqual.Value, out var id) ? id : (int?)null;
                     FilterOperatorValueEqual.Operator = StringFilterOperator.Equal;
-                    FilterOperatorValueEqual.Value = idValue.ToString();
+                    FilterOperatorValueEqual.Value = idValue?.ToString();
                 }
             };
 

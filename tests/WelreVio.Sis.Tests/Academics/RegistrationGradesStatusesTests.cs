@@ -119,6 +119,26 @@ public class RegistrationGradesStatusesTests : AcademicsTestContext
     }
 
     [Fact]
+    public void Holds_list_column_filters_reach_the_query_and_a_status_filter_left_empty_sets_none()
+    {
+        Services.AddTransient<IAcademicsConstantLists, AcademicsConstantLists>();
+        Api.Respond("/api/AcademicsAPI/Holds/Query", new { currentPageData = new[] { new { studentId = 31, name = "Grace Hopper", studentIdentifier = "S-31" } }, totalItemCount = 1 });
+        var cut = RenderPage<HoldList>();
+        cut.WaitForAssertion(() => Assert.Contains("Grace Hopper", cut.Markup));
+        string LastQuery() => Sent(HttpMethod.Post).Last(r => r.Path == "/api/AcademicsAPI/Holds/Query").Body!;
+
+        // The status filter menu's Filter pressed with no status chosen (or the choice cleared).
+        cut.FindAll("th").First(th => th.TextContent.Contains("STUDENT_STATUS")).QuerySelector("button.k-grid-filter-menu")!.Click();
+        cut.FindAll(".k-filter-menu button").First(b => b.TextContent == "Filter").Click();
+        cut.WaitForAssertion(() => Assert.DoesNotContain("statusName", LastQuery(), StringComparison.OrdinalIgnoreCase));
+
+        // A student number typed in its column filter, with the search box empty.
+        cut.FindAll("th").First(th => th.TextContent.Contains("STUDENT_NUMBER")).QuerySelector("button.k-grid-filter-menu")!.Click();
+        cut.Find(".k-filter-menu input").Change("S-31");
+        cut.WaitForAssertion(() => Assert.Contains("S-31", LastQuery()));
+    }
+
+    [Fact]
     public void Batch_status_change_search_needs_a_status_and_a_criterion()
     {
         var cut = RenderPage<BatchStatusChange>();
