@@ -199,8 +199,10 @@ public class SchedulingMeetingTimes : ComponentBase
         private async Task HandleRemoveMeetingTime(GridCommandEventArgs args)
         {
             var item = (TermCourseSectionSpecificMeetingTimeModel)args.Item;
-            // A row that isn't found gives null, and Remove(null) then leaves the list unchanged.
-            var model = Model.FirstOrDefault(w => w.Id == item.Id);
+            // Meetings generated from a recurring time share Id 0 until saved, so the parent and
+            // date pick the row among them. A row that isn't found gives null, and Remove(null)
+            // then leaves the list unchanged.
+            var model = Model.FirstOrDefault(w => w.Id == item.Id && w.ParentId == item.ParentId && w.Date == item.Date);
             Model.Remove(model);
            
             var meetingTimes = Model.ToArray();
@@ -231,9 +233,11 @@ public class SchedulingMeetingTimes : ComponentBase
             var model = new TermCourseSectionSpecificMeetingTimeModel();
             
             // Rows with a ParentId are matched on parent and date rather than on Id, so two rows
-            // sharing a parent and a date would resolve to the first one found.
+            // sharing a parent and a date would resolve to the first one found. The date is the
+            // one the row had when its edit began (selectedItem, set by OnEdit), as the edit may
+            // change it.
             if(item.ParentId != null){
-                model = Model.FirstOrDefault(w => w.ParentId == item.ParentId && w.Date == item.Date);
+                model = Model.FirstOrDefault(w => w.ParentId == item.ParentId && w.Date == selectedItem.Date);
             }
             else {
                 model = Model.FirstOrDefault(w => w.Id == item.Id);

@@ -7,7 +7,7 @@ using WelreVio.Sis.WebApp.Shared.Models.ConstantLists;
 
 namespace WelreVio.Sis.Tests.Academics;
 
-/// <summary>A section's calendar meeting times, added through the grid's ADD.</summary>
+/// <summary>A section's calendar meeting times, added through the grid's ADD, edited or deleted in it.</summary>
 public class MeetingTimeAddTests : AcademicsTestContext
 {
     public MeetingTimeAddTests()
@@ -36,6 +36,45 @@ public class MeetingTimeAddTests : AcademicsTestContext
             Assert.Equal(1, added.MeetingTimeStatusId);
             Assert.Equal("H", added.AttendanceUnits);
         });
+    }
+
+    [Fact]
+    public void A_new_date_given_to_a_meeting_of_a_recurring_time_is_kept_on_that_meeting()
+    {
+        var mondays = new List<TermCourseSectionSpecificMeetingTimeModel>
+        {
+            new() { Id = 1, ParentId = 5, Date = new DateTime(2026, 9, 7), MeetingTypeId = 1, MeetingTimeStatusId = 1 },
+            new() { Id = 2, ParentId = 5, Date = new DateTime(2026, 9, 14), MeetingTypeId = 1, MeetingTimeStatusId = 1 }
+        };
+        var cut = RenderPage<SchedulingMeetingTimes>(p => p
+            .Add(x => x.Model, mondays)
+            .Add(x => x.DirtyFields, new List<string>()));
+
+        // Once sorted, the 7 September row's EDIT, its date moved to the 8th, then UPDATE.
+        cut.WaitForAssertion(() => Assert.Contains("▲", cut.Markup));
+        cut.FindAll("tr").First(r => r.TextContent.Contains("09/07/2026")).QuerySelectorAll("button").First(b => b.TextContent.EndsWith("EDIT")).Click();
+        cut.WaitForAssertion(() => cut.Find("tr input[type=date]").Change("2026-09-08"));
+        cut.FindAll("button").First(b => b.TextContent.EndsWith("UPDATE")).Click();
+
+        cut.WaitForAssertion(() => Assert.Equal(new[] { 8, 14 }, cut.Instance.Model.Select(m => m.Date.Day).OrderBy(d => d)));
+    }
+
+    [Fact]
+    public void Deleting_one_of_the_new_meetings_of_a_recurring_time_deletes_that_one()
+    {
+        var mondays = new List<TermCourseSectionSpecificMeetingTimeModel>
+        {
+            new() { ParentId = 5, Date = new DateTime(2026, 9, 7), MeetingTypeId = 1, MeetingTimeStatusId = 1 },
+            new() { ParentId = 5, Date = new DateTime(2026, 9, 14), MeetingTypeId = 1, MeetingTimeStatusId = 1 }
+        };
+        var cut = RenderPage<SchedulingMeetingTimes>(p => p
+            .Add(x => x.Model, mondays)
+            .Add(x => x.DirtyFields, new List<string>()));
+
+        cut.WaitForAssertion(() => Assert.Contains("▲", cut.Markup));
+        cut.FindAll("tr").First(r => r.TextContent.Contains("09/14/2026")).QuerySelectorAll("button").First(b => b.TextContent.EndsWith("DELETE")).Click();
+
+        cut.WaitForAssertion(() => Assert.Equal(7, Assert.Single(cut.Instance.Model).Date.Day));
     }
 
     [Fact]
