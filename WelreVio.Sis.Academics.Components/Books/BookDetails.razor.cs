@@ -33,6 +33,8 @@ public class BookDetails : ComponentBase
     /// </summary>
     [CascadingParameter]
     private bool isReadonly { get; set; }
+    [CascadingParameter]
+    public NotificationComponent notifier { get; set; }
     [Inject]
     private IStringLocalizer<SharedResourceStrings> _loc { get; set; }
     
@@ -215,10 +217,14 @@ public class BookDetails : ComponentBase
         }
 
         // Only 200 or 201 leaves the page; any other status keeps the user on the form with their
-        // edits intact.
+        // edits intact and shows the response body as the error detail.
         if (response.StatusCode == HttpStatusCode.OK || response.StatusCode == HttpStatusCode.Created)
         {
             _navigationManager.NavigateUpOneLevel();
+        }
+        else
+        {
+            notifier.ShowError(_loc["SAVE_FAILED"], await response.Content.ReadAsStringAsync());
         }
     }
 }

@@ -1,5 +1,9 @@
+using System.Net;
 using Bunit;
+using Microsoft.Extensions.DependencyInjection;
+using NSubstitute;
 using WelreVio.Sis.Academics.Components.AcademicStandingStatuses;
+using WelreVio.Sis.Academics.Components.Books;
 using WelreVio.Sis.Academics.Components.Degrees;
 using WelreVio.Sis.Academics.Components.FacultyTypes;
 using WelreVio.Sis.Academics.Components.GpaTypes;
@@ -8,6 +12,9 @@ using WelreVio.Sis.Academics.Components.Schools;
 using WelreVio.Sis.Academics.Components.SatisfactoryProgressPolicies;
 using WelreVio.Sis.Academics.Components.Shifts;
 using WelreVio.Sis.Academics.Components.Terms;
+using WelreVio.Sis.WebApp.Shared.Models.Academics;
+using WelreVio.Sis.WebApp.Shared.Services.Academics;
+using WelreVio.Web.Shared.Framework;
 
 namespace WelreVio.Sis.Tests.Academics;
 
@@ -27,6 +34,23 @@ public class SettingsDetailsTests : AcademicsTestContext
         Assert.Equal("/api/AcademicsAPI/Schools", post.Path);
         Assert.Contains("\"name\":\"School of Nursing\"", post.Body);
         Assert.EndsWith("/settings/config/0/schools", Uri);
+    }
+
+    [Fact]
+    public void A_book_the_server_refuses_is_reported_and_the_form_stays()
+    {
+        var books = Substitute.For<IBooksService>();
+        books.AddAsync(Arg.Any<BookEditModel>()).Returns(new HttpResponseMessage(HttpStatusCode.BadRequest) { Content = new StringContent("The code is taken.") });
+        Services.AddSingleton(books);
+        Open("/settings/config/0/academics/books/0");
+        var notifier = Render<NotificationComponent>().Instance;
+        var cut = Render<BookDetails>(p => p.AddCascadingValue(notifier));
+
+        cut.Find("#Name").Change("Calculus");
+        cut.Find("form").Submit();
+
+        cut.WaitForAssertion(() => Assert.Equal("SAVE_FAILED: The code is taken.", notifier.GetNotificationText()));
+        Assert.EndsWith("/academics/books/0", Uri);
     }
 
     [Fact]
