@@ -441,8 +441,8 @@ namespace WelreVio.Sis.SystemConfiguration.Components
                 // The cast is not checked. A non-municipality context gives null, and the next
                 // line would then throw.
                 var item = context as CountyMunicipalityModel;
-                // Unsaved rows hold a negative MunicipalityId from AddNewMunicipalityHandler,
-                // which matches no option, so the placeholder text is shown.
+                // Unsaved rows hold MunicipalityId 0 from AddNewMunicipalityHandler, which
+                // matches no option, so the placeholder text is shown.
                 var municipality = _municipalitiesOptions.FirstOrDefault(x => x.Id == item.MunicipalityId);
                 if (municipality != null)
                 {
@@ -571,14 +571,14 @@ namespace WelreVio.Sis.SystemConfiguration.Components
 
         /// <summary>
         /// Adds an empty municipality row to the county being edited. The counter starts at -100
-        /// and counts down, so the first new row gets MunicipalityId -100 and the next -99. That
-        /// value can never match a real option, so the cell shows the "select a municipality"
-        /// placeholder until the user picks one in the editor.
+        /// and counts up, so the first new row gets Id -100 and the next -99, as the municipality
+        /// and zipcode pages number their new rows. Its MunicipalityId of 0 matches no option, so
+        /// the cell shows the "select a municipality" placeholder until the user picks one.
         /// </summary>
         private void AddNewMunicipalityHandler()
         {
             var newId = _nextCountyId++;
-            var countyMunicipality = new CountyMunicipalityModel { MunicipalityId = newId };
+            var countyMunicipality = new CountyMunicipalityModel { Id = newId };
             _selectedCounty.Municipalities.Add(countyMunicipality);
 
             // Rebuilds the list so the municipality grid gets a new Data reference and re-renders
@@ -590,8 +590,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components
         /// Soft-delete for municipality rows: rows with a negative Id are taken out of the list
         /// outright, while all others only get IsDelete set, so they stay in the model sent on
         /// save. FirstOrDefault returns null when no row matches item.Id, and the Id check right
-        /// after would then throw. Rows added through AddNewMunicipalityHandler keep the default
-        /// Id, so they all match each other here.
+        /// after would then throw.
         /// </summary>
         private void RemoveRange(CountyMunicipalityModel item)
         {
@@ -637,9 +636,10 @@ namespace WelreVio.Sis.SystemConfiguration.Components
         {
             if (value is not null)
             {
-                // FirstOrDefault yields null when the value matches no country, and the next line
-                // would then throw.
-                _selectedCountry = _countriesList.FirstOrDefault(x => x.Id == Convert.ToInt32(value));
+                // FirstOrDefault yields null when the value matches no country, and reading its Id
+                // then throws. Assigns into the page's own object, as the state handler does, so the
+                // combo's ValueChanged binding never writes an Id into a country of the shared list.
+                _selectedCountry.Id = _countriesList.FirstOrDefault(x => x.Id == Convert.ToInt32(value)).Id;
                 _selectedState.Id = 0;
 
                 _statesList = await _countriesService.GetStatesListAsync(_selectedCountry.Id);

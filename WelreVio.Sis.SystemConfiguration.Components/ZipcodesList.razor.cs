@@ -207,7 +207,7 @@ public partial class ZipcodesList : ComponentBase
         {
             // Each filter level loads the options for the next level. The zipcode list reloads
             // only once a municipality is chosen.
-            _selectedCountry = _countriesList.FirstOrDefault(x => x.Id == Convert.ToInt32(value));
+            _selectedCountry.Id = _countriesList.FirstOrDefault(x => x.Id == Convert.ToInt32(value)).Id;
             _selectedState = new();
             _selectedCounty = new();
             _selectedMunicipality = new();
@@ -220,7 +220,7 @@ public partial class ZipcodesList : ComponentBase
     {
         if (value is not null)
         {
-            _selectedState = _statesList.FirstOrDefault(x => x.Id == Convert.ToInt32(value));
+            _selectedState.Id = _statesList.FirstOrDefault(x => x.Id == Convert.ToInt32(value)).Id;
             _selectedCounty = new();
             _selectedMunicipality = new();
             _municipalitiesList = new();
@@ -231,7 +231,7 @@ public partial class ZipcodesList : ComponentBase
     {
         if (value is not null)
         {
-            _selectedCounty = _countiesList.FirstOrDefault(x => x.Id == Convert.ToInt32(value));
+            _selectedCounty.Id = _countiesList.FirstOrDefault(x => x.Id == Convert.ToInt32(value)).Id;
             _selectedMunicipality = new();
             _municipalitiesList = await _countriesService.GetMunicipalitiesListAsync(_selectedCountry.Id, _selectedState.Id, _selectedCounty.Id);
         }
@@ -240,7 +240,7 @@ public partial class ZipcodesList : ComponentBase
     {
         if (value is not null)
         {
-            _selectedMunicipality = _municipalitiesList.FirstOrDefault(x => x.Id == Convert.ToInt32(value));
+            _selectedMunicipality.Id = _municipalitiesList.FirstOrDefault(x => x.Id == Convert.ToInt32(value)).Id;
             await RefreshList();
         }
     }

@@ -67,4 +67,55 @@ public class SettingsListsTests : SystemConfigurationTestContext
         var cut = RenderPage<RelationshipTypeList>();
         cut.WaitForAssertion(() => Assert.Contains("Guardian", cut.Markup));
     }
+
+    [Theory]
+    [InlineData(typeof(CountiesList))]
+    [InlineData(typeof(MunicipalitiesList))]
+    [InlineData(typeof(ZipcodesList))]
+    public void Place_list_reads_the_country_and_state_picked_after_earlier_ones(Type page)
+    {
+        Api.Respond("/api/SystemConfigurationAPI/Countries", new[] { new CountryModel { Id = 1, Name = "Canada" }, new CountryModel { Id = 2, Name = "Mexico" } });
+        Api.Respond("/api/SystemConfigurationAPI/Countries/1/States", new[] { new StateModel { Id = 10, CountryId = 1, Name = "Ontario" }, new StateModel { Id = 11, CountryId = 1, Name = "Quebec" } });
+        var cut = Render(b => { b.OpenComponent(0, page); b.CloseComponent(); });
+        cut.WaitForAssertion(() => Assert.Equal(3, cut.FindAll("#countryId option").Count));
+
+        cut.Find("#countryId").Change("0");
+        cut.Find("#countryId").Change("1");
+        cut.Find("#countryId").Change("0");
+
+        Assert.Equal("/api/SystemConfigurationAPI/Countries/1/States", Sent(HttpMethod.Get).Last(r => r.Path.EndsWith("/States")).Path);
+        Assert.Equal("Canada", cut.FindAll("#countryId option").Single(o => o.HasAttribute("selected")).TextContent);
+
+        cut.Find("#stateId").Change("0");
+        cut.Find("#stateId").Change("1");
+        cut.Find("#stateId").Change("0");
+
+        Assert.Equal("/api/SystemConfigurationAPI/Countries/1/States/10/Counties", Sent(HttpMethod.Get).Last(r => r.Path.EndsWith("/Counties")).Path);
+    }
+
+    [Fact]
+    public void New_county_keeps_each_municipality_picked_in_its_own_row()
+    {
+        Api.Respond("/api/SystemConfigurationAPI/Countries", new[] { new CountryModel { Id = 1, Name = "Canada" } });
+        Api.Respond("/api/SystemConfigurationAPI/Countries/1/Municipalities", new[] { new MunicipalityModel { Id = 5, Name = "Ottawa" }, new MunicipalityModel { Id = 6, Name = "Toronto" } });
+        var cut = RenderPage<CountiesList>();
+        cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll("#countryId option").Count));
+        cut.Find("#countryId").Change("0");
+        cut.FindAll("button").First(b => b.TextContent.Contains("ADD_NEW")).Click();
+        var addMunicipality = () => cut.FindAll("button").First(b => b.TextContent.Contains("ADD_NEW_MUNICIPALITY")).Click();
+        addMunicipality();
+        addMunicipality();
+
+        for (var row = 0; row < 2; row++)
+        {
+            cut.FindAll("form tbody tr")[row].Click();
+            cut.Find("form tbody select").Change(row.ToString());
+            cut.Find("form tbody select").Click();
+        }
+        cut.Find("form").Submit();
+
+        var post = Sent(HttpMethod.Post).Last();
+        Assert.Contains("\"municipalityId\":5", post.Body);
+        Assert.Contains("\"municipalityId\":6", post.Body);
+    }
 }
