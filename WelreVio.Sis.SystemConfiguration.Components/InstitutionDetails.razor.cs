@@ -12,6 +12,7 @@ using Telerik.Blazor.Components;
 using Telerik.Blazor.Components.Editor;
 using Telerik.FontIcons;
 using System.Net.Http.Headers;
+using System.Net.Http.Json;
 using Telerik.DataSource;
 using System.Text.Json;
 
@@ -249,6 +250,10 @@ namespace WelreVio.Sis.SystemConfiguration.Components
                     // file upload post image file to server if a file has been chosen
                     if (_imageChanged)
                     {
+                        // A new institution's logo goes to the id its add answered with.
+                        if (_entity.Id == 0)
+                            _entity.Id = (await response.Content.ReadFromJsonAsync<NewEntityIdResponseModel>())!.Id;
+
                         // 15 MB limit (1024 * 1024 * 15 = 15,728,640 bytes) for the uploaded
                         // original, which is much larger than the 500 KB limit on the resized
                         // preview stream.

@@ -1,4 +1,6 @@
 using Bunit;
+using System.Reflection;
+using Microsoft.AspNetCore.Components.Forms;
 using WelreVio.Sis.SystemConfiguration.Components;
 using WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
 
@@ -20,6 +22,21 @@ public class AdministrationTests : SystemConfigurationTestContext
         var post = Sent(HttpMethod.Post).First(r => r.Path == "/api/SystemConfigurationAPI/Institutions");
         Assert.Contains("\"name\":\"South Campus College\"", post.Body);
         Assert.Contains("PersonalEmail", post.Body);
+    }
+
+    [Fact]
+    public void A_new_institution_logo_is_posted_to_the_id_its_add_answers_with()
+    {
+        Api.Respond("/api/SystemConfigurationAPI/Institutions", new { id = 8 });
+        var cut = RenderPage<InstitutionDetails>(p => p.Add(x => x.id, 0));
+
+        cut.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary([1, 2, 3], "logo.png", contentType: "image/png"));
+        // Only a browser can make the resized preview that marks the logo as chosen.
+        typeof(InstitutionDetails).GetField("_imageChanged", BindingFlags.NonPublic | BindingFlags.Instance)!.SetValue(cut.Instance, true);
+        cut.Find("#Name").Change("South Campus College");
+        cut.Find("form").Submit();
+
+        cut.WaitForAssertion(() => Assert.Contains(Sent(HttpMethod.Post), r => r.Path == "/api/SystemConfigurationAPI/Institutions/8/WebAppLogo"));
     }
 
     [Fact]
