@@ -447,7 +447,7 @@ namespace WelreVio.Sis.StudentAccounts.Components.TaxStudentProcess.TaxStudent
             IsLoaderVisible = true;
             var response = await _service.AutoGenerateTaxSudentDataAsync(TaxStudentProcessId);
 
-            var responseModel = await response.Content.ReadFromJsonAsync<BatchTaxStudentResponse>();
+            var responseModel = response.IsSuccessStatusCode ? await response.Content.ReadFromJsonAsync<BatchTaxStudentResponse>() : null;
             IsLoaderVisible = false;
             StateHasChanged();
 
@@ -460,7 +460,7 @@ namespace WelreVio.Sis.StudentAccounts.Components.TaxStudentProcess.TaxStudent
             }
             else
             {
-                notifier.ShowError(_loc["Failed to auto generate the student data. " + responseModel?.Message]);
+                notifier.ShowError(_loc["Failed to auto generate the student data."], await response.Content.ReadAsStringAsync());
             }
         }
         #endregion
@@ -713,7 +713,7 @@ namespace WelreVio.Sis.StudentAccounts.Components.TaxStudentProcess.TaxStudent
             IsLoaderVisible = false;
             StateHasChanged();
             var responseString = await response.Content.ReadAsStringAsync();
-            var responseModel = await response.Content.ReadFromJsonAsync<BatchTaxStudentResponse>();
+            var responseModel = response.IsSuccessStatusCode ? await response.Content.ReadFromJsonAsync<BatchTaxStudentResponse>() : null;
             if (response.IsSuccessStatusCode)
             {
                 // The server's message is used as the localization key. A null message falls back
@@ -726,7 +726,7 @@ namespace WelreVio.Sis.StudentAccounts.Components.TaxStudentProcess.TaxStudent
             }
             else
             {
-                notifier.ShowError(_loc["FAILED_TO_GENERATE_THE_STUDENT_DATA"], responseModel.Message);
+                notifier.ShowError(_loc["FAILED_TO_GENERATE_THE_STUDENT_DATA"], responseString);
             }
         }
     }

@@ -1,6 +1,8 @@
+using System.Net;
 using Bunit;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
+using NSubstitute;
 using WelreVio.Web.Shared.Framework;
 
 namespace WelreVio.Sis.Tests.StudentAccounts;
@@ -30,6 +32,20 @@ public abstract class StudentAccountsTestContext : BunitTestContext
             p.AddCascadingValue(notifier);
             parameters?.Invoke(p);
         });
+    }
+
+    /// <summary>Sends the app's API calls to a server that refuses, with an empty 500 answer, the requests picked by <paramref name="refuses"/>.</summary>
+    protected void RefuseWhere(Func<HttpRequestMessage, bool> refuses)
+    {
+        var factory = Substitute.For<IHttpClientFactory>();
+        factory.CreateClient(Arg.Any<string>()).Returns(c => new HttpClient(new Refusing(Api, refuses), false) { BaseAddress = new Uri($"http://localhost/api/{c.Arg<string>()}/") });
+        Services.AddSingleton(factory);
+    }
+
+    private sealed class Refusing(HttpMessageHandler api, Func<HttpRequestMessage, bool> refuses) : DelegatingHandler(api)
+    {
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken) =>
+            refuses(request) ? Task.FromResult(new HttpResponseMessage(HttpStatusCode.InternalServerError)) : base.SendAsync(request, cancellationToken);
     }
 
     protected NavigationManager Navigation => Services.GetRequiredService<NavigationManager>();

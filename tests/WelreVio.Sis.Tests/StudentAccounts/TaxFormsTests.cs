@@ -1,10 +1,8 @@
-using System.Net;
 using System.Text.Json;
 using AngleSharp.Dom;
 using Bunit;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Localization;
-using NSubstitute;
 using WelreVio.Sis.StudentAccounts.Components;
 using WelreVio.Sis.StudentAccounts.Components.TaxStudentProcess.Factory.TaxStudentForm;
 using WelreVio.Sis.StudentAccounts.Components.TaxStudentProcess.Processing;
@@ -151,9 +149,7 @@ public class TaxFormsTests : StudentAccountsTestContext
     {
         Api.Respond($"{Processes}/5", new TaxStudentProcessModel { Id = 5, TaxationYear = "2025" });
         Api.Respond($"{Processes}/5/StudentTaxes/Status/Sent_Tax_Student/Query", new DataEnvelope<TaxStudentModel>());
-        var refusingPuts = Substitute.For<IHttpClientFactory>();
-        refusingPuts.CreateClient(Arg.Any<string>()).Returns(c => new HttpClient(new RefusePuts(Api), false) { BaseAddress = new Uri($"http://localhost/api/{c.Arg<string>()}/") });
-        Services.AddSingleton(refusingPuts);
+        RefuseWhere(r => r.Method == HttpMethod.Put);
         var notifier = Render<NotificationComponent>().Instance;
         var progress = Render<TaxStudentProcessProgress>(p => p.Add(x => x.TaxStudentProcessId, 5).AddCascadingValue(notifier)).Instance;
         var cut = Render<SendTaxStudent>(p => p.Add(x => x.TaxStudentProcessId, 5).Add(x => x.TaxType, "T2202").Add(x => x.ProgressRef, progress).AddCascadingValue(notifier));
@@ -165,11 +161,38 @@ public class TaxFormsTests : StudentAccountsTestContext
         cut.WaitForAssertion(() => Assert.Equal(3, Sent(HttpMethod.Get).Count(r => r.Path == $"{Processes}/5")));
     }
 
-    /// <summary>A server that refuses every PUT with an empty 500 answer.</summary>
-    private sealed class RefusePuts(HttpMessageHandler api) : DelegatingHandler(api)
+    [Fact]
+    public void A_process_save_refused_with_an_empty_body_is_reported()
     {
-        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken) =>
-            request.Method == HttpMethod.Put ? Task.FromResult(new HttpResponseMessage(HttpStatusCode.InternalServerError)) : base.SendAsync(request, cancellationToken);
+        Api.Respond($"{Processes}/Type/T2202/Current", null!);
+        RefuseWhere(r => r.Method == HttpMethod.Post && r.RequestUri!.AbsolutePath == Processes);
+        var notifier = Render<NotificationComponent>().Instance;
+
+        var cut = Render<T2202Processing>(p => p.AddCascadingValue(notifier));
+        cut.WaitForAssertion(() => Button(cut, Text("START_A_NEW_PROCESS")).Click());
+        cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll("form").Count));
+        cut.FindAll("#SinDefaultNumber")[0].Change("000000000");
+        cut.FindAll("#SlipReportTypeCode input")[0].Change(true);
+        cut.FindAll("#SinDefaultNumber")[1].Change("123456789RZ0001");
+        cut.Find("#PostSecondaryEducationalSchoolTypeCode").Change("0");
+        cut.FindAll("form")[1].Submit();
+
+        cut.WaitForAssertion(() => Assert.Equal("Failed to create/update process.", notifier.GetNotificationText()));
+    }
+
+    [Fact]
+    public void Generating_slip_data_refused_with_an_empty_body_is_reported()
+    {
+        Api.Respond("/api/AcademicsAPI/Students/Query", new DataEnvelope<StudentQueryResponseModel>());
+        RefuseWhere(r => r.Method == HttpMethod.Put);
+        var notifier = Render<NotificationComponent>().Instance;
+        var progress = Render<TaxStudentProcessProgress>(p => p.Add(x => x.TaxStudentProcessId, 5)).Instance;
+        var cut = Render<GenerateTaxStudentData>(p => p.Add(x => x.TaxStudentProcessId, 5).Add(x => x.TaxType, "T2202").Add(x => x.ProgressRef, progress).AddCascadingValue(notifier));
+
+        cut.WaitForAssertion(() => Button(cut, "Auto Select Students").Click());
+        cut.WaitForAssertion(() => Assert.Equal("Failed to auto generate the student data.", notifier.GetNotificationText()));
+        Button(cut, Text("GENERATE_TAX_SLIPS")).Click();
+        cut.WaitForAssertion(() => Assert.Equal("FAILED_TO_GENERATE_THE_STUDENT_DATA", notifier.GetNotificationText()));
     }
 
     [Fact]

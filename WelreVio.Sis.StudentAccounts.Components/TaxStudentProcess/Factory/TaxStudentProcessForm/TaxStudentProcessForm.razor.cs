@@ -101,9 +101,9 @@ namespace WelreVio.Sis.StudentAccounts.Components.TaxStudentProcess.Factory.TaxS
                 message = await _service.UpdateProcessAsync(TaxProcessEntity.Id, TaxProcessEntity);
             }
 
-            // The body is read as TaxStudentResponse before the status is checked, so both the
-            // success and failure messages can include its Message.
-            TaxStudentResponse? taxStudentResponse = await message.Content.ReadFromJsonAsync<TaxStudentResponse>();
+            // The body is read as TaxStudentResponse only on success, so the success message can
+            // include its Message. On failure, the body is shown as the error detail.
+            TaxStudentResponse? taxStudentResponse = message.IsSuccessStatusCode ? await message.Content.ReadFromJsonAsync<TaxStudentResponse>() : null;
 
 
             if (message.IsSuccessStatusCode)
@@ -117,7 +117,7 @@ namespace WelreVio.Sis.StudentAccounts.Components.TaxStudentProcess.Factory.TaxS
             }
             else
             {
-                notifier.ShowError(_loc["Failed to create/update process." + taxStudentResponse?.Message]);
+                notifier.ShowError(_loc["Failed to create/update process."], await message.Content.ReadAsStringAsync());
             }
 
 
