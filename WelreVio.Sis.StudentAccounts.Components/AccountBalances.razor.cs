@@ -291,7 +291,12 @@ public partial class AccountBalances
                 _studentGroupModel.IsSnapshot = true;
                 _studentGroupModel.SnapshotDateTime = DateTimeOffset.Now;
             }
-            await _studentGroupService.UpdateStudentGroup(groupId, _studentGroupModel);
+            var updateResponse = await _studentGroupService.UpdateStudentGroup(groupId, _studentGroupModel);
+            if (!updateResponse.IsSuccessStatusCode)
+            {
+                notifier.ShowError($"{_loc["STUDENT_GROUP"]} {_studentGroupModel.Name}: {updateResponse.ReasonPhrase}");
+                return;
+            }
         }
         if (groupId == 0)
         {
@@ -313,7 +318,12 @@ public partial class AccountBalances
                 StudentId = studentId
             });
         }
-        await _studentGroupService.AddStudentToGroupAsync(groupId, studentGroup);
+        var membersResponse = await _studentGroupService.AddStudentToGroupAsync(groupId, studentGroup);
+        if (!membersResponse.IsSuccessStatusCode)
+        {
+            notifier.ShowError($"{_loc["STUDENT_GROUP"]} {_studentGroupModel.Name}: {membersResponse.ReasonPhrase}");
+            return;
+        }
         _showSaveGroupSection = false;
         _resultsGridHeight = null;
         searchCardClass = "";

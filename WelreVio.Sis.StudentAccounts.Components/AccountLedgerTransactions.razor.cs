@@ -388,7 +388,12 @@ namespace WelreVio.Sis.StudentAccounts.Components
                     _studentGroupModel.IsSnapshot = true;
                     _studentGroupModel.SnapshotDateTime = DateTimeOffset.Now;
                 }
-                await _studentGroupService.UpdateStudentGroup(groupId, _studentGroupModel);
+                var updateResponse = await _studentGroupService.UpdateStudentGroup(groupId, _studentGroupModel);
+                if (!updateResponse.IsSuccessStatusCode)
+                {
+                    notifier.ShowError($"{_loc["STUDENT_GROUP"]} {_studentGroupModel.Name}: {updateResponse.ReasonPhrase}");
+                    return;
+                }
             }
             if (groupId == 0)
             {
@@ -409,7 +414,12 @@ namespace WelreVio.Sis.StudentAccounts.Components
             {
                 studentsGroup.AddStudents.Add(new StudentGroupMembersStudentMessage() { StudentId = id });
             }
-            await _studentGroupService.AddStudentToGroupAsync(groupId, studentsGroup);
+            var membersResponse = await _studentGroupService.AddStudentToGroupAsync(groupId, studentsGroup);
+            if (!membersResponse.IsSuccessStatusCode)
+            {
+                notifier.ShowError($"{_loc["STUDENT_GROUP"]} {_studentGroupModel.Name}: {membersResponse.ReasonPhrase}");
+                return;
+            }
             _showSaveGroupSection = false;
             _resultsGridHeight = null;
             searchCardClass = "";

@@ -3,7 +3,10 @@ using WelreVio.Sis.StudentAccounts.Components;
 using WelreVio.Sis.StudentAccounts.Components.BatchCharges;
 using WelreVio.Sis.StudentAccounts.Components.BatchPayments;
 using WelreVio.Sis.StudentAccounts.Components.MiscReceiptTransactions;
+using WelreVio.Sis.WebApp.Shared.Models;
+using WelreVio.Sis.WebApp.Shared.Models.Academics;
 using WelreVio.Sis.WebApp.Shared.Models.StudentAccounts;
+using WelreVio.Web.Shared.Framework;
 
 namespace WelreVio.Sis.Tests.StudentAccounts;
 
@@ -84,5 +87,43 @@ public class PageTests : StudentAccountsTestContext
         var body = Sent(HttpMethod.Put)[0].Body;
         Assert.Contains("Parking permit", body);
         Assert.DoesNotContain("Library fine", body);
+    }
+
+    [Fact]
+    public void Saving_rows_as_a_group_reports_a_refused_member_or_group_update_instead_of_success()
+    {
+        Api.Respond("/api/StudentAccountsAPI/Transactions/Query", new DataEnvelope<AccountLedgerTransactionGridResultModel>
+        {
+            CurrentPageData = [new AccountLedgerTransactionGridResultModel { Id = 1, StudentId = 31, Name = "Ana Diaz" }],
+            TotalItemCount = 1
+        });
+        Api.Respond("/api/StudentAccountsAPI/Transactions/Balances", new[] { new AccountBalanceModel { StudentId = 31, PersonName = "Ana Diaz" } });
+        Api.Respond("/api/AcademicsAPI/StudentGroups", new EntityServiceResponseModel { Id = 4 });
+        Api.Respond("/api/AcademicsAPI/StudentGroups?activeOnly=true", new[] { new StudentGroupListModel { Id = 7, Name = "Honors" } });
+        RefuseWhere(r => r.Method == HttpMethod.Put && r.RequestUri!.AbsolutePath is "/api/AcademicsAPI/StudentGroups" or "/api/AcademicsAPI/StudentGroups/4/GroupMembers");
+        SaveGroupsWithRefusedUpdates<AccountLedgerTransactions>();
+        SaveGroupsWithRefusedUpdates<AccountBalances>();
+    }
+
+    /// <summary>
+    /// Saves Ana's row as a new group (its members refused), then appends it to Honors (the group
+    /// update refused, its members taken); each save must end in the error, not in SAVED.
+    /// </summary>
+    private void SaveGroupsWithRefusedUpdates<TPage>() where TPage : Microsoft.AspNetCore.Components.IComponent
+    {
+        var notifier = Render<NotificationComponent>().Instance;
+        var cut = Render<TPage>(p => p.AddCascadingValue(notifier));
+        cut.WaitForAssertion(() => cut.FindAll("tr").First(r => r.TextContent.Contains("Ana Diaz")).QuerySelector("input[type=checkbox]")!.Change(true));
+
+        cut.FindAll("button").First(b => b.QuerySelector("i.fa-users") != null).Click();
+        cut.WaitForAssertion(() => cut.Find("form input.k-textbox").Change("Fall cohort"));
+        cut.Find("form").Submit();
+        cut.WaitForAssertion(() => Assert.Equal("STUDENT_GROUP Fall cohort: Internal Server Error", notifier.GetNotificationText()));
+
+        cut.FindAll("form input[type=radio]")[1].Change(true);
+        var honors = cut.WaitForElement("form select.k-combobox").QuerySelectorAll("option").First(o => o.TextContent == "Honors");
+        cut.Find("form select.k-combobox").Change(honors.GetAttribute("value"));
+        cut.Find("form").Submit();
+        cut.WaitForAssertion(() => Assert.Equal("STUDENT_GROUP Honors: Internal Server Error", notifier.GetNotificationText()));
     }
 }
