@@ -103,9 +103,9 @@ namespace WelreVio.Sis.StudentAccounts.Components.BatchCharges
             // agree once the summary has loaded.
             var uploadResponse = await _chargeBatchService.UploadChargesFileAsync(batchInfo.Id, content);
 
-            // A response whose body is not this JSON model throws here, before any notification is
-            // shown.
-            uploadResult = await uploadResponse.Content.ReadFromJsonAsync<UploadChargesResultModel>();
+            // The body is read as this JSON model only on success; a refusal's body, whatever its
+            // format, becomes the failed result's message.
+            uploadResult = uploadResponse.IsSuccessStatusCode ? await uploadResponse.Content.ReadFromJsonAsync<UploadChargesResultModel>() : new UploadChargesResultModel { Message = await uploadResponse.Content.ReadAsStringAsync() };
             // Renders before the success check so a failed result is shown; the summary block
             // still waits for uploadComplete.
             StateHasChanged();

@@ -1,4 +1,5 @@
 using Bunit;
+using Microsoft.AspNetCore.Components.Forms;
 using WelreVio.Sis.StudentAccounts.Components;
 using WelreVio.Sis.StudentAccounts.Components.BatchCharges;
 using WelreVio.Sis.StudentAccounts.Components.BatchPayments;
@@ -21,6 +22,21 @@ public class PageTests : StudentAccountsTestContext
         var cut = RenderPage<AccountBatchCharges>();
 
         cut.WaitForAssertion(() => Assert.Contains("Fall lab fees", cut.Markup));
+    }
+
+    [Fact]
+    public void A_charges_file_refused_with_an_empty_body_is_reported()
+    {
+        Api.Respond("/api/StudentAccountsAPI/ChargeBatches/7", new BatchChargeSummaryModel { Id = 7, BatchName = "Fall lab fees" });
+        RefuseWhere(r => r.Method == HttpMethod.Post);
+        var notifier = Render<NotificationComponent>().Instance;
+        var cut = Render<AccountBatchChargeImportFile>(p => p.Add(x => x.batchId, 7).AddCascadingValue(notifier));
+        cut.WaitForAssertion(() => Assert.Contains("Fall lab fees", cut.Markup));
+
+        cut.FindComponents<InputFile>()[0].UploadFiles(InputFileContent.CreateFromText("StudentIdentifier,Amount\nS1,10", "charges.csv", contentType: "text/csv"));
+        cut.Find("form").Submit();
+
+        cut.WaitForAssertion(() => Assert.Equal("CHARGES_FILE_FAILED_TO_UPLOAD", notifier.GetNotificationText()));
     }
 
     [Fact]
