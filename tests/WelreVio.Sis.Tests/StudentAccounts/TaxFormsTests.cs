@@ -27,6 +27,17 @@ public class TaxFormsTests : StudentAccountsTestContext
     private static IElement Button<T>(IRenderedComponent<T> cut, string text) where T : Microsoft.AspNetCore.Components.IComponent =>
         cut.FindAll("button").First(b => b.TextContent.Contains(text));
 
+    /// <summary>Opens the new T2202 process form and fills its required fields; the caller submits it.</summary>
+    private void FillNewT2202Process(IRenderedComponent<T2202Processing> cut)
+    {
+        cut.WaitForAssertion(() => Button(cut, Text("START_A_NEW_PROCESS")).Click());
+        cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll("form").Count));
+        cut.FindAll("#SinDefaultNumber")[0].Change("000000000");
+        cut.FindAll("#SlipReportTypeCode input")[0].Change(true);
+        cut.FindAll("#SinDefaultNumber")[1].Change("123456789RZ0001");
+        cut.Find("#PostSecondaryEducationalSchoolTypeCode").Change("0");
+    }
+
     [Fact]
     public void Starting_a_T2202_process_posts_it_open_with_its_year_and_cut_off_date()
     {
@@ -34,13 +45,8 @@ public class TaxFormsTests : StudentAccountsTestContext
         Api.Respond(Processes, new TaxStudentResponse { Message = "Created" });
 
         var cut = RenderPage<T2202Processing>();
-        cut.WaitForAssertion(() => Button(cut, Text("START_A_NEW_PROCESS")).Click());
-        cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll("form").Count));
+        FillNewT2202Process(cut);
         cut.Find("input#taxationYear").Change("2025");
-        cut.FindAll("#SinDefaultNumber")[0].Change("000000000");
-        cut.FindAll("#SlipReportTypeCode input")[0].Change(true);
-        cut.FindAll("#SinDefaultNumber")[1].Change("123456789RZ0001");
-        cut.Find("#PostSecondaryEducationalSchoolTypeCode").Change("0");
         cut.FindAll("form")[1].Submit();
 
         cut.WaitForAssertion(() =>
@@ -66,12 +72,7 @@ public class TaxFormsTests : StudentAccountsTestContext
         });
 
         var cut = RenderPage<T2202Processing>();
-        cut.WaitForAssertion(() => Button(cut, Text("START_A_NEW_PROCESS")).Click());
-        cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll("form").Count));
-        cut.FindAll("#SinDefaultNumber")[0].Change("000000000");
-        cut.FindAll("#SlipReportTypeCode input")[0].Change(true);
-        cut.FindAll("#SinDefaultNumber")[1].Change("123456789RZ0001");
-        cut.Find("#PostSecondaryEducationalSchoolTypeCode").Change("0");
+        FillNewT2202Process(cut);
         cut.FindAll("form")[1].Submit();
 
         cut.WaitForAssertion(() =>
@@ -169,12 +170,7 @@ public class TaxFormsTests : StudentAccountsTestContext
         var notifier = Render<NotificationComponent>().Instance;
 
         var cut = Render<T2202Processing>(p => p.AddCascadingValue(notifier));
-        cut.WaitForAssertion(() => Button(cut, Text("START_A_NEW_PROCESS")).Click());
-        cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll("form").Count));
-        cut.FindAll("#SinDefaultNumber")[0].Change("000000000");
-        cut.FindAll("#SlipReportTypeCode input")[0].Change(true);
-        cut.FindAll("#SinDefaultNumber")[1].Change("123456789RZ0001");
-        cut.Find("#PostSecondaryEducationalSchoolTypeCode").Change("0");
+        FillNewT2202Process(cut);
         cut.FindAll("form")[1].Submit();
 
         cut.WaitForAssertion(() => Assert.Equal("Failed to create/update process.", notifier.GetNotificationText()));
