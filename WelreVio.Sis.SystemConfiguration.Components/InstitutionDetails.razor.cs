@@ -143,17 +143,19 @@ namespace WelreVio.Sis.SystemConfiguration.Components
                     }
                 }
 
-                var systemSettings = await _institutionsService.GetInstitutionSettingsAsync();
-
-                foreach (var setting in systemSettings)
-                    if (setting.Name == "AllowNonTerm" && bool.TryParse(setting.Value, out var result))
-                        _entity.AllowNonTerm = result;
-
                 // Overrides whatever was stored, so PersonalEmail stays checked even if the saved
                 // JSON had it false.
                 duplicateFields["PersonalEmail"] = true; // Always true for email to ensure at least one field is set
 
             }
+
+            // AllowNonTerm is a system setting, not the institution's: a new institution loads it
+            // too, so its save writes back the stored value rather than the default false.
+            var systemSettings = await _institutionsService.GetInstitutionSettingsAsync();
+
+            foreach (var setting in systemSettings)
+                if (setting.Name == "AllowNonTerm" && bool.TryParse(setting.Value, out var result))
+                    _entity.AllowNonTerm = result;
 
             // Falls back to a bundled image when the institution has no stored logo, so the
             // preview never renders an empty src.

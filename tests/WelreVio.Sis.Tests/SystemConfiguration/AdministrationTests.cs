@@ -25,6 +25,19 @@ public class AdministrationTests : SystemConfigurationTestContext
     }
 
     [Fact]
+    public void A_new_institution_saves_back_the_stored_allow_non_term_setting()
+    {
+        Api.Respond("/api/SystemConfigurationAPI/Institutions/Settings", new[] { new SystemSettingModel { Name = "AllowNonTerm", Value = "True" } });
+        var cut = RenderPage<InstitutionDetails>(p => p.Add(x => x.id, 0));
+
+        cut.Find("#Name").Change("South Campus College");
+        cut.Find("form").Submit();
+
+        cut.WaitForAssertion(() => Assert.Contains(Sent(HttpMethod.Put), r => r.Path == "/api/SystemConfigurationAPI/Institutions/Settings"));
+        Assert.Contains("\"value\":\"True\"", Sent(HttpMethod.Put).Single(r => r.Path == "/api/SystemConfigurationAPI/Institutions/Settings").Body);
+    }
+
+    [Fact]
     public void A_new_institution_logo_is_posted_to_the_id_its_add_answers_with()
     {
         Api.Respond("/api/SystemConfigurationAPI/Institutions", new { id = 8 });
