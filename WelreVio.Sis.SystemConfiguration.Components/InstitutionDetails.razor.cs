@@ -235,8 +235,8 @@ namespace WelreVio.Sis.SystemConfiguration.Components
                 if (response.IsSuccessStatusCode)
                 {
                     // The AllowNonTerm setting is saved only after the institution save succeeds;
-                    // its own result is not checked.
-                    await _institutionsService.SaveInstitutionSettingsAsync(
+                    // a refused setting save is reported instead of the success.
+                    var settingsResponse = await _institutionsService.SaveInstitutionSettingsAsync(
                         new()
                         {
 
@@ -247,7 +247,10 @@ namespace WelreVio.Sis.SystemConfiguration.Components
                             }
                         });
 
-                    notifier.ShowSuccess(_loc["INSTITUTION_SAVED"]);
+                    if (settingsResponse.IsSuccessStatusCode)
+                        notifier.ShowSuccess(_loc["INSTITUTION_SAVED"]);
+                    else
+                        notifier.ShowError(_loc["FAILED_TO_SAVE"], await settingsResponse.Content.ReadAsStringAsync());
                     
                     // file upload post image file to server if a file has been chosen
                     if (_imageChanged)

@@ -1,8 +1,13 @@
+using System.Net;
 using Bunit;
 using System.Reflection;
 using Microsoft.AspNetCore.Components.Forms;
+using Microsoft.Extensions.DependencyInjection;
+using NSubstitute;
 using WelreVio.Sis.SystemConfiguration.Components;
 using WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
+using WelreVio.Sis.WebApp.Shared.Services.SystemConfiguration;
+using WelreVio.Web.Shared.Framework;
 
 namespace WelreVio.Sis.Tests.SystemConfiguration;
 
@@ -35,6 +40,24 @@ public class AdministrationTests : SystemConfigurationTestContext
 
         cut.WaitForAssertion(() => Assert.Contains(Sent(HttpMethod.Put), r => r.Path == "/api/SystemConfigurationAPI/Institutions/Settings"));
         Assert.Contains("\"value\":\"True\"", Sent(HttpMethod.Put).Single(r => r.Path == "/api/SystemConfigurationAPI/Institutions/Settings").Body);
+    }
+
+    [Fact]
+    public void A_refused_allow_non_term_setting_save_is_reported_not_shown_as_saved()
+    {
+        var institutions = Substitute.For<IInstitutionsService>();
+        institutions.GetInstitutionSettingsAsync().Returns(new List<SystemSettingModel>());
+        institutions.AddAsync(Arg.Any<InstitutionModel>()).Returns(new HttpResponseMessage(HttpStatusCode.OK));
+        institutions.SaveInstitutionSettingsAsync(Arg.Any<List<SystemSettingModel>>())
+            .Returns(new HttpResponseMessage(HttpStatusCode.InternalServerError) { Content = new StringContent("Settings store is down.") });
+        Services.AddSingleton(institutions);
+        var notifier = Render<NotificationComponent>().Instance;
+        var cut = Render<InstitutionDetails>(p => p.AddCascadingValue(notifier).Add(x => x.id, 0));
+
+        cut.Find("#Name").Change("South Campus College");
+        cut.Find("form").Submit();
+
+        cut.WaitForAssertion(() => Assert.Equal("FAILED_TO_SAVE: Settings store is down.", notifier.GetNotificationText()));
     }
 
     [Fact]
