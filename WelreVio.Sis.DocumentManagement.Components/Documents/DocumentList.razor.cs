@@ -744,6 +744,7 @@ namespace WelreVio.Sis.DocumentManagement.Components.Documents
 
         private async Task HandleOpenFolderClick()
         {
+            if (_personId > 0) person = await _peopleService.GetAsync(_personId);
             string url = "";
             if (!string.IsNullOrEmpty(person.ExternalDocumentsFolderName))
             {

@@ -41,4 +41,20 @@ public class PagesTests : DocumentManagementTestContext
         cut.WaitForAssertion(() => Assert.Contains("High school transcript", cut.Markup));
         Assert.Contains(Sent(HttpMethod.Post), r => r.Path == "/api/DocumentManagementAPI/Documents/Query/Application");
     }
+
+    [Fact]
+    public void A_persons_external_folder_button_opens_the_persons_folder()
+    {
+        Api.Respond("/api/DocumentManagementAPI/Institutions", new { id = 1, externalDocumentStorageRootFolder = "https://drive.example/drive/folders/" });
+        Api.Respond("/api/DocumentManagementAPI/People/7", new { id = 7, fullName = "Ada Lovelace", studentIdentifier = "S001", externalDocumentsFolderName = "ada-folder" });
+        Api.Respond("/api/DocumentManagementAPI/Documents/Query/", new { currentPageData = Array.Empty<object>(), totalItemCount = 0 });
+        Api.Respond("/api/DocumentManagementAPI/Documents/Query/SingleStudent", new { currentPageData = Array.Empty<object>(), totalItemCount = 0 });
+        Open("/students/1/documents");
+        Api.AnswersLater = true;
+
+        var cut = RenderPage<DocumentList>(p => p.Add(x => x.personId, 7).Add(x => x.processName, "SingleStudent"));
+        cut.WaitForAssertion(() => cut.FindAll("button").First(b => b.TextContent == "OPEN_GOOGLE_FOLDER").Click());
+
+        cut.WaitForAssertion(() => Assert.Equal("https://drive.example/drive/folders/ada-folder", JSInterop.VerifyInvoke("open").Arguments[0]));
+    }
 }
