@@ -137,6 +137,12 @@ namespace WelreVio.Sis.StudentAccounts.Components.MiscReceiptTransactions
                 builder.AddComponentReferenceCapture(19, value => pdfViewer = (TelerikPdfViewer)value);
                 builder.CloseComponent();
             }
+
+            builder.OpenElement(20, "span");
+            builder.OpenElement(21, "b");
+            builder.AddContent(22, errormessage);
+            builder.CloseElement();
+            builder.CloseElement();
         }
 
         private void RenderGridExport(RenderTreeBuilder builder)

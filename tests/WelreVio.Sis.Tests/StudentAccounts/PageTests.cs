@@ -106,6 +106,18 @@ public class PageTests : StudentAccountsTestContext
     }
 
     [Fact]
+    public void A_refused_misc_receipts_report_shows_the_error()
+    {
+        RefuseWhere(r => r.Method == HttpMethod.Put);
+
+        var cut = RenderPage<MiscReceiptTransactionList>();
+        cut.WaitForAssertion(() => Assert.Contains("GENERATE", cut.Markup));
+        cut.FindAll("button").First(b => b.TextContent.Contains("GENERATE")).Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("Error: InternalServerError", cut.Markup));
+    }
+
+    [Fact]
     public void Saving_rows_as_a_group_reports_a_refused_member_or_group_update_instead_of_success()
     {
         Api.Respond("/api/StudentAccountsAPI/Transactions/Query", new DataEnvelope<AccountLedgerTransactionGridResultModel>
