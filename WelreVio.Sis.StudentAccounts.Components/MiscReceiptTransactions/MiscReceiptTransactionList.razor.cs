@@ -358,7 +358,17 @@ namespace WelreVio.Sis.StudentAccounts.Components.MiscReceiptTransactions
             // the Term filter set to one term, only that term's receipts are sent.
             var reportData = GetFilteredData();
 
-            var response = await _miscReceiptTransactionService.GenerateReportAsync(reportData);
+            HttpResponseMessage response;
+            try
+            {
+                response = await _miscReceiptTransactionService.GenerateReportAsync(reportData);
+            }
+            catch (Exception ex)
+            {
+                loaderVisible = false;  // hide the loader
+                errormessage = "Error: " + ex.Message;
+                return;
+            }
             loaderVisible = false;  // hide the loader
 
             if (response.IsSuccessStatusCode)

@@ -1,5 +1,7 @@
 using Bunit;
 using Microsoft.AspNetCore.Components.Forms;
+using Microsoft.Extensions.DependencyInjection;
+using NSubstitute;
 using WelreVio.Sis.StudentAccounts.Components;
 using WelreVio.Sis.StudentAccounts.Components.BatchCharges;
 using WelreVio.Sis.StudentAccounts.Components.BatchPayments;
@@ -7,6 +9,7 @@ using WelreVio.Sis.StudentAccounts.Components.MiscReceiptTransactions;
 using WelreVio.Sis.WebApp.Shared.Models;
 using WelreVio.Sis.WebApp.Shared.Models.Academics;
 using WelreVio.Sis.WebApp.Shared.Models.StudentAccounts;
+using WelreVio.Sis.WebApp.Shared.Services.StudentAccounts;
 using WelreVio.Web.Shared.Framework;
 
 namespace WelreVio.Sis.Tests.StudentAccounts;
@@ -115,6 +118,22 @@ public class PageTests : StudentAccountsTestContext
         cut.FindAll("button").First(b => b.TextContent.Contains("GENERATE")).Click();
 
         cut.WaitForAssertion(() => Assert.Contains("Error: InternalServerError", cut.Markup));
+    }
+
+    [Fact]
+    public void A_misc_receipts_report_call_that_throws_hides_the_loader_and_shows_the_error()
+    {
+        var service = Substitute.For<IMiscReceiptTransactionsService>();
+        service.GetListAsync().Returns([new MiscReceiptTransactionListModel { Id = 1, Description = "Parking permit" }]);
+        service.GenerateReportAsync(default!).ReturnsForAnyArgs<HttpResponseMessage>(_ => throw new HttpRequestException("Failed to fetch"));
+        Services.AddSingleton(service);
+
+        var cut = RenderPage<MiscReceiptTransactionList>();
+        cut.WaitForAssertion(() => Assert.Contains("Parking permit", cut.Markup));
+        cut.FindAll("button").First(b => b.TextContent.Contains("GENERATE")).Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("Error: Failed to fetch", cut.Markup));
+        Assert.Empty(cut.FindAll(".k-loader-container"));
     }
 
     [Fact]
