@@ -1086,8 +1086,10 @@ using WelreVio.Web.Shared.Common;
     private async Task RefreshNewDepositsList()
     {
         // The list is replaced before the awaits, so the grid shows an empty list while loading.
-        // If a service call throws, the list stays empty.
+        // If a service call throws, the list stays empty. The selection goes with the old rows, so
+        // Complete Deposit cannot post rows of another account or dates.
         _newDepositsData = new List<BankDepositTransactionsListModel>();
+        _selectedNewDepositsData = null;
 
         // Ledger transactions and misc receipts are both queried with the same account and date
         // range. Their results are merged into one grid.

@@ -71,6 +71,23 @@ public class PageTests : StudentAccountsTestContext
     }
 
     [Fact]
+    public void Getting_the_deposits_of_another_account_drops_the_rows_ticked_before()
+    {
+        Api.Respond("/api/StudentAccountsAPI/BankAccounts", new[] { new BankAccountListModel { Id = 2, Name = "Operating" }, new BankAccountListModel { Id = 3, Name = "Payroll" } });
+        var receipts = Substitute.For<IMiscReceiptTransactionsService>();
+        receipts.GetUndepositedTransactionsAsync(default, default, default).ReturnsForAnyArgs(c => new[] { new MiscReceiptTransactionEditModel { Id = c.ArgAt<int>(0), Description = c.ArgAt<int>(0) == 2 ? "Parking permit" : "Payroll receipt", BankAccountId = c.ArgAt<int>(0) } });
+        Services.AddSingleton(receipts);
+
+        var cut = RenderPage<BankDeposits>();
+        cut.WaitForAssertion(() => cut.FindAll("tr").First(r => r.TextContent.Contains("Parking permit")).QuerySelector("input[type=checkbox]")!.Change(true));
+        cut.Find("select.k-combobox").Change("3");
+        cut.FindAll("button").First(b => b.TextContent.Contains("GET_DEPOSITS")).Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("Payroll receipt", cut.Markup));
+        Assert.True(cut.FindAll("button").First(b => b.TextContent.Contains("COMPLETE_DEPOSIT")).HasAttribute("disabled"));
+    }
+
+    [Fact]
     public void General_ledger_mapping_shows_the_mapped_transaction_types()
     {
         Api.Respond("/api/StudentAccountsAPI/TransactionTypes/GeneralLedgerMap", new[] { new { TransactionTypeId = 4, TransactionTypeName = "Tuition charge", DebitGeneralLedgerAccountId = 1 } });
