@@ -1,12 +1,13 @@
 using WelreVio.Sis.WebApp.Shared.Models;
 using WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
+using WelreVio.Sis.WebApp.Shared.Services;
 using WelreVio.Sis.WebApp.Shared.Services.SystemConfiguration;
 using System.Net.Http.Json;
 using System.Threading.Tasks;
 
 namespace WelreVio.Sis.WebApp.SPA.Services.SystemConfiguration;
 
-public class PeopleService(IHttpClientFactory httpClientFactory) : IPeopleService
+public class PeopleService(IHttpClientFactory httpClientFactory, IUserProfileService userProfileService) : IPeopleService
 {
     /// <summary>
     /// Ids are joined with commas into one route segment, for example [3, 7, 12] gives
@@ -31,11 +32,11 @@ public class PeopleService(IHttpClientFactory httpClientFactory) : IPeopleServic
     public async Task<HttpResponseMessage> UpdateAsync(int id, PersonEditModel model)
     {
         var client = httpClientFactory.CreateClient("SystemConfigurationAPI");
-        // The model is wrapped with a fixed ModifiedBy value of "S1S Admin".
+        // The model is wrapped with the signed-in user's full name as ModifiedBy.
         return await client.PutAsJsonAsync($"People/{id}", new
         {
             Model = model,
-            ModifiedBy = "S1S Admin"
+            ModifiedBy = (await userProfileService.GetProfileAsync())?.FullName
         });
     }
 

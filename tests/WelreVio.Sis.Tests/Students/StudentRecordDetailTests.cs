@@ -60,6 +60,19 @@ public class StudentRecordDetailTests : StudentRecordPagesTestContext
     }
 
     [Fact]
+    public void Contact_methods_save_the_person_as_modified_by_the_signed_in_user()
+    {
+        Api.Respond("/api/SystemConfigurationAPI/UserProfile", new UserProfileModel { Id = 1, FullName = "Dev User" });
+
+        var cut = RenderPage<StudentContactMethods>(p => p.Add(x => x.StudentId, 5));
+        cut.WaitForAssertion(() => Assert.Contains("ada@school.edu", cut.Markup));
+        cut.Find("form").Submit();
+
+        cut.WaitForAssertion(() =>
+            Assert.Contains("\"modifiedBy\":\"Dev User\"", Assert.Single(Sent(HttpMethod.Put), r => r.Path == "/api/SystemConfigurationAPI/People/50").Body));
+    }
+
+    [Fact]
     public void Privacy_page_saves_the_releases_with_the_confirmed_consent()
     {
         Api.Respond("/api/AcademicsAPI/Students/5/StudentInformationReleases", new[] { new StudentInformationReleaseModel { Id = 3, StudentId = 5, GrantedToName = "Lord Byron" } });
