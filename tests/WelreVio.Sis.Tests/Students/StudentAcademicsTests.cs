@@ -132,14 +132,19 @@ public class StudentAcademicsTests : BunitTestContext
         cut.WaitForAssertion(() => Assert.Contains("BIO101", cut.Markup));
     }
 
-    /// <summary>Opens course 21 of student 5, dropped ("ID") from section 30, over the sections service given.</summary>
-    private (IRenderedComponent<StudentCourseDetails> Page, NotificationComponent Notifier) OpenDroppedCourse(ITermCourseSectionsService sections)
+    /// <summary>
+    /// Opens course 21 of student 5 in section 30, dropped ("ID") unless another status is given, over the sections
+    /// service given; the section offers its own grade scale 1, whose drop letter is W.
+    /// </summary>
+    private (IRenderedComponent<StudentCourseDetails> Page, NotificationComponent Notifier) OpenCourse(ITermCourseSectionsService sections, string status = "ID")
     {
         Api.Respond("/api/AcademicsAPI/Students/5", Student());
-        var dropped = new StudentCourseModel { Id = 21, StudentId = 5, CourseId = 21, CourseCode = "BIO101", TermCourseSectionId = 30, Status = "ID" };
+        var dropped = new StudentCourseModel { Id = 21, StudentId = 5, CourseId = 21, CourseCode = "BIO101", TermCourseSectionId = 30, Status = status, RegisteredTermId = 4 };
         Api.Respond("/api/AcademicsAPI/Students/5/Courses/21/Instance/30", dropped);
         Api.Respond("/api/AcademicsAPI/Students/5/Courses/21/Instance/0", dropped);
         Api.Respond("/api/AcademicsAPI/Courses/21", new CourseEditModel { Id = 21 });
+        Api.Respond("/api/AcademicsAPI/GradeScales/1", new GradeScaleEditModel { Id = 1, Name = "Standard", LetterGrades = [new() { Code = "A" }, new() { Code = "W", IsDropGrade = true }] });
+        Api.Respond("/api/AcademicsAPI/Terms/4", new TermEditModel { Id = 4, Name = "Fall" });
         sections.GetAsync(30).Returns(new TermCourseSectionModel { Id = 30, GradeScales = [new() { GradeScaleId = 1, Name = "Standard" }] });
         Services.AddSingleton(sections);
         Services.GetRequiredService<NavigationManager>().NavigateTo("/students/5/courses/21/30");
@@ -152,7 +157,7 @@ public class StudentAcademicsTests : BunitTestContext
     {
         Api.AnswersLater = true;
 
-        var (cut, _) = OpenDroppedCourse(Substitute.For<ITermCourseSectionsService>());
+        var (cut, _) = OpenCourse(Substitute.For<ITermCourseSectionsService>());
 
         cut.WaitForAssertion(() => Assert.Contains("BIO101", cut.Markup));
     }
@@ -162,13 +167,24 @@ public class StudentAcademicsTests : BunitTestContext
     {
         var sections = Substitute.For<ITermCourseSectionsService>();
         sections.UnregisterStudentSelectedCourse(30, 5).Returns(new HttpResponseMessage(HttpStatusCode.BadRequest) { Content = new StringContent("Grades are posted.") });
-        var (cut, notifier) = OpenDroppedCourse(sections);
+        var (cut, notifier) = OpenCourse(sections);
         cut.WaitForAssertion(() => Assert.Contains("REMOVE", cut.Markup));
 
         cut.FindAll("button").First(b => b.TextContent.Contains("REMOVE")).Click();
 
         cut.WaitForAssertion(() => Assert.Contains("Grades are posted.", notifier.GetNotificationText()));
         Assert.EndsWith("/students/5/courses/21/30", Uri);
+    }
+
+    [Fact]
+    public void Dropping_a_course_offers_the_drop_letters_of_the_grade_scale_its_section_defines()
+    {
+        var (cut, _) = OpenCourse(Substitute.For<ITermCourseSectionsService>(), "AS");
+        cut.WaitForAssertion(() => Assert.Contains("DROP_COURSE", cut.Markup));
+
+        cut.FindAll("button").First(b => b.TextContent.Contains("DROP_COURSE")).Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("W", cut.FindAll("select.k-combobox").Last().TextContent));
     }
 
     [Fact]

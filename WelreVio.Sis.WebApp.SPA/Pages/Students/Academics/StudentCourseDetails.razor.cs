@@ -225,8 +225,13 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.Academics
                 Model.GradeScaleId = availableGradeScales.FirstOrDefault()?.GradeScaleId;
             }
 
-            // Drop letters come from gradeScale, which is only reloaded in the fallback branch above,
-            // so with section-defined scales it keeps whatever scale was loaded last.
+            // Drop letters come from the chosen scale; the fallback branch above has loaded it
+            // already, a section-defined one is loaded here.
+            if (Model.GradeScaleId != null && gradeScale?.Id != Model.GradeScaleId)
+            {
+                gradeScale = await _gradeScaleService.GetAsync(Model.GradeScaleId.Value);
+            }
+
             dropGradeLetters = gradeScale == null ? [] : gradeScale.LetterGrades.Where(x => x.IsDropGrade).ToList();
         }
 
