@@ -938,11 +938,16 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.StudentAccounts
 
                 DataSourceResult result = _data.ToDataSourceResult(request);
 
-                var data = (result.Data as IEnumerable<AccountTransactionModel>);
+                // Grouped results hold groups rather than rows, so their rows are taken group by
+                // group, in the order the grid shows them.
+                var data = (result.Data as IEnumerable<AccountTransactionModel>) ?? GroupRows(result.Data);
 
                 CalculateBalance(data);
             }
         }
+
+        private static IEnumerable<AccountTransactionModel> GroupRows(System.Collections.IEnumerable items) =>
+            items.Cast<object>().SelectMany(item => item is AggregateFunctionsGroup group ? GroupRows(group.Items) : [(AccountTransactionModel)item]);
 
         /// <summary>
         /// Recomputes the running balance in the order given, so the sorted view shows balances that
