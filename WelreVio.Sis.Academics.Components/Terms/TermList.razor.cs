@@ -118,16 +118,25 @@ public partial class TermList
 
         // Iterates a copy of the snapshot taken at the last refresh or save; any snapshot id no longer in
         // _data was removed in the grid and is deleted now, one awaited call per term.
-        foreach (var term in _termsSnapshot.ToList())
+        // A delete call that throws is shown as an error and the snapshot is kept, so the next
+        // save sends it again.
+        try
         {
-            // Check if the term is not present in _data
-            if (!_data.Any(x => x.Id == term.Id))
+            foreach (var term in _termsSnapshot.ToList())
             {
-                await _service.DeleteTermsAsync(term.Id);
-                notifier.ShowSuccess($"{_loc["TERM_DELETED"]} {term.Name}");
+                // Check if the term is not present in _data
+                if (!_data.Any(x => x.Id == term.Id))
+                {
+                    await _service.DeleteTermsAsync(term.Id);
+                    notifier.ShowSuccess($"{_loc["TERM_DELETED"]} {term.Name}");
+                }
             }
+            _termsSnapshot = _data.ToArray();
         }
-        _termsSnapshot = _data.ToArray();
+        catch (Exception ex)
+        {
+            notifier.ShowError(_loc["DELETE_FAILED"], ex.Message);
+        }
     }
 
     private void HandleCopyClick()

@@ -1,10 +1,16 @@
 using Bunit;
+using Microsoft.Extensions.DependencyInjection;
+using NSubstitute;
+using NSubstitute.ExceptionExtensions;
 using WelreVio.Sis.Academics.Components.Faculties;
 using WelreVio.Sis.Academics.Components.Terms;
+using WelreVio.Sis.WebApp.Shared.Models.Academics;
+using WelreVio.Sis.WebApp.Shared.Services.Academics;
+using WelreVio.Web.Shared.Framework;
 
 namespace WelreVio.Sis.Tests.Academics;
 
-/// <summary>The Academics pages list what their services return.</summary>
+/// <summary>The Academics pages list what their services return; the terms page reports a delete that fails.</summary>
 public class PagesTests : AcademicsTestContext
 {
     [Fact]
@@ -31,6 +37,28 @@ public class PagesTests : AcademicsTestContext
 
         cut.WaitForAssertion(() => Assert.Contains("cursor: not-allowed", cut.Markup));
         Assert.DoesNotContain("cursor: pointer", cut.Markup);
+    }
+
+    [Fact]
+    public void A_term_delete_that_fails_on_save_is_reported()
+    {
+        JSInterop.Setup<string>("getUserSessionSetting", "selected-institution").SetResult("1");
+        var terms = Substitute.For<ITermsService>();
+        terms.GetListAsync(false).Returns(_ => [new TermListModel { Id = 5, Name = "Fall 2026" }]);
+        terms.GetAllCourseSectionsAsync().Returns(_ => []);
+        terms.GetStartTermUsed().Returns(_ => []);
+        terms.DeleteTermsAsync(5).ThrowsAsync(new HttpRequestException("Failed to fetch"));
+        Services.AddSingleton(terms);
+        var notifier = Render<NotificationComponent>().Instance;
+        var cut = Render<TermList>(p => p.AddCascadingValue(notifier));
+        cut.WaitForAssertion(() => Assert.Contains("Fall 2026", cut.Markup));
+        cut.Find("span[style='cursor: pointer;']").Click();
+        cut.FindAll("button").First(b => b.TextContent.Trim().EndsWith("DELETE")).Click();
+        cut.WaitForAssertion(() => Assert.DoesNotContain("Fall 2026", cut.Markup));
+
+        cut.FindAll("button").First(b => b.TextContent.Trim() == "SAVE").Click();
+
+        cut.WaitForAssertion(() => Assert.Equal("DELETE_FAILED: Failed to fetch", notifier.GetNotificationText()));
     }
 
     [Fact]
