@@ -507,8 +507,8 @@ namespace WelreVio.Sis.Academics.Components.Holds
                                     // inside the search group, so they combine with StudentIdentifier
                                     // under that group's logic rather than being ANDed with the column
                                     // filters.
-                                    currentItem.FilterDescriptors.Add(new FilterDescriptor { Member = "Name", MemberType = typeof(string), Value = textToSearch, Operator = FilterOperator.IsContainedIn });
-                                    currentItem.FilterDescriptors.Add(new FilterDescriptor { Member = "FirstName", MemberType = typeof(string), Value = textToSearch, Operator = FilterOperator.IsContainedIn });
+                                    currentItem.FilterDescriptors.Add(new FilterDescriptor { Member = "Name", MemberType = typeof(string), Value = textToSearch, Operator = FilterOperator.Contains });
+                                    currentItem.FilterDescriptors.Add(new FilterDescriptor { Member = "FirstName", MemberType = typeof(string), Value = textToSearch, Operator = FilterOperator.Contains });
                                     // Returns after the first matching composite so the extra
                                     // descriptors are added to one group only; a second match would
                                     // get duplicates.

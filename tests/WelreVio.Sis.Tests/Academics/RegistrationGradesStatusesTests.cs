@@ -1,5 +1,9 @@
+using System.Text.Json;
 using Bunit;
 using Microsoft.Extensions.DependencyInjection;
+using Telerik.DataSource;
+using Telerik.DataSource.Extensions;
+using WelreVio.Sis.WebApp.Shared.Models.Academics;
 using WelreVio.Sis.WebApp.Shared.Models.ConstantLists;
 using WelreVio.Sis.Academics.Components.Grades;
 using WelreVio.Sis.Academics.Components.Holds;
@@ -136,6 +140,24 @@ public class RegistrationGradesStatusesTests : AcademicsTestContext
         cut.FindAll("th").First(th => th.TextContent.Contains("STUDENT_NUMBER")).QuerySelector("button.k-grid-filter-menu")!.Click();
         cut.Find(".k-filter-menu input").Change("S-31");
         cut.WaitForAssertion(() => Assert.Contains("S-31", LastQuery()));
+    }
+
+    [Fact]
+    public void Holds_list_search_finds_a_student_by_part_of_the_name()
+    {
+        Services.AddTransient<IAcademicsConstantLists, AcademicsConstantLists>();
+        Api.Respond("/api/AcademicsAPI/Holds/Query", new { currentPageData = new[] { new { studentId = 31, name = "Grace Hopper", studentIdentifier = "S-31" } }, totalItemCount = 1 });
+        var cut = RenderPage<HoldList>();
+        cut.WaitForAssertion(() => Assert.Contains("Grace Hopper", cut.Markup));
+        string LastQuery() => Sent(HttpMethod.Post).Last(r => r.Path == "/api/AcademicsAPI/Holds/Query").Body!;
+
+        cut.Find("input[placeholder='Search...']").Input("Hopp");
+        cut.WaitForAssertion(() => Assert.Contains("Hopp", LastQuery()), TimeSpan.FromSeconds(5));
+
+        // The query sent, applied to the student's row as the server applies it.
+        var query = JsonSerializer.Deserialize<DataSourceRequest>(LastQuery(), JsonSerializerOptions.Web)!;
+        var row = new HoldGridModel { StudentId = 31, Name = "Grace Hopper", FirstName = "Grace", StudentIdentifier = "S-31" };
+        Assert.Equal(1, new[] { row }.ToDataSourceResult(query).Total);
     }
 
     [Fact]
