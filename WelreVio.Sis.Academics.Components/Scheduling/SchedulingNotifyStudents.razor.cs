@@ -97,7 +97,7 @@ public class SchedulingNotifyStudents : ComponentBase
         builder.OpenComponent<TelerikForm>(4);
         builder.AddAttribute(5, "Model", (object)_entity);
         builder.AddAttribute(6, "ColumnSpacing", "20px");
-        builder.AddAttribute(7, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, HandleSendEmail));
+        builder.AddAttribute(7, "OnSubmit", EventCallback.Factory.Create<EditContext>(this, HandleSendEmail));
         builder.AddAttribute(8, "FormValidation", new RenderFragment(RenderFormValidation));
         builder.AddAttribute(9, "FormItems", new RenderFragment(RenderFormItems));
         builder.AddAttribute(10, "FormButtons", new RenderFragment(RenderFormButtons));
@@ -377,8 +377,9 @@ public class SchedulingNotifyStudents : ComponentBase
     }
 
     /// <summary>
-    /// Runs only after data-annotation validation of _entity passes. IsProcessing disables all
-    /// buttons, but nothing re-renders between setting it and the first await.
+    /// Runs on every submit: _entity's data annotations (the definition's required name and code)
+    /// are not checked, as this form shows neither. IsProcessing disables all buttons, but nothing
+    /// re-renders between setting it and the first await.
     /// </summary>
     private async Task HandleSendEmail()    
     {

@@ -1,0 +1,35 @@
+using System.Net.Http;
+using Bunit;
+using WelreVio.Sis.WebApp.Shared.Models.Academics;
+using WelreVio.Sis.Academics.Components.Scheduling;
+
+namespace WelreVio.Sis.Tests.Academics;
+
+/// <summary>The scheduling list's status change form, notifying the sections' students by e-mail.</summary>
+public class SchedulingNotifyStudentsTests : AcademicsTestContext
+{
+    private const string StatusChange = "/api/AcademicsAPI/TermCourseSections/BatchStatusChange";
+
+    /// <summary>The form for changing the status of one section of next week.</summary>
+    private IRenderedComponent<SchedulingNotifyStudents> RenderForm(int statusId)
+    {
+        Api.Respond("/api/CommunicationsAPI/EmailDefinitions", new[]
+        {
+            new { id = 5, name = "Cancelled", subjectLine = "Class cancelled", messageTemplate = "<h1>{EmailNoteHeader}</h1><p>{EmailNoteBody}</p>" }
+        });
+        Api.Respond(StatusChange, new { code = 200, message = "SECTIONS_STATUS_UPDATE_OK" });
+        var section = new TermCourseSectionModel { Id = 7, StartDate = DateTime.Today.AddDays(7), StudentCount = 3 };
+        return RenderPage<SchedulingNotifyStudents>(p => p.Add(x => x.StatusId, statusId).Add(x => x.TermCourseSections, new[] { section }));
+    }
+
+    [Fact]
+    public void Saving_a_status_change_sends_it()
+    {
+        var cut = RenderForm(1);
+
+        cut.Find("form").Submit();
+
+        cut.WaitForAssertion(() => Assert.Contains(Sent(HttpMethod.Post), r => r.Path == StatusChange));
+        Assert.StartsWith("{\"status\":1,\"ids\":[7],\"notifyStudents\":false", Sent(HttpMethod.Post).Single().Body);
+    }
+}
