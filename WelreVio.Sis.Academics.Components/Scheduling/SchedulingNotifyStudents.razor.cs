@@ -476,11 +476,10 @@ public class SchedulingNotifyStudents : ComponentBase
 
     /// <summary>
     /// This is the same substitution as in HandleDocumentDefinitionIdValueChanged, but it uses the
-    /// current _messageBody. Calling it before a template is chosen would dereference a null
-    /// _selectedDefinition.
+    /// current _messageBody. Before a template is chosen the preview is empty.
     /// </summary>
     private string ReplaceMergeFields()
     {
-        return _selectedDefinition.MessageTemplate.Replace("{EmailNoteBody}", _messageBody);
+        return _selectedDefinition?.MessageTemplate.Replace("{EmailNoteBody}", _messageBody) ?? string.Empty;
     }
 }

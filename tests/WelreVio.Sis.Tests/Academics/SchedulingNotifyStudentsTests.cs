@@ -22,6 +22,14 @@ public class SchedulingNotifyStudentsTests : AcademicsTestContext
         return RenderPage<SchedulingNotifyStudents>(p => p.Add(x => x.StatusId, statusId).Add(x => x.TermCourseSections, new[] { section }));
     }
 
+    /// <summary>The form for cancelling the section, with "notify students" ticked.</summary>
+    private IRenderedComponent<SchedulingNotifyStudents> RenderNotifying()
+    {
+        var cut = RenderForm(2);
+        cut.Find("#notifyStudents").Change(true);
+        return cut;
+    }
+
     [Fact]
     public void Saving_a_status_change_sends_it()
     {
@@ -31,5 +39,16 @@ public class SchedulingNotifyStudentsTests : AcademicsTestContext
 
         cut.WaitForAssertion(() => Assert.Contains(Sent(HttpMethod.Post), r => r.Path == StatusChange));
         Assert.StartsWith("{\"status\":1,\"ids\":[7],\"notifyStudents\":false", Sent(HttpMethod.Post).Single().Body);
+    }
+
+    [Fact]
+    public void Preview_before_a_template_is_picked_shows_an_empty_preview()
+    {
+        var cut = RenderNotifying();
+
+        cut.FindAll("button").First(b => b.TextContent == "PREVIEW").Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("RETURN_TO_EDIT", cut.Markup));
+        Assert.Equal("", cut.Find("iframe").GetAttribute("srcdoc"));
     }
 }
