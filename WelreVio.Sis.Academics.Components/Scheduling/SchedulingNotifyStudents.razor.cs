@@ -411,9 +411,9 @@ public class SchedulingNotifyStudents : ComponentBase
 
         using var client = _httpClientFactory.CreateClient("AcademicsAPI");
         // The server receives only the status, the section ids, the notify flag, the template id
-        // (null when not notifying) and the raw body text. Subject and header edits made on this
-        // screen are not part of the payload.
-        var response = await client.PostAsJsonAsync("TermCourseSections/BatchStatusChange", new{ Status = StatusId, Ids = TermCourseSections.Select(x => x.Id).ToArray(), NotifyStudents = _notifyStudents, EmailDefinitionId = !_notifyStudents ? null : _selectedDefinition?.Id, MessageBody = _messageBody});
+        // (null when not notifying), the raw body text and the subject line as edited here. Header
+        // edits made on this screen are not part of the payload.
+        var response = await client.PostAsJsonAsync("TermCourseSections/BatchStatusChange", new{ Status = StatusId, Ids = TermCourseSections.Select(x => x.Id).ToArray(), NotifyStudents = _notifyStudents, EmailDefinitionId = !_notifyStudents ? null : _selectedDefinition?.Id, MessageBody = _messageBody, SubjectLine = _entity.SubjectLine});
 
         if (response.IsSuccessStatusCode)
         {

@@ -30,6 +30,12 @@ public class SchedulingNotifyStudentsTests : AcademicsTestContext
         return cut;
     }
 
+    private static void PickTemplate(IRenderedComponent<SchedulingNotifyStudents> cut)
+    {
+        cut.WaitForAssertion(() => Assert.Contains("Cancelled", cut.Find("#emaildefinition").TextContent));
+        cut.Find("#emaildefinition").Change("0");
+    }
+
     [Fact]
     public void Saving_a_status_change_sends_it()
     {
@@ -39,6 +45,19 @@ public class SchedulingNotifyStudentsTests : AcademicsTestContext
 
         cut.WaitForAssertion(() => Assert.Contains(Sent(HttpMethod.Post), r => r.Path == StatusChange));
         Assert.StartsWith("{\"status\":1,\"ids\":[7],\"notifyStudents\":false", Sent(HttpMethod.Post).Single().Body);
+    }
+
+    [Fact]
+    public void The_subject_line_as_edited_is_sent_with_the_notice()
+    {
+        var cut = RenderNotifying();
+        PickTemplate(cut);
+        cut.Find("#SubjectLine").Change("Biology A cancelled");
+
+        cut.Find("form").Submit();
+
+        cut.WaitForAssertion(() => Assert.Contains(Sent(HttpMethod.Post), r => r.Path == StatusChange));
+        Assert.Contains("\"subjectLine\":\"Biology A cancelled\"", Sent(HttpMethod.Post).Single().Body);
     }
 
     [Fact]
