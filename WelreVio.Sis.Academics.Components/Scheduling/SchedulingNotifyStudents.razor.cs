@@ -337,9 +337,9 @@ public class SchedulingNotifyStudents : ComponentBase
             _templateHasMessageHeader = _selectedDefinition.MessageTemplate.Contains("{EmailNoteHeader}");
             _templateHasMessageBody = _selectedDefinition.MessageTemplate.Contains("{EmailNoteBody}");
             _entity.SubjectLine = _selectedDefinition.SubjectLine;
-            // Only the body placeholder is substituted. A header placeholder stays literal in
-            // MessageTemplate and in the preview, and _messageHeader is not sent in the request.
-            _entity.MessageTemplate = _selectedDefinition.MessageTemplate.Replace("{EmailNoteBody}", _messageBody);
+            // The header and body placeholders take the text typed for them; both texts are also
+            // sent in the request.
+            _entity.MessageTemplate = _selectedDefinition.MessageTemplate.Replace("{EmailNoteBody}", _messageBody).Replace("{EmailNoteHeader}", _messageHeader);
             EmailTextPreviewValue = ReplaceMergeFields();
             StateHasChanged();
         }
@@ -411,9 +411,9 @@ public class SchedulingNotifyStudents : ComponentBase
 
         using var client = _httpClientFactory.CreateClient("AcademicsAPI");
         // The server receives only the status, the section ids, the notify flag, the template id
-        // (null when not notifying), the raw body text and the subject line as edited here. Header
-        // edits made on this screen are not part of the payload.
-        var response = await client.PostAsJsonAsync("TermCourseSections/BatchStatusChange", new{ Status = StatusId, Ids = TermCourseSections.Select(x => x.Id).ToArray(), NotifyStudents = _notifyStudents, EmailDefinitionId = !_notifyStudents ? null : _selectedDefinition?.Id, MessageBody = _messageBody, SubjectLine = _entity.SubjectLine});
+        // (null when not notifying), the raw body and header texts and the subject line as edited
+        // here.
+        var response = await client.PostAsJsonAsync("TermCourseSections/BatchStatusChange", new{ Status = StatusId, Ids = TermCourseSections.Select(x => x.Id).ToArray(), NotifyStudents = _notifyStudents, EmailDefinitionId = !_notifyStudents ? null : _selectedDefinition?.Id, MessageBody = _messageBody, MessageHeader = _messageHeader, SubjectLine = _entity.SubjectLine});
 
         if (response.IsSuccessStatusCode)
         {
@@ -476,10 +476,10 @@ public class SchedulingNotifyStudents : ComponentBase
 
     /// <summary>
     /// This is the same substitution as in HandleDocumentDefinitionIdValueChanged, but it uses the
-    /// current _messageBody. Before a template is chosen the preview is empty.
+    /// current _messageBody and _messageHeader. Before a template is chosen the preview is empty.
     /// </summary>
     private string ReplaceMergeFields()
     {
-        return _selectedDefinition?.MessageTemplate.Replace("{EmailNoteBody}", _messageBody) ?? string.Empty;
+        return _selectedDefinition?.MessageTemplate.Replace("{EmailNoteBody}", _messageBody).Replace("{EmailNoteHeader}", _messageHeader) ?? string.Empty;
     }
 }

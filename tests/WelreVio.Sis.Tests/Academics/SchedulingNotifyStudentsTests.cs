@@ -61,6 +61,21 @@ public class SchedulingNotifyStudentsTests : AcademicsTestContext
     }
 
     [Fact]
+    public void The_typed_header_fills_the_template_header_in_the_preview_and_is_sent()
+    {
+        var cut = RenderNotifying();
+        PickTemplate(cut);
+        cut.Find("#MessageHeader").Change("Room change");
+
+        cut.FindAll("button").First(b => b.TextContent == "PREVIEW").Click();
+        cut.WaitForAssertion(() => Assert.Equal("<h1>Room change</h1><p></p>", cut.Find("iframe").GetAttribute("srcdoc")));
+        cut.Find("form").Submit();
+
+        cut.WaitForAssertion(() => Assert.Contains(Sent(HttpMethod.Post), r => r.Path == StatusChange));
+        Assert.Contains("\"messageHeader\":\"Room change\"", Sent(HttpMethod.Post).Single().Body);
+    }
+
+    [Fact]
     public void Preview_before_a_template_is_picked_shows_an_empty_preview()
     {
         var cut = RenderNotifying();
