@@ -894,7 +894,10 @@ namespace WelreVio.Sis.Academics.Components.Scheduling
 
             int courseId = Convert.ToInt32(value);
             _entity.CourseId = courseId;
-            _entity.TermCourseSectionBooks = await _termCourseSectionService.GetBooksAsync(courseId);
+            // The course's books become new book rows of the section, each with its own temporary
+            // negative id so that the books grid can tell them apart before they are saved.
+            _entity.TermCourseSectionBooks = (await _courseService.GetCourseBooks(courseId))
+                .Select((book, index) => new TermCourseSectionBookModel { Id = -1 - index, BookId = book.BookId, Name = book.Name, Price = book.Price ?? 0 }).ToList();
             _entity.TransactionTypes = await _courseService.GetCourseTransactionTypes(courseId);
             StateHasChanged();
         }
