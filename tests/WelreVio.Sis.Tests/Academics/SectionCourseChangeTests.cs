@@ -28,6 +28,7 @@ public class SectionCourseChangeTests : AcademicsTestContext
         cut.WaitForAssertion(() => Assert.Contains("IN_PERSON", cut.Markup));
 
         cut.Find(".k-multicolumncombobox input").Focus();
+        cut.WaitForAssertion(() => Assert.Contains(cut.FindAll(".k-popup tr"), r => r.TextContent.Contains("MATH101")));
         cut.FindAll(".k-popup tr").First(r => r.TextContent.Contains("MATH101")).Click();
 
         var books = cut.FindComponent<SectionBooks>();
