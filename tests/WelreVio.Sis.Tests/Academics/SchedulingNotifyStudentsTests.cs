@@ -48,23 +48,11 @@ public class SchedulingNotifyStudentsTests : AcademicsTestContext
     }
 
     [Fact]
-    public void The_subject_line_as_edited_is_sent_with_the_notice()
+    public void The_edited_subject_and_the_typed_header_are_sent_and_the_header_fills_the_preview()
     {
         var cut = RenderNotifying();
         PickTemplate(cut);
         cut.Find("#SubjectLine").Change("Biology A cancelled");
-
-        cut.Find("form").Submit();
-
-        cut.WaitForAssertion(() => Assert.Contains(Sent(HttpMethod.Post), r => r.Path == StatusChange));
-        Assert.Contains("\"subjectLine\":\"Biology A cancelled\"", Sent(HttpMethod.Post).Single().Body);
-    }
-
-    [Fact]
-    public void The_typed_header_fills_the_template_header_in_the_preview_and_is_sent()
-    {
-        var cut = RenderNotifying();
-        PickTemplate(cut);
         cut.Find("#MessageHeader").Change("Room change");
 
         cut.FindAll("button").First(b => b.TextContent == "PREVIEW").Click();
@@ -72,7 +60,9 @@ public class SchedulingNotifyStudentsTests : AcademicsTestContext
         cut.Find("form").Submit();
 
         cut.WaitForAssertion(() => Assert.Contains(Sent(HttpMethod.Post), r => r.Path == StatusChange));
-        Assert.Contains("\"messageHeader\":\"Room change\"", Sent(HttpMethod.Post).Single().Body);
+        var body = Sent(HttpMethod.Post).Single().Body;
+        Assert.Contains("\"messageHeader\":\"Room change\"", body);
+        Assert.Contains("\"subjectLine\":\"Biology A cancelled\"", body);
     }
 
     [Fact]
