@@ -34,6 +34,7 @@ public class PlacementReportTests : ReportToolsTestContext
         cut.WaitForAssertion(() => Assert.Contains("Acme Labs", cut.Markup));
 
         cut.FindAll("button").Single(b => b.TextContent.Contains("Show Filters")).Click();
+        cut.WaitForAssertion(() => Assert.NotNull(cut.FindAll("th").Single(th => th.TextContent.Contains("CAMPUS")).QuerySelector("button[title=Filter]")));
         cut.FindAll("th").Single(th => th.TextContent.Contains("CAMPUS")).QuerySelector("button[title=Filter]")!.Click();
         cut.WaitForAssertion(() => Assert.Contains("North Campus", cut.Find(".k-filter-menu").TextContent));
         cut.Find(".k-filter-menu input[type=checkbox]").Change(true);
