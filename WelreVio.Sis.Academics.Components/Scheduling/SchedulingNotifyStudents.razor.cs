@@ -339,7 +339,7 @@ public class SchedulingNotifyStudents : ComponentBase
             _entity.SubjectLine = _selectedDefinition.SubjectLine;
             // The header and body placeholders take the text typed for them; both texts are also
             // sent in the request.
-            _entity.MessageTemplate = _selectedDefinition.MessageTemplate.Replace("{EmailNoteBody}", _messageBody).Replace("{EmailNoteHeader}", _messageHeader);
+            _entity.MessageTemplate = ReplaceMergeFields();
             EmailTextPreviewValue = ReplaceMergeFields();
             StateHasChanged();
         }
@@ -475,8 +475,9 @@ public class SchedulingNotifyStudents : ComponentBase
     }
 
     /// <summary>
-    /// This is the same substitution as in HandleDocumentDefinitionIdValueChanged, but it uses the
-    /// current _messageBody and _messageHeader. Before a template is chosen the preview is empty.
+    /// Fills the chosen template's placeholders with the current _messageBody and _messageHeader,
+    /// for the form's copy of the template and for the preview. Before a template is chosen the
+    /// preview is empty.
     /// </summary>
     private string ReplaceMergeFields()
     {
