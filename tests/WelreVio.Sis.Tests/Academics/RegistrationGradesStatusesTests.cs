@@ -110,52 +110,53 @@ public class RegistrationGradesStatusesTests : AcademicsTestContext
 
         cut.WaitForAssertion(() => Assert.Contains(Sent(HttpMethod.Get), r => r.Path == "/api/AcademicsAPI/Terms/0/RegistrationStudentDetailReport?courseId=12"));
     }
-    [Fact]
-    public void Holds_list_shows_the_students_on_hold_the_query_returns()
+
+    /// <summary>The holds list, once it shows Grace Hopper, the one student on hold the query returns.</summary>
+    private IRenderedComponent<HoldList> RenderHoldList()
     {
         Services.AddTransient<IAcademicsConstantLists, AcademicsConstantLists>();
         Api.Respond("/api/AcademicsAPI/Holds/Query", new { currentPageData = new[] { new { studentId = 31, name = "Grace Hopper", studentIdentifier = "S-31" } }, totalItemCount = 1 });
-
         var cut = RenderPage<HoldList>();
-
         cut.WaitForAssertion(() => Assert.Contains("Grace Hopper", cut.Markup));
+        return cut;
+    }
+
+    private string LastHoldsQuery() => Sent(HttpMethod.Post).Last(r => r.Path == "/api/AcademicsAPI/Holds/Query").Body!;
+
+    [Fact]
+    public void Holds_list_shows_the_students_on_hold_the_query_returns()
+    {
+        RenderHoldList();
+
         Assert.Contains(Sent(HttpMethod.Post), r => r.Path == "/api/AcademicsAPI/Holds/Query");
     }
 
     [Fact]
     public void Holds_list_column_filters_reach_the_query_and_a_status_filter_left_empty_sets_none()
     {
-        Services.AddTransient<IAcademicsConstantLists, AcademicsConstantLists>();
-        Api.Respond("/api/AcademicsAPI/Holds/Query", new { currentPageData = new[] { new { studentId = 31, name = "Grace Hopper", studentIdentifier = "S-31" } }, totalItemCount = 1 });
-        var cut = RenderPage<HoldList>();
-        cut.WaitForAssertion(() => Assert.Contains("Grace Hopper", cut.Markup));
-        string LastQuery() => Sent(HttpMethod.Post).Last(r => r.Path == "/api/AcademicsAPI/Holds/Query").Body!;
+        var cut = RenderHoldList();
 
         // The status filter menu's Filter pressed with no status chosen (or the choice cleared).
         cut.FindAll("th").First(th => th.TextContent.Contains("STUDENT_STATUS")).QuerySelector("button.k-grid-filter-menu")!.Click();
         cut.FindAll(".k-filter-menu button").First(b => b.TextContent == "Filter").Click();
-        cut.WaitForAssertion(() => Assert.DoesNotContain("statusName", LastQuery(), StringComparison.OrdinalIgnoreCase));
+        cut.WaitForAssertion(() => Assert.DoesNotContain("statusName", LastHoldsQuery(), StringComparison.OrdinalIgnoreCase));
 
         // A student number typed in its column filter, with the search box empty.
         cut.FindAll("th").First(th => th.TextContent.Contains("STUDENT_NUMBER")).QuerySelector("button.k-grid-filter-menu")!.Click();
         cut.Find(".k-filter-menu input").Change("S-31");
-        cut.WaitForAssertion(() => Assert.Contains("S-31", LastQuery()));
+        cut.WaitForAssertion(() => Assert.Contains("S-31", LastHoldsQuery()));
     }
 
     [Fact]
     public void Holds_list_search_finds_a_student_by_part_of_the_name()
     {
-        Services.AddTransient<IAcademicsConstantLists, AcademicsConstantLists>();
-        Api.Respond("/api/AcademicsAPI/Holds/Query", new { currentPageData = new[] { new { studentId = 31, name = "Grace Hopper", studentIdentifier = "S-31" } }, totalItemCount = 1 });
-        var cut = RenderPage<HoldList>();
-        cut.WaitForAssertion(() => Assert.Contains("Grace Hopper", cut.Markup));
-        string LastQuery() => Sent(HttpMethod.Post).Last(r => r.Path == "/api/AcademicsAPI/Holds/Query").Body!;
+        var cut = RenderHoldList();
 
         cut.Find("input[placeholder='Search...']").Input("Hopp");
-        cut.WaitForAssertion(() => Assert.Contains("Hopp", LastQuery()), TimeSpan.FromSeconds(5));
+        cut.WaitForAssertion(() => Assert.Contains("Hopp", LastHoldsQuery()), TimeSpan.FromSeconds(5));
 
         // The query sent, applied to the student's row as the server applies it.
-        var query = JsonSerializer.Deserialize<DataSourceRequest>(LastQuery(), JsonSerializerOptions.Web)!;
+        var query = JsonSerializer.Deserialize<DataSourceRequest>(LastHoldsQuery(), JsonSerializerOptions.Web)!;
         var row = new HoldGridModel { StudentId = 31, Name = "Grace Hopper", FirstName = "Grace", StudentIdentifier = "S-31" };
         Assert.Equal(1, new[] { row }.ToDataSourceResult(query).Total);
     }
