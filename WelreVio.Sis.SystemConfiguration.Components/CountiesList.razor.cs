@@ -344,7 +344,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components
                 content.AddMarkupContent(162, "<br>\n                            ");
                 content.OpenComponent<TelerikComboBox<StateModel, int>>(163);
                 content.AddAttribute(164, "Id", "stateId");
-                // The shared state list may hold states of several countries, so it is narrowed to
+                // The edit state list may hold states of several countries, so it is narrowed to
                 // the county's chosen country.
                 content.AddAttribute(165, "Data", _statesEditList.Where(x => x.CountryId == _selectedCounty.CountryId));
                 content.AddAttribute(166, "ValueField", "Id");
@@ -643,10 +643,9 @@ namespace WelreVio.Sis.SystemConfiguration.Components
                 _selectedState.Id = 0;
 
                 _statesList = await _countriesService.GetStatesListAsync(_selectedCountry.Id);
-                // The edit list points at the same list object as _statesList. AddRange in
-                // OnEditCountryChangeHandler therefore also adds the other country's states to the
-                // page state selector.
-                _statesEditList = _statesList;
+                // The edit list is a copy, so the states OnEditCountryChangeHandler adds for another
+                // country stay out of the page state selector.
+                _statesEditList = _statesList.ToList();
 
                 _municipalitiesOptions = await _countriesService.GetMunicipalitiesListAsync(_selectedCountry.Id);
             }
@@ -654,7 +653,7 @@ namespace WelreVio.Sis.SystemConfiguration.Components
 
         /// <summary>
         /// A country chosen inside the form loads its states only once. After that, the form's
-        /// state box filters the shared list by CountryId.
+        /// state box filters the edit list by CountryId.
         /// </summary>
         private async Task OnEditCountryChangeHandler(object value)
         {

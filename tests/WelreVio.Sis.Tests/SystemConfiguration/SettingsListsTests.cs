@@ -94,6 +94,23 @@ public class SettingsListsTests : SystemConfigurationTestContext
     }
 
     [Fact]
+    public void County_form_country_leaves_the_page_state_list_to_the_page_country()
+    {
+        Api.Respond("/api/SystemConfigurationAPI/Countries", new[] { new CountryModel { Id = 1, Name = "Canada" }, new CountryModel { Id = 2, Name = "Mexico" } });
+        Api.Respond("/api/SystemConfigurationAPI/Countries/1/States", new[] { new StateModel { Id = 10, CountryId = 1, Name = "Ontario" } });
+        Api.Respond("/api/SystemConfigurationAPI/Countries/2/States", new[] { new StateModel { Id = 20, CountryId = 2, Name = "Jalisco" } });
+        var cut = RenderPage<CountiesList>();
+        cut.WaitForAssertion(() => Assert.Equal(3, cut.FindAll("#countryId option").Count));
+        cut.Find("#countryId").Change("0");
+        cut.FindAll("button").First(b => b.TextContent.Contains("ADD_NEW")).Click();
+
+        cut.Find("form #countryId").Change("1");
+
+        cut.WaitForAssertion(() => Assert.Contains("Jalisco", cut.Find("form #stateId").TextContent));
+        Assert.Equal(new[] { "", "Ontario" }, cut.FindAll("#stateId")[0].QuerySelectorAll("option").Select(o => o.TextContent));
+    }
+
+    [Fact]
     public void New_county_keeps_each_municipality_picked_in_its_own_row()
     {
         Api.Respond("/api/SystemConfigurationAPI/Countries", new[] { new CountryModel { Id = 1, Name = "Canada" } });
