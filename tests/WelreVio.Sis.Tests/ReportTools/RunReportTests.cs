@@ -1,10 +1,12 @@
 using Bunit;
 using WelreVio.Sis.WebApp.Shared.Models;
+using WelreVio.Sis.WebApp.Shared.Models.Academics;
 using WelreVio.Sis.WebApp.Shared.Models.ReportingTools.Academics;
 using WelreVio.Sis.WebApp.Shared.Models.ReportingTools.StudentAccounts;
 using WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics;
 using WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics.ReportCards;
 using WelreVio.Sis.WebApp.SPA.Pages.ReportTools.StudentAccounts.Report9010;
+using WelreVio.Web.Shared.Common;
 
 namespace WelreVio.Sis.Tests.ReportTools;
 
@@ -38,6 +40,28 @@ public class RunReportTests : ReportToolsTestContext
         var cut = RenderPage<ReportCardGridReport>();
 
         cut.WaitForAssertion(() => Assert.Contains("Fall midterm cards", cut.Markup));
+    }
+
+    [Fact]
+    public void Report_card_student_charts_count_the_students_of_the_chosen_term()
+    {
+        const string termStudents = "/api/SystemConfigurationAPI/BatchReport/ReportCards/Students/Query/Terms/4/IsReportCard/True";
+        Api.Respond(termStudents, new DataEnvelope<SimpleStudentGridModel>
+        {
+            CurrentPageData = [new SimpleStudentGridModel { StudentId = 5, Name = "Ada Lovelace", StudentIdentifier = "S-5" }],
+            TotalItemCount = 1
+        });
+        Api.Respond(termStudents + "?summaryDataOnly=true", new ChartDisplay.ChartDataWrapper
+        {
+            CurrentPageData = [new ChartDisplay.ChartModelData { Member = "CampusName", Key = "Main campus", ItemCount = 1 }]
+        });
+        var cut = RenderPage<ReportCardStudentSelectionGrid>(p => p.Add(x => x.TermId, 4).Add(x => x.IsReportCard, 1));
+        cut.WaitForAssertion(() => Assert.Contains("Ada Lovelace", cut.Markup));
+
+        cut.FindAll("button").First(b => b.QuerySelector("i.fa-chart-pie") != null).Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("Main campus", cut.Markup));
+        Assert.Contains(Sent(HttpMethod.Post), r => r.Path == termStudents + "?summaryDataOnly=true");
     }
 
     [Fact]

@@ -142,13 +142,13 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.ReportTools.Academics
             cts = new CancellationTokenSource();
             var token = cts.Token;
 
-            var client = _httpClientFactory.CreateClient("AcademicsAPI");
+            var client = _httpClientFactory.CreateClient("SystemConfigurationAPI");
             // summaryDataOnly asks for grouped counts rather than rows, sent with the last grid
-            // request.
+            // request to the grid's own term and report card route.
             System.Net.Http.HttpResponseMessage responseMessage;
             try
             {
-                responseMessage = await client.PostAsJsonAsync($"Students/Query?summaryDataOnly=true", _lastSearchRequest, token);
+                responseMessage = await client.PostAsJsonAsync($"BatchReport/ReportCards/Students/Query/Terms/{TermId}/IsReportCard/{IsReportCard == 1}?summaryDataOnly=true", _lastSearchRequest, token);
             }
             catch (OperationCanceledException)
             {
