@@ -88,4 +88,29 @@ public class StudentAccountTests : StudentRecordPagesTestContext
 
         cut.WaitForAssertion(() => Assert.Contains(Sent(HttpMethod.Put), r => r.Path == "/api/StudentAccountsAPI/Transactions/9" && r.Body!.Contains("Tuition")));
     }
+
+    [Fact]
+    public void A_payment_for_the_next_student_offers_the_bank_accounts_of_that_students_campus()
+    {
+        Ledger(Charge(1, 500m));
+        Api.Respond("/api/StudentAccountsAPI/Students/6", new StudentModel { Id = 6, Name = "Alan Turing", CampusId = 3 });
+        Api.Respond("/api/AcademicsAPI/Terms", new[] { new TermListModel { Id = 1, Name = "Fall" } });
+        Api.Respond("/api/StudentAccountsAPI/BankAccounts?campusId=2&activeOnly=true", new[] { new BankAccountListModel { Id = 1, Name = "North", AccountNumber = "11111111" } });
+        Api.Respond("/api/StudentAccountsAPI/BankAccounts?campusId=3&activeOnly=true", new[] { new BankAccountListModel { Id = 2, Name = "South", AccountNumber = "22222222" } });
+        var cut = RenderPage<StudentAccount>(p => p.Add(x => x.StudentId, 5));
+        cut.WaitForAssertion(() => Assert.Contains("$500.00", cut.Markup));
+        cut.FindAll("button").First(b => b.TextContent.Contains("POST_A_PAYMENT")).Click();
+        cut.WaitForAssertion(() => Assert.Contains("North - 1111", cut.Markup));
+
+        // The same page goes on to a student of another campus.
+        cut.Render(p => p.Add(x => x.StudentId, 6));
+        cut.WaitForAssertion(() => Assert.DoesNotContain("$500.00", cut.Markup));
+        cut.FindAll("button").First(b => b.TextContent.Contains("POST_A_PAYMENT")).Click();
+
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Contains("South - 2222", cut.Markup);
+            Assert.DoesNotContain("North - 1111", cut.Markup);
+        });
+    }
 }

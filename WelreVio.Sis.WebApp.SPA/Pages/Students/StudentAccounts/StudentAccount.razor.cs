@@ -249,6 +249,8 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.StudentAccounts
                 _showRefundDetailPane = false;
                 _showEditTrxPane = false;
                 _showLedgerPane = true;
+                // The lookup lists load again for this student, as the bank accounts are those of its campus.
+                _termsList.Clear();
                 _studentId = StudentId;
                 await RefreshData();
             }
@@ -400,9 +402,8 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.StudentAccounts
         /// <returns></returns>
         private async Task SetupDropdownLists()
         {
-            // The lookup lists are fetched once per component instance. Navigating to another
-            // student keeps the terms, transaction types and bank accounts already loaded,
-            // including the bank accounts for the first student's campus.
+            // The lookup lists are fetched once per student. Navigating to another student
+            // clears the terms (OnParametersSetAsync), so the bank accounts follow its campus.
             if (!_termsList.Any())
             {
                 var t = await _termService.GetListAsync();
