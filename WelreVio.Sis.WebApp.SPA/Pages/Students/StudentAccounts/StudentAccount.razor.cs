@@ -580,8 +580,10 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.StudentAccounts
                                          StudentId           = StudentId
                                      };
             _showPaymentDetailPane = true;
-            // Renders the payment pane before focusing its term dropdown. Scheduled aid is loaded only
+            // The short delay and re-render give the payment pane time to render, so the term dropdown
+            // reference is the new pane's before it receives focus. Scheduled aid is loaded only
             // after focus, so the pane opens without waiting on that call.
+            await Task.Delay(100);
             StateHasChanged();
             await _paymentTermDropDownRef.FocusAsync();
             await GetStudentScheduledAid();
