@@ -3,14 +3,16 @@ using Bunit;
 using WelreVio.Sis.WebApp.Shared.Models;
 using WelreVio.Sis.WebApp.Shared.Models.Academics;
 using WelreVio.Sis.WebApp.Shared.Models.Admissions;
+using WelreVio.Sis.WebApp.Shared.Models.FinancialAid.Dja;
 using WelreVio.Sis.WebApp.Shared.Models.Student;
 using WelreVio.Sis.WebApp.Shared.Models.SystemConfiguration;
 using WelreVio.Sis.WebApp.SPA.Pages.Students.Common;
+using WelreVio.Sis.WebApp.SPA.Pages.Students.FinancialAid;
 using WelreVio.Web.Shared.Framework;
 
 namespace WelreVio.Sis.Tests.Students;
 
-/// <summary>The student record pages for statuses, contact methods and privacy.</summary>
+/// <summary>The student record pages for statuses, contact methods, privacy and financial aid enrollment info.</summary>
 public class StudentRecordDetailTests : StudentRecordPagesTestContext
 {
     public StudentRecordDetailTests()
@@ -106,5 +108,31 @@ public class StudentRecordDetailTests : StudentRecordPagesTestContext
         cut.WaitForAssertion(() => Assert.Equal("STUDENT_PROFILE_SAVED", notifier.GetNotificationText()));
         Assert.Single(Sent(HttpMethod.Put), r => r.Path == "/api/SystemConfigurationAPI/People");
         Assert.Empty(Sent(HttpMethod.Delete));
+    }
+
+    [Fact]
+    public void Financial_aid_enrollment_info_saves_again_the_saved_term_cost_schedule_of_a_calendar_without_a_plan()
+    {
+        var budget = Guid.NewGuid();
+        var calendar = Guid.NewGuid();
+        var evening = Guid.NewGuid();
+        Api.Respond("/api/SystemConfigurationAPI/IntegrationSections/3", new { id = 3, integrationPreferences = new[] { new { code = "studentfirstfa", isEnabled = true } } });
+        Api.Respond("/api/AdmissionsAPI/Applicants/5", new ApplicantEditModel { Id = 5, PersonId = 50, ProgramId = 7 });
+        Api.Respond("/api/FinancialAidAPI/FinancialAid/StudentMap/5", new StudentMap());
+        Api.Respond("/api/FinancialAidAPI/FinancialAid/ProgramMaps", new[] { new ProgramMappingModel { ProgramId = 7, NewLeafId = budget } });
+        Api.Respond($"/api/FinancialAidAPI/FinancialAid/Budgets/{budget}/AcademicCalendars?campusId=0", new[] { new NewLeafAcademicCalendar { Id = calendar, AcademicCalendarName = "Quarters", ProgramType = "Term Credit" } });
+        Api.Respond($"/api/FinancialAidAPI/FinancialAid/Budgets/{budget}/AcademicCalendars/{calendar}/TermCostManagers?campusId=0", new[]
+        {
+            new TermCostManager { Id = Guid.NewGuid(), Name = "Day" },
+            new TermCostManager { Id = evening, Name = "Evening" }
+        });
+        Api.Respond("/api/FinancialAidAPI/Students/5/ShoppingSheet", new StudentShoppingSheetEditModel { Id = 9, NewLeafAcademicCalendar = calendar, NewLeafCostSchedule = evening });
+
+        var cut = RenderPage<StudentFinancialAidEnrollmentInfo>(p => p.Add(x => x.StudentId, 5));
+        cut.WaitForAssertion(() => Assert.Contains("Evening", cut.Markup));
+        cut.Find("form").Submit();
+
+        cut.WaitForAssertion(() =>
+            Assert.Contains($"\"newLeafCostSchedule\":\"{evening}\"", Assert.Single(Sent(HttpMethod.Put), r => r.Path == "/api/FinancialAidAPI/Students/5/ShoppingSheet").Body));
     }
 }

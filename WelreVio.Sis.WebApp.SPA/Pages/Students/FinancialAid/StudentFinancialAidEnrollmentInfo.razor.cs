@@ -288,10 +288,10 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.FinancialAid
                             termCostSchedulesData = await _newLeafService.GetBudgetTermCostManagers(shoppingSheet.NewLeafEcarId.Value, shoppingSheet.NewLeafAcademicCalendar.Value, entity.CampusId.GetValueOrDefault());
                             if (termCostSchedulesData.Count > 0)
                             {
-                                // The first term cost schedule is preselected and marks the sheet
-                                // as term-based. An empty result leaves the saved schedule
-                                // untouched.
-                                shoppingSheet.NewLeafCostSchedule = termCostSchedulesData.First().Id;
+                                // The first term cost schedule is preselected when none is saved,
+                                // and marks the sheet as term-based. An empty result leaves the
+                                // saved schedule untouched.
+                                shoppingSheet.NewLeafCostSchedule ??= termCostSchedulesData.First().Id;
                                 shoppingSheet.TermBased = true;
                             }
                             if (termCostSchedulesData.Count <= 0 && !shoppingSheet.NewLeafShoppingSheetId.HasValue)
@@ -304,9 +304,9 @@ namespace WelreVio.Sis.WebApp.SPA.Pages.Students.FinancialAid
                             costSchedulesData = await _newLeafService.GetBudgetCostManagers(shoppingSheet.NewLeafEcarId.Value, shoppingSheet.NewLeafAcademicCalendar.Value, entity.CampusId.GetValueOrDefault());
                             if (costSchedulesData.Count > 0)
                             {
-                                // Non-term calendars preselect the first fixed cost schedule and
-                                // clear TermBased.
-                                shoppingSheet.NewLeafCostSchedule = costSchedulesData.First().Id;
+                                // Non-term calendars preselect the first fixed cost schedule when
+                                // none is saved, and clear TermBased.
+                                shoppingSheet.NewLeafCostSchedule ??= costSchedulesData.First().Id;
                                 shoppingSheet.TermBased = false;
                             }
                             if (costSchedulesData.Count <= 0 && !shoppingSheet.NewLeafShoppingSheetId.HasValue)
