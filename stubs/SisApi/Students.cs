@@ -89,6 +89,9 @@ public partial class JsonStore
     /// <summary>Saves sent as {data:[...]}: each row kept in the collection of the path.</summary>
     static readonly string[] DataSaves = [AwardRecords];
 
+    /// <summary>A student's aid sheet: saved as a one-item list ({data:[sheet]}) and read back as the sheet.</summary>
+    static readonly Regex AidSheet = new(@"^FinancialAid/Students/[0-9]+/ShoppingSheet$", RegexOptions.IgnoreCase);
+
     /// <summary>Lists whose rows carry the full name the server builds from the first and last name.</summary>
     static readonly string[] FullNameRows = [ApplicantRecords, "Admissions/Leads"];
 
@@ -230,6 +233,13 @@ public partial class JsonStore
             foreach (var row in dataRows.OfType<JsonObject>())
                 saved.Add(AddOrReplace(Collection(path), (JsonObject)row.DeepClone(), null).DeepClone());
             answer = Json(saved);
+        }
+        else if ((request.IsPost || request.IsPut) && AidSheet.IsMatch(path) && body != null && Field(body, "data") is JsonArray { Count: > 0 } sheets
+            && sheets[0] is JsonObject sheet)
+        {
+            // The stored sheet keeps its id, so the page's next save updates it (PUT).
+            SetId(sheet, GetId(_nodes.GetValueOrDefault(path) as JsonObject ?? []) ?? 1);
+            answer = WriteStored(path, sheet.DeepClone(), request.IsPost);
         }
         else if (request.IsPost && new[] { StatusChanges.Match(path), ApplicantAccept.Match(path) }.FirstOrDefault(m => m.Success) is { } statusChange
             && body != null && Find(StudentRecords, long.Parse(statusChange.Groups["id"].Value)) is { } changed)
