@@ -1,10 +1,14 @@
+using System.Net;
 using Bunit;
+using Microsoft.Extensions.DependencyInjection;
+using NSubstitute;
 using WelreVio.Sis.Admissions.Components.Applicants;
 using WelreVio.Sis.Admissions.Components.ApplicationPages;
 using WelreVio.Sis.Admissions.Components.EntranceExams;
 using WelreVio.Sis.Admissions.Components.Leads;
 using WelreVio.Sis.WebApp.Shared.Models;
 using WelreVio.Sis.WebApp.Shared.Models.Admissions;
+using WelreVio.Sis.WebApp.Shared.Services.Admissions;
 
 namespace WelreVio.Sis.Tests.Admissions;
 
@@ -83,5 +87,25 @@ public class PagesTests : AdmissionsTestContext
         Assert.Contains("\"transferInstitutionId\":11", puts[0].Body);
         Assert.DoesNotContain("\"transferInstitutionId\":11", puts[1].Body);
         Assert.Contains("\"transferInstitutionId\":12", puts[1].Body);
+    }
+
+    [Fact]
+    public void A_failed_education_save_keeps_the_student_on_the_page_when_adding_an_institution()
+    {
+        var applicants = Substitute.For<IApplicantsService>();
+        applicants.GetAsync(7).Returns(new ApplicantEditModel { Id = 7, FirstName = "Ada", LastName = "Lovelace", CollegeLevelId = 2 });
+        applicants.GetTransferInstitutionsAsync(7).Returns(new List<ApplicantTransferInstitutionModel>());
+        applicants.GetCoursesAsync(7).Returns(new List<ApplicantTransferCourseModel>());
+        applicants.UpdateEducationInfoAsync(Arg.Any<ApplicantEditModel>())
+            .Returns(_ => new HttpResponseMessage(HttpStatusCode.InternalServerError) { Content = new StringContent("Education store is down.") });
+        Services.AddSingleton(applicants);
+        Open("/students/7/education");
+        var cut = RenderPage<WelreVio.Sis.WebApp.SPA.Pages.Students.Admissions.ApplicantEducation>(p => p.Add(x => x.StudentId, 7));
+
+        cut.WaitForAssertion(() => Assert.Contains("ADD_NEW", cut.Markup));
+        cut.FindAll("button").Last(b => b.TextContent.Contains("ADD_NEW")).Click();
+
+        cut.WaitForAssertion(() => applicants.Received(1).UpdateEducationInfoAsync(Arg.Any<ApplicantEditModel>()));
+        Assert.EndsWith("/students/7/education", Uri);
     }
 }

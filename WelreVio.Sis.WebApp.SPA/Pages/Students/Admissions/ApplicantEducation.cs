@@ -616,7 +616,7 @@ public class ApplicantEducation : ComponentBase
         _navigationManager.NavigateTo($"/students/{StudentId}/summary", false, false);
     }
 
-    private async Task SaveItem()
+    private async Task<bool> SaveItem()
     {
         // Every save first merges the grid rows into the entity collections, so the server gets
         // them in one update. Because SaveItem runs again before each navigation, the Any check
@@ -657,11 +657,13 @@ public class ApplicantEducation : ComponentBase
         {
             notifier.ShowSuccess(_loc["APPLICANT_EDUCATION_SAVED"]);
             await OnSaved.InvokeAsync(StudentId);
+            return true;
         }
         else
         {
             var content = await response.Content.ReadAsStringAsync();
             notifier.ShowError($"{_loc["SAVE_FAILED"]}", content);
+            return false;
         }
     }
     private void RemoveRange(ApplicantTransferInstitutionModel item)
@@ -752,14 +754,14 @@ public class ApplicantEducation : ComponentBase
     }
     private async Task HandleAddNewClick()
     {
-        await SaveItem();
+        if (!await SaveItem()) return;
         // An id of 0 in the route opens the institution editor for a new record.
         _navigationManager.NavigateTo($"/students/{StudentId}/education/0", false, false);
     }
 
     private async Task HandleNameClick(ApplicantTransferInstitutionModel item)
     {
-        await SaveItem();
+        if (!await SaveItem()) return;
         // The institution's own Id is the route segment the editor loads.
         _navigationManager.NavigateTo($"/students/{StudentId}/education/{item.Id}", false, false);
     }
