@@ -390,7 +390,7 @@ public class ApplicantEducation : ComponentBase
         this._navigationManager.NavigateUpOneLevel();
     }
 
-    private async Task SaveItem()
+    private async Task<bool> SaveItem()
     {
         // Merges the grid rows into the entity before saving. Only institutions whose
         // TransferInstitutionId is not already on the entity are added, so saving twice does not
@@ -426,11 +426,13 @@ public class ApplicantEducation : ComponentBase
             notifier.ShowSuccess(_loc["APPLICANT_EDUCATION_SAVED"]);
             // Tells the parent which applicant was saved, once the success notice is shown.
             await OnSaved.InvokeAsync(id);
+            return true;
         }
         else
         {
             string _responseContent = await _response.Content.ReadAsStringAsync();
             notifier.ShowError($"{_loc["SAVE_FAILED"]}", _responseContent);
+            return false;
         }
     }
 
@@ -449,10 +451,9 @@ public class ApplicantEducation : ComponentBase
 
     private async Task HandleAddNewClick()
     {
-        // Saves first so that pending edits reach the back end before leaving the page. Navigation
-        // still happens when the save fails; the error notice is shown just before the page
-        // changes.
-        await SaveItem();
+        // Saves first so that pending edits reach the back end before leaving the page. A failed
+        // save shows its error notice and stays on the page with the edits.
+        if (!await SaveItem()) return;
         // Institution id 0 opens the institution page in create mode for this applicant.
         _navigationManager.NavigateTo($"/admissions/applicants/{this.id}/institution/0");
     }
@@ -460,7 +461,7 @@ public class ApplicantEducation : ComponentBase
     private async Task HandleNameClick(ApplicantTransferInstitutionModel item)
     {
         // Same save-then-navigate order as adding, but opening the clicked institution by its Id.
-        await SaveItem();
+        if (!await SaveItem()) return;
         _navigationManager.NavigateTo($"/admissions/applicants/{this.id}/institution/{item.Id}");
     }
 }

@@ -90,6 +90,26 @@ public class PagesTests : AdmissionsTestContext
     }
 
     [Fact]
+    public void A_failed_applicant_education_save_keeps_the_applicant_on_the_page_when_adding_an_institution()
+    {
+        var applicants = Substitute.For<IApplicantsService>();
+        applicants.GetAsync(7).Returns(new ApplicantEditModel { Id = 7, FirstName = "Ada", LastName = "Lovelace", CollegeLevelId = 2 });
+        applicants.GetTransferInstitutionsAsync(7).Returns(new List<ApplicantTransferInstitutionModel>());
+        applicants.GetCoursesAsync(7).Returns(new List<ApplicantTransferCourseModel>());
+        applicants.UpdateAsync(Arg.Any<ApplicantEditModel>())
+            .Returns(_ => new HttpResponseMessage(HttpStatusCode.InternalServerError) { Content = new StringContent("Education store is down.") });
+        Services.AddSingleton(applicants);
+        Open("/admissions/applicants/7/education");
+        var cut = RenderPage<ApplicantEducation>(p => p.Add(x => x.id, 7));
+
+        cut.WaitForAssertion(() => Assert.Contains("ADD_NEW", cut.Markup));
+        cut.FindAll("button").Last(b => b.TextContent.Contains("ADD_NEW")).Click();
+
+        cut.WaitForAssertion(() => applicants.Received(1).UpdateAsync(Arg.Any<ApplicantEditModel>()));
+        Assert.EndsWith("/admissions/applicants/7/education", Uri);
+    }
+
+    [Fact]
     public void A_failed_education_save_keeps_the_student_on_the_page_when_adding_an_institution()
     {
         var applicants = Substitute.For<IApplicantsService>();
