@@ -128,4 +128,17 @@ public class PagesTests : AdmissionsTestContext
         cut.WaitForAssertion(() => applicants.Received(1).UpdateEducationInfoAsync(Arg.Any<ApplicantEditModel>()));
         Assert.EndsWith("/students/7/education", Uri);
     }
+
+    [Fact]
+    public void The_high_schools_offered_follow_the_institution_of_the_student_opened_next()
+    {
+        Api.Respond("/api/AdmissionsAPI/Applicants/7", new { id = 7, firstName = "Ada", lastName = "Lovelace", institutionId = 1 });
+        Api.Respond("/api/AdmissionsAPI/Applicants/8", new { id = 8, firstName = "Alan", lastName = "Turing", institutionId = 2 });
+        var cut = RenderPage<WelreVio.Sis.WebApp.SPA.Pages.Students.Admissions.ApplicantEducation>(p => p.Add(x => x.StudentId, 7));
+        cut.WaitForAssertion(() => Assert.Contains(Sent(HttpMethod.Get), r => r.Path.EndsWith("/Institution/1")));
+
+        cut.Render(p => p.Add(x => x.StudentId, 8));
+
+        cut.WaitForAssertion(() => Assert.Contains(Sent(HttpMethod.Get), r => r.Path.EndsWith("/Institution/2")));
+    }
 }

@@ -585,8 +585,8 @@ public class ApplicantEducation : ComponentBase
         // The applicant must be loaded before the high-school lookup because the list is scoped by
         // entity.InstitutionId.
         await RefreshPage();
-        // The school list is fetched only once. If the student changes later, the institution may
-        // change but this list is not refreshed.
+        // The school list is fetched again when the student changes (OnParametersSetAsync), as
+        // the institution may change with it.
         _highSchools = await _highSchoolService.GetHighSchoolListByInstitution(entity.InstitutionId);
     }
 
@@ -599,6 +599,7 @@ public class ApplicantEducation : ComponentBase
         {
             _studentId = StudentId;
             await RefreshPage();
+            _highSchools = await _highSchoolService.GetHighSchoolListByInstitution(entity.InstitutionId);
         }
     }
     private async Task RefreshPage()
