@@ -89,15 +89,24 @@ public class PagesTests : AdmissionsTestContext
         Assert.Contains("\"transferInstitutionId\":12", puts[1].Body);
     }
 
-    [Fact]
-    public void A_failed_applicant_education_save_keeps_the_applicant_on_the_page_when_adding_an_institution()
+    /// <summary>Applicant 7 with no institutions or courses, answered by a substitute applicants service.</summary>
+    private IApplicantsService ApplicantWithoutInstitutions()
     {
         var applicants = Substitute.For<IApplicantsService>();
         applicants.GetAsync(7).Returns(new ApplicantEditModel { Id = 7, FirstName = "Ada", LastName = "Lovelace", CollegeLevelId = 2 });
         applicants.GetTransferInstitutionsAsync(7).Returns(new List<ApplicantTransferInstitutionModel>());
         applicants.GetCoursesAsync(7).Returns(new List<ApplicantTransferCourseModel>());
-        applicants.UpdateAsync(Arg.Any<ApplicantEditModel>())
-            .Returns(_ => new HttpResponseMessage(HttpStatusCode.InternalServerError) { Content = new StringContent("Education store is down.") });
+        return applicants;
+    }
+
+    private static HttpResponseMessage Refused() =>
+        new(HttpStatusCode.InternalServerError) { Content = new StringContent("Education store is down.") };
+
+    [Fact]
+    public void A_failed_applicant_education_save_keeps_the_applicant_on_the_page_when_adding_an_institution()
+    {
+        var applicants = ApplicantWithoutInstitutions();
+        applicants.UpdateAsync(Arg.Any<ApplicantEditModel>()).Returns(_ => Refused());
         Services.AddSingleton(applicants);
         Open("/admissions/applicants/7/education");
         var cut = RenderPage<ApplicantEducation>(p => p.Add(x => x.id, 7));
@@ -112,12 +121,8 @@ public class PagesTests : AdmissionsTestContext
     [Fact]
     public void A_failed_education_save_keeps_the_student_on_the_page_when_adding_an_institution()
     {
-        var applicants = Substitute.For<IApplicantsService>();
-        applicants.GetAsync(7).Returns(new ApplicantEditModel { Id = 7, FirstName = "Ada", LastName = "Lovelace", CollegeLevelId = 2 });
-        applicants.GetTransferInstitutionsAsync(7).Returns(new List<ApplicantTransferInstitutionModel>());
-        applicants.GetCoursesAsync(7).Returns(new List<ApplicantTransferCourseModel>());
-        applicants.UpdateEducationInfoAsync(Arg.Any<ApplicantEditModel>())
-            .Returns(_ => new HttpResponseMessage(HttpStatusCode.InternalServerError) { Content = new StringContent("Education store is down.") });
+        var applicants = ApplicantWithoutInstitutions();
+        applicants.UpdateEducationInfoAsync(Arg.Any<ApplicantEditModel>()).Returns(_ => Refused());
         Services.AddSingleton(applicants);
         Open("/students/7/education");
         var cut = RenderPage<WelreVio.Sis.WebApp.SPA.Pages.Students.Admissions.ApplicantEducation>(p => p.Add(x => x.StudentId, 7));
