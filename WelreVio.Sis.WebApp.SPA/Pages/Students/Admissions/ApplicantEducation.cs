@@ -582,12 +582,7 @@ public class ApplicantEducation : ComponentBase
             new SelectOptionModel(){ Name = _loc["DIPLOMA"], Id = 8},
             new SelectOptionModel(){ Name = _loc["CERTIFICATE"], Id = 9},
         };
-        // The applicant must be loaded before the high-school lookup because the list is scoped by
-        // entity.InstitutionId.
         await RefreshPage();
-        // The school list is fetched again when the student changes (OnParametersSetAsync), as
-        // the institution may change with it.
-        _highSchools = await _highSchoolService.GetHighSchoolListByInstitution(entity.InstitutionId);
     }
 
     protected override async Task OnParametersSetAsync()
@@ -599,7 +594,6 @@ public class ApplicantEducation : ComponentBase
         {
             _studentId = StudentId;
             await RefreshPage();
-            _highSchools = await _highSchoolService.GetHighSchoolListByInstitution(entity.InstitutionId);
         }
     }
     private async Task RefreshPage()
@@ -608,6 +602,9 @@ public class ApplicantEducation : ComponentBase
         entity = await _applicantService.GetAsync(StudentId);
         _applicantInstitutions = await _applicantService.GetTransferInstitutionsAsync(StudentId);
         _applicantTransferCoursesData = await _applicantService.GetCoursesAsync(StudentId);
+        // The applicant must be loaded before the high-school lookup because the list is scoped by
+        // entity.InstitutionId, which may change with the student.
+        _highSchools = await _highSchoolService.GetHighSchoolListByInstitution(entity.InstitutionId);
     }
 
     private void ReturnToList()
